@@ -1,0 +1,18 @@
+namespace TelleVia
+{
+    using Microsoft.VisualC;
+    using System.Runtime;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using System.Security;
+
+    /// <summary>
+    /// Size 0x18 is 24 bytes; keep it equal to the native record or copies get truncated.
+    /// </summary>
+    [NativeCppClass, DebugInfoInPDB, MiscellaneousBits(0x41), StructLayout(LayoutKind.Sequential, Size=0x18)]
+    internal struct CVSP_Object
+    {
+        // Fields
+        private long storage;
+    }
+}

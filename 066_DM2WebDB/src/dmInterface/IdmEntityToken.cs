@@ -1,0 +1,20 @@
+#region
+
+using DM2WebDB.DBConnect;
+
+#endregion
+
+namespace DM2WebDB.dmInterface
+{
+    /// <summary>
+    /// Token lookup on top of IdmBase.
+    /// </summary>
+    public interface IdmEntityToken : IdmBase
+    {
+        #region Methods
+
+        object getEntityTokenList();
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+using CSharpLogAdapter;
+
+
+namespace DM2WebLib
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class dmLogger
+    {
+    }
+}
