@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 using Microsoft.Win32;
 using System.Text;
 using System.IO;
-using CvManagedLogger;
+using ManagedLogging;
 using System.Reflection;
 
 namespace CVSPUtilsNamespace
