@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Reflection;
 using CVSPSQLWrapperNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using Microsoft.SharePoint;
 
 namespace DalreDex
@@ -55,7 +55,7 @@ namespace DalreDex
         /// <returns>SqlConnection Object for the Specified DatabaseServer and DatabseName. </returns>
         public static SqlConnection GetConnection(String sDatabaseServer, String sDatabaseName)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "DatabseName  {0} DatabaseServer {1}", sDatabaseName, sDatabaseServer);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "DatabseName  {0} DatabaseServer {1}", sDatabaseName, sDatabaseServer);
             String sConnectionString = String.Format(CultureInfo.InvariantCulture, "Data Source={0};Initial Catalog={1};Integrated Security=SSPI", sDatabaseServer, sDatabaseName);
             SqlConnection connection = new SqlConnection(sConnectionString);
             return connection;
@@ -100,7 +100,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 bRet = false;
             }
 
@@ -133,7 +133,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
             }
             return sCacheLocation;
         }
@@ -171,7 +171,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 bRet = false;
             }
             return bRet;
@@ -206,7 +206,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 bRet = false;
             }
             return bRet;
@@ -256,7 +256,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 return false;
             }
         }
@@ -275,7 +275,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 return -1;
             }
         }
@@ -295,7 +295,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
                 return -1;
             }
         }
@@ -307,7 +307,7 @@ namespace DalreDex
         /// <returns>True when successfully executed. False in case of error</returns>
         public static bool CreateDatabaseTables(String sDatabaseServer)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Creating Tables in Pelvevel Database."); 
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Creating Tables in Pelvevel Database."); 
             bool bRet;
             String sCommand="";
 
@@ -361,7 +361,7 @@ namespace DalreDex
         /// <returns>true if exists false if does not exis</returns>
         public static bool CheckifDBExists(String sDatabaseServer)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "DatabaseServer {0}", sDatabaseServer);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "DatabaseServer {0}", sDatabaseServer);
             String cmdText = "SELECT count(name) FROM master.dbo.sysdatabases where [name] = '{0}'";
             cmdText = String.Format(cmdText, CVSPRBSConstants.c_PelvevelDBName);
             String sValue = "";
@@ -420,7 +420,7 @@ namespace DalreDex
             {
                 return SQLVerison.SQL2008;
             }
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "DatabaseServer {0}", sVersion); 
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "DatabaseServer {0}", sVersion); 
             return SQLVerison.None;
         }
 
@@ -435,7 +435,7 @@ namespace DalreDex
         /// <returns>True on Success. FalseO n failure</returns>
         public static bool AddtoWebServerList(String sDatabaseServer, String sWebServerName)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Adding webserver {0}", sWebServerName);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Adding webserver {0}", sWebServerName);
             String sSqlCommand = String.Format(CVSPRBSConstants.c_AddtoFrontEndWebServers);
             bool bRet = false;
 
@@ -459,7 +459,7 @@ namespace DalreDex
         /// <returns>True on Success. false on failure.</returns>
         public static bool AddEntrytoCVDBTable(String sDatabaseServer, RBSProperties rbspProp)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding {0} to the database table.", rbspProp.sDatabaseName);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding {0} to the database table.", rbspProp.sDatabaseName);
             bool bRet = false;
             try
             {
@@ -480,7 +480,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString());
             }
             return bRet;
         }
@@ -492,7 +492,7 @@ namespace DalreDex
         /// <returns>returns true on success. False on failure.</returns>
         public static bool AddEntrytoInputValuesTable( RBSProperties rbspProp)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding to Input Values Table."); 
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding to Input Values Table."); 
             bool bRet = false;
             try
             {
@@ -516,7 +516,7 @@ namespace DalreDex
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString()); 
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString()); 
               }
             return bRet;
         }
@@ -543,7 +543,7 @@ namespace DalreDex
         /// <param name="sWebServer">Web Server Name</param>
         public static bool AddEntrytoConfTable(String sDatabaseServer, String sDatabaseName, String sWebServer, int status)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding Entry to conf table Db {0} Web Server {1} status {2} {3}", sDatabaseName, sWebServer, GetStatusString(status), (int)status);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding Entry to conf table Db {0} Web Server {1} status {2} {3}", sDatabaseName, sWebServer, GetStatusString(status), (int)status);
             int nWebServid = GetWebServerId(sDatabaseServer, sWebServer);
             if (nWebServid <= 0)
             {
@@ -574,7 +574,7 @@ namespace DalreDex
             }
             catch(Exception e)
             {
-                RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString()); 
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", e.ToString()); 
             }
             return bRet;
         }
@@ -628,7 +628,7 @@ namespace DalreDex
         /// <param name="sWebServerName">Web Server Name</param>
         public static int GetStatusforDB(String sDatabaseServer, String sDatabaseName, String sWebServerName)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Getting Status for DB {0} Web Server {1}", sDatabaseName, sWebServerName);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Getting Status for DB {0} Web Server {1}", sDatabaseName, sWebServerName);
             int nDBId = GetDBId(sDatabaseServer, sDatabaseName);
             int nWebServerId = GetWebServerId(sDatabaseServer, sWebServerName);
             if (nDBId == -1 || nWebServerId == -1)
@@ -652,7 +652,7 @@ namespace DalreDex
         /// <returns>Status from the configuration table, -1 when the database or web server is unknown</returns>
         public static int CheckvaluesConfTable(String sDatabaseServer, String sDatabaseName, String sFrontEndWS)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Checking Values for DB {0} Web Server {1}", sDatabaseName, sFrontEndWS);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Checking Values for DB {0} Web Server {1}", sDatabaseName, sFrontEndWS);
             int nDBId = GetDBId(sDatabaseServer, sDatabaseName);
             int nWebServerId = GetWebServerId(sDatabaseServer, sFrontEndWS);
             if (nDBId == -1 || nWebServerId == -1)
@@ -679,7 +679,7 @@ namespace DalreDex
         public static bool UpdateStatus(String sDatabaseServer, String sDatabaseName,
                                         String sFrontEndWS, int status)
         {
-            RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Update Status for DB {0} Web Server {1} status {2} {3}", sDatabaseName, sFrontEndWS, GetStatusString(status), (int)status);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Update Status for DB {0} Web Server {1} status {2} {3}", sDatabaseName, sFrontEndWS, GetStatusString(status), (int)status);
             int nDBId = GetDBId(sDatabaseServer, sDatabaseName);
             int nWebServerId = GetWebServerId(sDatabaseServer, sFrontEndWS);
             if (nDBId == -1 || nWebServerId == -1)
@@ -745,7 +745,7 @@ namespace DalreDex
                     if (bRet)
                     {
                         int ret = Convert.ToInt32(parameter.Value);
-                        RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Current RBS State: " + ret);
+                        CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Current RBS State: " + ret);
                         if (ret != (int)RBSState.Connected)
                         {
                             // RBS Is disabled. Return false.
@@ -762,7 +762,7 @@ namespace DalreDex
                 {
                     // Error occured while running the RBS provider.
                     // Return False.
-                    RALNEREXLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", sqlex.ToString());
+                    CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception {0}", sqlex.ToString());
                     return false;
                 }
             }
@@ -779,7 +779,7 @@ namespace DalreDex
         public static bool CheckBlobStoreExists(String sDatabaseServer, String sDatabaseName, String sBlobStoreName)
         {
             bool bRet = false;
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "CheckBlobstore  {0} in DB {1} ", sBlobStoreName, sDatabaseName);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "CheckBlobstore  {0} in DB {1} ", sBlobStoreName, sDatabaseName);
             String rbsCommand = "select [blob_store_name], [blob_store_type] from [mssqlrbs].[rbs_blob_stores] where [blob_store_name] = @BlobStoreName";
             using (SqlCommand command = new SqlCommand(rbsCommand))
             {

@@ -510,7 +510,7 @@ namespace CVSPSQLWrapperNamespace
         /// </summary>
         /// <param name="sSqlCommand"></param>
         /// <returns></returns>
-        public bool ExecuteDataReader(string sSqlCommand, out DataTable resultsTable)
+        public bool ExecuteDataReader(string sSqlCommand, ref DataTable resultsTable)
         {
             resultsTable = new DataTable("Results");
 

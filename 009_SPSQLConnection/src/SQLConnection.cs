@@ -12,7 +12,7 @@ namespace SPSQLConnection
         Boolean runQueryWithResults(String sQuery, out DataSet oDataSet);
         Boolean runQueryWithoutResults(String sQuery);
         Boolean runCommand(SqlCommand cmd);
-        Boolean runCommand(SqlCommand cmd, out DataSet oDataSet);
+        Boolean runCommand(SqlCommand cmd, ref DataSet oDataSet);
         Boolean releaseSqlConnection();
     }
 
@@ -139,7 +139,7 @@ namespace SPSQLConnection
             return true;
         }
 
-        public Boolean runCommand(SqlCommand cmd, out DataSet oDataSet)
+        public Boolean runCommand(SqlCommand cmd, ref DataSet oDataSet)
         {
             m_sError = "";
             oDataSet = new DataSet();

@@ -167,7 +167,7 @@ internal partial class Module1
     }
     
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
-    internal static unsafe RALNEREX_Object* Construct(RALNEREX_Object* r, RALNEREX_Object* @in)
+    internal static unsafe CVSP_Object* Construct(CVSP_Object* r, CVSP_Object* @in)
     {
         *((long*)(r)) = 0;
         // The first 8 bytes of r are cleared before auey copies from @in, so auey never sees

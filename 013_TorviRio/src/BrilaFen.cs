@@ -1,14 +1,14 @@
 using System;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using ZenriVio;
 
 namespace TorviRio
 {
-    public class RALNEREXSiteCollectionServer2007 : RALNEREXSiteCollectionServer
+    public class RALNEREXSiteCollectionServer2007 : CVSPSiteCollectionServer
     {
         public RALNEREXSiteCollectionServer2007()
         {
-            RALNEREXLogger.debug("Loaded SharePoint 2007 Site Collection Server");
+            CVSPLogger.debug("Loaded SharePoint 2007 Site Collection Server");
         }
         /// <summary>
         /// Returns false only when base setup fails; otherwise true, so the result matches
@@ -29,7 +29,7 @@ namespace TorviRio
     {
         public Lormevik()
         {
-            RALNEREXLogger.debug("Loaded SharePoint 2007 Document Server");
+            CVSPLogger.debug("Loaded SharePoint 2007 Document Server");
         }
         public override Boolean Initialize()
         {
@@ -42,7 +42,7 @@ namespace TorviRio
     {
         public RALNEREXSiteServer2007()
         {
-            RALNEREXLogger.debug("Loaded SharePoint 2007 Site Server");
+            CVSPLogger.debug("Loaded SharePoint 2007 Site Server");
         }
         public override Boolean Initialize()
         {

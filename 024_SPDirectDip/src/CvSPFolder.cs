@@ -1097,7 +1097,7 @@ namespace SPDirectDip
                     // built.
                     sSQLStatement = "select * from [" + m_sContentDB + "].dbo.AllUserData where tp_ListId = '" + new Guid(m_s_gListGuid).ToString() + "' and tp_ID = " + Convert.ToInt32(m_FolderAsListItem.m_s_nDoclibRowId).ToString() + " and tp_IsCurrent = 1 and tp_DeleteTransactionId = 0";
                     dSet = null;
-                    if (!instance.runQueryWithResults(sSQLStatement, ref dSet))
+                    if (!instance.runQueryWithResults(sSQLStatement, out dSet))
                     {
                         m_sError = instance.getErrorString();
                         return null;
@@ -1192,7 +1192,7 @@ namespace SPDirectDip
 
 
                 var instance = CSingletonSPSQLConnection.GetInstance();
-                if (!instance.runQueryWithResults(sSQLStatement, ref dSet))
+                if (!instance.runQueryWithResults(sSQLStatement, out dSet))
                 {
                     m_sError = instance.getErrorString();
                     return false;
@@ -1318,7 +1318,7 @@ namespace SPDirectDip
                                  "select GroupIdMemberIdMapTable.GroupId, tp_ID, tp_DomainGroup, tp_GUID, tp_SiteAdmin, tp_IsActive, tp_Login, tp_Title, tp_Email, tp_Notes from [" + m_sContentDB + "].dbo.UserInfo, (select GroupId, MemberId, SiteId from [" + m_sContentDB + "].dbo.GroupMembership where SiteId = '" + m_gSiteGuid.ToString() + "' and GroupId in (select ID from [" + m_sContentDB + "].dbo.Groups where SiteId = '" + m_gSiteGuid.ToString() + "' and ID in (select distinct PrincipalId from [" + m_sContentDB + "].dbo.RoleAssignment where SiteId = '" + m_gSiteGuid.ToString() + "' and ScopeId = '" + m_gScopeId.ToString() + "')) ) GroupIdMemberIdMapTable where GroupIdMemberIdMapTable.MemberId = UserInfo.tp_ID and GroupIdMemberIdMapTable.SiteId = UserInfo.tp_SiteId and UserInfo.tp_SiteId = '" + m_gSiteGuid.ToString() + "' order by GroupIdMemberIdMapTable.GroupId ASC ";
                 
                 var instance = CSingletonSPSQLConnection.GetInstance();
-                if (!instance.runQueryWithResults(sSQLStatement, ref dSet))
+                if (!instance.runQueryWithResults(sSQLStatement, out dSet))
                 {
                     m_sError = instance.getErrorString();
                     return false;

@@ -446,7 +446,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oRootFolderGuidParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd, out resQuery) == false)
+                if (cDB.runCommand(cmd, ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return null;
@@ -610,7 +610,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oLeafnameParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd,out resQuery) == false)
+                if (cDB.runCommand(cmd,ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return false;
@@ -737,7 +737,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oFolderGuidParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd,out resQuery) == false)
+                if (cDB.runCommand(cmd,ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return false;
@@ -956,7 +956,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oItemGuidParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd,out resQuery) == false)
+                if (cDB.runCommand(cmd,ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return null;
@@ -1126,7 +1126,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oLeafnameParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd,out resQuery) == false)
+                if (cDB.runCommand(cmd,ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return null;
@@ -2575,7 +2575,7 @@ namespace SPDirectDip
                 cmd.Parameters.Add(oListGuidParam);
 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd, out resQuery) == false)
+                if (cDB.runCommand(cmd, ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return false;
@@ -2937,7 +2937,7 @@ namespace SPDirectDip
 
                 
                 CSingletonSPSQLConnection cDB = CSingletonSPSQLConnection.GetInstance();
-                if (cDB.runCommand(cmd, out resQuery) == false)
+                if (cDB.runCommand(cmd, ref resQuery) == false)
                 {
                     m_sError = cDB.getErrorString();
                     return null;

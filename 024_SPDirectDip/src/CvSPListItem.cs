@@ -192,7 +192,7 @@ namespace SPDirectDip
                                 + m_sContentDB + "].dbo.RoleAssignment where SiteId = '" + m_gSiteGuid.ToString() + "' and ScopeId = '" + m_gScopeId.ToString() + "' )) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return false;
@@ -289,7 +289,7 @@ namespace SPDirectDip
                                 + m_sContentDB + "].dbo.RoleAssignment where SiteId = '" + m_gSiteGuid.ToString() + "' and ScopeId = '" + m_gScopeId.ToString() + "')) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -381,7 +381,7 @@ namespace SPDirectDip
                                 + m_sContentDB + "].dbo.RoleAssignment where SiteId = '" + m_gSiteGuid.ToString() + "' and ScopeId = '" + m_gScopeId.ToString() + "' )) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -487,7 +487,7 @@ namespace SPDirectDip
                                 + "order by GroupIdMemberIdMapTable.GroupId ASC ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return false;
@@ -1245,7 +1245,7 @@ namespace SPDirectDip
                                     + nAuthorId.ToString() + " ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -1310,7 +1310,7 @@ namespace SPDirectDip
                                     + nEditorId.ToString() + " ";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -1356,7 +1356,7 @@ namespace SPDirectDip
                 string sQuery = "SELECT MetaInfoSize, MetaInfo from [" + m_sContentDB + "].dbo.Alldocs where Id = '" + m_gItemGuid.ToString() + "' and Type = 0 and DeleteTransactionId = ''";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -1509,7 +1509,7 @@ namespace SPDirectDip
                                 + "  and Deleted != '1'";
 
                 SPSQLConnection.CSingletonSPSQLConnection spDBInstance = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                 {
                     m_sError = spDBInstance.getErrorString();
                     return null;
@@ -1582,7 +1582,7 @@ namespace SPDirectDip
                     // keeps the first login seen for each id.
                     sQuery = "select distinct tp_ID, tp_Login from [" + m_sContentDB + "].dbo.UserInfo where tp_ID in (" + sUserIdList + ") ";
                     dataSet = null;
-                    if (!spDBInstance.runQueryWithResults(sQuery, ref dataSet))
+                    if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                     {
                         m_sError = spDBInstance.getErrorString();
                         return null;

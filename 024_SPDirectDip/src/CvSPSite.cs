@@ -117,7 +117,7 @@ namespace SPDirectDip
                 sQuery += "where Id = '" + this.m_gSiteGuid.ToString() + "'";
 
                 CSingletonSPSQLConnection oSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
-                if (oSPSQLConnection.runQueryWithResults(sQuery, ref oDataSet) == false)
+                if (oSPSQLConnection.runQueryWithResults(sQuery, out oDataSet) == false)
                 {
                     m_sError = oSPSQLConnection.getErrorString();
                     return false;
@@ -198,7 +198,7 @@ namespace SPDirectDip
                     string sQuery = "select SiteMap.Id, SiteMap.Path, SiteMap.Pairing, SiteMap.Status, SiteMap.RedirectUrl, SiteMap.HostHeaderIsSiteName, Objects.Name from [" + sConfigDB + "].dbo.SiteMap, [" + sConfigDB + "].dbo.Objects where SiteMap.ApplicationId = '" + this.m_gVSGuid.ToString() + "' and SiteMap.Path = '/' and Objects.Id = SiteMap.DatabaseId";
 
                     CSingletonSPSQLConnection oSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
-                    if (oSPSQLConnection.runQueryWithResults(sQuery, ref oDataSet) == false)
+                    if (oSPSQLConnection.runQueryWithResults(sQuery, out oDataSet) == false)
                     {
                         m_sError = oSPSQLConnection.getErrorString();
 

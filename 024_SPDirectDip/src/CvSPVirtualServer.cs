@@ -111,7 +111,7 @@ namespace SPDirectDip
 
                 CSingletonSPSQLConnection oCSingletonSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
 
-                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, ref ds) == false)
+                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, out ds) == false)
                 {
                     m_sError = oCSingletonSPSQLConnection.getErrorString();
                     return false;
@@ -157,7 +157,7 @@ namespace SPDirectDip
 				if (m_sMachine != null)
 					sQuery += "and Properties like N'%<sFld type=\"String\" name=\"m_LastUpdatedMachine\">" + EscapeLiteral(m_sMachine) + "</sFld>%' ";
 				
-                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, ref ds) == false)
+                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, out ds) == false)
                 {
                     m_sError = oCSingletonSPSQLConnection.getErrorString();
                     return false;
@@ -229,7 +229,7 @@ namespace SPDirectDip
 
 				CSingletonSPSQLConnection oCSingletonSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
               
-                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, ref ds) == false)
+                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, out ds) == false)
                 {
                     sErrException = oCSingletonSPSQLConnection.getErrorString();
                     return false;
@@ -396,7 +396,7 @@ namespace SPDirectDip
 				sQuery += "where Id = '" + EscapeLiteral(sAlternateUrlCollection) + "' ";
                 CSingletonSPSQLConnection oCSingletonSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
                 
-                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, ref ds) == false)
+                if (oCSingletonSPSQLConnection.runQueryWithResults(sQuery, out ds) == false)
                     throw new Exception(oCSingletonSPSQLConnection.getErrorString());
 
                 int nNoRow = ds.Tables[0].Rows.Count;

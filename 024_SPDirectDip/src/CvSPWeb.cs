@@ -586,7 +586,7 @@ namespace SPDirectDip
 						  "' and ScopeId = '" + m_gScopeId.ToString() + "' )) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return false;
@@ -675,7 +675,7 @@ namespace SPDirectDip
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
                 // A failed query leaves m_sError set and returns null, not a partial list.
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return null;
@@ -719,7 +719,7 @@ namespace SPDirectDip
 
                     // The same data set variable is refilled on each pass. Only the last one is
                     // disposed in finally.
-                    if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                    if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                     {
                         m_sError = objQueryProcessor.getErrorString();
                         return null;
@@ -805,7 +805,7 @@ namespace SPDirectDip
                           m_gSiteGuid.ToString() + "' order by GroupIdMemberIdMapTable.GroupId ASC ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return false;
@@ -921,7 +921,7 @@ namespace SPDirectDip
 						  "' and tp_SiteAdmin = 1 and ScopeId = '" + m_gScopeId.ToString() + "') ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return false;
@@ -1007,7 +1007,7 @@ namespace SPDirectDip
 						  "' and Webs.FullUrl = N'" + sUrl + "' and Perms.SiteId = Webs.SiteId and Perms.ScopeId = Webs.ScopeId";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return false;
@@ -1080,7 +1080,7 @@ namespace SPDirectDip
 						  "' and Webs.ParentWebId = '" + m_gWebGuid.ToString() + "' ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return false;
@@ -1160,7 +1160,7 @@ namespace SPDirectDip
 						  "' and tp_ID in (select Author from [" + m_sContentDB + "].dbo.Webs where SiteId = '" + m_gSiteGuid.ToString() + "' and Id = '" + m_gWebGuid.ToString() + "')) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (objQueryProcessor.runQueryWithResults(sQueryStatement, ref dsDataSet) == false)
+                if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
                 {
                     m_sError = objQueryProcessor.getErrorString();
                     return null;

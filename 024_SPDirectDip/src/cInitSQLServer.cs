@@ -39,7 +39,7 @@ namespace SPDirectDip
             try
             {
                 CSPSQLConnection oConn = CSingletonSPSQLConnection.GetInstance();
-                if (false == oConn.runQueryWithResults(sSQL, ref ds))
+                if (false == oConn.runQueryWithResults(sSQL, out ds))
                 {
                     sError = oConn.getErrorString();
                     return false;
@@ -55,7 +55,7 @@ namespace SPDirectDip
                     try
                     {
                         oConn = CSingletonSPSQLConnection.GetInstance();
-                        if (false == oConn.runQueryWithResults(sSQL, ref ds))
+                        if (false == oConn.runQueryWithResults(sSQL, out ds))
                         {
                             sError = oConn.getErrorString();
                             return false;
@@ -88,7 +88,7 @@ namespace SPDirectDip
                 try
                 {
                     CSPSQLConnection oConn = CSingletonSPSQLConnection.GetInstance();
-                    if (false == oConn.runQueryWithResults(sSQL, ref ds))
+                    if (false == oConn.runQueryWithResults(sSQL, out ds))
                     {
                         sError = oConn.getErrorString();
                         return false;

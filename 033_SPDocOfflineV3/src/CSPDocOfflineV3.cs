@@ -35,7 +35,7 @@ namespace SPDocOfflineV3
 		{//特定のリストを除外する
 		    switch (listTemplate)
             {
-                case CvSPListTemplateType.CvSPListTemplateType_Tasks:
+                case CvSPListTemplateType.Tasks:
                 case CvSPListTemplateType.CvSPListTemplateType_Wiki:
                     return false;
             }

@@ -40,20 +40,20 @@ internal partial class Module1
 		return (RemoteBrowseObject*)instance;
 	}
 
-	internal unsafe static void Browse(SoldeRa* browse, EVGui.BrowseReq* input, uc* output, int* errorCode, ct* localizedErrorMessage)
+	internal unsafe static void Browse(SoldeRa* browse, EVGuiMsg.BrowseReq* input, uc* output, int* errorCode, ct* localizedErrorMessage)
 	{
 		object[] args = new object[0];
-		RALNEREXUtilsNamespace.RALNEREXLogger.Debug("SoldeRa::browse", "Not Implemented", args);
+		CVSPUtilsNamespace.CVSPLogger.Debug("SoldeRa::browse", "Not Implemented", args);
 	}
 
-	internal unsafe static MileRelInterfaceNamespace.MileRelInterface CreateServerInstance(SoldeRa* browse, MileRelInterfaceNamespace.MileRelInstanceType instanceType, MileRelInterfaceNamespace.RALNEREXBrowseLevel browseLevel)
+	internal unsafe static MileRelInterfaceNamespace.MileRelInterface CreateServerInstance(SoldeRa* browse, MileRelInterfaceNamespace.MileRelInstanceType instanceType, MileRelInterfaceNamespace.CVSPBrowseLevel browseLevel)
 	{
 		FenriMex.SolbeTec factory = new FenriMex.SolbeTec();
 		MileRelInterfaceNamespace.MileRelInterface server = factory.CreateInstance(instanceType);
 		if ((object)server == null)
 		{
 			object[] createArgs = new object[0];
-			RALNEREXUtilsNamespace.RALNEREXLogger.Error("SoldeRa::CreateServerInstance", "Failed to create SPServerInferface", createArgs);
+			CVSPUtilsNamespace.CVSPLogger.Error("SoldeRa::CreateServerInstance", "Failed to create SPServerInferface", createArgs);
 			return null;
 		}
 		// Scan level must be set before Initialize, since initialisation starts the server with
@@ -64,15 +64,15 @@ internal partial class Module1
 		if (!server.Initialize())
 		{
 			object[] initArgs = new object[0];
-			RALNEREXUtilsNamespace.RALNEREXLogger.Error("SoldeRa::CreateServerInstance", "Failed to initialize SPServerInferface", initArgs);
+			CVSPUtilsNamespace.CVSPLogger.Error("SoldeRa::CreateServerInstance", "Failed to initialize SPServerInferface", initArgs);
 			return null;
 		}
 		object[] readyArgs = new object[0];
-		RALNEREXUtilsNamespace.RALNEREXLogger.Debug("SoldeRa::CreateServerInstance", "SPServerInterface is ready", readyArgs);
+		CVSPUtilsNamespace.CVSPLogger.Debug("SoldeRa::CreateServerInstance", "SPServerInterface is ready", readyArgs);
 		return server;
 	}
 
-	internal unsafe static void DeInitialize(SoldeRa* browse, EVGui.RemoteBrowseDeInitReq* input, EVGui.RemoteBrowseDeInitResp* output)
+	internal unsafe static void DeInitialize(SoldeRa* browse, EVGuiMsg.RemoteBrowseDeInitReq* input, EVGuiMsg.RemoteBrowseDeInitResp* output)
 	{
 	}
 }

@@ -72,7 +72,7 @@ namespace SPDirectDipBackupV3
 				return false;
 			if(!base.SetConfigurationEnv(sFile, ref sError))
 				return false;
-            return SPDirectDip.CInitSQLServer.InitializeSQLServerConnection(m_sSQLServerInstance, ref sError);
+            return SPDirectDip.CInitSQLServer.InitializeSQLServerConnection(m_sSQLServerInstance, out sError);
         }
 
         /// <summary>
@@ -93,11 +93,11 @@ namespace SPDirectDipBackupV3
                             bIsSystemList = true;
                         break;
                     case "reporting metadata":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "reporting templates":
-                        if (listTemplate == CvSPListTemplateType.SPDocumentLibrary)
+                        if (listTemplate == CvSPListTemplateType.DocumentLibrary)
                             bIsSystemList = true;
                         break;
                     case "user information list":
@@ -105,27 +105,27 @@ namespace SPDirectDipBackupV3
                             bIsSystemList = true;
                         break;
                     case "workflow history":
-                        if (listTemplate == CvSPListTemplateType.SPWorkflowHistory)
+                        if (listTemplate == CvSPListTemplateType.WorkflowHistory)
                             bIsSystemList = true;
                         break;
                     case "form templates":
-                        if (listTemplate == CvSPListTemplateType.SPDocumentLibrary)
+                        if (listTemplate == CvSPListTemplateType.DocumentLibrary)
                             bIsSystemList = true;
                         break;
                     case "administrator tasks":
-                        if (listTemplate == CvSPListTemplateType.SPAdminTasks)
+                        if (listTemplate == CvSPListTemplateType.AdminTasks)
                             bIsSystemList = true;
                         break;
                     case "content deployment jobs":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "content deployment paths":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "job reports":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "distribution groups":
@@ -133,51 +133,51 @@ namespace SPDirectDipBackupV3
                             bIsSystemList = true;
                         break;
                     case "resources":
-                        if (listTemplate == CvSPListTemplateType.SPLinks)
+                        if (listTemplate == CvSPListTemplateType.Links)
                             bIsSystemList = true;
                         break;
                     case "helpfold":
-                        if (listTemplate == CvSPListTemplateType.SPDocumentLibrary)
+                        if (listTemplate == CvSPListTemplateType.DocumentLibrary)
                             bIsSystemList = true;
                         break;
                     case "migration profile list":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "cache profiles":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "content and structure reports":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "long running operation status":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "notification list":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "quick deploy items":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "relationships list":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "reusable content":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "variation labels":
-                        if (listTemplate == CvSPListTemplateType.SPGenericList)
+                        if (listTemplate == CvSPListTemplateType.GenericList)
                             bIsSystemList = true;
                         break;
                     case "workflow tasks":
-                        if (listTemplate == CvSPListTemplateType.SPTasks)
+                        if (listTemplate == CvSPListTemplateType.Tasks)
                             bIsSystemList = true;
                         break;
                     default:
@@ -295,7 +295,7 @@ namespace SPDirectDipBackupV3
 
             switch (iType)
             {
-                case CvSPListTemplateType.SPMasterPageCatalog:
+                case CvSPListTemplateType.MasterPageCatalog:
                     return true;
                 default:
                     break;
@@ -374,7 +374,7 @@ namespace SPDirectDipBackupV3
             {
                 int nUserCount = 0;
                 List<CvSPUser> users = null;
-                if (!m_CvSPWeb.GetUsersWithRoles(ref users))
+                if (!m_CvSPWeb.GetUsersWithRoles(out users))
                     throw new Exception(m_CvSPWeb.GetError());
                 if (users != null)
                 {
@@ -602,31 +602,31 @@ namespace SPDirectDipBackupV3
                     string ParentListType = "Document Library";
                     switch (m_currentListType)
                     {
-                        case (int)CvSPListTemplateType.SPDocumentLibrary:
+                        case (int)CvSPListTemplateType.DocumentLibrary:
                             ParentListType = "Document Library";
                             break;
                         case (int)CvSPListTemplateType.SPWikiPageLibrary:
                             ParentListType = "Wiki Page Library";
                             break;
-                        case (int)CvSPListTemplateType.SPTranslationManagementLibrary:
+                        case (int)CvSPListTemplateType.TransMgmtLib:
                             ParentListType = "Translation Management Library";
                             break;
-                        case (int)CvSPListTemplateType.SPSlideLibrary:
+                        case (int)CvSPListTemplateType.SlideLibrary:
                             ParentListType = "Slide Library";
                             break;
-                        case (int)CvSPListTemplateType.SPPageLibrary:
+                        case (int)CvSPListTemplateType.PagesLibrary:
                             ParentListType = "Pages Library";
                             break;
-                        case (int)CvSPListTemplateType.SPReportLibrary:
+                        case (int)CvSPListTemplateType.ReportLibrary:
                             ParentListType = "Report Library";
                             break;
-                        case (int)CvSPListTemplateType.SPDataConnectionLibrary:
+                        case (int)CvSPListTemplateType.DataConnectionLibrary:
                             ParentListType = "Data Connection Library";
                             break;
-                        case (int)CvSPListTemplateType.SPPictureLibrary:
+                        case (int)CvSPListTemplateType.PictureLibrary:
                             ParentListType = "Picture Library";
                             break;
-                        case (int)CvSPListTemplateType.SPXmlFormLibrary:
+                        case (int)CvSPListTemplateType.XMLForm:
                             ParentListType = "XmlForm Library";
                             break;
                         default:
@@ -2257,9 +2257,9 @@ namespace SPDirectDipBackupV3
                     // In a discussion board, a folder item is a topic. Its title is kept in
                     // m_sDiscussionBoardTopicTitle so the replies that follow it can be labelled
                     // with it. This relies on the topic being backed up before its replies.
-                    if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPDiscussionBoard)
+                    if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                     {
-                        if (m_OtherListItem.m_nFileSystemObjectType == (int)CvSPFileSystemObjectType.SPFSObjectTypeFolder)
+                        if (m_OtherListItem.m_nFileSystemObjectType == (int)CvSPFileSystemObjectType.Folder)
                         {
                             sEditor = m_OtherListItem.m_sDisplayName;
                             m_sDiscussionBoardTopicTitle = sEditor;
@@ -2290,7 +2290,7 @@ namespace SPDirectDipBackupV3
                 xmlDataString.Append("<SPVersion>" + GetSPVersion().ToString() + "</SPVersion>");
                 refAtt = "Item";
                 xmlDataString.Append("<FileType>" + refAtt + "</FileType>");
-                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPDiscussionBoard)
+                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                     xmlDataString.Append("<SPFileSystemObjectType>" + ((CvSPFileSystemObjectType)m_OtherListItem.m_nFileSystemObjectType).ToString() + "</SPFileSystemObjectType>");
                 xmlDataString.Append("<HasUniqueRoleAssignments>" + m_OtherListItem.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>");
                 string sPermissionString="";
@@ -2318,7 +2318,7 @@ namespace SPDirectDipBackupV3
                         {
                             // Announcement items use their Title value as the editor field of
                             // itemAttributes.
-                            if ((m_OtherListItem.m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.SPAnnouncements) && (field.sDisplayName == "Title"))
+                            if ((m_OtherListItem.m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.Announcements) && (field.sDisplayName == "Title"))
                                 sEditor = field.sValue;
                             try
                             {
@@ -2375,7 +2375,7 @@ namespace SPDirectDipBackupV3
                 // Galleries and document libraries store their content as the item's file.
                 // Attachments are rejected for them, because fileData can hold only one or the
                 // other.
-                if (IsSupportedGallery((CvSPListTemplateType)m_otherList.m_nServerTemplate) || m_otherList.m_nBaseType == (int)CvSPBaseType.SPDocumentLibrary)
+                if (IsSupportedGallery((CvSPListTemplateType)m_otherList.m_nServerTemplate) || m_otherList.m_nBaseType == (int)CvSPBaseType.DocumentLibrary)
                 {
                     bBackupFileForTypeGallery = true;
                     if (nAttachments > 0)
@@ -3047,15 +3047,15 @@ namespace SPDirectDipBackupV3
 						case 2:
 							szWebTemplate = "Meetings";
 							if (
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPDocumentLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPPictureLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPXmlFormLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.DocumentLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.PictureLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.XMLForm) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPWikiPageLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPSlideLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPReportLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPTranslationManagementLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPPageLibrary) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPDataConnectionLibrary)
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SlideLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.ReportLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.TransMgmtLib) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.PagesLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.DataConnectionLibrary)
 								)
 							{
 								m_currentListType = otherList.m_nServerTemplate;
@@ -3086,14 +3086,14 @@ namespace SPDirectDipBackupV3
 
 					switch (otherList.m_nServerTemplate)
 					{
-						case (int)CvSPListTemplateType.SPDocumentLibrary:
+						case (int)CvSPListTemplateType.DocumentLibrary:
 						case (int)CvSPListTemplateType.SPWikiPageLibrary:
-						case (int)CvSPListTemplateType.SPSlideLibrary:
-						case (int)CvSPListTemplateType.SPReportLibrary:
-						case (int)CvSPListTemplateType.SPPageLibrary:
-						case (int)CvSPListTemplateType.SPDataConnectionLibrary:
-						case (int)CvSPListTemplateType.SPTranslationManagementLibrary:
-						case (int)CvSPListTemplateType.SPHomePageLibrary:
+						case (int)CvSPListTemplateType.SlideLibrary:
+						case (int)CvSPListTemplateType.ReportLibrary:
+						case (int)CvSPListTemplateType.PagesLibrary:
+						case (int)CvSPListTemplateType.DataConnectionLibrary:
+						case (int)CvSPListTemplateType.TransMgmtLib:
+						case (int)CvSPListTemplateType.HomePageLibrary:
 						{
 							// m_currentListType is recorded here because BackupItem and
 							// BackupVersion label and route the items of this list by it.
@@ -3108,30 +3108,30 @@ namespace SPDirectDipBackupV3
 								xmlDataString += "<WikiPageLibrary>yes</WikiPageLibrary>";
                                 m_currentListType = (int)CvSPListTemplateType.SPWikiPageLibrary;
 							}
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPTranslationManagementLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.TransMgmtLib)
 							{
 								xmlDataString += "<TranslationManagementLibrary>yes</TranslationManagementLibrary>";
-								m_currentListType = (int)CvSPListTemplateType.SPTranslationManagementLibrary;
+								m_currentListType = (int)CvSPListTemplateType.TransMgmtLib;
 							}
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPDataConnectionLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.DataConnectionLibrary)
 							{
 								xmlDataString += "<DataConnectionLibrary>yes</DataConnectionLibrary>";
-								m_currentListType = (int)CvSPListTemplateType.SPDataConnectionLibrary;
+								m_currentListType = (int)CvSPListTemplateType.DataConnectionLibrary;
 							}
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPSlideLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SlideLibrary)
 							{
 								xmlDataString += "<SlideLibrary>yes</SlideLibrary>";
-								m_currentListType = (int)CvSPListTemplateType.SPSlideLibrary;
+								m_currentListType = (int)CvSPListTemplateType.SlideLibrary;
 							}
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPReportLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.ReportLibrary)
 							{
 								xmlDataString += "<ReportLibrary>yes</ReportLibrary>";
-								m_currentListType = (int)CvSPListTemplateType.SPReportLibrary;
+								m_currentListType = (int)CvSPListTemplateType.ReportLibrary;
 							}
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPPageLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.PagesLibrary)
 							{
 								xmlDataString += "<PagesLibrary>yes</PagesLibrary>";
-								m_currentListType = (int)CvSPListTemplateType.SPPageLibrary;
+								m_currentListType = (int)CvSPListTemplateType.PagesLibrary;
 							}
 							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, otherList.m_nServerTemplate);
 							GetAudienceTargetingSetting(ref xmlDataString, docLibrary);
@@ -3153,12 +3153,12 @@ namespace SPDirectDipBackupV3
 							xmlDataString += "\0";
 							break;
 						}
-						case (int)CvSPListTemplateType.SPPictureLibrary:
+						case (int)CvSPListTemplateType.PictureLibrary:
 						{
-                            m_currentListType = (int)CvSPListTemplateType.SPPictureLibrary;
+                            m_currentListType = (int)CvSPListTemplateType.PictureLibrary;
 							SPDirectDip.CvSPList docLibrary = otherList;
                                 xmlDataString = "<FolderMetaData><Type>Picture Library</Type><SPVersion>" + GetSPVersion().ToString() + "</SPVersion><ParentWebTemplateId>" + szWebTemplate + "</ParentWebTemplateId><ThumbnailSize>" + docLibrary.m_s_nThumbnailSize + "</ThumbnailSize><WebImageHeight>" + docLibrary.m_s_nWebImageHeight + "</WebImageHeight><WebImageWidth>" + docLibrary.m_s_nWebImageWidth + "</WebImageWidth><Title>" + SPEncode.HtmlEncode(docLibrary.m_sTitle) + "</Title><Description>" + SPEncode.HtmlEncode(docLibrary.m_sDescription) + "</Description><Direction>" + docLibrary.m_s_nDirection + "</Direction><ReadSecurity>" + (docLibrary.m_nReadSecurity).ToString() + "</ReadSecurity><WriteSecurity>" + (docLibrary.m_nWriteSecurity).ToString() + "</WriteSecurity><EnableVersioning>" + (docLibrary.IsEnabledVersioning()).ToString() + "</EnableVersioning><EventSinkAssembly>" + docLibrary.m_sEventSinkAssembly + "</EventSinkAssembly><EventSinkClass>" + docLibrary.m_sEventSinkClass + "</EventSinkClass><EventSinkData>" + docLibrary.m_sEventSinkData + "</EventSinkData><EnableAttachments>" + (docLibrary.IsAttchmentsEnabled()).ToString() + "</EnableAttachments><EnableModeration>" + (docLibrary.IsEnabledModeration()).ToString() + "</EnableModeration><Created>" + docLibrary.m_dtCreated.ToString() + "</Created><ParentWebUrl>" + m_CvSPWeb.m_sUrl + "</ParentWebUrl>";
-							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, (int)CvSPListTemplateType.SPPictureLibrary);
+							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, (int)CvSPListTemplateType.PictureLibrary);
 							xmlDataString += "<AnonymousPermissionMask>" + docLibrary.m_lAnonymousPermMask.ToString() + "</AnonymousPermissionMask>";
 							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, 1000);
 							xmlDataString += "<HasUniqueRoleAssignments>" + docLibrary.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>";
@@ -3167,7 +3167,7 @@ namespace SPDirectDipBackupV3
 							xmlDataString += "\0";
 							break;
 						}
-						case (int)CvSPListTemplateType.SPXmlFormLibrary:
+						case (int)CvSPListTemplateType.XMLForm:
 						{
 							m_currentListType = otherList.m_nServerTemplate;
 							SPDirectDip.CvSPList docLibrary = otherList;
@@ -3189,21 +3189,21 @@ namespace SPDirectDipBackupV3
 								otherList.m_nServerTemplate.ToString(), m_sFolderPath, m_CvSPWeb.m_sUrl);
 							return -1;
 						}
-						case (int)CvSPListTemplateType.SPEvents:
-						case (int)CvSPListTemplateType.SPTasks:
-						case (int)CvSPListTemplateType.SPPosts:
-						case (int)CvSPListTemplateType.SPLinks:
-						case (int)CvSPListTemplateType.SPCategories:
-						case (int)CvSPListTemplateType.SPComments:
+						case (int)CvSPListTemplateType.Events:
+						case (int)CvSPListTemplateType.Tasks:
+						case (int)CvSPListTemplateType.Posts:
+						case (int)CvSPListTemplateType.Links:
+						case (int)CvSPListTemplateType.Categories:
+						case (int)CvSPListTemplateType.Comments:
 						case (int)CvSPListTemplateType.SPCatalogTaxonomy:												 
 						case (int)CvSPListTemplateType.SPIssues:
 						case (int)CvSPListTemplateType.SPStorageManagementPolicy:
-						case (int)CvSPListTemplateType.SPAnnouncements:
-						case (int)CvSPListTemplateType.SPContacts:
-						case (int)CvSPListTemplateType.SPSurvey:
-						case (int)CvSPListTemplateType.SPGenericList:
-						case (int)CvSPListTemplateType.SPCustomGrid:				
-						case (int)CvSPListTemplateType.SPDiscussionBoard:
+						case (int)CvSPListTemplateType.Announcements:
+						case (int)CvSPListTemplateType.Contacts:
+						case (int)CvSPListTemplateType.Survey:
+						case (int)CvSPListTemplateType.GenericList:
+						case (int)CvSPListTemplateType.CustomGrid:				
+						case (int)CvSPListTemplateType.DiscussionBoard:
 						case (int)CvSPListTemplateType.SPCustomList:
 						// Any list template not named above is backed up as a generic list.
 						default:
@@ -3367,7 +3367,7 @@ namespace SPDirectDipBackupV3
                 // label.
                 switch (m_currentListType)
                 {
-                    case (int)CvSPListTemplateType.SPDocumentLibrary:
+                    case (int)CvSPListTemplateType.DocumentLibrary:
                         sBaseType = "Document Library";
                         if (bBackupFileForTypeGallery == false)
                             bBackupFileForTypeGallery = true;
@@ -3376,31 +3376,31 @@ namespace SPDirectDipBackupV3
                         sBaseType = "Wiki Page Library";
                         bBackupFileForTypeGallery = true;
                         break;
-					case (int)CvSPListTemplateType.SPTranslationManagementLibrary:
+					case (int)CvSPListTemplateType.TransMgmtLib:
 						sBaseType = "Translation Management Library";
                         bBackupFileForTypeGallery = true;
 						break;
-                    case (int)CvSPListTemplateType.SPSlideLibrary:
+                    case (int)CvSPListTemplateType.SlideLibrary:
                         sBaseType = "Slide Library";
                         bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPPageLibrary:
+                    case (int)CvSPListTemplateType.PagesLibrary:
                         sBaseType = "Pages Library";
                         bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPReportLibrary:
+                    case (int)CvSPListTemplateType.ReportLibrary:
                         sBaseType = "Report Library";
                         bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPDataConnectionLibrary:
+                    case (int)CvSPListTemplateType.DataConnectionLibrary:
                         sBaseType = "Data Connection Library";
                         bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPPictureLibrary:
+                    case (int)CvSPListTemplateType.PictureLibrary:
                         sBaseType = "Picture Library";
                         bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPXmlFormLibrary:
+                    case (int)CvSPListTemplateType.XMLForm:
                         sBaseType = "XmlForm Library";
                         break;
                     default:
@@ -3512,7 +3512,7 @@ namespace SPDirectDipBackupV3
                     BackupAudienceList(ref xmlDataString, ref spLI);
                 }
                 //Get alerts info for document library and document level
-                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPDocumentLibrary || m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPPictureLibrary)
+                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DocumentLibrary || m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.PictureLibrary)
                 {
                     string stra = "";
                     try

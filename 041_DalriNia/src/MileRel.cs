@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 
 using MileRelInterfaceNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 
 namespace DalriNia
 {
@@ -56,7 +56,7 @@ namespace DalriNia
         public abstract bool Backup(string spPath);
         public abstract bool PostBackup(string spPath);
 
-        public abstract bool GetNextForBackup(out string spPath, out RALNEREXObjectInfo info);
+        public abstract bool GetNextForBackup(out string spPath, out CVSPObjectInfo info);
 
         public abstract bool CleanUp();
 
@@ -238,7 +238,7 @@ namespace DalriNia
         /// Static and not per-thread, unlike m_lastErrorString: every instance and thread shares
         /// one server error object.
         /// </summary>
-        private static RALNEREXUtilsNamespace.CMessageInfo m_serverlasterror = new RALNEREXUtilsNamespace.CMessageInfo();
+        private static CVSPUtilsNamespace.CMessageInfo m_serverlasterror = new CVSPUtilsNamespace.CMessageInfo();
         Dictionary<string, string>.Enumerator m_propertyIterator;
         /// <summary>
         /// Restore counters read by the restore events and by GetFailedObjects. Subclasses maintain
@@ -255,7 +255,7 @@ namespace DalriNia
             // here.
             if (m_backupObjectFailedEventHandler != null)
             {
-                RALNEREXObjectEventArgs eventArgs = new RALNEREXObjectEventArgs(spPath, reason);
+                CVSPObjectEventArgs eventArgs = new CVSPObjectEventArgs(spPath, reason);
                 m_backupObjectFailedEventHandler(eventArgs);
             }
         }
@@ -265,7 +265,7 @@ namespace DalriNia
             {
                 // Restore events carry the current counters, so a handler can show progress such
                 // as 3 of 10 restored.
-                RALNEREXObjectEventArgs eventArgs = new RALNEREXObjectEventArgs(spPath, reason, m_totalobjectstoberestored, m_objectsrestored);
+                CVSPObjectEventArgs eventArgs = new CVSPObjectEventArgs(spPath, reason, m_totalobjectstoberestored, m_objectsrestored);
                 m_restoreObjectFailedEventHandler(eventArgs);
             }
         }
@@ -273,7 +273,7 @@ namespace DalriNia
         {
             if (m_restoreObjectSucceededEventHandler != null)
             {
-                RALNEREXObjectEventArgs eventArgs = new RALNEREXObjectEventArgs(spPath, "", m_totalobjectstoberestored, m_objectsrestored);
+                CVSPObjectEventArgs eventArgs = new CVSPObjectEventArgs(spPath, "", m_totalobjectstoberestored, m_objectsrestored);
                 m_restoreObjectSucceededEventHandler(eventArgs);
             }
         }
@@ -281,7 +281,7 @@ namespace DalriNia
         {
             if (m_restoreObjectSkippedEventHandler != null)
             {
-                RALNEREXObjectEventArgs eventArgs = new RALNEREXObjectEventArgs(spPath, "", m_totalobjectstoberestored, m_objectsrestored);
+                CVSPObjectEventArgs eventArgs = new CVSPObjectEventArgs(spPath, "", m_totalobjectstoberestored, m_objectsrestored);
                 m_restoreObjectSkippedEventHandler(eventArgs);
             }
         }
@@ -407,7 +407,7 @@ namespace DalriNia
         /// Scan level and relative-path flag are stored as text, and GetScanLevel and
         /// GetRelativeScan parse them back.
         /// </summary>
-        public void SetScanProperties(RALNEREXBrowseLevel scanLevel, bool relativePaths)
+        public void SetScanProperties(CVSPBrowseLevel scanLevel, bool relativePaths)
         {
             SetProperty("DeepScan", scanLevel.ToString());
             SetProperty("RelativeScan", relativePaths.ToString());
@@ -420,7 +420,7 @@ namespace DalriNia
             SetProperty("IsAclCollectionEnabled", aclCollectionEnabled);
         }
 
-        public void SetRestoreProperties(string subclientDir, RALNEREXRestoreOptionType option, int spVersion)
+        public void SetRestoreProperties(string subclientDir, CVSPRestoreOptionType option, int spVersion)
         {
             SetProperty("StagingDir", subclientDir);
             SetProperty("RestoreOption", option.ToString());
@@ -523,16 +523,16 @@ namespace DalriNia
         /// A missing value defaults to the Object level, but a stored value that is not an enum
         /// name falls back to the Site level instead.
         /// </summary>
-        public RALNEREXBrowseLevel GetScanLevel()
+        public CVSPBrowseLevel GetScanLevel()
         {
-            string deepScanValue = GetProperty("DeepScan", RALNEREXBrowseLevel.RALNEREX_BrowseLevelObject.ToString());
+            string deepScanValue = GetProperty("DeepScan", CVSPBrowseLevel.RALNEREX_BrowseLevelObject.ToString());
             try
             {
-                return (RALNEREXBrowseLevel)Enum.Parse(typeof(RALNEREXBrowseLevel), deepScanValue);
+                return (CVSPBrowseLevel)Enum.Parse(typeof(CVSPBrowseLevel), deepScanValue);
             }
             catch (ArgumentException)
             {
-                return RALNEREXBrowseLevel.RALNEREX_BrowseLevelSite;
+                return CVSPBrowseLevel.RALNEREX_BrowseLevelSite;
             }
         }
 
@@ -590,7 +590,7 @@ namespace DalriNia
             }
             catch (Exception exe)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Caught exception while checking for disk space. Error {0}", exe.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Caught exception while checking for disk space. Error {0}", exe.ToString());
             }
             
             // Bytes to whole megabytes, rounded down: 524,288,000 bytes gives 500, which passes
@@ -600,7 +600,7 @@ namespace DalriNia
             if (remaining < LIMIT)
             {
                 bReturn = false;
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "staging directory does not have enough disk space.");
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "staging directory does not have enough disk space.");
             }
 
 

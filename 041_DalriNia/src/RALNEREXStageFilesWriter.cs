@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 
 using MileRelInterfaceNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 
 namespace DalriNia
 {
@@ -21,7 +21,7 @@ namespace DalriNia
         private FileStream m_currentItemFileWriter = null;
         private string m_sFileName;
 
-        private RALNEREXBufferType m_lastBufferType = RALNEREXBufferType.RALNEREX_BufferTypeNone;
+        private CVSPBufferType m_lastBufferType = CVSPBufferType.None;
         private string m_lastBufferName = "";
 
         /// <summary>
@@ -58,19 +58,19 @@ namespace DalriNia
                 string strDir = "";
                 try
                 {
-                   if ( !RALNEREXUtils.SplitFolderAndFileName(bufferName, ref strDir, ref m_sFileName))
+                   if ( !CVSPUtils.SplitFolderAndFileName(bufferName, out strDir, out m_sFileName))
                    {
-                       RALNEREXLogger.Error(FUNC_NAME, "Failed to parse file path {0}", bufferName);
+                       CVSPLogger.Error(FUNC_NAME, "Failed to parse file path {0}", bufferName);
                        return false;
                    }
 
-                    string itemDir = RALNEREXUtils.AppendPath(m_sStagingLocation, strDir);
+                    string itemDir = CVSPUtils.AppendPath(m_sStagingLocation, strDir);
                     // Rejects names whose directory or file part resolves outside the staging
                     // root, for example names that use .. segments.
                     if (!IsWithinStagingLocation(itemDir) ||
-                        !IsWithinStagingLocation(RALNEREXUtils.AppendPath(itemDir, m_sFileName)))
+                        !IsWithinStagingLocation(CVSPUtils.AppendPath(itemDir, m_sFileName)))
                     {
-                        RALNEREXLogger.Error(FUNC_NAME, "File path {0} is outside the staging location", bufferName);
+                        CVSPLogger.Error(FUNC_NAME, "File path {0} is outside the staging location", bufferName);
                         return false;
                     }
 
@@ -106,7 +106,7 @@ namespace DalriNia
             }
         }
 
-        public bool Write(RALNEREXBufferType bufferType, string bufferName, int bufferSize, byte[] buffer)
+        public bool Write(CVSPBufferType bufferType, string bufferName, int bufferSize, byte[] buffer)
         {
             string FUNC_NAME = "Write";
 
@@ -116,12 +116,12 @@ namespace DalriNia
             {
                 CloseCurrentComponent();
 
-                string currentFileName = RALNEREXUtils.AppendPath(m_currentItemDir, m_sFileName);
+                string currentFileName = CVSPUtils.AppendPath(m_currentItemDir, m_sFileName);
                 // Two components that resolve to the same path are refused instead of overwriting
                 // the file already written.
                 if (m_currentItemFileList.IndexOf(currentFileName) != -1)
                 {
-                    RALNEREXLogger.Error(FUNC_NAME, "File {0} is already allocated for type {1}", currentFileName, bufferType);
+                    CVSPLogger.Error(FUNC_NAME, "File {0} is already allocated for type {1}", currentFileName, bufferType);
                     return false;
                 }
                
@@ -141,7 +141,7 @@ namespace DalriNia
 
         private void CloseCurrentComponent()
         {
-            m_lastBufferType = RALNEREXBufferType.RALNEREX_BufferTypeNone;
+            m_lastBufferType = CVSPBufferType.None;
             m_lastBufferName = "";
 
             if (m_currentItemFileWriter != null)

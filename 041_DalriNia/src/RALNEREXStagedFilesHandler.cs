@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Principal;
 using MileRelInterfaceNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
  
 
 
@@ -28,7 +28,7 @@ namespace DalriNia
         protected List<string> m_listFiles;
         private int m_nFileListIndex;
         protected string m_sFileName;
-        private RALNEREXBufferType m_fileBufferType;
+        private CVSPBufferType m_fileBufferType;
         private string m_sFileBufferName;
 
         public RALNEREXStagedFilesHandler()
@@ -54,7 +54,7 @@ namespace DalriNia
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(FUNC_NAME, "Exception removing directory {0} - {1}", sFolder, e.ToString());
+                CVSPLogger.Error(FUNC_NAME, "Exception removing directory {0} - {1}", sFolder, e.ToString());
             }
         }
 
@@ -69,7 +69,7 @@ namespace DalriNia
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(FUNC_NAME, "Exception removing directory {0} - {1}", sFolder, e.ToString());
+                CVSPLogger.Error(FUNC_NAME, "Exception removing directory {0} - {1}", sFolder, e.ToString());
             }
 
         }
@@ -94,7 +94,7 @@ namespace DalriNia
             // The stream is dropped without being closed; only OpenNextFile closes a stream.
             m_fileStream = null;
             m_sFileName = null;
-            m_fileBufferType = RALNEREXBufferType.RALNEREX_BufferTypeNone;
+            m_fileBufferType = CVSPBufferType.None;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace DalriNia
 
             catch (Exception e)
             {
-                RALNEREXLogger.Error(FUNC_NAME, "Exception reading from export file - {0}", e.ToString());
+                CVSPLogger.Error(FUNC_NAME, "Exception reading from export file - {0}", e.ToString());
                 return false;
             }
         }
@@ -187,9 +187,9 @@ namespace DalriNia
                 m_sFileName = m_listFiles[m_nFileListIndex];
                 m_fileBufferType = GetBufferTypeFromFileName(m_sFileName);
 
-                if (m_fileBufferType == RALNEREXBufferType.RALNEREX_BufferTypeNone)
+                if (m_fileBufferType == CVSPBufferType.None)
                 {
-                    RALNEREXLogger.Error(FUNC_NAME, "Unknown buffer type for {0}", m_sFileName);
+                    CVSPLogger.Error(FUNC_NAME, "Unknown buffer type for {0}", m_sFileName);
                     error = true;
                     return false;
                 }
@@ -204,14 +204,14 @@ namespace DalriNia
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(FUNC_NAME, "Exception opening next staged file - {0}", e.ToString());
+                CVSPLogger.Error(FUNC_NAME, "Exception opening next staged file - {0}", e.ToString());
                 error = true;
 
                 return false;
             }
         }
 
-        protected abstract RALNEREXBufferType GetBufferTypeFromFileName(string fileName);
+        protected abstract CVSPBufferType GetBufferTypeFromFileName(string fileName);
 
         FileStream m_fileStream = null;
     }

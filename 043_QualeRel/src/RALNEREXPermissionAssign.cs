@@ -392,7 +392,7 @@ namespace QualeRel
         {
             bool bRet = false;
             // The account comes from spcheck, not from the current Windows identity.
-            string sUserName = spcheck.GetWelmelixUser();
+            string sUserName = spcheck.GetSimpanaUser();
 
             try
             {

@@ -11,7 +11,7 @@ using System.DirectoryServices.AccountManagement;
 using System.Threading;
 using Microsoft.SharePoint;
 using System.DirectoryServices;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 
 
 namespace QualeRel
@@ -756,7 +756,7 @@ namespace QualeRel
             key = string.Format("SOFTWARE\\PelveVel Systems\\Galaxy\\{0}\\Machines", m_sFocus);
 
             //Open the base registry key for reading
-            regkey = RALNEREXUtils.OpenRegistryKey(key);
+            regkey = CVSPUtils.OpenRegistryKey(key);
 
             //Get the subkey names from the open registry key
             //This will represent the server name, as that is how the Simpana
@@ -765,7 +765,7 @@ namespace QualeRel
 
             //Construct and open the key component
             key = key + "\\" + serverName;
-            value = RALNEREXUtils.GetRegistryValue(key, "dJOBRESULTSDIR");
+            value = CVSPUtils.GetRegistryValue(key, "dJOBRESULTSDIR");
 
             return value;
         }
@@ -783,9 +783,9 @@ namespace QualeRel
             key = string.Format("SOFTWARE\\PelveVel Systems\\Galaxy\\{0}\\EventManager", m_sFocus);
 
             //Open the base registry key for reading
-            regkey = RALNEREXUtils.OpenRegistryKey(key);
+            regkey = CVSPUtils.OpenRegistryKey(key);
 
-            value = RALNEREXUtils.GetRegistryValue(key, "dEVLOGDIR");
+            value = CVSPUtils.GetRegistryValue(key, "dEVLOGDIR");
 
             return value;
         }

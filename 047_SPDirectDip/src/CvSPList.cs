@@ -273,7 +273,7 @@ namespace SPDirectDip
                 cmd.Parameters[4].Value = m_gRootFolder;
 
                 CSingletonSPSQLConnection Connection = CSingletonSPSQLConnection.GetInstance();
-                if (!Connection.runCommand(cmd, out ds))
+                if (!Connection.runCommand(cmd, ref ds))
                 {
                     m_sError = Connection.getErrorString();
                     return null;

@@ -190,7 +190,7 @@ namespace SPDirectDip
                     "SELECT Version, TimeCreated, DocFlags, MetaInfoSize, Size, VirusStatus, VirusVendorID, " +
                     "VirusInfo from DocVersions where Id = '" + m_gItemGuid.ToString() + "' ";
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -262,7 +262,7 @@ namespace SPDirectDip
                     "SELECT Version, TimeCreated, DocFlags, MetaInfoSize, Size, VirusStatus, VirusVendorID, " +
                     "VirusInfo from DocVersions where Id = '" + m_gItemGuid.ToString() + "' and Version = " + nUIVersion + " ";
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -347,7 +347,7 @@ namespace SPDirectDip
                     }
                     String sErrMessage;
                     SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                    if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                    if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                     {
                         sErrMessage = SQLConnection.getErrorString();
                         m_sError = sErrMessage;
@@ -413,7 +413,7 @@ namespace SPDirectDip
                     "/Attachments/" + EscapeSqlString(m_s_nDoclibRowId) + "' and Type = 0 ";
 
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -506,7 +506,7 @@ namespace SPDirectDip
                     + "tp_Notes from UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() + "' and tp_ID = "
                     + m_s_nAuthor + " ";
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -566,7 +566,7 @@ namespace SPDirectDip
                     + "tp_Notes from UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() + "' and tp_ID = "
                     + m_s_nEditor + " ";
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -672,7 +672,7 @@ namespace SPDirectDip
                         + m_s_nDoclibRowId + " ";
 
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;
@@ -744,7 +744,7 @@ namespace SPDirectDip
                         + "select distinct tp_ID, tp_Login from UserInfo where tp_ID in (" + sUsers + ") ";
 
                         Results = null;
-                        if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                        if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                         {
                             sErrMessage = SQLConnection.getErrorString();
                             m_sError = sErrMessage;
@@ -864,7 +864,7 @@ namespace SPDirectDip
                 }
                 String sErrMessage;
                 SPSQLConnection.CSPSQLConnection SQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (!SQLConnection.runQueryWithResults(sQuery, ref Results))
+                if (!SQLConnection.runQueryWithResults(sQuery, out Results))
                 {
                     sErrMessage = SQLConnection.getErrorString();
                     m_sError = sErrMessage;

@@ -186,7 +186,7 @@ namespace SPDirectDip
 				sQueryStatement += "where Name = N'" + sVirtualServer.Replace("'", "''") + "' ";
 				
 				CSingletonSPSQLConnection oSPSQLConn = CSingletonSPSQLConnection.GetInstance(); 
-				if (!oSPSQLConn.runQueryWithResults(sQueryStatement, ref oDataSet))
+				if (!oSPSQLConn.runQueryWithResults(sQueryStatement, out oDataSet))
 				{
 					m_sError = oSPSQLConn.getErrorString();
 					return false;
@@ -241,7 +241,7 @@ namespace SPDirectDip
 				sQueryStatement += "from VirtualServers ";				
 				
 				CSingletonSPSQLConnection oSPSQLConn = CSingletonSPSQLConnection.GetInstance(); 
-				if (!oSPSQLConn.runQueryWithResults(sQueryStatement, ref oDataSet))
+				if (!oSPSQLConn.runQueryWithResults(sQueryStatement, out oDataSet))
 				{
 					sErrException = oSPSQLConn.getErrorString();
 					return false;

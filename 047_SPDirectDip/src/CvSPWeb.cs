@@ -550,7 +550,7 @@ namespace SPDirectDip
 
 				//We need results from mutiple tables for this query.
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return false;
@@ -664,7 +664,7 @@ namespace SPDirectDip
 							m_gFirstUniqueAncestorWebId.ToString() + "') and tp_SiteId = '" + m_gSiteGuid.ToString() + "' and WebGroupMembership.WebID = '" + m_gFirstUniqueAncestorWebId.ToString() + "' and tp_Deleted = 0 ";
 
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return null;
@@ -768,7 +768,7 @@ namespace SPDirectDip
 
 				//We need results from mutiple tables for this query.
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return false;
@@ -884,7 +884,7 @@ namespace SPDirectDip
 
 
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return false;
@@ -981,7 +981,7 @@ namespace SPDirectDip
 
 
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return false;
@@ -1084,7 +1084,7 @@ namespace SPDirectDip
 
 
 				CSingletonSPSQLConnection instanceSPSQLConn = CSingletonSPSQLConnection.GetInstance();
-				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, ref dataSetResult))
+				if(false == instanceSPSQLConn.runQueryWithResults(sSQLQuery, out dataSetResult))
 				{
 					m_sError = instanceSPSQLConn.getErrorString();
 					return null;

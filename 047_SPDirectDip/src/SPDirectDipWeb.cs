@@ -105,7 +105,7 @@ namespace SPDirectDip
                 szQuery += "where Id = '" + m_gSiteGuid.ToString() + "'";
 
                 SPSQLConnection.CSingletonSPSQLConnection oSC = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (oSC.runQueryWithResults(szQuery, ref theResultDS) == false)
+                if (oSC.runQueryWithResults(szQuery, out theResultDS) == false)
                 {
                     m_sError = oSC.getErrorString();
                     return false;
@@ -175,7 +175,7 @@ namespace SPDirectDip
                 string szQuery = "use [" + this.m_sContentDB.Replace("]", "]]") + "]\n" + "select PortalURL, PortalName from Sites where Id = '" + m_gSiteGuid.ToString() + "' ";
                 
                 SPSQLConnection.CSingletonSPSQLConnection oSC = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (oSC.runQueryWithResults(szQuery, ref theResultDS) == false)
+                if (oSC.runQueryWithResults(szQuery, out theResultDS) == false)
                 {
                     m_sError = oSC.getErrorString();
                     return null;
@@ -637,7 +637,7 @@ namespace SPDirectDip
                 }
 
                 SPSQLConnection.CSingletonSPSQLConnection oSC = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
-                if (oSC.runQueryWithResults(szQuery, ref theResultDS) == false)
+                if (oSC.runQueryWithResults(szQuery, out theResultDS) == false)
                 {
                     m_sError = oSC.getErrorString();
                     return false;

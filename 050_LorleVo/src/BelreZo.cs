@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.IO;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 // declaire the namespace in global
 using LorleVo;
 using System.Xml.Linq;
@@ -219,14 +219,14 @@ namespace LorleVo
                     {
                         // some exception occured, but we need to populate the rest of the dirs / blobs
                         // Need to be procesed. So be it.
-                        RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "exception enumerating blob {0} ", blobFilePath);
+                        CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "exception enumerating blob {0} ", blobFilePath);
                     }
                 }
                 return true;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Failed to enumerate blobs with error {0}", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Failed to enumerate blobs with error {0}", e.ToString());
             }
             return false;
         }
@@ -304,7 +304,7 @@ namespace LorleVo
                 if (!WriteManifestInfo(blobFilePath.ToString(), sMetaInf))
                 {
                     // failed to write exit
-                    RALNEREXLogger.Error(errorMessageTag, "Failed to update manifest info.");
+                    CVSPLogger.Error(errorMessageTag, "Failed to update manifest info.");
                 }
             }
         }
@@ -329,7 +329,7 @@ namespace LorleVo
             //Append file name
             String sManifestFile = Path.Combine(sStubFilePath, "CVManifest");
             //Append JobId
-            sManifestFile =  sManifestFile + '_' + RALNEREXLogger.GetJobId().ToString() + ".xml";
+            sManifestFile =  sManifestFile + '_' + CVSPLogger.GetJobId().ToString() + ".xml";
 
             //Check for the file if it is not present then create and write the 
             //root element if present then simply append the new entry to the file

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Reflection;
 using CVSPSQLWrapperNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -73,7 +73,7 @@ namespace LorleVo
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodName, "Failed to intialize error {0}", e.Message);
+                CVSPLogger.Error(sMethodName, "Failed to intialize error {0}", e.Message);
                 return false;
             }
             return true;
@@ -95,7 +95,7 @@ namespace LorleVo
                 {
                     // On failure m_sCurrentContentDB keeps whatever database was opened before, so
                     // later queries would still target that one.
-                    RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Failed to connect to db {0} on server {1}", sDbName, sDbServer);
+                    CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Failed to connect to db {0} on server {1}", sDbName, sDbServer);
                     return false;
                 }
                 // save current content db
@@ -103,7 +103,7 @@ namespace LorleVo
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodName, "Failed to open connection error {0}", e.Message);
+                CVSPLogger.Error(sMethodName, "Failed to open connection error {0}", e.Message);
                 return false;
             }
             return true;
@@ -126,7 +126,7 @@ namespace LorleVo
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodName, "Failed to close connection error {0}", e.Message);
+                CVSPLogger.Error(sMethodName, "Failed to close connection error {0}", e.Message);
             }
         }
 
@@ -184,14 +184,14 @@ namespace LorleVo
                 bool bRetval = m_pRALNEREXSqlWrapper.ExecuteDataReader(sQuery, ref pDataTable);
                 if (!bRetval)
                 {
-                    RALNEREXLogger.Error(sMethodname, "Failed to fetch metaInfo.");
+                    CVSPLogger.Error(sMethodname, "Failed to fetch metaInfo.");
                     return false;
                 }
                 // Zero rows counts as failure, so a batch where no blob matches a document yields
                 // no metadata at all.
                 if (pDataTable.Rows.Count == 0)
                 {
-                    RALNEREXLogger.Error(sMethodname, "Failed to find matching data.");
+                    CVSPLogger.Error(sMethodname, "Failed to find matching data.");
                     return false;
                 }
                 /////////////////////////
@@ -259,7 +259,7 @@ namespace LorleVo
                             // The owner key is "siteId|tp_ID". If the author join found no user,
                             // tp_ID is empty, the lookup fails, and this whole batch returns
                             // false.
-                            RALNEREXLogger.Error(sMethodname, "Failed to fetch owner group membership.");
+                            CVSPLogger.Error(sMethodname, "Failed to fetch owner group membership.");
                             return false;
                         }
                     }
@@ -274,13 +274,13 @@ namespace LorleVo
                 {                
                     // This goes to the error log, so a successful fetch still writes error-level
                     // entries.
-                    RALNEREXLogger.Error(sMethodname, "key {0} - ownerGrp - {1}", sOwnerGroupKey, (String)m_hGroupOwnerMembership[sOwnerGroupKey]);
+                    CVSPLogger.Error(sMethodname, "key {0} - ownerGrp - {1}", sOwnerGroupKey, (String)m_hGroupOwnerMembership[sOwnerGroupKey]);
                 }
                 return true;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodname, "Failed to fetch blob metaInfo with error {0}", e.ToString());
+                CVSPLogger.Error(sMethodname, "Failed to fetch blob metaInfo with error {0}", e.ToString());
             }
             return false;
         }
@@ -311,7 +311,7 @@ namespace LorleVo
                     // into the query.
                     if (!int.TryParse(sOwnerGrpSplit[1], out nUserId))
                     {
-                        RALNEREXLogger.Error(sMethodname, "Failed to fetch owner group membership.");
+                        CVSPLogger.Error(sMethodname, "Failed to fetch owner group membership.");
                         return false;
                     }
                     // the key has the format sSiteId|userId 
@@ -324,7 +324,7 @@ namespace LorleVo
                     bool bRetval = m_pRALNEREXSqlWrapper.ExecuteDataReader(sQuery, ref pDataTable);
                     if (!bRetval)
                     {
-                        RALNEREXLogger.Error(sMethodname, "Failed to fetch owner group membership.");
+                        CVSPLogger.Error(sMethodname, "Failed to fetch owner group membership.");
                         return false;
                     }
                     if (pDataTable.Rows.Count == 0)
@@ -352,7 +352,7 @@ namespace LorleVo
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodname, "Failed to fetch owner group membership with error {0}", e.ToString());
+                CVSPLogger.Error(sMethodname, "Failed to fetch owner group membership with error {0}", e.ToString());
             }
             return false;
         }
@@ -384,23 +384,23 @@ namespace LorleVo
                 bool bRetval = m_pRALNEREXSqlWrapper.ExecuteDataReader(sQuery, ref pDataTable);
                 if (!bRetval)
                 {
-                    RALNEREXLogger.Error(sMethodname, "Failed to get RBS cache location ");
+                    CVSPLogger.Error(sMethodname, "Failed to get RBS cache location ");
                     return false;
                 }
                 if (pDataTable.Rows.Count != 1)
                 {
-                    RALNEREXLogger.Error(sMethodname, "Failed to find matching RBS location. Row count {0}", pDataTable.Rows.Count);
+                    CVSPLogger.Error(sMethodname, "Failed to find matching RBS location. Row count {0}", pDataTable.Rows.Count);
                     return false;
                 }
                 DataRow pRow = pDataTable.Rows[0];
                 sRBSCacheLocation = pRow["blob_store_location"].ToString();
                 // debug
-                RALNEREXLogger.Trace(sMethodname, "RBS location for database [{0}] is {1}", m_sCurrentContentDB, sRBSCacheLocation);
+                CVSPLogger.Trace(sMethodname, "RBS location for database [{0}] is {1}", m_sCurrentContentDB, sRBSCacheLocation);
                 return true;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(sMethodname, "Failed to get RBS cache location for {0}. Error: {1}", m_sCurrentContentDB, e.ToString());
+                CVSPLogger.Error(sMethodname, "Failed to get RBS cache location for {0}. Error: {1}", m_sCurrentContentDB, e.ToString());
             }
             return false;
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 
-using RALNEREXUtils;
-using CVSPSQLWrapper;
+using CVSPUtilsNamespace;
+using CVSPSQLWrapperNamespace;
 
 using System.Xml.XPath;
 

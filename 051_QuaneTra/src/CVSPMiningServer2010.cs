@@ -23,8 +23,8 @@ namespace QuaneTra
     {
 
         // Encapsulated DataObject Pointers
-        public RalleTro m_docServer;
-        public CVSPSiteCollectionServer2010 m_sitecollectionServer;
+        public Ralletro m_docServer;
+        public RALNEREXSiteCollectionServer2010 m_sitecollectionServer;
 
         private bool m_bInitialized = false;
         public CVSPScanner m_scanner = null;
@@ -32,7 +32,7 @@ namespace QuaneTra
         private  Object m_exportedSiteMapLock = new Object();
         private  string m_stagedlocation = "";
         public bool isSiteCollection = false;
-        Dictionary<string, CVSPExportedSiteInfo> m_exportMap = new Dictionary<string, CVSPExportedSiteInfo>();
+        Dictionary<string, RALNEREXExportedSiteInfo> m_exportMap = new Dictionary<string, RALNEREXExportedSiteInfo>();
         public CVSPOfflineBrowseCred m_OfflineMiningCred = new CVSPOfflineBrowseCred();
 
         // Variables for Change rootObject map
@@ -45,9 +45,9 @@ namespace QuaneTra
         public CVSPMiningServer2010()
         {
             CVSPLogger.Trace("CVSPMiningServer2010", "Loaded SharePoint 2010 MiningServer");
-            m_docServer = new RalleTro();
+            m_docServer = new Ralletro();
             m_scanner = new CVSPMiningScanner2010();
-            m_sitecollectionServer = new CVSPSiteCollectionServer2010();
+            m_sitecollectionServer = new RALNEREXSiteCollectionServer2010();
             // The site collection server must be allowed to work against unattached content
             // databases before Initialize runs.
             m_sitecollectionServer.m_bUnattachedContentDBEnabled = true;
@@ -565,7 +565,7 @@ namespace QuaneTra
              {
                  ArrayList list = GetPropertyList("RestoreSelectedItems");
                  string ExportLocation = "";
-                 CVSPExportedSiteInfo exportSite = m_docServer.m_exportedSiteMap[spSrcPath];
+                 RALNEREXExportedSiteInfo exportSite = m_docServer.m_exportedSiteMap[spSrcPath];
                  CVSPPath spExpPath = CVSPUtils.SPFormatPath(spSrcPath);
                  ExportLocation = exportSite.exportLocation;
                  m_stagedlocation = ExportLocation;
@@ -728,7 +728,7 @@ namespace QuaneTra
             {
                 foreach (string expUrl in m_exportMap.Keys)
                 {
-                    CVSPExportedSiteInfo exportSite = m_exportMap[expUrl];
+                    RALNEREXExportedSiteInfo exportSite = m_exportMap[expUrl];
                     CVSPPath spExpPath = CVSPUtils.SPFormatPath(expUrl);
                     ExportLocation = exportSite.exportLocation;
                     CVSPImportWriter iwriter = new CVSPImportWriter(ExportLocation);

@@ -11,10 +11,10 @@ using Microsoft.SharePoint.Utilities;
 
 using System.IO;
 using System.Xml;
-using XmlManagedMsgNamespace;
+using XmlManagedMsg;
 using MileRelInterfaceNamespace;
 using ZenriVio;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -94,11 +94,11 @@ namespace QuaneTra
             // an empty WebApp entry.
             exportObjectInfo.Url = "";
             exportObjectInfo.parentWebUrl = "";
-            exportObjectInfo.objType = RALNEREXObjectType.WebApp;
+            exportObjectInfo.objType = CVSPObjectType.WebApp;
             exportObjectInfo.ID = "";
             string path = m_PathforUnattachedContentDb;
-            RALNEREXPath fullpath = new RALNEREXPath(path);
-            string temppath = RALNEREXPath.GetSPObjectUrl(fullpath, true);
+            CVSPPath fullpath = new CVSPPath(path);
+            string temppath = CVSPPath.GetSPObjectUrl(fullpath, true);
 
             if (fullpath.GetSubPath().Length > 0)
             {
@@ -115,7 +115,7 @@ namespace QuaneTra
             id = new Guid();
             objType = SPDeploymentObjectType.Invalid;
 
-            objUrl = RALNEREXUtils.TrimRedundantSlash(objUrl);
+            objUrl = CVSPUtils.TrimRedundantSlash(objUrl);
             string sitecollection = fullpath.GetSiteCollection();
             try
             {
@@ -150,7 +150,7 @@ namespace QuaneTra
                 // ends the URL at that point.
                 objUrl = trimVersion(DecodeFilePathComponent(objUrl));
 
-                if (!RALNEREXUtils.CompareUrl(objUrl, spWeb.Url))
+                if (!CVSPUtils.CompareUrl(objUrl, spWeb.Url))
                 {
                     SPSecurity.CodeToRunElevated executeShowList = null;
                     string folderObjUrl = "";
@@ -198,9 +198,9 @@ namespace QuaneTra
                         exportObjectInfo.Url = "/" + spList.RootFolder.Url;                       
                      
                         if(spList is SPDocumentLibrary)
-                          exportObjectInfo.objType = RALNEREXObjectType.DocumentLibrary;
+                          exportObjectInfo.objType = CVSPObjectType.DocumentLibrary;
                         else
-                          exportObjectInfo.objType = RALNEREXObjectType.List;
+                          exportObjectInfo.objType = CVSPObjectType.List;
 
                         exportObjectInfo.ID = id.ToString();
 
@@ -226,7 +226,7 @@ namespace QuaneTra
                                 id = spFolder.UniqueId;
                                 objType = SPDeploymentObjectType.Folder;
                                 exportObjectInfo.Url = "/" + spFolder.Url;
-                                exportObjectInfo.objType = RALNEREXObjectType.Folder;
+                                exportObjectInfo.objType = CVSPObjectType.Folder;
                                 exportObjectInfo.ID = id.ToString();
 
                                 return true;
@@ -256,12 +256,12 @@ namespace QuaneTra
                             //Currently we support custom element which come into custom folder,
                             //Here we are adding Title or Custom Name to uniquely identify the custom element
                             //inside parent custom folder.
-                            exportObjectInfo.Url = exportObjectInfo.Url + RALNEREXPath.forwardSlashReplacementString + spListItem.Title;
-                            exportObjectInfo.objType = RALNEREXObjectType.ListItem;
+                            exportObjectInfo.Url = exportObjectInfo.Url + CVSPPath.forwardSlashReplacementString + spListItem.Title;
+                            exportObjectInfo.objType = CVSPObjectType.ListItem;
                         }
                         else
                         {
-                            exportObjectInfo.objType = RALNEREXObjectType.File;
+                            exportObjectInfo.objType = CVSPObjectType.File;
                         }
                         #endregion
                     }
@@ -284,7 +284,7 @@ namespace QuaneTra
                 {
                     id = spWeb.ID;
                     objType = SPDeploymentObjectType.Web;
-                    exportObjectInfo.objType = RALNEREXObjectType.Web;
+                    exportObjectInfo.objType = CVSPObjectType.Web;
                     exportObjectInfo.Url = spWeb.ServerRelativeUrl;
                     exportObjectInfo.ID = id.ToString();
                 }
@@ -293,7 +293,7 @@ namespace QuaneTra
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(strMethodName, "Exception to extract object {0} info - {1}", objUrl, ex.ToString());
+                CVSPLogger.Error(strMethodName, "Exception to extract object {0} info - {1}", objUrl, ex.ToString());
                 // The error text and message ID are stored so the caller can report the failure
                 // after seeing false.
                 m_lastErrorString = ex.Message;
@@ -344,7 +344,7 @@ namespace QuaneTra
             // Don't do anything if snapshots shouldn't be used
             if (!m_useSnapshots) return;
 
-            RALNEREXLogger.Trace(MethodBase.GetCurrentMethod().Name, "Getting snapshot for site {0}  DB {1}", spSite.Url, spSite.ContentDatabase.DisplayName);
+            CVSPLogger.Trace(MethodBase.GetCurrentMethod().Name, "Getting snapshot for site {0}  DB {1}", spSite.Url, spSite.ContentDatabase.DisplayName);
             SPContentDatabase currentsnapshot = m_snapshotManager.GetDatabaseSnapshot(spSite.ContentDatabase);
 
             if (currentsnapshot != null)
@@ -365,7 +365,7 @@ namespace QuaneTra
             }
         }
 
-        public override void Set_OfflineMining_Cred(RALNEREXOfflineBrowseCred userCred)
+        public override void Set_OfflineMining_Cred(CVSPOfflineBrowseCred userCred)
         {
             m_BrowseCred.sDatabaseName = userCred.sDatabaseName;
             m_BrowseCred.spassword = userCred.spassword;

@@ -8,7 +8,7 @@ using Microsoft.SharePoint.Utilities;
 
 using MileRelInterfaceNamespace;
 using ZenriVio;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -22,7 +22,7 @@ namespace QuaneTra
     {
         protected new RALNEREXContentDeployment m_contentDeployment = new RALNEREXContentDeployment();
         public SPContentDatabase m_unattachedContentDB = null;
-        public RALNEREXOfflineBrowseCred m_BrowseCred = new RALNEREXOfflineBrowseCred();
+        public CVSPOfflineBrowseCred m_BrowseCred = new CVSPOfflineBrowseCred();
 
         public RALNEREXMiningScanner2010()
             : base()
@@ -30,18 +30,18 @@ namespace QuaneTra
             m_bUnattachedContentDBEnabled = true;
         }
 
-        public override bool Scan_Farm(RALNEREXObject spObject, out RALNEREXScannerHandle scanHandle)
+        public override bool Scan_Farm(CVSPObject spObject, out CVSPScannerHandle scanHandle)
         {
-            scanHandle = new RALNEREXScannerHandle(RALNEREXScannerMode.Scan_Farm, spObject);
+            scanHandle = new CVSPScannerHandle(RALNEREXScannerMode.Scan_Farm, spObject);
             
             SPAdministrationWebApplication admin = SPAdministrationWebApplication.Local;
-            RALNEREXObject obj = new RALNEREXObject();
+            CVSPObject obj = new CVSPObject();
             // The farm level is represented by one entry: the first site of Central
             // Administration.
             obj.sFullPath = obj.sWebAppUrl = obj.sRelativePath = admin.Sites[0].Url;
             
                       
-            obj.sContentPath = new RALNEREXPath(spObject.sWebAppUrl, "", "", "", false);
+            obj.sContentPath = new CVSPPath(spObject.sWebAppUrl, "", "", "", false);
             scanHandle.m_resultSet.Add(obj);
 
             scanHandle.m_enumerator = scanHandle.m_resultSet.GetEnumerator();
@@ -49,7 +49,7 @@ namespace QuaneTra
             return true;
         }
 
-        public override void Set_OfflineMining_Cred(RALNEREXOfflineBrowseCred userCred)
+        public override void Set_OfflineMining_Cred(CVSPOfflineBrowseCred userCred)
         {
             m_BrowseCred.sDatabaseName = userCred.sDatabaseName;
             m_BrowseCred.spassword = userCred.spassword;
@@ -59,14 +59,14 @@ namespace QuaneTra
         /// <summary>
         /// Scan a WebApplication and identify sitecollection objects
         /// </summary>
-        /// <param name="spObject">RALNEREXObject containing information about the object which was selected</param>
+        /// <param name="spObject">CVSPObject containing information about the object which was selected</param>
         /// <param name="scanHandle">ScanHandle containing results after the Scan_WebApp is completed</param>
         /// <returns>TRUE if scan was successful</returns>
-        public override bool Scan_WebApp(RALNEREXObject spObject, out RALNEREXScannerHandle scanHandle)
+        public override bool Scan_WebApp(CVSPObject spObject, out CVSPScannerHandle scanHandle)
         {
             ClearLastScannerError();
             
-            scanHandle = new RALNEREXScannerHandle(RALNEREXScannerMode.Scan_Webapp, spObject);
+            scanHandle = new CVSPScannerHandle(RALNEREXScannerMode.Scan_Webapp, spObject);
              
             try
             {
@@ -79,7 +79,7 @@ namespace QuaneTra
                     SPSite objSPSiteCol = m_unattachedContentDB.Sites[i];
                     if (objSPSiteCol == null)
                         continue;
-                    RALNEREXObject obj = new RALNEREXObject();
+                    CVSPObject obj = new CVSPObject();
                     obj.sSiteCollectionUrl = objSPSiteCol.Url;
                     obj.sRelativePath = objSPSiteCol.ServerRelativeUrl;
                     // Every result shares the same sContentPath object, which is changed on each
@@ -106,7 +106,7 @@ namespace QuaneTra
             catch (Exception ex)
             {
                 SetLastError(ex.ToString());
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", ex.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", ex.ToString());
                 m_lastscannererror.MessageID = (int)cdScannerMessageIDs.QSR_MSG_SCANNEREXCEPTION;
                 m_lastscannererror.AddArguments(ex.ToString());
                 return false;
@@ -153,7 +153,7 @@ namespace QuaneTra
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
                 SetLastError(e.Message);
                 m_lastscannererror.AddArguments(e.Message);
                 m_lastscannererror.MessageID = (int)cdScannerMessageIDs.QSR_MSG_OPENOBJECTEXCEPTION;
@@ -179,7 +179,7 @@ namespace QuaneTra
 
                     if (m_spWeb != null)
                     {
-                        if (RALNEREXUtils.CompareUrl(m_spWeb.Url, url))
+                        if (CVSPUtils.CompareUrl(m_spWeb.Url, url))
                         {
                             return true;
                         }
@@ -221,7 +221,7 @@ namespace QuaneTra
                 }
                 catch (Exception e)
                 {
-                    RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
+                    CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
                     SetLastError(e.Message);
                     m_lastscannererror.AddArguments(e.Message);
                     m_lastscannererror.MessageID = (int)cdScannerMessageIDs.QSR_MSG_OPENOBJECTEXCEPTION;
@@ -234,7 +234,7 @@ namespace QuaneTra
         /// For 2010,2007 all relative paths should be in the site collection url space. for webapplications
         /// the relative path will be different from the scanpath, we only want the sitecollection and possibly the 
         /// webpath.
-        public override string Get_Farm_RelativePath(RALNEREXPath fullPath, RALNEREXPath scanPath)
+        public override string Get_Farm_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
 
             string retPath = fullPath.GetRelativeSPPath(scanPath);
@@ -244,7 +244,7 @@ namespace QuaneTra
         /// For 2010 and later we want to return the site, web and subpath, the 2007 just requires site web path.
         ///
 
-        public override string Get_WebApp_RelativePath(RALNEREXPath fullPath, RALNEREXPath scanPath)
+        public override string Get_WebApp_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
             return fullPath.GetRelativeSPPath(scanPath);            
 
@@ -253,7 +253,7 @@ namespace QuaneTra
         ///
         /// In db mining we only have to scan the webs.
         /// 
-        public override string Get_Site_Collection_RelativePath(RALNEREXPath fullPath, RALNEREXPath scanPath)
+        public override string Get_Site_Collection_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
             // Only the web part is returned, because database mining scans webs directly inside
             // the chosen site collection.

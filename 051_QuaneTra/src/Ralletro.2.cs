@@ -3,7 +3,7 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Administration.Backup;
 using ZenriVio;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using System.Collections.Generic;
 using MileRelInterfaceNamespace;
 
@@ -12,7 +12,7 @@ namespace QuaneTra
     /// <summary>
     /// A wrapper class for a SharePoint site collection
     /// </summary>
-    public class RALNEREXSiteCollectionServer2010 : RALNEREXSiteCollectionServer
+    public class RALNEREXSiteCollectionServer2010 : CVSPSiteCollectionServer
     {
         private RALNEREXSnapshotManager m_snapshotManager;
         // whether or not to use snaphosts (used to avoid double snapshotting in Backup)
@@ -21,7 +21,7 @@ namespace QuaneTra
         /// Holds the server, database and SQL login used to open a content database that is not
         /// attached to the farm.
         /// </summary>
-        public RALNEREXOfflineBrowseCred m_BrowseCred;
+        public CVSPOfflineBrowseCred m_BrowseCred;
         /// <summary>
         /// Constructor
         /// </summary>
@@ -29,8 +29,8 @@ namespace QuaneTra
         {
             m_snapshotManager = new RALNEREXSnapshotManager();
             m_useSnapshots = true;
-            m_BrowseCred = new RALNEREXOfflineBrowseCred();
-            RALNEREXLogger.Trace("RALNEREXSiteCollectionServer2010", "Loaded SharePoint 2010 Site Collection Server");
+            m_BrowseCred = new CVSPOfflineBrowseCred();
+            CVSPLogger.Trace("RALNEREXSiteCollectionServer2010", "Loaded SharePoint 2010 Site Collection Server");
             // The pre-backup hook is bound here, so the base class calls GetSiteCollectionForSnap
             // to choose which site collections to back up.
             m_delegatePreBackup = new ExecPreBackupActions(this.GetSiteCollectionForSnap);
@@ -52,7 +52,7 @@ namespace QuaneTra
 
         #region MapSpot_2010
 
-        public void Set_OfflineMining_Cred(RALNEREXOfflineBrowseCred userCred)
+        public void Set_OfflineMining_Cred(CVSPOfflineBrowseCred userCred)
         {
             // Fields are copied one by one into the existing credential object rather than keeping
             // the caller's reference, so later changes to userCred do not affect this server.
@@ -70,9 +70,9 @@ namespace QuaneTra
             try
             {   
                 string sMethodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
-                RALNEREXLogger.DebugLow(sMethodName, "Path: [{0}]", spPathStr);
+                CVSPLogger.DebugLow(sMethodName, "Path: [{0}]", spPathStr);
 
-                RALNEREXPath p  = new RALNEREXPath(spPathStr);
+                CVSPPath p  = new CVSPPath(spPathStr);
                 sSiteCollURLStr = p.GetSiteCollection();
 
                 // spsite is always null here, so a lookup in the detached database always happens.
@@ -116,7 +116,7 @@ namespace QuaneTra
                 // in the catch and returns false.
                 m_restoreSitePropMap.Add(spPathStr, spprop);
 
-                RALNEREXLogger.DebugLow(sMethodName, "Login[{0}] Email[{1}] Name[{2}] DB[{3}]",  
+                CVSPLogger.DebugLow(sMethodName, "Login[{0}] Email[{1}] Name[{2}] DB[{3}]",  
                                                                 spprop.m_ownerLogin, spprop.m_ownerEmail, spprop.m_ownerName,
                                                                 spprop.m_contentDBName);
                 return true;
@@ -124,7 +124,7 @@ namespace QuaneTra
             catch (Exception exp)
             {
                 string sMethodName = System.Reflection.MethodBase.GetCurrentMethod().Name;
-                RALNEREXLogger.Error(sMethodName, "Exception - {0}", exp.ToString());
+                CVSPLogger.Error(sMethodName, "Exception - {0}", exp.ToString());
                 SetLastError(exp.Message);
                 SetLastError(exp.Message);
                 Addarguments(exp.Message);
@@ -189,7 +189,7 @@ namespace QuaneTra
             }
             catch (Exception exp)
             {
-                RALNEREXLogger.Error(System.Reflection.MethodBase.GetCurrentMethod().Name, "Exception - {0}",
+                CVSPLogger.Error(System.Reflection.MethodBase.GetCurrentMethod().Name, "Exception - {0}",
                     exp.ToString());
                 SetLastError(exp.Message);
                 SetLastError(exp.Message);
@@ -213,7 +213,7 @@ namespace QuaneTra
         {
             // The snapshot setting is read again on every call, so a change to it takes effect for
             // the next site collection without recreating this object.
-            m_useSnapshots      = RALNEREXUtils.GetBUseSqlSnapshot("1");
+            m_useSnapshots      = CVSPUtils.GetBUseSqlSnapshot("1");
             //
             // Flag to indicate that snapshot can be enabled
             //
@@ -230,7 +230,7 @@ namespace QuaneTra
                 // application for backup.
                 if (m_useSnapshots && !spSite.HostHeaderIsSiteName)
                 {
-                    RALNEREXLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
                         "Getting snapshot for site {0}  DB {1}", spSite.Url, spSite.ContentDatabase.DisplayName);
 
                     // Try to get the snapshot from the datbase
@@ -247,7 +247,7 @@ namespace QuaneTra
                 }
                 else
                 {
-                    RALNEREXLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
                             "Skipping snapshot for site {0}  DB {1}", spSite.Url, spSite.ContentDatabase.DisplayName);
                 }
 
@@ -272,7 +272,7 @@ namespace QuaneTra
 
                     // This opens the detached database with the credentials from
                     // Set_OfflineMining_Cred; if those were never set, the fields hold whatever
-                    // RALNEREXOfflineBrowseCred starts with.
+                    // CVSPOfflineBrowseCred starts with.
                     unattachedContentDb = SPContentDatabase.CreateUnattachedContentDatabase(m_BrowseCred.sServerName
                                                                                                 , m_BrowseCred.sDatabaseName
                                                                                                 , m_BrowseCred.sUserName 
@@ -305,7 +305,7 @@ namespace QuaneTra
         /// </summary>
         public RALNEREXSiteServer2010()
         {
-            RALNEREXLogger.debug("Loaded SharePoint 2010 Site Server");
+            CVSPLogger.debug("Loaded SharePoint 2010 Site Server");
         }
 
         /// <summary>
@@ -365,13 +365,13 @@ namespace QuaneTra
                     // ensure snapshots are supported for this DB
                     if (!IsSnapshotSupported(contentDB, out message))
                     {
-                        RALNEREXLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                        CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                             "Skipping snapshot creation for DB {0} - {1}", contentDB.Name, message);
                         return null;
                     }
 
                     // create a new snapshot for the given database and store it in the cache
-                    RALNEREXLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
                         "Creating Snapshot of DB {0}", contentDB.Name);
 
                     // A snapshot is created once per content database id and then cached, so
@@ -387,12 +387,12 @@ namespace QuaneTra
                     // exist; if either step throws, nothing is cached and the catch returns null.
                     m_snapshots.Add(contentDB.Id, snapshotInfo);
 
-                    RALNEREXLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
                         "Created Snapshot {0} of DB {1}", snapshotInfo.snapshotDB.Name, contentDB.Name);
                 }
                 else
                 {
-                    RALNEREXLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Trace(System.Reflection.MethodBase.GetCurrentMethod().Name,
                         "Reusing Snapshot {0} of DB {1}", snapshotInfo.snapshotDB.Name, contentDB.Name);
                 }
                     
@@ -404,7 +404,7 @@ namespace QuaneTra
             {
                 // Returning null here makes the caller fall back to the web application's site
                 // collections, so a snapshot failure never stops the backup.
-                RALNEREXLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                            "Exception - {0}", exp.ToString());
                 // any exception when we are working with snapshots is not fatal.
                 // just return null so the caller will instead use the web application.
@@ -425,7 +425,7 @@ namespace QuaneTra
                 {
                     // One exception ends the whole loop, so snapshots after a failing one are left
                     // undeleted.
-                    RALNEREXLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                    CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                                 "Deleting Snapshot of DB {0}", snapshotInfo.snapshotDB.Name);
                     // Only the SQL snapshot is deleted; the cache entries stay in the dictionary,
                     // so a later GetDatabaseSnapshot for the same database would return a snapshot
@@ -435,7 +435,7 @@ namespace QuaneTra
             }
             catch (Exception exp)
             {
-                RALNEREXLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
+                CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                            "Exception - {0}", exp.ToString());
             }
         }

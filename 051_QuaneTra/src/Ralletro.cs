@@ -5,10 +5,10 @@ using Microsoft.SharePoint.Deployment;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Utilities;
 
-using XmlManagedMsgNamespace;
+using XmlManagedMsg;
 using MileRelInterfaceNamespace;
 using ZenriVio;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 
 namespace QuaneTra
 {
@@ -20,7 +20,7 @@ namespace QuaneTra
     {
         public Ralletro()
         {
-            RALNEREXLogger.debug("Loaded SharePoint 2010 Document Server");
+            CVSPLogger.debug("Loaded SharePoint 2010 Document Server");
 
             // Initialise 12hive version specific class
             m_contentDeployment = new RALNEREXContentDeployment2010();
@@ -31,7 +31,7 @@ namespace QuaneTra
             {
                 return false;
             }
-            RALNEREXLogger.debug("Initialising SharePoint 2010 Document Server");
+            CVSPLogger.debug("Initialising SharePoint 2010 Document Server");
             return true;
         }
     }

@@ -83,7 +83,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 			m_bIsConnected = false;
 		}
 
-        void ConnectionContext_InfoMessage(object sender, System.Data.SqlClient.SqlInfoMessageEventArgs e)
+        void ConnectionContext_InfoMessage(object sender, Microsoft.Data.SqlClient.SqlInfoMessageEventArgs e)
         {
             // We will just save up the info messages and send them back to CvSQLVDIBase
             // It is the responsiblity of CvSQLVDIBase to return this back to ScintillaNet 
@@ -314,7 +314,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 
                     // add a handler for the infomessage event so we can capture messages from
                     // print statements
-                    serverConnection.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(ConnectionContext_InfoMessage);
+                    serverConnection.InfoMessage += new Microsoft.Data.SqlClient.SqlInfoMessageEventHandler(ConnectionContext_InfoMessage);
                 }
                 else
                 {
@@ -329,7 +329,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 
                     // add a handler for the infomessage event so we can capture messages from
                     // print statements
-                    serverConnection.InfoMessage += new System.Data.SqlClient.SqlInfoMessageEventHandler(ConnectionContext_InfoMessage);
+                    serverConnection.InfoMessage += new Microsoft.Data.SqlClient.SqlInfoMessageEventHandler(ConnectionContext_InfoMessage);
                 }
 
                
@@ -889,7 +889,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 						if (System.IO.File.Exists(fileName))
 						{
 							System.IO.FileInfo oFileInfo = new System.IO.FileInfo(fileName);
-							if ((ulong)SQLUtility.ConvertLocalTimeToUnixTime(oFileInfo.CreationTime) <= nlLastDatabaseBackupTime )
+							if ((ulong)CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(oFileInfo.CreationTime) <= nlLastDatabaseBackupTime )
 								continue;
 							else
 								return true;
@@ -952,7 +952,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 					// For a path that does not exist, File.GetCreationTime returns a fixed early
 					// date instead of throwing. Such a catalog therefore never counts as new.
 					DateTime creationTime = System.IO.File.GetCreationTime(catPath);
-					if ((ulong)SQLUtility.ConvertLocalTimeToUnixTime(creationTime) > nlLastDatabaseBackupTime)
+					if ((ulong)CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(creationTime) > nlLastDatabaseBackupTime)
 						return true;
 				}
 

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using DalriNia;
 using MileRelInterfaceNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using System.IO;
 using System.Reflection;
 using System.Linq;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
-using RALNEREXBackwardCompatibilityNamespace;
+using CVSPBackwardCompatibility;
 
 namespace ZenriVio
 {
@@ -54,7 +54,7 @@ namespace ZenriVio
     {
         public String Url;
         public String parentWebUrl;
-        public RALNEREXObjectType objType;
+        public CVSPObjectType objType;
         public String ID;
     }
 
@@ -65,7 +65,7 @@ namespace ZenriVio
 
         protected RALNEREXContentDeployment m_contentDeployment = new RALNEREXContentDeployment();
         RALNEREXScanner m_scanner = new RALNEREXScanner();
-        RALNEREXPath m_currentPath = null;
+        CVSPPath m_currentPath = null;
         private enum RALNEREXSiteServerMode
         {
             INVALID,
@@ -77,15 +77,15 @@ namespace ZenriVio
         object m_exportedSiteMapLock = new object();
         Dictionary<string, RALNEREXExportedSiteInfo> m_exportedSiteMap = new Dictionary<string, RALNEREXExportedSiteInfo>();
 
-        RALNEREXExportReader m_exportReader = new RALNEREXExportReader();
+        CVSPExportReader m_exportReader = new CVSPExportReader();
         List<String> m_siteFiles = new List<String>();
 
-        RALNEREXPath m_currentItemPath = null;
+        CVSPPath m_currentItemPath = null;
 
-        RALNEREXImportWriter m_importWriter = null;
+        CVSPImportWriter m_importWriter = null;
 
         object m_importSiteMapLock = new object();
-        Dictionary<string, RALNEREXImportWriter> m_importSiteMap = new Dictionary<string, RALNEREXImportWriter>();
+        Dictionary<string, CVSPImportWriter> m_importSiteMap = new Dictionary<string, CVSPImportWriter>();
 
         #endregion RALNEREXSiteServerDataMembers
 
@@ -103,7 +103,7 @@ namespace ZenriVio
         public override bool Initialize()
         {
             String methodName = "Initialize";
-            RALNEREXLogger.Debug(methodName, "RALNEREXSiteServer Initialized Successfully");
+            CVSPLogger.Debug(methodName, "RALNEREXSiteServer Initialized Successfully");
             return true;
         }
 
@@ -114,7 +114,7 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXPath spPath = new RALNEREXPath(spPathStr);
+                CVSPPath spPath = new CVSPPath(spPathStr);
                 if (spPath.IsWeb())
                 {
                     // Web paths need no scanner handle because their objects come one at a time
@@ -125,11 +125,11 @@ namespace ZenriVio
                      */
                     return true;
                 }
-                ret = m_scanner.Scan(new RALNEREXObject(), out scanHandle);
+                ret = m_scanner.Scan(new CVSPObject(), out scanHandle);
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
             }
             return ret;
         }
@@ -140,9 +140,9 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXObject spObject;
+                CVSPObject spObject;
                 String relativeSPPath = "";
-                RALNEREXPath tmpPath = new RALNEREXPath();
+                CVSPPath tmpPath = new CVSPPath();
 
                 if (false == m_scanner.GetNext(scanHandle, out spObject))
                 {
@@ -163,7 +163,7 @@ namespace ZenriVio
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - {0}", e.ToString());
                 return false;
             }
         }
@@ -175,7 +175,7 @@ namespace ZenriVio
             return true;
         }
 
-        private String GenerateStageLocation(RALNEREXPath path, string parentFileLocation)
+        private String GenerateStageLocation(CVSPPath path, string parentFileLocation)
         {
             String stagingDir = parentFileLocation;
 
@@ -206,13 +206,13 @@ namespace ZenriVio
         public override bool PreBackup(String spPathStr)
         {
             string methodName = MethodBase.GetCurrentMethod().Name;
-            RALNEREXLogger.DebugLow(methodName, "Input Path [{0}]", spPathStr);
+            CVSPLogger.DebugLow(methodName, "Input Path [{0}]", spPathStr);
             try
             {
-                RALNEREXObject exportLog;
+                CVSPObject exportLog;
                 String serverRelativeUrl = "";
                 String destDirStr;
-                RALNEREXPath spPath = new RALNEREXPath(spPathStr);
+                CVSPPath spPath = new CVSPPath(spPathStr);
 
                 ClearLastError();
 
@@ -220,20 +220,20 @@ namespace ZenriVio
                 {
                     destDirStr = GenerateStageLocation(spPath, GetStagingDir());
 
-                    RALNEREXLogger.Debug(methodName, "Export Location: [{0}]", destDirStr);
+                    CVSPLogger.Debug(methodName, "Export Location: [{0}]", destDirStr);
 
                     Boolean exportAllVersions = GetAllVersions();
 
-                    RALNEREXLogger.DebugLow(methodName, "Export all versions? [{0}]", exportAllVersions);
+                    CVSPLogger.DebugLow(methodName, "Export all versions? [{0}]", exportAllVersions);
                     m_contentDeployment.SetExportAllVersions(exportAllVersions);
                     // A fresh empty object is exported to the location derived from the path; only
                     // the web part of the path reaches the export folder name.
-                    if (false == m_contentDeployment.ExportObject(new RALNEREXObject(), destDirStr, out serverRelativeUrl, out exportLog))
+                    if (false == m_contentDeployment.ExportObject(new CVSPObject(), destDirStr, out serverRelativeUrl, out exportLog))
                     {
                         SetLastError("Content Deployment Export Failed");
                         return false;
                     }
-                    RALNEREXLogger.Debug(methodName, "Server relative URL: [{0}]", serverRelativeUrl);
+                    CVSPLogger.Debug(methodName, "Server relative URL: [{0}]", serverRelativeUrl);
                     // Backup and PostBackup find this export by the exact same path string, so the
                     // caller must pass identical text to all three.
                     AddExportToMap(spPathStr, destDirStr, serverRelativeUrl);
@@ -242,7 +242,7 @@ namespace ZenriVio
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", e.ToString());
                 return false;
             }
         }
@@ -272,16 +272,16 @@ namespace ZenriVio
             {
                 string[] files;
 
-                RALNEREXLogger.DebugLow(methodName, "Enumerating Site Export of [{0}] at [{1}]", rootUrl, path);
+                CVSPLogger.DebugLow(methodName, "Enumerating Site Export of [{0}] at [{1}]", rootUrl, path);
 
                 // GetFileSystemEntries also returns subdirectories whose names match the pattern,
                 // not only files.
                 files = Directory.GetFileSystemEntries(path, "*.dat");
-                RALNEREXLogger.DebugLow(methodName, "Found [{0}] DAT files", files.Length);
+                CVSPLogger.DebugLow(methodName, "Found [{0}] DAT files", files.Length);
                 m_siteFiles.AddRange(files);
 
                 files = Directory.GetFileSystemEntries(path, "*.xml");
-                RALNEREXLogger.DebugLow(methodName, "Found [{0}] XML files", files.Length);
+                CVSPLogger.DebugLow(methodName, "Found [{0}] XML files", files.Length);
                 m_siteFiles.AddRange(files);
 
                 // export.log is always listed, even when it is absent from the folder, so the
@@ -289,7 +289,7 @@ namespace ZenriVio
                 string[] logFileExtensions = { Path.Combine(path, "export.log") };
                 m_siteFiles.AddRange(logFileExtensions);
 
-                RALNEREXLogger.Debug(methodName, "Enumerated [{0}] known files for site", m_siteFiles.Count);
+                CVSPLogger.Debug(methodName, "Enumerated [{0}] known files for site", m_siteFiles.Count);
 
                 files = Directory.GetFileSystemEntries(path, "*.*");
                 // The count is cumulative across every site enumerated since the last PostBackup
@@ -297,7 +297,7 @@ namespace ZenriVio
                 // step.
                 if (files.Length > m_siteFiles.Count)
                 {
-                    RALNEREXLogger.Debug(methodName, "Enumerated [{0}] extra files", files.Length - m_siteFiles.Count);
+                    CVSPLogger.Debug(methodName, "Enumerated [{0}] extra files", files.Length - m_siteFiles.Count);
                     // Except is lazy and yields distinct entries, so the log loop below
                     // re-evaluates it against a list that already holds those files; only entries
                     // absent from the list before AddRange are added.
@@ -305,31 +305,31 @@ namespace ZenriVio
                     m_siteFiles.AddRange(extraFiles);
                     foreach (string file in extraFiles)
                     {
-                        RALNEREXLogger.Debug(methodName, "Extra file: [{0}]", file);
+                        CVSPLogger.Debug(methodName, "Extra file: [{0}]", file);
                     }
                 }
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(methodName, "Exception while enumerating export - [{0}]", e.ToString());
+                CVSPLogger.Error(methodName, "Exception while enumerating export - [{0}]", e.ToString());
                 return false;
             }
             return true;
         }
 
-        public Boolean GetNextForSite(out string objectName, ref RALNEREXObjectInfo objectInfo)
+        public Boolean GetNextForSite(out string objectName, ref CVSPObjectInfo objectInfo)
         {
             string methodName = "GetNextForSite";
 
             objectName = m_currentPath.GetSPPath();
 
-            RALNEREXLogger.Debug(methodName, "site object [{0}]", objectName);
+            CVSPLogger.Debug(methodName, "site object [{0}]", objectName);
 
             // An empty list means Backup did not enumerate anything for this web, and no object is
             // reported.
             if (m_siteFiles.Count == 0)
             {
-                RALNEREXLogger.Error(methodName, "Empty export files list");
+                CVSPLogger.Error(methodName, "Empty export files list");
                 return false;
             }
 
@@ -341,7 +341,7 @@ namespace ZenriVio
                 {
                     using (SPWeb web = site.OpenWeb())
                     {
-                        objectInfo.type = RALNEREXObjectType.WEB;
+                        objectInfo.type = CVSPObjectType.WEB;
                         objectInfo.isParent = true;
                         // Size and version are fixed values for a web object, not measured from
                         // its content.
@@ -351,24 +351,24 @@ namespace ZenriVio
                         if (web.Title != null)
                         {
                             objectInfo.title = web.Title;
-                            RALNEREXLogger.DebugLow(methodName, "Title: [{0}]", objectInfo.title);
+                            CVSPLogger.DebugLow(methodName, "Title: [{0}]", objectInfo.title);
                         }
 
                         if (web.Author != null && web.Author.Name != null)
                         {
                             objectInfo.owner = web.Author.Name;
-                            RALNEREXLogger.DebugLow(methodName, "Owner: [{0}]", objectInfo.owner);
+                            CVSPLogger.DebugLow(methodName, "Owner: [{0}]", objectInfo.owner);
                         }
 
                         objectInfo.modified = web.LastItemModifiedDate;
-                        RALNEREXLogger.DebugLow(methodName, "Modified: [{0}]", objectInfo.modified);
+                        CVSPLogger.DebugLow(methodName, "Modified: [{0}]", objectInfo.modified);
                         
                         return true;
                     }
                 }
             }
 
-            RALNEREXLogger.Error(methodName, "Failed to get object info");
+            CVSPLogger.Error(methodName, "Failed to get object info");
             return false;
         }
 
@@ -378,7 +378,7 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXPath spPath = new RALNEREXPath(spPathStr);
+                CVSPPath spPath = new CVSPPath(spPathStr);
                 ClearLastError();
 
                 if (spPath.IsWeb())
@@ -387,7 +387,7 @@ namespace ZenriVio
                     String serverRelativeUrl;
                     if (false == GetExportFromMap(spPathStr, out exportLocation, out serverRelativeUrl))
                     {
-                        RALNEREXLogger.Error(s, "There is no export for {0}", spPathStr);
+                        CVSPLogger.Error(s, "There is no export for {0}", spPathStr);
                         SetLastError("Export does not exist in the map");
                         return false;
                     }
@@ -396,14 +396,14 @@ namespace ZenriVio
                     // reader, so Backup must run before OpenForBackup.
                     if (false == EnumSiteExport(spPathStr, exportLocation))
                     {
-                        RALNEREXLogger.Error(s, "Unable to enumerate export for {0} at {1}", spPathStr, exportLocation);
+                        CVSPLogger.Error(s, "Unable to enumerate export for {0} at {1}", spPathStr, exportLocation);
                         SetLastError("Unable to enumerate export location");
                         return false;
                     }
                 }
                 else
                 {
-                    RALNEREXLogger.Error(s, "Not a Web - [{0}]", spPathStr);
+                    CVSPLogger.Error(s, "Not a Web - [{0}]", spPathStr);
                     return false;
                 }
                 // Set only after a successful enumeration; GetNextForBackup and GetNextForSite
@@ -414,7 +414,7 @@ namespace ZenriVio
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(s, "Exception - [{0}]", e.ToString());
+                CVSPLogger.Error(s, "Exception - [{0}]", e.ToString());
                 return false;
             }
         }
@@ -425,7 +425,7 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXPath spPath = new RALNEREXPath(spPathStr);
+                CVSPPath spPath = new CVSPPath(spPathStr);
                 ClearLastError();
 
                 if (spPath.IsWeb())
@@ -434,7 +434,7 @@ namespace ZenriVio
                     String serverRelativeUrl;
                     if (false == GetExportFromMap(spPathStr, out exportLocation, out serverRelativeUrl))
                     {
-                        RALNEREXLogger.Error(s, "There is no export for [{0}]", spPathStr);
+                        CVSPLogger.Error(s, "There is no export for [{0}]", spPathStr);
                         SetLastError("Export does not exist in the map");
                         return false;
                     }
@@ -444,7 +444,7 @@ namespace ZenriVio
                         m_contentDeployment.Cleanup(exportLocation);
                     else
                     {
-                        RALNEREXLogger.Debug(s, "Export path [{0}] - Not cleaned up", exportLocation);
+                        CVSPLogger.Debug(s, "Export path [{0}] - Not cleaned up", exportLocation);
                     }
                     RemoveExportFromMap(spPathStr);
                     // Clearing here is what keeps the next site's enumeration from mixing in this
@@ -455,17 +455,17 @@ namespace ZenriVio
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(s, "Exception - {0}", e.ToString());
+                CVSPLogger.Error(s, "Exception - {0}", e.ToString());
                 return false;
             }
         }
 
-        public override bool GetNextForBackup(out string spPathStr, out RALNEREXObjectInfo info)
+        public override bool GetNextForBackup(out string spPathStr, out CVSPObjectInfo info)
         {
             string s = MethodBase.GetCurrentMethod().Name;
 
             spPathStr = "";
-            info = new RALNEREXObjectInfo();
+            info = new CVSPObjectInfo();
 
             try
             {
@@ -475,21 +475,21 @@ namespace ZenriVio
                 {
                     if (!GetNextForSite(out spPathStr, ref info))
                     {
-                        RALNEREXLogger.Error(s, "Failed to get site object");
+                        CVSPLogger.Error(s, "Failed to get site object");
                         return false;
                     }
 
                     return true;
                 }
                 else if (m_currentPath.IsEmpty())
-                    RALNEREXLogger.DebugLow(s, "Reached the end - empty path");
+                    CVSPLogger.DebugLow(s, "Reached the end - empty path");
                 else
-                    RALNEREXLogger.DebugLow(s, "Not a web - Path [{0}]", m_currentPath.GetSPPath());
+                    CVSPLogger.DebugLow(s, "Not a web - Path [{0}]", m_currentPath.GetSPPath());
                 return false;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(s, "Exception - [{0}]", e.ToString());
+                CVSPLogger.Error(s, "Exception - [{0}]", e.ToString());
                 return false;
             }
         }
@@ -500,20 +500,20 @@ namespace ZenriVio
 
         public override bool PreRestore(String spSrcPathStr)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Src Path - [{0}]", spSrcPathStr);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Src Path - [{0}]", spSrcPathStr);
             return true;
         }
 
         public override bool Restore(String spPath)
         {
-            RALNEREXLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Path - [{0}]", spPath);
+            CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Path - [{0}]", spPath);
             return true;
         }
 
         public override bool PostRestore(String spDestPathStr)
         {
             string s = MethodBase.GetCurrentMethod().Name;
-            RALNEREXLogger.Debug(s, "Destination Path - [{0}]", spDestPathStr);
+            CVSPLogger.Debug(s, "Destination Path - [{0}]", spDestPathStr);
 
             Boolean destPrefixPresent = spDestPathStr.Length > 0;
             // Passed to every import as false; no value set elsewhere reaches it.
@@ -529,21 +529,21 @@ namespace ZenriVio
 
             if (destPrefixPresent)
             {
-                RALNEREXLogger.Debug(s, "Requested out of place restore to [{0}]", spDestPathStr);
+                CVSPLogger.Debug(s, "Requested out of place restore to [{0}]", spDestPathStr);
                 // The leading backslash is prepended because the destination string arrives
-                // without one while RALNEREXPath is built from rooted paths.
-                RALNEREXPath destPath = new RALNEREXPath("\\" + spDestPathStr);
+                // without one while CVSPPath is built from rooted paths.
+                CVSPPath destPath = new CVSPPath("\\" + spDestPathStr);
 
                 destWebApp = destPath.GetWebApp();
                 destSiteCollection = destPath.GetSiteCollection();
                 destWeb = destPath.GetWeb();
                 destServerRelativePath = destPath.GetSubPath().Replace('\\', '/');
 
-                RALNEREXLogger.Debug(s, "WebApp[{0}] SiteCollection[{1}] WebSite[{2}]", destWebApp, destSiteCollection, destWeb);
+                CVSPLogger.Debug(s, "WebApp[{0}] SiteCollection[{1}] WebSite[{2}]", destWebApp, destSiteCollection, destWeb);
 
-                RALNEREXPath webPath = new RALNEREXPath(destWeb);
-                destWebServerRelativeUrl = "/" + webPath.GetRelativeSPPath(new RALNEREXPath(destWebApp));
-                RALNEREXLogger.Debug(s, "DestinationWeb-ServerRelativeUrl[{0}]", destWebServerRelativeUrl);
+                CVSPPath webPath = new CVSPPath(destWeb);
+                destWebServerRelativeUrl = "/" + webPath.GetRelativeSPPath(new CVSPPath(destWebApp));
+                CVSPLogger.Debug(s, "DestinationWeb-ServerRelativeUrl[{0}]", destWebServerRelativeUrl);
 
                 // Opening the destination web only records in the log whether it can be opened;
                 // the result does not change the path taken below and the web is disposed at once.
@@ -559,7 +559,7 @@ namespace ZenriVio
                     }
                     catch (Exception e)
                     {
-                        RALNEREXLogger.Debug(s, "Site [{0}] open threw exception [{1}]", destWeb, e.ToString());
+                        CVSPLogger.Debug(s, "Site [{0}] open threw exception [{1}]", destWeb, e.ToString());
                     }
                 }
                 finally
@@ -574,7 +574,7 @@ namespace ZenriVio
             }
             else
             {
-                RALNEREXLogger.Debug(s, "Restoring in-place");
+                CVSPLogger.Debug(s, "Restoring in-place");
             }
 
             // Every site staged since restore began is imported here in one pass; the first
@@ -584,7 +584,7 @@ namespace ZenriVio
                 string dir = m_importSiteMap[originalUrl].GetImportLocation();
                 Boolean toOutOfPlaceTgt = destPrefixPresent;
 
-                RALNEREXLogger.Debug(s, "Processing - OriginalUrl[{0}], StagedFilesPath[{1}]", originalUrl, dir);
+                CVSPLogger.Debug(s, "Processing - OriginalUrl[{0}], StagedFilesPath[{1}]", originalUrl, dir);
 
                 if (toOutOfPlaceTgt)
                 {
@@ -592,7 +592,7 @@ namespace ZenriVio
                     // ImportSite is not asked to relocate the site.
                     if (destWeb == originalUrl)
                     {                        
-                        RALNEREXLogger.Debug(s, "Requested restore to same path - converted to in-place");
+                        CVSPLogger.Debug(s, "Requested restore to same path - converted to in-place");
                         toOutOfPlaceTgt = false;
                     }
                     else
@@ -601,7 +601,7 @@ namespace ZenriVio
                         // Substring throw, and nothing here catches it, so the exception leaves
                         // PostRestore.
                         string targetWeb = destWeb.Substring(destSiteCollection.Length);
-                        RALNEREXLogger.Debug(s, "Out of place - target Web [{0}]", targetWeb);
+                        CVSPLogger.Debug(s, "Out of place - target Web [{0}]", targetWeb);
 
                         // Both forms of a web URL, with or without a trailing slash, compare alike
                         // after trimming.
@@ -611,16 +611,16 @@ namespace ZenriVio
                         // the original URL, otherwise the whole restore stops with false.
                         if (targetWeb.Length > 0 && false == originalUrl.EndsWith(targetWeb))
                         {
-                            RALNEREXLogger.Debug(s, "Failing job - renaming Web not supported");
+                            CVSPLogger.Debug(s, "Failing job - renaming Web not supported");
                             return false;
                         }
 
-                        RALNEREXLogger.Debug(s, "Out of place - restoring to [{0}]", originalUrl);
+                        CVSPLogger.Debug(s, "Out of place - restoring to [{0}]", originalUrl);
                     }
                 }
                 else
                 {
-                    RALNEREXLogger.Debug(s, "Restoring url [{0}] in place", originalUrl);
+                    CVSPLogger.Debug(s, "Restoring url [{0}] in place", originalUrl);
                 }
 
 
@@ -630,18 +630,18 @@ namespace ZenriVio
                     targetUrl = destWeb;
                 }
 
-                RALNEREXLogger.Debug(s, "DestinationUrl [{0}]", targetUrl);
+                CVSPLogger.Debug(s, "DestinationUrl [{0}]", targetUrl);
 
                 if (m_contentDeployment.ImportSite(targetUrl, dir, toOutOfPlaceTgt, freshSource))
                 {
-                    RALNEREXLogger.Debug(s, "Total imported objs {0}", m_contentDeployment.GetImportedObjects().Count);
-                    RALNEREXLogger.Debug(s, "Total failed objs {0}", m_contentDeployment.GetFailedObjects().Count);
+                    CVSPLogger.Debug(s, "Total imported objs {0}", m_contentDeployment.GetImportedObjects().Count);
+                    CVSPLogger.Debug(s, "Total failed objs {0}", m_contentDeployment.GetFailedObjects().Count);
 
                     /* success! */
                 }
                 else
                 {
-                    RALNEREXLogger.Error(s, "Error Importing site [{0}] from [{1}]", originalUrl, dir);
+                    CVSPLogger.Error(s, "Error Importing site [{0}] from [{1}]", originalUrl, dir);
                     return false;
                 }
             }
@@ -652,14 +652,14 @@ namespace ZenriVio
         public override bool OpenForBackup(String spPathStr)
         {
             string s = "OpenForBackup";
-            RALNEREXLogger.DebugLow(s, "Open - Path: [{0}]", spPathStr);
+            CVSPLogger.DebugLow(s, "Open - Path: [{0}]", spPathStr);
 
             if (false == m_exportReader.Open(m_siteFiles.ToArray()))
                 return false;
 
             // OpenForBackup resets the current path to an empty one, so a GetNextForBackup after
             // it reports the end instead of the web.
-            m_currentPath = new RALNEREXPath();
+            m_currentPath = new CVSPPath();
 
             m_mode = RALNEREXSiteServerMode.BACKUP;
 
@@ -672,31 +672,31 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXLogger.Debug(s, "Opening Path - [{0}]", spPathStr);
+                CVSPLogger.Debug(s, "Opening Path - [{0}]", spPathStr);
 
                 // A still-open item is closed first so its writer is flushed before another is
                 // opened, but m_currentItemPath is only replaced once the new open succeeds.
                 if (m_currentItemPath != null)
                 {
-                    RALNEREXLogger.error("Attempting to open [{0}] when [{1}] is still open", spPathStr, m_currentItemPath.GetSPPath());
+                    CVSPLogger.error("Attempting to open [{0}] when [{1}] is still open", spPathStr, m_currentItemPath.GetSPPath());
                     Close();
                 }
 
-                RALNEREXLogger.DebugLow(s, "Opening [{0}]", spPathStr);
-                RALNEREXPath spPath = new RALNEREXPath(spPathStr);
+                CVSPLogger.DebugLow(s, "Opening [{0}]", spPathStr);
+                CVSPPath spPath = new CVSPPath(spPathStr);
                 if (spPath.GetWeb().Length == 0)
                 {
-                    RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "No web for [{0}]", spPathStr);
+                    CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "No web for [{0}]", spPathStr);
                     return false;
                 }
 
                 // Several items of one web share a single writer keyed by the web URL, so later
                 // items land in the same staging folder as the first.
-                RALNEREXImportWriter importWriter = GetImportWriterFromMap(spPath);
+                CVSPImportWriter importWriter = GetImportWriterFromMap(spPath);
                 if (importWriter == null)
                 {
                     string dir = GenerateStageLocation(spPath, GetStagingDir());
-                    importWriter = new RALNEREXImportWriter(dir);
+                    importWriter = new CVSPImportWriter(dir);
                     AddImportWriterToMap(spPath, importWriter);
                 }
 
@@ -710,13 +710,13 @@ namespace ZenriVio
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(s, "Exception opening for restore - [{0}]", e.ToString());
+                CVSPLogger.Error(s, "Exception opening for restore - [{0}]", e.ToString());
                 return false;
             }
             return true;
         }
 
-        private void AddImportWriterToMap(RALNEREXPath spPath, RALNEREXImportWriter importWriter)
+        private void AddImportWriterToMap(CVSPPath spPath, CVSPImportWriter importWriter)
         {
             string web = spPath.GetWeb();
             lock (m_importSiteMapLock)
@@ -725,9 +725,9 @@ namespace ZenriVio
             }
         }
 
-        private RALNEREXImportWriter GetImportWriterFromMap(RALNEREXPath spPath)
+        private CVSPImportWriter GetImportWriterFromMap(CVSPPath spPath)
         {
-            RALNEREXImportWriter importWriter = null;
+            CVSPImportWriter importWriter = null;
             string web = spPath.GetWeb();
             lock (m_importSiteMapLock)
             {
@@ -763,12 +763,12 @@ namespace ZenriVio
                 if (false == m_exportReader.Read(out bufferType, out bufferName, out bufferSize, ref buffer))
                     return false;
 
-                RALNEREXLogger.debugLow("Read - [Type:{0},Name:{1},Size:{2}]", bufferType, bufferName, bufferSize);
+                CVSPLogger.debugLow("Read - [Type:{0},Name:{1},Size:{2}]", bufferType, bufferName, bufferSize);
                 return true;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception reading - [{0}]", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception reading - [{0}]", e.ToString());
                 SetLastError(e.Message);
                 return false;
             }
@@ -778,17 +778,17 @@ namespace ZenriVio
         {
             try
             {
-                RALNEREXLogger.debugLow("Write - [Type:{0},Name:{1},Size:{2}]", bufferType, bufferName, bufferSize);
+                CVSPLogger.debugLow("Write - [Type:{0},Name:{1},Size:{2}]", bufferType, bufferName, bufferSize);
                 // m_importWriter is set only by a successful OpenForRestore; a Write before that
                 // throws and returns false through the catch.
-                if (false == m_importWriter.Write((RALNEREXBufferType)bufferType, bufferName, bufferSize, buffer))
+                if (false == m_importWriter.Write((CVSPBufferType)bufferType, bufferName, bufferSize, buffer))
                     return false;
 
                 return true;
             }
             catch (Exception e)
             {
-                RALNEREXLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception writing - [{0}]", e.ToString());
+                CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception writing - [{0}]", e.ToString());
                 return false;
             }
         }
@@ -831,7 +831,7 @@ namespace ZenriVio
             catch (Exception e)
             {
                 // Any parse failure is logged and an empty content path is returned.
-                RALNEREXLogger.Error("GetContentPath", "Exception Getting ContentPath - {0}",
+                CVSPLogger.Error("GetContentPath", "Exception Getting ContentPath - {0}",
                     e.Message);
             }
             return ret;

@@ -37,7 +37,7 @@ namespace ZenriVio
 
         
         
-        public CVSPContentDeployment m_contentDeployment = new CVSPContentDeployment();
+        public RALNEREXContentDeployment m_contentDeployment = new RALNEREXContentDeployment();
 
         protected CVSPScanner m_scanner = null;
         protected bool m_bInitialized = false;
@@ -1144,7 +1144,7 @@ namespace ZenriVio
 
                         foreach (string spSiteUrl in m_exportedSiteMap.Keys)
                         {
-                            CVSPExportedSiteInfo exportInfo;
+                            RALNEREXExportedSiteInfo exportInfo;
                             if (m_exportedSiteMap.TryGetValue(spSiteUrl, out exportInfo))
                             {
 
@@ -1285,7 +1285,7 @@ namespace ZenriVio
             serverRelativeUrl = "";
             currentChangeToken = "";
             spObjectXml = "";
-            CVSPExportedSiteInfo exportInfo;
+            RALNEREXExportedSiteInfo exportInfo;
             bool bSuccess = false;
 
             lock (m_exportedSiteMapLock)
@@ -1314,7 +1314,7 @@ namespace ZenriVio
                                      string currentChangeToken,
                                      string spObjectXml)
         {
-            CVSPExportedSiteInfo exportInfo = new CVSPExportedSiteInfo();
+            RALNEREXExportedSiteInfo exportInfo = new RALNEREXExportedSiteInfo();
             exportInfo.exportLocation = exportLocation;
             exportInfo.serverRelativeUrl = serverRelativeUrl;
             exportInfo.changeToken = currentChangeToken;
@@ -2835,13 +2835,13 @@ namespace ZenriVio
             BACKUP,
             RESTORE
         };
-        private CVSPExportParser m_exportParser = new CVSPExportParser();
+        private RALNEREXExportParser m_exportParser = new RALNEREXExportParser();
         private CVSPExportReader m_exportReader = new CVSPExportReader();
 
         private object m_exportedSiteMapLock = new object();
 
         //Key was sp url 
-        public Dictionary<string, CVSPExportedSiteInfo> m_exportedSiteMap = new Dictionary<string, CVSPExportedSiteInfo>();
+        public Dictionary<string, RALNEREXExportedSiteInfo> m_exportedSiteMap = new Dictionary<string, RALNEREXExportedSiteInfo>();
 
         private object m_ParsedTimeMapLock = new object();
 

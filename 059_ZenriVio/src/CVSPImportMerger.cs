@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 
 using MileRelInterfaceNamespace;
 using CVSPUtilsNamespace;
-using CVSPBackCompNamespace;
+using CVSPBackwardCompatibility;
 using PrideZa;
 using System.Globalization;
 

@@ -18,7 +18,7 @@ namespace ZenriVio
         #region member variables
 
         ///<summary> Scan Mode </summary>
-        public CVSPScannerMode m_mode        = CVSPScannerMode.Invalid;
+        public RALNEREXScannerMode m_mode        = RALNEREXScannerMode.Invalid;
 
         ///<summary> Path Type </summary>
         public CVSPUtilsNamespace.CVSPPath m_scanPath = null;
@@ -46,13 +46,13 @@ namespace ZenriVio
 
         #endregion
 
-        public CVSPScannerHandle( CVSPScannerMode mode,  CVSPUtilsNamespace.CVSPPath path )
+        public CVSPScannerHandle( RALNEREXScannerMode mode,  CVSPUtilsNamespace.CVSPPath path )
         {
             m_mode       = mode;
             m_scanPath   = path;
         }
 
-        public CVSPScannerHandle( CVSPScannerMode mode, CVSPObject spObject )
+        public CVSPScannerHandle( RALNEREXScannerMode mode, CVSPObject spObject )
         {
             m_mode       = mode;
             m_spObject   = spObject;

@@ -35,7 +35,7 @@ namespace ZenriVio
             RESTORE = 2
         }
 
-        private CVSPSiteCollectionProp m_siteProp;
+        private RALNEREXSiteCollectionProp m_siteProp;
         private CVSPSiteCollectionServerMode m_mode = CVSPSiteCollectionServerMode.INVALID;
         private CVSPScanner m_scanner = new CVSPScanner();
 
@@ -48,7 +48,7 @@ namespace ZenriVio
         protected ExecPreBackupActions m_delegatePreBackup = null; 
 
         public Dictionary<string, string> m_restoreSiteMap = new Dictionary<string, string>();
-        public Dictionary<string, CVSPSiteCollectionProp> m_restoreSitePropMap = new Dictionary<string, CVSPSiteCollectionProp>();
+        public Dictionary<string, RALNEREXSiteCollectionProp> m_restoreSitePropMap = new Dictionary<string, RALNEREXSiteCollectionProp>();
         private string m_sHostHeaderWebApplication = "";
         private bool m_bHostHeaderSiteCollection = false;
         public bool m_bUnattachedContentDBEnabled = false;
@@ -316,7 +316,7 @@ namespace ZenriVio
             {
                 using (SPSite site = new SPSite(GetSiteCollection(m_currentItemPath)))
                 {
-                    m_siteProp = new CVSPSiteCollectionProp();
+                    m_siteProp = new RALNEREXSiteCollectionProp();
 
                     m_siteProp.m_isHostHeader = site.HostHeaderIsSiteName;
                     m_siteProp.m_rootWebLcid = (uint)site.RootWeb.Locale.LCID;
@@ -352,7 +352,7 @@ namespace ZenriVio
                         m_siteProp.m_ownerName,
                         m_siteProp.m_contentDBName);
 
-                    XmlSerializer serializer = new XmlSerializer(typeof(CVSPSiteCollectionProp));
+                    XmlSerializer serializer = new XmlSerializer(typeof(RALNEREXSiteCollectionProp));
                     // The stream wraps the caller's array at its fixed length and cannot grow.
                     // stream.Position after Serialize is therefore the exact number of bytes
                     // written.
@@ -721,7 +721,7 @@ namespace ZenriVio
         {
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(CVSPSiteCollectionProp));
+                XmlSerializer serializer = new XmlSerializer(typeof(RALNEREXSiteCollectionProp));
                 // Only the first bufferSize bytes are parsed. The rest of the 131072-byte array is
                 // ignored.
                 MemoryStream stream = new MemoryStream(buffer, 0, bufferSize);
@@ -733,7 +733,7 @@ namespace ZenriVio
                 readerSettings.XmlResolver = null;
                 using (XmlReader reader = XmlReader.Create(stream, readerSettings))
                 {
-                    m_siteProp = (CVSPSiteCollectionProp)serializer.Deserialize(reader);
+                    m_siteProp = (RALNEREXSiteCollectionProp)serializer.Deserialize(reader);
                 }
 
                 // Close stream
@@ -952,7 +952,7 @@ namespace ZenriVio
                 //gets the site properties
                 //site collection properties including web application. the web Application can be different while restoring a site
                 //in that case we build the backup once again for out of place restore
-                CVSPSiteCollectionProp siteProp = m_restoreSitePropMap[sSiteCollectionRelativeUrl];
+                RALNEREXSiteCollectionProp siteProp = m_restoreSitePropMap[sSiteCollectionRelativeUrl];
 
                 // A credentials user name from the options replaces the backed-up owner login. If
                 // it is empty, the owner from the backup is used.

@@ -6,7 +6,7 @@ using Microsoft.SharePoint.Deployment;
 using System.IO;
 using System.Threading;
 using System.Diagnostics;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using MileRelInterfaceNamespace;
 
 namespace ZenriVio
@@ -33,7 +33,7 @@ namespace ZenriVio
 
 		// user cred to access SP locally
 		public string m_PathforUnattachedContentDb = "";
-		public RALNEREXOfflineBrowseCred m_BrowseCred = new RALNEREXOfflineBrowseCred();
+		public CVSPOfflineBrowseCred m_BrowseCred = new CVSPOfflineBrowseCred();
 
         private bool m_hasUniqueRoleAssignments = false;
         private string m_uniqueRoleAssignments = String.Empty;
@@ -66,14 +66,14 @@ namespace ZenriVio
 		}
 
 		public void Initialize(string focus) { }
-		public virtual void Set_OfflineMining_Cred(RALNEREXOfflineBrowseCred userCred) { }
+		public virtual void Set_OfflineMining_Cred(CVSPOfflineBrowseCred userCred) { }
 
-		public bool ExportObject(RALNEREXObject exportObject, string exportLocation, out string serverRelativeUrl, out RALNEREXObject spObject)
+		public bool ExportObject(CVSPObject exportObject, string exportLocation, out string serverRelativeUrl, out CVSPObject spObject)
 		{
 			const string logHeader = "ExportObject";
 			SPWeb spObjWeb = null;
 			serverRelativeUrl = "";
-			spObject = new RALNEREXObject();
+			spObject = new CVSPObject();
 			try
 			{
 				bool ret = false;
@@ -87,7 +87,7 @@ namespace ZenriVio
 				{
 					if (!GetSPObjectForUnattachedContentDB(exportObject.sContentPath.GetSPPath(), out spObjWeb, out id, out type, out m_ExportObjectInfo))
 					{
-						RALNEREXLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
+						CVSPLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
 						return false;
 					}
 				}
@@ -95,7 +95,7 @@ namespace ZenriVio
 				{
 					if (!GetSPObjectToExport(exportObject, out spObjWeb, out id, out type))
 					{
-						RALNEREXLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
+						CVSPLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
 						return false;
 					}
 				}
@@ -103,21 +103,21 @@ namespace ZenriVio
 				// unmatched URL or an object type other than web or list.
 				if (type == SPDeploymentObjectType.Invalid)
 				{
-					RALNEREXLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
+					CVSPLogger.Debug(logHeader, "Invalid export Object :[{0}]", exportObject.sFullPath);
 					return false;
 				}
 
                 var excludeDependencies = true;
-                RALNEREXLogger.Debug(logHeader, "Export Object url:[{0}]", exportObject.sFullPath);
+                CVSPLogger.Debug(logHeader, "Export Object url:[{0}]", exportObject.sFullPath);
 
 				//export current url
 				ret = ExportSPObject(spObjWeb.Site, id, type, exportLocation, excludeDependencies);
 				if (ret == false)
 				{
-					RALNEREXLogger.Error(logHeader, "Export of object {0} has failed with error {1}", exportObject.sFullPath, m_lastErrorString);
+					CVSPLogger.Error(logHeader, "Export of object {0} has failed with error {1}", exportObject.sFullPath, m_lastErrorString);
 					return false;
 				}
-				RALNEREXLogger.Error(logHeader, "Export of {0} Completed Successfully", exportObject.sFullPath);
+				CVSPLogger.Error(logHeader, "Export of {0} Completed Successfully", exportObject.sFullPath);
 
 				serverRelativeUrl = spObjWeb.ServerRelativeUrl;
 
@@ -137,8 +137,8 @@ namespace ZenriVio
 				m_lastErrorString = e.Message;
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985043);
-				RALNEREXLogger.Error(logHeader, "Exception in ExportSite - {0}", m_lastErrorString);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.Error(logHeader, "Exception in ExportSite - {0}", m_lastErrorString);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				return false;
 			}
 			finally
@@ -149,7 +149,7 @@ namespace ZenriVio
 		}
 
 
-		public bool ExportSPObject(string webUrl, Guid id, string exportLocation, RALNEREXObjectType objType)
+		public bool ExportSPObject(string webUrl, Guid id, string exportLocation, CVSPObjectType objType)
 		{
 			const string logHeader = "ExportSPObject";
 			bool ret = false;
@@ -165,7 +165,7 @@ namespace ZenriVio
 						ret = ExportSPObject(site, id, type, exportLocation, true);
 						if (ret == false)
 						{
-							RALNEREXLogger.Error(logHeader, "Export of object has failed with error {0}", m_lastErrorString);
+							CVSPLogger.Error(logHeader, "Export of object has failed with error {0}", m_lastErrorString);
 							return false;
 						}
 						return true;
@@ -177,8 +177,8 @@ namespace ZenriVio
 				m_lastErrorString = e.Message;
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985043);
-				RALNEREXLogger.Error(logHeader, "Exception exporting object - {0}", m_lastErrorString);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.Error(logHeader, "Exception exporting object - {0}", m_lastErrorString);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				return false;
 			}
 		}
@@ -234,9 +234,9 @@ namespace ZenriVio
 				// No snapshot is used for host-named site collections or when the snapshot setting
 				// is off. An unattached content database below takes precedence over the snapshot
 				// in any case.
-				if (spSite.HostHeaderIsSiteName || !RALNEREXUtils.GetBUseSqlSnapshot("1"))
+				if (spSite.HostHeaderIsSiteName || !CVSPUtils.GetBUseSqlSnapshot("1"))
 				{
-					RALNEREXLogger.DebugLow(logHeader, "Export will not use snapshot of content DB");
+					CVSPLogger.DebugLow(logHeader, "Export will not use snapshot of content DB");
 					useSnapshot = false;
 				}
 				if (m_bUnattachedContentdbenabled) // offline conversion
@@ -259,7 +259,7 @@ namespace ZenriVio
 					export.Run();
 				});
 
-				RALNEREXLogger.debug("Change Token: {0}", settings.CurrentChangeToken);
+				CVSPLogger.debug("Change Token: {0}", settings.CurrentChangeToken);
 				// The token is captured only after a successful run. A failed export leaves the
 				// previous value for GetCurrentChangeToken.
 				m_currentChangeToken = settings.CurrentChangeToken;
@@ -267,11 +267,11 @@ namespace ZenriVio
 			catch (Exception e)
 			{
 				m_lastErrorString = e.Message;
-				RALNEREXLogger.Error(logHeader, "Exception exporting object - {0}", m_lastErrorString);
+				CVSPLogger.Error(logHeader, "Exception exporting object - {0}", m_lastErrorString);
 				AddArguments(e.Message);
 				AddArguments(" ");
 				SetlastcdMessageId(452985046);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				return false;
 			}
 			return true;
@@ -285,7 +285,7 @@ namespace ZenriVio
 			objType = SPDeploymentObjectType.Invalid;
 			objInfo.Url = "";
 			objInfo.parentWebUrl = "";
-			objInfo.objType = RALNEREXObjectType.RALNEREX_TYPE_NONE;
+			objInfo.objType = CVSPObjectType.RALNEREX_TYPE_NONE;
 			objInfo.ID = "";
 			return false;
 		}
@@ -298,7 +298,7 @@ namespace ZenriVio
 		{
 			const string logHeader = "ImportSite";
 			// Redundant slashes are trimmed before the URL is compared with the opened web's URL.
-			siteUrl = RALNEREXUtils.TrimRedundantSlash(siteUrl);
+			siteUrl = CVSPUtils.TrimRedundantSlash(siteUrl);
 			bool ret = false;
 			SPSite spSite = null;
 			SPWeb spWeb = null;
@@ -322,9 +322,9 @@ namespace ZenriVio
 							// means the exact web is absent. An in-place import then targets the
 							// opened web's URL, while an out-of-place import keeps the requested
 							// URL.
-							if (RALNEREXUtils.CompareUrl(siteUrl, spWeb.Url) == false)
+							if (CVSPUtils.CompareUrl(siteUrl, spWeb.Url) == false)
 							{
-								RALNEREXLogger.Error(logHeader, "Site {0} does not exist, opened Web URL {1} does not match", siteUrl, spWeb.Url);
+								CVSPLogger.Error(logHeader, "Site {0} does not exist, opened Web URL {1} does not match", siteUrl, spWeb.Url);
 								m_importSiteExists = false;
 								if (!outOfPlace)
 									siteUrl = spWeb.Url;
@@ -333,13 +333,13 @@ namespace ZenriVio
 						else
 						{
 							// certian sites like Reporting Service do not have an implicitly created web.
-							RALNEREXLogger.Error(logHeader, "Site {0} does not exist", siteUrl);
+							CVSPLogger.Error(logHeader, "Site {0} does not exist", siteUrl);
 						}
 					}
 				}
 				catch (FileNotFoundException e)
 				{
-					RALNEREXLogger.Error(logHeader, "Invalid Url - {0}", siteUrl);
+					CVSPLogger.Error(logHeader, "Invalid Url - {0}", siteUrl);
 					m_lastErrorString = e.Message;
 					AddArguments(e.Message);
 					SetlastcdMessageId(452985045);
@@ -350,7 +350,7 @@ namespace ZenriVio
 					m_lastErrorString = e.Message;
 					AddArguments(e.Message);
 					SetlastcdMessageId(452985045);
-					RALNEREXLogger.DebugLow(logHeader, "Exception opening url {0} - {1}", siteUrl, e.ToString());
+					CVSPLogger.DebugLow(logHeader, "Exception opening url {0} - {1}", siteUrl, e.ToString());
 					// not necessarily an error
 				}
 				finally
@@ -365,7 +365,7 @@ namespace ZenriVio
 				// a failure to reach any site collection stops the import here.
 				if (bSite == false)
 				{
-					RALNEREXLogger.Error(logHeader, "No Site collection exists for {0}", siteUrl);
+					CVSPLogger.Error(logHeader, "No Site collection exists for {0}", siteUrl);
 					m_lastErrorString = "Site Collection does not exist";
 					AddArguments("Site Collection does not exist");
 					SetlastcdMessageId(452985045);
@@ -387,13 +387,13 @@ namespace ZenriVio
 				retainIdentity = GetImportRetainObjectIdentity(retainIdentity);
 
 				if (retainIdentity)
-					RALNEREXLogger.DebugLow(logHeader, "Retaining Identity");
+					CVSPLogger.DebugLow(logHeader, "Retaining Identity");
 				if (outOfPlace)
 				{
 					// For an out-of-place restore the requested URL becomes the web the content is
 					// imported under.
 					parentWebUrl = siteUrl;
-					RALNEREXLogger.DebugLow(logHeader, "Out of place restore - parentWebUrl[{0}]", parentWebUrl);
+					CVSPLogger.DebugLow(logHeader, "Out of place restore - parentWebUrl[{0}]", parentWebUrl);
 				}
 
 				ret = ImportSPObject(siteUrl, parentWebUrl, importLocation, retainIdentity, overwrite);
@@ -405,15 +405,15 @@ namespace ZenriVio
 				m_lastErrorString = e.Message;
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985045);
-				RALNEREXLogger.Error(logHeader, "Exception in ImportSite - {0}", m_lastErrorString);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.Error(logHeader, "Exception in ImportSite - {0}", m_lastErrorString);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				return false;
 			}
 		}
 
 		public string getLogDirectory()
 		{
-			return RALNEREXUtils.GetSPAgentRegistryValue("EventManager", "dEVLOGDIR", "");
+			return CVSPUtils.GetSPAgentRegistryValue("EventManager", "dEVLOGDIR", "");
 		}
 		
 		private bool ImportSPObject(string siteUrl, string parentWebUrl, string importLocation, bool retainIdentity, bool overwrite)
@@ -441,7 +441,7 @@ namespace ZenriVio
 				settings.UserInfoDateTime = SPImportUserInfoDateTimeOption.ImportAll;
 				settings.CommandLineVerbose = true;
 				settings.LogFilePath = getLogDirectory() + "\\import.log";
-				RALNEREXLogger.Debug(logHeader, "Import Log file [{0}]", settings.LogFilePath);
+				CVSPLogger.Debug(logHeader, "Import Log file [{0}]", settings.LogFilePath);
 
 				// These are reset before each run so the imported and failed lists, the result
 				// flag and the error text from an earlier import never carry into this one.
@@ -455,16 +455,16 @@ namespace ZenriVio
 				// still blocks until it finishes. Inputs and results pass through
 				// m_importSettings, m_importRet and m_importErrorMessage instead of parameters.
 				Thread importThread = new Thread(new ThreadStart(this.ImportThread));
-				RALNEREXLogger.Error(logHeader, "Import started for {0}", siteUrl);
+				CVSPLogger.Error(logHeader, "Import started for {0}", siteUrl);
 				importThread.Start();
 				importThread.Join();
-				RALNEREXLogger.Error(logHeader, "Import completed for {0}", siteUrl);
+				CVSPLogger.Error(logHeader, "Import completed for {0}", siteUrl);
 			}
 			catch (Exception e)
 			{
 				m_lastErrorString = e.Message;
-				RALNEREXLogger.Error(logHeader, "Exception importing object - {0}", e.Message);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.Error(logHeader, "Exception importing object - {0}", e.Message);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				AddArguments(e.Message);
 				AddArguments("");
 				SetlastcdMessageId(452985047);
@@ -498,7 +498,7 @@ namespace ZenriVio
 				{
 					EventHandler<SPDeploymentEventArgs> OnStarted = new EventHandler<SPDeploymentEventArgs>(this.OnImport_Started);
 					import.Started += OnStarted;
-					RALNEREXLogger.Debug(logHeader, "Set Import handler for re-parenting");
+					CVSPLogger.Debug(logHeader, "Set Import handler for re-parenting");
 				}
 				import.Run();
 				m_importRet = true;
@@ -509,8 +509,8 @@ namespace ZenriVio
 				// text, because it names the failing object.
 				if (String.IsNullOrEmpty(m_importErrorMessage))
 					m_importErrorMessage = e.Message;
-				RALNEREXLogger.Error(logHeader, "Exception importing object - {0}", m_importErrorMessage);
-				RALNEREXLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
+				CVSPLogger.Error(logHeader, "Exception importing object - {0}", m_importErrorMessage);
+				CVSPLogger.DebugLvl(5, logHeader, "Exception StackTrace - {0}", e.StackTrace);
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985045);
 			}
@@ -519,14 +519,14 @@ namespace ZenriVio
 		private void OnImport_Started(object sender, SPDeploymentEventArgs args)
 		{
 			const string logHeader = "OnImport_Started";
-			RALNEREXLogger.DebugLow(logHeader, "Root Objects [{0}]", args.RootObjects.Count);
+			CVSPLogger.DebugLow(logHeader, "Root Objects [{0}]", args.RootObjects.Count);
 			foreach (SPImportObject importObject in args.RootObjects)
 			{
-				RALNEREXLogger.DebugLow(logHeader, "Id[{0}], Type[{1}], SourceUrl[{2}]", importObject.Id, importObject.Type, importObject.SourceUrl);
+				CVSPLogger.DebugLow(logHeader, "Id[{0}], Type[{1}], SourceUrl[{2}]", importObject.Id, importObject.Type, importObject.SourceUrl);
 				if (importObject.Type == SPDeploymentObjectType.Web)
 				{
 					// Change Parent
-					RALNEREXLogger.DebugLow(logHeader, "Changing - ParentId[{0}] and TargetParentUrl[{1}] for TargetName[{2}]", importObject.ParentId, importObject.TargetParentUrl, importObject.TargetName);
+					CVSPLogger.DebugLow(logHeader, "Changing - ParentId[{0}] and TargetParentUrl[{1}] for TargetName[{2}]", importObject.ParentId, importObject.TargetParentUrl, importObject.TargetName);
 					// Each root web in the package is re-parented under the target site
 					// collection. ParentId becomes the site collection id, and TargetParentUrl
 					// becomes the URL of the web that SPSite opens for the import URL.
@@ -546,7 +546,7 @@ namespace ZenriVio
 					spWeb.Dispose();
 					spSite.Dispose();
 
-					RALNEREXLogger.DebugLow(logHeader, "New - ParentId[{0}] and TargetParentUrl[{1}]", importObject.ParentId, importObject.TargetParentUrl);
+					CVSPLogger.DebugLow(logHeader, "New - ParentId[{0}] and TargetParentUrl[{1}]", importObject.ParentId, importObject.TargetParentUrl);
 				}
 			}
 		}
@@ -566,7 +566,7 @@ namespace ZenriVio
 				m_lastErrorString = e.Message;
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985045);
-				RALNEREXLogger.DebugLow(logHeader, "Exception removing directory {0} - {1}", exportLocation, e.ToString());
+				CVSPLogger.DebugLow(logHeader, "Exception removing directory {0} - {1}", exportLocation, e.ToString());
 			}
 		}
 
@@ -578,9 +578,9 @@ namespace ZenriVio
 			// Only the start and the end are logged. A processed count above the total is also
 			// treated as the end.
 			if (completed == 0)
-				RALNEREXLogger.debugLvl(5, "Starting export of {0}", args.ObjectsTotal);
+				CVSPLogger.debugLvl(5, "Starting export of {0}", args.ObjectsTotal);
 			else if (completed == total || completed > total)
-				RALNEREXLogger.debugLvl(5, "End export of {0}", args.ObjectsTotal);
+				CVSPLogger.debugLvl(5, "End export of {0}", args.ObjectsTotal);
 		}
 
 		private void OnProgressUpdated_Import(object sender, SPDeploymentEventArgs args)
@@ -589,14 +589,14 @@ namespace ZenriVio
 			int completed = args.ObjectsProcessed;
 
 			if (completed == 0)
-				RALNEREXLogger.debugLvl(5, "Starting import of {0}", args.ObjectsTotal); 
+				CVSPLogger.debugLvl(5, "Starting import of {0}", args.ObjectsTotal); 
 			else if (completed == total || completed > total)
-				RALNEREXLogger.debugLvl(5, "End import of {0}", args.ObjectsTotal);
+				CVSPLogger.debugLvl(5, "End import of {0}", args.ObjectsTotal);
 		}
 
 		private void OnObjectImported(object sender, SPObjectImportedEventArgs args)
 		{
-			RALNEREXLogger.debugLow("Imported {0} {1} to {2}", args.Type.ToString(), args.SourceUrl, args.TargetUrl);
+			CVSPLogger.debugLow("Imported {0} {1} to {2}", args.Type.ToString(), args.SourceUrl, args.TargetUrl);
 			m_objectsImported.Add(args.SourceUrl);
 		}
 
@@ -622,12 +622,12 @@ namespace ZenriVio
 				// list and never change the import error message.
 				if (importObject.SourceUrl.EndsWith(".master") && args.ErrorType == SPDeploymentErrorType.Error)
 				{
-					RALNEREXLogger.debugLow("Imported {0} {1} {2} with warning \"{3}\" {4}",
+					CVSPLogger.debugLow("Imported {0} {1} {2} with warning \"{3}\" {4}",
 						importObject.Type.ToString(), importObject.SourceUrl, IntendedTargetObject, args.ErrorMessage, RecommendedActionString);
 				}
 				else
 				{
-					RALNEREXLogger.error("Failed {0} {1} {2} with error \"{3}\" {4}",
+					CVSPLogger.error("Failed {0} {1} {2} with error \"{3}\" {4}",
 						importObject.Type.ToString(), importObject.SourceUrl, IntendedTargetObject, args.ErrorMessage, RecommendedActionString);
 					// Only the first error per source URL is kept in the failed list.
 					if (!m_objectsFailed.ContainsKey(importObject.SourceUrl))
@@ -677,7 +677,7 @@ namespace ZenriVio
 		private bool GetImportRetainObjectIdentity(bool retainObjectIdentity)
 		{
 			string registryDefaultValue = retainObjectIdentity ? "1" : "0";
-			string importRetainObjectIdentity = RALNEREXUtils.GetSPAgentRegistryValue("MSSharepointDocAgent", 
+			string importRetainObjectIdentity = CVSPUtils.GetSPAgentRegistryValue("MSSharepointDocAgent", 
 							"dImportRetainObjectIdentity", registryDefaultValue);
 			// int.Parse throws on a non-numeric registry value.
 			int iRetain = int.Parse(importRetainObjectIdentity);
@@ -685,7 +685,7 @@ namespace ZenriVio
 		}
 
 
-		public virtual bool GetSPObjectToExport(RALNEREXObject spObject, out SPWeb spWeb, out Guid id, out SPDeploymentObjectType objType)
+		public virtual bool GetSPObjectToExport(CVSPObject spObject, out SPWeb spWeb, out Guid id, out SPDeploymentObjectType objType)
 		{
 			const string logHeader = "GetSPObjectToExport";
 			spWeb = null;
@@ -699,15 +699,15 @@ namespace ZenriVio
 
 					// On a URL mismatch this still returns true with type Invalid. ExportObject
 					// rejects that result afterwards.
-					if (RALNEREXUtils.CompareUrl(spObject.sWebUrl, spWeb.Url) == true)
+					if (CVSPUtils.CompareUrl(spObject.sWebUrl, spWeb.Url) == true)
 					{
 						switch (spObject.ObjType)
 						{
-							case RALNEREXObjectType.WEB:
+							case CVSPObjectType.WEB:
 								id = spWeb.ID;
 								objType = SPDeploymentObjectType.Web;
 								break;
-							case RALNEREXObjectType.LIST:
+							case CVSPObjectType.LIST:
 								SPList spList = spWeb.GetList(spObject.sFullPath);
 								// A list without a root folder is left as Invalid and is not
 								// exported.
@@ -754,7 +754,7 @@ namespace ZenriVio
 			}
 			catch (Exception e)
 			{
-                RALNEREXLogger.Error(logHeader, "Exception to extract object {0} info - {1}", spObject.sFullPath, e.ToString());
+                CVSPLogger.Error(logHeader, "Exception to extract object {0} info - {1}", spObject.sFullPath, e.ToString());
 				m_lastErrorString = e.Message;
 				AddArguments(e.Message);
 				SetlastcdMessageId(452985043);
@@ -767,36 +767,36 @@ namespace ZenriVio
 		/// <summary>
 		/// Any type not listed here, WEB included, maps to Invalid.
 		/// </summary>
-		private SPDeploymentObjectType ParseSPObjectType(RALNEREXObjectType objectType)
+		private SPDeploymentObjectType ParseSPObjectType(CVSPObjectType objectType)
 		{
 			switch (objectType)
 			{
-				case RALNEREXObjectType.LIST_ITEM:
+				case CVSPObjectType.LIST_ITEM:
 					return SPDeploymentObjectType.ListItem;
-				case RALNEREXObjectType.SITE_COLLECTION:
+				case CVSPObjectType.SITE_COLLECTION:
 					return SPDeploymentObjectType.Site;
-				case RALNEREXObjectType.LIST:
+				case CVSPObjectType.LIST:
 					return SPDeploymentObjectType.List;
 			}
 			return SPDeploymentObjectType.Invalid;
 		}
 
-		private bool FillExportObjectMetadata(SPWeb spWeb, out RALNEREXObject spObject)
+		private bool FillExportObjectMetadata(SPWeb spWeb, out CVSPObject spObject)
 		{
 			const string logHeader = "FillExportObjectMetadata";
-			spObject = new RALNEREXObject();
+			spObject = new CVSPObject();
 
 			try
 			{
 				spObject.sFullPath = spWeb.Url;
 				spObject.sRelativePath = spWeb.ServerRelativeUrl;
-				spObject.ObjType = RALNEREXObjectType.WEB;
+				spObject.ObjType = CVSPObjectType.WEB;
 				spObject.sSiteCollectionUrl = spWeb.Site.Url;
 				spObject.sWebAppUrl = spWeb.Site.WebApplication.AlternateUrls.GetResponseUrl(Microsoft.SharePoint.Administration.SPUrlZone.Default).Uri.ToString().TrimEnd(new Char[] { '/' });
 			}
 			catch (Exception e)
 			{
-				RALNEREXLogger.Error(logHeader, "Exception getting Export web metadata {0}", e.Message);
+				CVSPLogger.Error(logHeader, "Exception getting Export web metadata {0}", e.Message);
 				return false;
 			}
 			return true;

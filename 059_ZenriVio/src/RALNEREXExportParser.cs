@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 
 using ZenriVio;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using MileRelInterfaceNamespace;
 using System.Xml.Serialization;
 using PrideZa.UserGroupMap;
@@ -60,7 +60,7 @@ namespace ZenriVio
         /**
         *   Return CMessageInfo
         **/
-        public RALNEREXUtilsNamespace.CMessageInfo GetLastExportParserError()
+        public CVSPUtilsNamespace.CMessageInfo GetLastExportParserError()
         {
             return m_lastexportparsererror;
         }
@@ -75,7 +75,7 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXLogger.Debug(constMethodName, "Parsing Export of {0} at {1}", rootUrl, path);
+                CVSPLogger.Debug(constMethodName, "Parsing Export of {0} at {1}", rootUrl, path);
 
                 LastError = "";
 
@@ -86,7 +86,7 @@ namespace ZenriVio
                 m_currentWebDfltAclInfo = "";
 
                 // Add the root element with empty path.
-                AddObject("", RALNEREXObjectType.SP_INVALID);
+                AddObject("", CVSPObjectType.SP_INVALID);
 
                 string[] xmlFileList = Directory.GetFileSystemEntries(path, "*.xml");
                 foreach (string xmlFilePath in xmlFileList)
@@ -96,9 +96,9 @@ namespace ZenriVio
                     // Parsing User Info only for UserGroup.xml
                     if(xmlFilePath.Contains("UserGroup.xml"))
                     {
-                        RALNEREXLogger.TraceLow(constMethodName, "Parsing UserInfo from {0}", xmlFilePath);
+                        CVSPLogger.TraceLow(constMethodName, "Parsing UserInfo from {0}", xmlFilePath);
                         ParseUserInfo(xmlFilePath);
-                        RALNEREXLogger.TraceLow(constMethodName, "Completed Parsing UserInfo from {0}", xmlFilePath);
+                        CVSPLogger.TraceLow(constMethodName, "Completed Parsing UserInfo from {0}", xmlFilePath);
                     }
                 }
 
@@ -114,11 +114,11 @@ namespace ZenriVio
                     return false;
                 }
 
-                RALNEREXLogger.Trace(constMethodName, "Completed Parsing Export of {0} at {1}", rootUrl, path);
+                CVSPLogger.Trace(constMethodName, "Completed Parsing Export of {0} at {1}", rootUrl, path);
 
                 if (!VerifyParsing(path))
                 {
-                    RALNEREXLogger.Error(constMethodName, "Verification failed for {0} at {1}", rootUrl, path);
+                    CVSPLogger.Error(constMethodName, "Verification failed for {0} at {1}", rootUrl, path);
                     LastError = "Verification failed";
                     m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                     m_lastexportparsererror.AddArguments(String.Format("Verification failed for {0} at {1}", rootUrl,path));
@@ -129,7 +129,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception while parsing export - {0}", ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception while parsing export - {0}", ex.ToString());
                 LastError = String.Format("Exception while parsing export for {0} at {1}, {2}", rootUrl, path, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while parsing export for {0} at {1}, {2}", rootUrl, path, ex.Message));
@@ -145,7 +145,7 @@ namespace ZenriVio
         /// <param name="objectName">Exported Object Name</param>
         /// <param name="objectInfo">Object info for the exported object</param>
         /// <returns>True if Success, False otherwise</returns>
-        public bool GetNextObject(out string objectName, ref RALNEREXObjectInfo objectInfo)
+        public bool GetNextObject(out string objectName, ref CVSPObjectInfo objectInfo)
         {
             objectName = "";
             LastError = "";
@@ -236,7 +236,7 @@ namespace ZenriVio
                 if (currentObject.Value.url != objectName && currentObject.Value.url.Substring(1) != objectName)
                 {
 
-                    RALNEREXLogger.error("Requested object {0} is not the current object {1}", objectName, currentObject.Value.url);
+                    CVSPLogger.error("Requested object {0} is not the current object {1}", objectName, currentObject.Value.url);
                     m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                     m_lastexportparsererror.AddArguments(String.Format("Requested object {0} is not the current object {1}",objectName,currentObject.Value.url));
                     return false;
@@ -245,7 +245,7 @@ namespace ZenriVio
 
             if (currentObject.Value.files == null)
             {
-                RALNEREXLogger.error("There is no file list for {0}", objectName);
+                CVSPLogger.error("There is no file list for {0}", objectName);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("There is no file list for {0}",objectName));
                 return false;
@@ -283,12 +283,12 @@ namespace ZenriVio
                     FileInfo fi = new FileInfo(file);
                     if (fi.Length <= 0)
                     {
-                        RALNEREXLogger.error("Skip Verification for [{0}] as file size is Zero", file);
+                        CVSPLogger.error("Skip Verification for [{0}] as file size is Zero", file);
                         size0FileCount--;
                     }
                     else
                     {
-                        RALNEREXLogger.error("File {0} is not referenced by the parsed export", file);
+                        CVSPLogger.error("File {0} is not referenced by the parsed export", file);
                     }
                 }
 
@@ -302,7 +302,7 @@ namespace ZenriVio
 
             catch (Exception ex)
             {
-                RALNEREXLogger.error("Exception while verifying export - {0}", ex.ToString());
+                CVSPLogger.error("Exception while verifying export - {0}", ex.ToString());
                 LastError = String.Format("Exception while verifying export at {0}, {1}", path, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while verifying export at {0}, {1}", path, ex.Message));
@@ -319,10 +319,10 @@ namespace ZenriVio
 
             foreach (string dstDir in m_objects.Keys)
             {
-                RALNEREXLogger.debugLvl(dbgLvl, "[{0}]  Type: [{1}]  Modified: [{2}] Created: [{3}]", m_objects[dstDir].url, m_objects[dstDir].type, m_objects[dstDir].timeModified, m_objects[dstDir].timeCreated);
+                CVSPLogger.debugLvl(dbgLvl, "[{0}]  Type: [{1}]  Modified: [{2}] Created: [{3}]", m_objects[dstDir].url, m_objects[dstDir].type, m_objects[dstDir].timeModified, m_objects[dstDir].timeCreated);
                 foreach (string objFile in m_objects[dstDir].files)
                 {
-                    RALNEREXLogger.debugLvl(dbgLvl, "   {0}", objFile);
+                    CVSPLogger.debugLvl(dbgLvl, "   {0}", objFile);
                 }
             }
         }
@@ -346,7 +346,7 @@ namespace ZenriVio
             string altViewFolderPath = string.Format("{0}_{1}", "VersionFolder", dstDir);
             if (!m_objects.ContainsKey(altViewFolderPath))
             {
-                altObject.type = RALNEREXObjectType.SP_FOLDER;
+                altObject.type = CVSPObjectType.SP_FOLDER;
                 altObject.files = null;
                 AddObject(altViewFolderPath, altObject);
 
@@ -372,7 +372,7 @@ namespace ZenriVio
             m_objects.Add(dstDir, objectValue);
         }
 
-        private void AddObject(string dstDir, RALNEREXObjectType objectType)
+        private void AddObject(string dstDir, CVSPObjectType objectType)
         {
             RALNEREXExportParserObject objectValue = new RALNEREXExportParserObject();
             objectValue.type = objectType;
@@ -415,7 +415,7 @@ namespace ZenriVio
             string constMethodName = "ParseExportManifest";
             try
             {
-                RALNEREXLogger.TraceLow(constMethodName, "Parse manifest metainfo.");
+                CVSPLogger.TraceLow(constMethodName, "Parse manifest metainfo.");
 
                 XmlDocument srcDoc = new XmlDocument();            
                 XmlDocument dstDoc = new XmlDocument();
@@ -442,7 +442,7 @@ namespace ZenriVio
                             XmlNode srcNode = srcDoc.ReadNode(srcReader);
                             string url = "";
                             string objectTypeString = "";
-                            RALNEREXObjectType objectType = RALNEREXObjectType.SP_INVALID;
+                            CVSPObjectType objectType = CVSPObjectType.SP_INVALID;
 
                             if (srcNode.Attributes["Url"] != null)
                                 url = srcNode.Attributes["Url"].Value;
@@ -456,7 +456,7 @@ namespace ZenriVio
                             {
                                 dstRootNode.AppendChild(dstDoc.AppendChild(dstDoc.ImportNode(srcNode, true)));
 
-                                if (objectType != RALNEREXObjectType.SP_INVALID)
+                                if (objectType != CVSPObjectType.SP_INVALID)
                                 {
                                     RALNEREXExportParserObject objectValue = new RALNEREXExportParserObject();
                                     if (!ParseSPObjectXML(url, srcNode, false, path, out objectValue))
@@ -498,12 +498,12 @@ namespace ZenriVio
                     writer.Close();
                 }
                 File.Delete(fullManifestTempFilePath);
-                RALNEREXLogger.TraceLow(constMethodName, "Completed Parsing manifest metainfo.");
+                CVSPLogger.TraceLow(constMethodName, "Completed Parsing manifest metainfo.");
             }
 
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception while parsing export manifest - {0}", ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception while parsing export manifest - {0}", ex.ToString());
                 LastError = String.Format("Exception while parsing export manifest {0}, {1}", manifestFile , ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while parsing export manifest {0}, {1}", manifestFile, ex.Message));
@@ -584,7 +584,7 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXObjectType objectType = RALNEREXObjectType.SP_INVALID;
+                CVSPObjectType objectType = CVSPObjectType.SP_INVALID;
                 if (spObjectXmlNode.Attributes["ObjectType"] != null)
                 {
                     objectType = ParseSPObjectTypeString(spObjectXmlNode.Attributes["ObjectType"].Value);
@@ -598,7 +598,7 @@ namespace ZenriVio
                 }
                 else
                 {
-                    if (objectType == RALNEREXObjectType.SP_FOLDER)
+                    if (objectType == CVSPObjectType.SP_FOLDER)
                     {
                         if (ShouldSPObjectBeIncludedWithParent(rootUrl, url, path, spObjectXmlNode) == true)
                         {
@@ -611,7 +611,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constFuncName, "Exception wile Extracting SPObject {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constFuncName, "Exception wile Extracting SPObject {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while extracing SPObject {0}, {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracing SPObject {0}, {1}", url, ex.Message));
@@ -633,9 +633,9 @@ namespace ZenriVio
                 string relativePathUrl = url.Substring(prLen);
 
                 string folderPath = path + "\\" + relativePathUrl.Replace('/', '\\');
-                if (RALNEREXUtils.TrimPath(ref folderPath))
+                if (CVSPUtils.TrimPath(ref folderPath))
                 {
-                    RALNEREXLogger.DebugLow(constFuncName, "Trimmed Path - [{0}] -> [{1}]", relativePathUrl, folderPath);
+                    CVSPLogger.DebugLow(constFuncName, "Trimmed Path - [{0}] -> [{1}]", relativePathUrl, folderPath);
                 }
 
                 bool bIsFolderItem = false;
@@ -657,7 +657,7 @@ namespace ZenriVio
                 Directory.CreateDirectory(folderPath);
                 if (!WriteSPObjectXML(dstManifest, spObjectXmlNode))
                 {
-                    RALNEREXLogger.Error(constFuncName, "Error writing SPObjectXML for {0} to {1}, {2}", url, dstManifest, LastError);
+                    CVSPLogger.Error(constFuncName, "Error writing SPObjectXML for {0} to {1}, {2}", url, dstManifest, LastError);
                     LastError = String.Format("Error writing SPObjectXML for {0} to {1}, {2}", url, dstManifest, LastError);
                     m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                     m_lastexportparsererror.AddArguments(String.Format("Error writing SPObjectXML for {0} to {1}, {2}", url, dstManifest, LastError));
@@ -676,21 +676,21 @@ namespace ZenriVio
 
                 AddOrUpdateObject(folderPath, spObjectValue);
                 AddFileToObject(folderPath, dstManifest);
-                if (spObjectValue.type == RALNEREXObjectType.SP_WEB)
+                if (spObjectValue.type == CVSPObjectType.SP_WEB)
                 {
-                    AddFileToObject(folderPath, RALNEREXUtils.AppendPath(path, "SystemData.xml"));
-                    AddFileToObject(folderPath, RALNEREXUtils.AppendPath(path, "UserGroup.xml"));
+                    AddFileToObject(folderPath, CVSPUtils.AppendPath(path, "SystemData.xml"));
+                    AddFileToObject(folderPath, CVSPUtils.AppendPath(path, "UserGroup.xml"));
 
-                    if( File.Exists(RALNEREXUtils.AppendPath(path, "LookupListMap.xml")))
-                        AddFileToObject(folderPath, RALNEREXUtils.AppendPath(path, "LookupListMap.xml"));
+                    if( File.Exists(CVSPUtils.AppendPath(path, "LookupListMap.xml")))
+                        AddFileToObject(folderPath, CVSPUtils.AppendPath(path, "LookupListMap.xml"));
 
-                    if( File.Exists(RALNEREXUtils.AppendPath(path, "Requirements.xml")))
-                        AddFileToObject(folderPath, RALNEREXUtils.AppendPath(path, "Requirements.xml"));
+                    if( File.Exists(CVSPUtils.AppendPath(path, "Requirements.xml")))
+                        AddFileToObject(folderPath, CVSPUtils.AppendPath(path, "Requirements.xml"));
                 }
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constFuncName, "Exception wile Extracting SPObject {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constFuncName, "Exception wile Extracting SPObject {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while extracting SPObject {0}, {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracting SPObject {0}, {1}", url, ex.Message));
@@ -730,7 +730,7 @@ namespace ZenriVio
                             dstDir = path + "\\" + relativePathUrl.Replace('/', '\\');
 
                             Boolean isManifestExport = false;
-                            if (File.Exists(RALNEREXUtils.AppendPath(dstDir, MANIFEST_XML_FILE_NAME)))
+                            if (File.Exists(CVSPUtils.AppendPath(dstDir, MANIFEST_XML_FILE_NAME)))
                                 isManifestExport = true;
 
                             List<string> files = null;
@@ -739,7 +739,7 @@ namespace ZenriVio
                             else
                             {
                                 files = new List<string>();
-                                files.Add(RALNEREXUtils.AppendPath(path, MANIFEST_XML_FILE_NAME));
+                                files.Add(CVSPUtils.AppendPath(path, MANIFEST_XML_FILE_NAME));
                             }
                             if (files.Count > 0)
                             {
@@ -749,8 +749,8 @@ namespace ZenriVio
                                     {
                                         if (!WriteSPObjectXML(filePath, m_DeploymentRoles))
                                         {
-                                            RALNEREXLogger.Error(constMethodName, "Error writing SPObjectXML Role Assignments for {0} to {1}, {2}", objectUrl, filePath, LastError);
-                                            RALNEREXLogger.Error(constMethodName, "  rootUrl = {0}, dstDir = {1}", rootUrl, dstDir);
+                                            CVSPLogger.Error(constMethodName, "Error writing SPObjectXML Role Assignments for {0} to {1}, {2}", objectUrl, filePath, LastError);
+                                            CVSPLogger.Error(constMethodName, "  rootUrl = {0}, dstDir = {1}", rootUrl, dstDir);
                                             LastError = String.Format("Error writing SPObjectXML Role Assignments for {0} to {1}, {2}", objectUrl, filePath, LastError);
                                             m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                                             m_lastexportparsererror.AddArguments(LastError);
@@ -775,7 +775,7 @@ namespace ZenriVio
                             // Build the AclInfo from the role assignment definitions of the object
                             if (!UpdateIdxAclInfo(dstDir, spRoleAssignmentNode))
                             {
-                                RALNEREXLogger.DebugLow(constMethodName, "Failed to add AclInfo for object {0}", objectUrl);
+                                CVSPLogger.DebugLow(constMethodName, "Failed to add AclInfo for object {0}", objectUrl);
                             }
 
                         }
@@ -784,7 +784,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception while extracting Role Assignments {0}", ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception while extracting Role Assignments {0}", ex.ToString());
                 LastError = String.Format("Exception while extracting role assignments from {0}, {1}", path, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracting role assignments from {0}, {1}", path, ex.Message));
@@ -793,7 +793,7 @@ namespace ZenriVio
             return true;
         }
 
-        private bool ParseItem(string rootUrl, string url, string path, RALNEREXObjectType objectType, XmlNode spObjectNode)
+        private bool ParseItem(string rootUrl, string url, string path, CVSPObjectType objectType, XmlNode spObjectNode)
         {
             string constMethodName = "ExtractSPVersionObject";
             try
@@ -897,7 +897,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception wile Extracting Versions {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception wile Extracting Versions {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while extracting versions from {0}, {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracting versions from {0}, {1}", url, ex.Message));
@@ -1014,7 +1014,7 @@ namespace ZenriVio
 
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception wile Extracting Versions Node {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception wile Extracting Versions Node {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while extracting item {0}, {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracting versions from {0}, {1}", url, ex.Message));
@@ -1024,7 +1024,7 @@ namespace ZenriVio
             return true;
         }
 
-        private bool GetVersionDefaultNode(string url, RALNEREXObjectType objectType, XmlNode spItemNode, out XmlNode spItemDefaultNode)
+        private bool GetVersionDefaultNode(string url, CVSPObjectType objectType, XmlNode spItemNode, out XmlNode spItemDefaultNode)
         {
             string constMethodName = "GetVersionDefaultNode";
             spItemDefaultNode = null;
@@ -1032,7 +1032,7 @@ namespace ZenriVio
             try
             {
                 // For List items remove the Fields node of the default version.
-                if (objectType == RALNEREXObjectType.SP_LISTITEM)
+                if (objectType == CVSPObjectType.SP_LISTITEM)
                 {
                     bool indexDefaultFileNode = false;
                     int count = 0;
@@ -1066,7 +1066,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception while Extracting version default node {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception while Extracting version default node {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while extracting item {0} , {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while extracting versions from {0}, {1}", url, ex.Message));
@@ -1095,17 +1095,17 @@ namespace ZenriVio
 
                 if (spObjectXmlNode.Attributes["ObjectType"] != null)
                 {
-                    RALNEREXObjectType parsedType = ParseSPObjectTypeString(spObjectXmlNode.Attributes["ObjectType"].Value);
-                    if (parsedType == RALNEREXObjectType.SP_LIST)
+                    CVSPObjectType parsedType = ParseSPObjectTypeString(spObjectXmlNode.Attributes["ObjectType"].Value);
+                    if (parsedType == CVSPObjectType.SP_LIST)
                         objectValue.type = GetListType(spObjectXmlNode);
                     else
                         objectValue.type = parsedType;
                 }
 
 
-                if (objectValue.type == RALNEREXObjectType.SP_LIST
-                    || objectValue.type == RALNEREXObjectType.SP_LIBRARY
-                    || objectValue.type == RALNEREXObjectType.SP_EXTERNLIST)
+                if (objectValue.type == CVSPObjectType.SP_LIST
+                    || objectValue.type == CVSPObjectType.SP_LIBRARY
+                    || objectValue.type == CVSPObjectType.SP_EXTERNLIST)
                 {
                     string uniquePerm = Path.Combine(path, "ListUniquePermissions.xml");
                     if (File.Exists(uniquePerm))
@@ -1140,7 +1140,7 @@ namespace ZenriVio
                 }
 
                 bool bIsListItemFolder = false;
-                if (objectValue.type == RALNEREXObjectType.SP_LISTITEM)
+                if (objectValue.type == CVSPObjectType.SP_LISTITEM)
                 {
                     foreach (XmlNode childXmlNode in spObjectXmlNode.ChildNodes)
                     {
@@ -1215,7 +1215,7 @@ namespace ZenriVio
                             objectValue.files.Add(fullPath);
                         }
 
-                        if (objectValue.type == RALNEREXObjectType.SP_LISTITEM)
+                        if (objectValue.type == CVSPObjectType.SP_LISTITEM)
                         {
                             foreach (XmlNode fieldNode in childXmlNode.ChildNodes)
                             {
@@ -1268,8 +1268,8 @@ namespace ZenriVio
                                 }
                             }
                         }
-                        else if (objectValue.type == RALNEREXObjectType.SP_LIST
-                              || objectValue.type == RALNEREXObjectType.SP_LIBRARY)
+                        else if (objectValue.type == CVSPObjectType.SP_LIST
+                              || objectValue.type == CVSPObjectType.SP_LIBRARY)
                         {
                             if (childXmlNode.Attributes["Title"] != null)
                                 objectValue.title = childXmlNode.Attributes["Title"].Value;
@@ -1291,7 +1291,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Exception wile Parsing SPObject XML {0} - {1}", url, ex.ToString());
+                CVSPLogger.Error(constMethodName, "Exception wile Parsing SPObject XML {0} - {1}", url, ex.ToString());
                 LastError = String.Format("Exception while parsing SPObject XML for {0}, {1}", url, ex.Message);
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(String.Format("Exception while parsing SPObject XML for {0}, {1}", url, ex.Message));
@@ -1337,7 +1337,7 @@ namespace ZenriVio
 
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constMethodName, "Error while writing SPObject XML to {0} - {1}", dstManifest, ex.ToString());
+                CVSPLogger.Error(constMethodName, "Error while writing SPObject XML to {0} - {1}", dstManifest, ex.ToString());
                 LastError = ex.Message;
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(ex.Message);
@@ -1347,9 +1347,9 @@ namespace ZenriVio
             return true;
         }
 
-        private RALNEREXObjectType UpdateSPObjectType(RALNEREXObjectType oldObjectType, RALNEREXObjectType newObjectType)
+        private CVSPObjectType UpdateSPObjectType(CVSPObjectType oldObjectType, CVSPObjectType newObjectType)
         {
-            if (newObjectType == RALNEREXObjectType.SP_FOLDER && oldObjectType != RALNEREXObjectType.SP_INVALID)
+            if (newObjectType == CVSPObjectType.SP_FOLDER && oldObjectType != CVSPObjectType.SP_INVALID)
                 return oldObjectType;
 
             bool oldObjectTypeParent = IsSPObjectTypeParent(oldObjectType);
@@ -1363,35 +1363,35 @@ namespace ZenriVio
             return oldObjectType;
         }
 
-        private RALNEREXObjectType ParseSPObjectTypeString(string objectTypeString)
+        private CVSPObjectType ParseSPObjectTypeString(string objectTypeString)
         {
             switch (objectTypeString)
             {
                 case "SPListItem":
-                    return RALNEREXObjectType.SP_LISTITEM;
+                    return CVSPObjectType.SP_LISTITEM;
                 case "SPFile":
-                    return RALNEREXObjectType.SP_FILE;
+                    return CVSPObjectType.SP_FILE;
                 case "SPFolder":
-                    return RALNEREXObjectType.SP_FOLDER;
+                    return CVSPObjectType.SP_FOLDER;
                 case "SPList":
-                    return RALNEREXObjectType.SP_LIST;
+                    return CVSPObjectType.SP_LIST;
                 case "SPDocumentLibrary":
-                    return RALNEREXObjectType.SP_LIBRARY;
+                    return CVSPObjectType.SP_LIBRARY;
                 case "SPSite":
-                    return RALNEREXObjectType.SP_SITE;
+                    return CVSPObjectType.SP_SITE;
                 case "SPWeb":
-                    return RALNEREXObjectType.SP_WEB;
+                    return CVSPObjectType.SP_WEB;
                 default:
-                    return RALNEREXObjectType.SP_INVALID;
+                    return CVSPObjectType.SP_INVALID;
             }
         }
 
-        protected bool IsSPObjectTypeParent(RALNEREXObjectType spObjectType)
+        protected bool IsSPObjectTypeParent(CVSPObjectType spObjectType)
         {
             switch (spObjectType)
             {
-                case RALNEREXObjectType.SP_LISTITEM:
-                case RALNEREXObjectType.SP_FILE:
+                case CVSPObjectType.SP_LISTITEM:
+                case CVSPObjectType.SP_FILE:
                     return false;
                 default:
                     return true;
@@ -1404,11 +1404,11 @@ namespace ZenriVio
 
             try
             {
-                RALNEREXLogger.TraceLow(constFuncName, "IsAclCollectionEnabled - {0}", m_IsAclCollectionEnabled.ToString());
+                CVSPLogger.TraceLow(constFuncName, "IsAclCollectionEnabled - {0}", m_IsAclCollectionEnabled.ToString());
 
 
                 bool isGetSIDFromAD = IsGetSIDFromAD();
-                RALNEREXLogger.TraceLow(constFuncName, "isGetSIDFromAD - {0}", isGetSIDFromAD.ToString());
+                CVSPLogger.TraceLow(constFuncName, "isGetSIDFromAD - {0}", isGetSIDFromAD.ToString());
 
                 XmlSerializer mySerializer = new XmlSerializer(typeof(DeploymentUserGroupMap));
 
@@ -1422,14 +1422,14 @@ namespace ZenriVio
                     readerUserGroup.Close();
                 }
 
-                RALNEREXLogger.TraceLow(constFuncName, "Parse Users.");
+                CVSPLogger.TraceLow(constFuncName, "Parse Users.");
                 foreach (DeploymentUser user in dUserGroupMap.Users)
                 {
-                    RALNEREXLogger.Trace(constFuncName, "Parsing User {0}", user.Login);
+                    CVSPLogger.Trace(constFuncName, "Parsing User {0}", user.Login);
 
                     if (user.IsDeleted)
                     {
-                        RALNEREXLogger.Debug(constFuncName, "User {0} has been deleted", user.Login);
+                        CVSPLogger.Debug(constFuncName, "User {0} has been deleted", user.Login);
                         continue;
                     }
 
@@ -1446,7 +1446,7 @@ namespace ZenriVio
 
                         if (fetchedUserSid != returnString)
                         {
-                            RALNEREXLogger.Error(constFuncName, "Converted UserSID [{0}] and FetchedUserID [{1}] doesnt match for user {2}", returnString, fetchedUserSid, user.Login);
+                            CVSPLogger.Error(constFuncName, "Converted UserSID [{0}] and FetchedUserID [{1}] doesnt match for user {2}", returnString, fetchedUserSid, user.Login);
                             returnString = fetchedUserSid;
                         }
                     }
@@ -1458,7 +1458,7 @@ namespace ZenriVio
                         UpdateDfltAclInfo(returnString);
                 }
                 
-                RALNEREXLogger.TraceLow(constFuncName, "Completed Parsing Users.");
+                CVSPLogger.TraceLow(constFuncName, "Completed Parsing Users.");
 
                 // System User
                 RALNEREXSecurityObject systemUserSecurityObj = new RALNEREXSecurityObject("SHAREPOINT\\system", "S-1-0-0");
@@ -1466,7 +1466,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constFuncName, "Exception while parsing User Info from {0} - {1} ", userInfoFile, ex.ToString());
+                CVSPLogger.Error(constFuncName, "Exception while parsing User Info from {0} - {1} ", userInfoFile, ex.ToString());
                 LastError = ex.Message;
                 m_lastexportparsererror.MessageID = MSG_EXPORT_PARSER_EXCEPTION;
                 m_lastexportparsererror.AddArguments(ex.Message);
@@ -1518,7 +1518,7 @@ namespace ZenriVio
             }
             catch (Exception ex)
             {
-                RALNEREXLogger.Error(constFuncName, "Exception converting SID - {0}", ex.Message);
+                CVSPLogger.Error(constFuncName, "Exception converting SID - {0}", ex.Message);
                 return false;
             }
 
@@ -1534,9 +1534,9 @@ namespace ZenriVio
             }
         }
 
-        private RALNEREXObjectType GetListType( XmlNode spObjectNode )
+        private CVSPObjectType GetListType( XmlNode spObjectNode )
         {
-            RALNEREXObjectType type = RALNEREXObjectType.SP_LIST;
+            CVSPObjectType type = CVSPObjectType.SP_LIST;
             if (spObjectNode.ChildNodes.Count > 0)
             {
                 string baseType;
@@ -1552,7 +1552,7 @@ namespace ZenriVio
                     switch ( baseType )
                     {
                         case "ExternalList":
-                            return RALNEREXObjectType.SP_EXTERNLIST;
+                            return CVSPObjectType.SP_EXTERNLIST;
                         default:
                             break;
                     }
@@ -1646,7 +1646,7 @@ namespace ZenriVio
         /// <returns>True if success, False otherwise.</returns>
         public bool ExtractMergeSPObject(string stagedFolder, ref Dictionary<string, string> mergeItems)
         {
-            string manifestPath = RALNEREXUtils.AppendPath(stagedFolder, MANIFEST_XML_FILE_NAME);
+            string manifestPath = CVSPUtils.AppendPath(stagedFolder, MANIFEST_XML_FILE_NAME);
 
             if (File.Exists(manifestPath))
             {
@@ -1664,7 +1664,7 @@ namespace ZenriVio
                                 XmlNode node = srcDoc.ReadNode(srcReader);
                                 if (node.Attributes["ObjectType"] != null)
                                 {
-                                    RALNEREXObjectType objectType = RALNEREXObjectType.SP_INVALID;
+                                    CVSPObjectType objectType = CVSPObjectType.SP_INVALID;
                                     objectType = ParseSPObjectTypeString(node.Attributes["ObjectType"].Value);
                                     if (!IsSPObjectTypeParent(objectType)) 
                                         ExtractSPObject(stagedFolder, objectType, node, ref mergeItems);
@@ -1683,7 +1683,7 @@ namespace ZenriVio
         }
 
         // Separate all to be merged (new added) items to targeting path from manifest.
-        private bool ExtractSPObject(string stagedFolder, RALNEREXObjectType objType, XmlNode xmlNode, ref Dictionary<string, string> mergeItems)
+        private bool ExtractSPObject(string stagedFolder, CVSPObjectType objType, XmlNode xmlNode, ref Dictionary<string, string> mergeItems)
         {
             List<string> files = new List<string>();
             string url = "";
@@ -1768,10 +1768,10 @@ namespace ZenriVio
 
             if (!string.IsNullOrEmpty(docId))
             {
-                string seperatedFolder = RALNEREXUtils.AppendPath(destPath, docId);
+                string seperatedFolder = CVSPUtils.AppendPath(destPath, docId);
                 if (!IsPathInsideFolder(destPath, seperatedFolder))
                 {
-                    RALNEREXLogger.error("Item id {0} of {1} does not name a folder inside {2}", docId, url, destPath);
+                    CVSPLogger.error("Item id {0} of {1} does not name a folder inside {2}", docId, url, destPath);
                     return false;
                 }
 
@@ -1780,7 +1780,7 @@ namespace ZenriVio
                     if (!IsPathInsideFolder(stagedFolder, stagedFolder + "\\" + fileName) ||
                         !IsPathInsideFolder(seperatedFolder, seperatedFolder + "\\" + fileName))
                     {
-                        RALNEREXLogger.error("File reference {0} of {1} is outside the staged folder", fileName, url);
+                        CVSPLogger.error("File reference {0} of {1} is outside the staged folder", fileName, url);
                         return false;
                     }
                 }
@@ -1790,7 +1790,7 @@ namespace ZenriVio
 
                 Directory.CreateDirectory(seperatedFolder);
 
-                string itemManifest = RALNEREXUtils.AppendPath(seperatedFolder, MANIFEST_XML_FILE_NAME);
+                string itemManifest = CVSPUtils.AppendPath(seperatedFolder, MANIFEST_XML_FILE_NAME);
                 if (files.Count > 0)
                 {
                     for (int i = 0; i < files.Count; i++)
@@ -1804,7 +1804,7 @@ namespace ZenriVio
 
                 if (!WriteSPObjectXML(itemManifest, xmlNode))
                 {
-                    RALNEREXLogger.error("Failed to write merge manifest file for {0}", url);
+                    CVSPLogger.error("Failed to write merge manifest file for {0}", url);
                     return false;
                 }
             }
@@ -1825,7 +1825,7 @@ namespace ZenriVio
         private static bool IsGetSIDFromAD()
         {
             const string VALUE_DEFAULT = "0";
-            string returnString = RALNEREXUtils.GetSPAgentRegistryValue("MSSharepointDocAgent", "dwGetUserSID", VALUE_DEFAULT);
+            string returnString = CVSPUtils.GetSPAgentRegistryValue("MSSharepointDocAgent", "dwGetUserSID", VALUE_DEFAULT);
             int iReturnVal = int.Parse(returnString);
             return (iReturnVal > 0) ? true : false;
         }

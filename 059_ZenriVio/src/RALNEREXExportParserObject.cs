@@ -10,7 +10,7 @@ namespace ZenriVio
     /// </summary>
     class RALNEREXExportParserObject
     {
-        public RALNEREXObjectType type = RALNEREXObjectType.UNKNOWN;
+        public CVSPObjectType type = CVSPObjectType.UNKNOWN;
         public String url;              //object path fully expanded with default server URL.
         public String author;           //created by
         public String version;          //file version

@@ -13,7 +13,7 @@ namespace RenteRo
     /// Wraps the base staged-file reader and reports each buffer name relative to the folder
     /// recorded by the last GetFileList call, so GetFileList must run before Read.
     /// </summary>
-    public class CVSPDBStagedFilesHandler : CVSPStagedFilesHandler
+    public class CVSPDBStagedFilesHandler : RALNEREXStagedFilesHandler
     {
         private CVSPBufferType m_nBufferType = CVSPBufferType.CVSP_NONE;
         public CVSPBufferType BufferType
@@ -42,7 +42,7 @@ namespace RenteRo
             bufferSize = 0;
 
             // Read based on its buffer type.
-            if (base.Read(ref bufferType, ref sFileName, ref bufferSize, ref buffer) == false)
+            if (base.Read(out bufferType, out sFileName, out bufferSize, ref buffer) == false)
             {
                 return false;
             }

@@ -61,17 +61,17 @@ namespace RenteRo
         /// <summary>
         /// Holds the staged files writer for restore.
         /// </summary>
-        CVSPStageFilesWriter m_cvSPStageFilesWriter;
+        RALNEREXStageFilesWriter m_cvSPStageFilesWriter;
 
         /// <summary>
-        /// Lock object for accessing the restore item DB CVSPStageFilesWriter map.
+        /// Lock object for accessing the restore item DB RALNEREXStageFilesWriter map.
         /// </summary>
         private object m_restoreItemMapLock = new object();
 
         /// <summary>
-        /// Holds the Map of restore items (db path - CVSPStageFilesWriter.)
+        /// Holds the Map of restore items (db path - RALNEREXStageFilesWriter.)
         /// </summary>
-        private Dictionary<string, CVSPStageFilesWriter> m_restoreItemMap = new Dictionary<string, CVSPStageFilesWriter>();
+        private Dictionary<string, RALNEREXStageFilesWriter> m_restoreItemMap = new Dictionary<string, RALNEREXStageFilesWriter>();
 
         /// <summary>
         /// This object holds the path of the currently open backup item.
@@ -554,7 +554,7 @@ namespace RenteRo
                 {
                     //First time we have been called to open this path.
                     string sStagingLocation = sPDBPath.GenerateStagingLocation(GetNetworkShareDir());
-                    m_cvSPStageFilesWriter = new CVSPStageFilesWriter(sStagingLocation);
+                    m_cvSPStageFilesWriter = new RALNEREXStageFilesWriter(sStagingLocation);
                     AddStagedFilesWriterToMap(sPDBPath, m_cvSPStageFilesWriter);
                 }
 
@@ -668,7 +668,7 @@ namespace RenteRo
                 // A fresh buffer of the default I/O size is allocated per call; nBufferSize tells
                 // the caller how much of it holds data.
                 byteArrayBuffer = new byte[CVSPConstants.CV_COMPUTE_DEFAULT_IO_SIZE];
-                if (m_cvspdbStagedFilesHandler.Read(ref nBufferType, ref sBufferName, ref nBufferSize, ref byteArrayBuffer) == false)
+                if (m_cvspdbStagedFilesHandler.Read(out nBufferType, out sBufferName, out nBufferSize, ref byteArrayBuffer) == false)
                         return false;
                 return true;
             }
@@ -796,14 +796,14 @@ namespace RenteRo
         #region Helper Methods
 
         /// <summary>
-        /// This method attempts to get the CVSPStageFilesWriter corresponding to a cvSPPath. 
-        /// The CVSPStageFilesWriter will be null if this call is being made first time for this path.
+        /// This method attempts to get the RALNEREXStageFilesWriter corresponding to a cvSPPath. 
+        /// The RALNEREXStageFilesWriter will be null if this call is being made first time for this path.
         /// </summary>
         /// <param name="cvSPDBPath"></param>
-        /// <returns>Returns CVSPStageFilesWriter if one exists corresponding to this path.</returns>
-        private CVSPStageFilesWriter GetStagedFilesWriterFromMap(CVSPDBPath cvSPDBPath)
+        /// <returns>Returns RALNEREXStageFilesWriter if one exists corresponding to this path.</returns>
+        private RALNEREXStageFilesWriter GetStagedFilesWriterFromMap(CVSPDBPath cvSPDBPath)
         {
-            CVSPStageFilesWriter cvSPStageFilesWriter = null;
+            RALNEREXStageFilesWriter cvSPStageFilesWriter = null;
 
             // Restore writers are keyed by farm path, while backup items are keyed by XML path.
             String sKeyPath = cvSPDBPath.GetFarmPath();
@@ -817,10 +817,10 @@ namespace RenteRo
         }
 
         /// <summary>
-        /// This method will add a CVSPStageFilesWriter to the map of such objects.
+        /// This method will add a RALNEREXStageFilesWriter to the map of such objects.
         /// </summary>
         /// <param name="cvSPDBPath"></param>
-        private void AddStagedFilesWriterToMap(CVSPDBPath cvSPDBPath, CVSPStageFilesWriter cvSPStageFilesWriter)
+        private void AddStagedFilesWriterToMap(CVSPDBPath cvSPDBPath, RALNEREXStageFilesWriter cvSPStageFilesWriter)
         {
             String sKeyPath = cvSPDBPath.GetFarmPath();
 

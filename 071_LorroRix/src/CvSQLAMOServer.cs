@@ -1146,6 +1146,7 @@ namespace LorroRix
                         // "Sales", "P1" and job 42 give "\\srv\bk\Sales-P1-42.abf".
                         backupLocations[InstanceCnt].File = m_sRemoteBackupLocation + "\\" + databaseName + "-" + RemotePartitions[InstanceCnt].sPartitionName + "-" + m_njobId + ".abf";
 
+                        gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt] = new RemotePartitionInfoNameSpace.RemotePartitionInfo();
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sRemoteBackupLocation = backupLocations[InstanceCnt].File;
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sDataSource = RemotePartitions[InstanceCnt].sDataSource;
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sPartitionName = RemotePartitions[InstanceCnt].sPartitionName;
@@ -1453,6 +1454,7 @@ namespace LorroRix
                     for (int InstanceCnt = 0; InstanceCnt < RemotePartitions.Count; InstanceCnt++)
                     {
                     
+                        gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt] = new GetAnalysisRemotePartitionInfoNameSpace.RemotePartitionInfo();
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sDataSource = RemotePartitions[InstanceCnt].sDataSource;
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sPartitionName = RemotePartitions[InstanceCnt].sPartitionName;
                         gstRemotePartitionsInfo.oRemotePartitionInfo[InstanceCnt].sServerName = RemotePartitions[InstanceCnt].sServerName;

@@ -1,7 +1,5 @@
 using System;
 
-using QueryTuningAid;
-using XmlUtility;
 using Microsoft.AnalysisServices;
 
 

@@ -11,7 +11,7 @@ namespace QuaneTra
     /// </summary>
     public class CVSPMiningScanner2010 : ZenriVio.CVSPScanner
     {
-        protected ZenriVio.CVSPContentDeployment m_contentDeployment = new ZenriVio.CVSPContentDeployment();
+        protected ZenriVio.RALNEREXContentDeployment m_contentDeployment = new ZenriVio.RALNEREXContentDeployment();
         public SPContentDatabase m_unattachedContentDB = null;
         public MileRelInterfaceNamespace.CVSPOfflineBrowseCred m_BrowseCred = new MileRelInterfaceNamespace.CVSPOfflineBrowseCred();
         public CVSPMiningScanner2010()
@@ -26,7 +26,7 @@ namespace QuaneTra
         /// </summary>
         public override bool Scan_Farm(ZenriVio.CVSPObject spObject, out ZenriVio.CVSPScannerHandle scanHandle)
         {
-            scanHandle = new ZenriVio.CVSPScannerHandle(ZenriVio.CVSPScannerMode.Farm, spObject);
+            scanHandle = new ZenriVio.CVSPScannerHandle(ZenriVio.RALNEREXScannerMode.Farm, spObject);
             // Gets the administration web application site url to browse (usually central admin)
             SPAdministrationWebApplication farm = SPAdministrationWebApplication.Local;
             ZenriVio.CVSPObject serverPathObject = new ZenriVio.CVSPObject() 
@@ -50,7 +50,7 @@ namespace QuaneTra
         public override bool Scan_WebApp(ZenriVio.CVSPObject spObject, out ZenriVio.CVSPScannerHandle scanHandle)
         {
             ClearLastScannerError();
-            scanHandle = new ZenriVio.CVSPScannerHandle(ZenriVio.CVSPScannerMode.WebApp, spObject);
+            scanHandle = new ZenriVio.CVSPScannerHandle(ZenriVio.RALNEREXScannerMode.WebApp, spObject);
             try
             {
                 // Any failure to reach the database, such as wrong credentials or server, ends up

@@ -4,8 +4,6 @@ using XmlManagedMsg;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
 using System;
-using CVException;
-using CVAssert;
 using System.Reflection;
 using SMOServer = Microsoft.SqlServer.Management.Smo.Server;
 namespace AlvoRia

@@ -7,7 +7,7 @@ namespace DM2WebLib
     using System.Diagnostics;
     using System.Text;
     using Microsoft.Win32;
-    using DM2webLib;
+    using DM2WebLib;
     using DM2WebLib.Utils;
     
     

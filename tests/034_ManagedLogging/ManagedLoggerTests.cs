@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using ManagedLogging;
 using Xunit;
@@ -9,15 +10,30 @@ namespace Tests.ManagedLoggingTests
         [Fact]
         public void WritesJobTaggedLinesAtOrBelowTheConfiguredLevel()
         {
+            // The logger is process-wide, so it runs in a domain of its own and leaves the other tests' logger alone.
             string dir = Path.Combine(Path.GetTempPath(), "managedlogger-" + Path.GetRandomFileName());
-            var logger = new ManagedLogger(true);
-            logger.Initialize(dir, "Unit.log", "host1", "11", 2, 3, 5, true);
-            logger.LogFunction(1, "Backup", 42, "copied {0} items", 7);
-            logger.LogFunction(3, "Backup", 42, "too detailed");
+            AppDomain domain = AppDomain.CreateDomain("logging", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("dir", dir);
+                domain.DoCallBack(WriteTwoLines);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
             string text = File.ReadAllText(Path.Combine(dir, "Unit.log"));
             Assert.Contains("copied 7 items", text);
             Assert.Contains("42", text);
             Assert.DoesNotContain("too detailed", text);
+        }
+
+        private static void WriteTwoLines()
+        {
+            var logger = new ManagedLogger(true);
+            logger.Initialize((string)AppDomain.CurrentDomain.GetData("dir"), "Unit.log", "host1", "11", 2, 3, 5, true);
+            logger.LogFunction(1, "Backup", 42, "copied {0} items", 7);
+            logger.LogFunction(3, "Backup", 42, "too detailed");
         }
     }
 }

@@ -1019,7 +1019,7 @@ namespace SP2K3DocServer
 
                 CSingletonSPSQLConnection sqlConnection = CSingletonSPSQLConnection.GetInstance();
                 string connectErrMsg = "";
-                bool bResult = sqlConnection.Connect(connectionStr, ref connectErrMsg);
+                bool bResult = sqlConnection.Connect(connectionStr, out connectErrMsg);
                 if (!bResult)
                 {
                     errExceptionMsg = connectErrMsg;

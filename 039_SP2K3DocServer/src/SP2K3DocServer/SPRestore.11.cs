@@ -236,7 +236,7 @@ namespace SP2K3DocServer
 
                 CSingletonSPSQLConnection g_SPSqlConncetion = CSingletonSPSQLConnection.GetInstance();                
 
-                bool val = g_SPSqlConncetion.Connect(sqlConnectionName, ref errorMessage);
+                bool val = g_SPSqlConncetion.Connect(sqlConnectionName, out errorMessage);
                 if (!val)
                 {
                     errExceptionMsg = errorMessage;

@@ -14,7 +14,7 @@ using System.Security.Principal;
 using CVManagedUtils;
 using SPDocInterface;
 
-using CvManagedLogger;
+using ManagedLogging;
 
 namespace SP2K3DocServer
 {

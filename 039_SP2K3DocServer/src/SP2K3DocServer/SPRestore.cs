@@ -18,7 +18,7 @@ using Microsoft.SharePoint.Utilities;
 using NORROVIO.Utils.MigrationUtilities.ReturnCodes;
 using ManagedLogging;
 using System.Web.Configuration;
-using NORROVIO.Utils.MigrationUtilities.SPSQLConnection;
+using SPSQLConnection;
 
 using FPSEHandler;
 

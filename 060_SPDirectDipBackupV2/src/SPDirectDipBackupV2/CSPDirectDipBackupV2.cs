@@ -85,7 +85,7 @@ namespace SPDirectDipBackupV2
             if (SetConfigurationEnv(sFile, ref sError) == false)
                 return false;
 
-            if (SPDirectDip.CInitSQLServer.InitializeSQLServerConnection(m_sSQLServerInstance, ref sError) == false)
+            if (SPDirectDip.CInitSQLServer.InitializeSQLServerConnection(m_sSQLServerInstance, out sError) == false)
                 return false;
 
             return true;
@@ -291,11 +291,11 @@ namespace SPDirectDipBackupV2
             switch (iType)
             {
                 case CvSPListTemplateType.cvUsageReportsLibrary:        // 111
-                case CvSPListTemplateType.cvWebTemplateCatalog :        // 113
+                case CvSPListTemplateType.WebTemplateCatalog :        // 113
                 case CvSPListTemplateType.cvPartCatalog:                // 114
                     bReturn = true;
                     break;
-                case CvSPListTemplateType.cvMasterPageCatalog :         // 112
+                case CvSPListTemplateType.MasterPageCatalog :         // 112
                 default:
                     bReturn = false;
                     break;
@@ -387,7 +387,7 @@ namespace SPDirectDipBackupV2
 
             try
             {
-                if (m_CvSPWeb.GetUsersWithRoles(ref arrWebUsers) == false)
+                if (m_CvSPWeb.GetUsersWithRoles(out arrWebUsers) == false)
                 {
                     throw new Exception(m_CvSPWeb.GetError());
                 }
@@ -453,7 +453,7 @@ namespace SPDirectDipBackupV2
             try
             {
                 //Group Loop
-                if (m_CvSPWeb.GetGroupsWithUser(ref arrGroups) == false)
+                if (m_CvSPWeb.GetGroupsWithUser(out arrGroups) == false)
                 {
                     throw new Exception(m_CvSPWeb.GetError());
                 }
@@ -692,31 +692,31 @@ namespace SPDirectDipBackupV2
                 string sParentListType = "Document Library";
                 switch (m_currentListType)
                 {
-                    case (int)CvSPListTemplateType.cvDocumentLibrary:
+                    case (int)CvSPListTemplateType.DocumentLibrary:
                         sParentListType = "Document Library";
                         break;
                     case (int)CvSPListTemplateType.cvWikiPageLibrary:
                         sParentListType = "Wiki Page Library";
                         break;
-                    case (int)CvSPListTemplateType.cvTranslationManagementLibrary:
+                    case (int)CvSPListTemplateType.TransMgmtLib:
                         sParentListType = "Translation Management Library";
                         break;
-                    case (int)CvSPListTemplateType.cvSlideLibrary:
+                    case (int)CvSPListTemplateType.SlideLibrary:
                         sParentListType = "Slide Library";
                         break;
-                    case (int)CvSPListTemplateType.cvPagesLibrary:
+                    case (int)CvSPListTemplateType.PagesLibrary:
                         sParentListType = "Pages Library";
                         break;
-                    case (int)CvSPListTemplateType.cvReportLibrary:
+                    case (int)CvSPListTemplateType.ReportLibrary:
                         sParentListType = "Report Library";
                         break;
-                    case (int)CvSPListTemplateType.cvDataConnectionLibrary:
+                    case (int)CvSPListTemplateType.DataConnectionLibrary:
                         sParentListType = "Data Connection Library";
                         break;
-                    case (int)CvSPListTemplateType.cvPictureLibrary:
+                    case (int)CvSPListTemplateType.PictureLibrary:
                         sParentListType = "Picture Library";
                         break;
-                    case (int)CvSPListTemplateType.cvXmlForm:
+                    case (int)CvSPListTemplateType.XMLForm:
                         sParentListType = "XmlForm Library";
                         break;
                     default:
@@ -2495,7 +2495,7 @@ namespace SPDirectDipBackupV2
                 // Galleries and document-library base types carry their content as the item's
                 // file, so an attachment on them is treated as an error for the whole item.
                 if (IsSupportedGallery((CvSPListTemplateType)m_otherList.m_nServerTemplate)
-                    || m_otherList.m_nBaseType == (int)CvSPBaseType.cvBaseDocumentLibrary)
+                    || m_otherList.m_nBaseType == (int)CvSPBaseType.DocumentLibrary)
                 {
                     bIsGallery = true;
                     if (totalAttachments > 0)
@@ -2857,15 +2857,15 @@ namespace SPDirectDipBackupV2
                     {
                         case 2:         // STS#2
                             sWebTemplateName = "Meetings";
-                            if (list.m_nServerTemplate != (int)CvSPListTemplateType.cvDocumentLibrary && 
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvPictureLibrary &&
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvXmlForm && 
+                            if (list.m_nServerTemplate != (int)CvSPListTemplateType.DocumentLibrary && 
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.PictureLibrary &&
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.XMLForm && 
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.cvWikiPageLibrary &&
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvSlideLibrary && 
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvReportLibrary &&
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvTranslationManagementLibrary &&
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvPagesLibrary &&
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvDataConnectionLibrary)
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.SlideLibrary && 
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.ReportLibrary &&
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.TransMgmtLib &&
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.PagesLibrary &&
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.DataConnectionLibrary)
                             {
                                 m_currentListType = list.m_nServerTemplate;
                                 metaDataString = "<FolderMetaData>";
@@ -2898,13 +2898,13 @@ namespace SPDirectDipBackupV2
 
                     switch ((CvSPListTemplateType)list.m_nServerTemplate)
                     {
-                        case CvSPListTemplateType.cvDocumentLibrary:
+                        case CvSPListTemplateType.DocumentLibrary:
                         case CvSPListTemplateType.cvWikiPageLibrary:
-                        case CvSPListTemplateType.cvTranslationManagementLibrary:
-                        case CvSPListTemplateType.cvSlideLibrary:
-                        case CvSPListTemplateType.cvReportLibrary:
-                        case CvSPListTemplateType.cvPagesLibrary:
-                        case CvSPListTemplateType.cvDataConnectionLibrary:
+                        case CvSPListTemplateType.TransMgmtLib:
+                        case CvSPListTemplateType.SlideLibrary:
+                        case CvSPListTemplateType.ReportLibrary:
+                        case CvSPListTemplateType.PagesLibrary:
+                        case CvSPListTemplateType.DataConnectionLibrary:
                             m_currentListType = list.m_nServerTemplate;
                             CvSPList docLibrary = list;
                             string sVersionXML = "<FolderMetaData><Type>Document Library</Type><SPVersion>" + this.GetSPVersion().ToString() + 
@@ -2929,30 +2929,30 @@ namespace SPDirectDipBackupV2
                                 metaDataString += "<WikiPageLibrary>yes</WikiPageLibrary>";
                                 m_currentListType = (int)CvSPListTemplateType.cvWikiPageLibrary;
                             }
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvTranslationManagementLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.TransMgmtLib)
                             {
                                 metaDataString += "<TranslationManagementLibrary>yes</TranslationManagementLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvTranslationManagementLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.TransMgmtLib;
                             }
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvDataConnectionLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.DataConnectionLibrary)
                             {
                                 metaDataString += "<DataConnectionLibrary>yes</DataConnectionLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvDataConnectionLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.DataConnectionLibrary;
                             }
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvSlideLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.SlideLibrary)
                             {
                                 metaDataString += "<SlideLibrary>yes</SlideLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvSlideLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.SlideLibrary;
                             }
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvReportLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.ReportLibrary)
                             {
                                 metaDataString += "<ReportLibrary>yes</ReportLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvReportLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.ReportLibrary;
                             }
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvPagesLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.PagesLibrary)
                             {
                                 metaDataString += "<PagesLibrary>yes</PagesLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvPagesLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.PagesLibrary;
                             }
 
                             this.GetUserDefinedListProperties(ref errExceptionMsg, ref metaDataString, list, list.m_nServerTemplate);
@@ -2990,8 +2990,8 @@ namespace SPDirectDipBackupV2
                             metaDataPrime1.CopyTo(folderData, metaDataSize1.Length);
                             
                             break;
-                        case CvSPListTemplateType.cvPictureLibrary:
-                            m_currentListType = (int)CvSPListTemplateType.cvPictureLibrary;
+                        case CvSPListTemplateType.PictureLibrary:
+                            m_currentListType = (int)CvSPListTemplateType.PictureLibrary;
                             CvSPList picLibrary = list;
 
                             sVersionXML = "<FolderMetaData><Type>Picture Library</Type><SPVersion>" + GetSPVersion().ToString() +
@@ -3012,7 +3012,7 @@ namespace SPDirectDipBackupV2
                                 "</ParentWebUrl>";
                             metaDataString = sVersionXML;
 							
-                            this.GetUserDefinedListProperties(ref errExceptionMsg, ref metaDataString, list, (int)CvSPListTemplateType.cvPictureLibrary);
+                            this.GetUserDefinedListProperties(ref errExceptionMsg, ref metaDataString, list, (int)CvSPListTemplateType.PictureLibrary);
 
                             // Anon Permissions
                             metaDataString += "<AnonymousPermissionMask>" + picLibrary.m_s_lAnonymousPermMask + "</AnonymousPermissionMask>";
@@ -3029,7 +3029,7 @@ namespace SPDirectDipBackupV2
                             metaDataPrime2.CopyTo(folderData, metaDataSize2.Length);
 
                             break;
-                        case CvSPListTemplateType.cvXmlForm:             // e.g. InfoPath
+                        case CvSPListTemplateType.XMLForm:             // e.g. InfoPath
                             m_currentListType = list.m_nServerTemplate;
                             sVersionXML = "<FolderMetaData><Type>XMLForm Library</Type><SPVersion>" + GetSPVersion().ToString() +
                                 "</SPVersion><ParentWebTemplateId>" + sWebTemplateName + "</ParentWebTemplateId><Title>" +
@@ -3645,7 +3645,7 @@ namespace SPDirectDipBackupV2
                 string sParentListType = "Document Library";
                 switch (m_currentListType)
                 {
-                    case (int)CvSPListTemplateType.cvDocumentLibrary:
+                    case (int)CvSPListTemplateType.DocumentLibrary:
                         sParentListType = "Document Library";
                         if (bFound == false)
                             bFound = true;
@@ -3654,31 +3654,31 @@ namespace SPDirectDipBackupV2
                         sParentListType = "Wiki Page Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvTranslationManagementLibrary:
+                    case (int)CvSPListTemplateType.TransMgmtLib:
                         sParentListType = "Translation Management Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvSlideLibrary:
+                    case (int)CvSPListTemplateType.SlideLibrary:
                         sParentListType = "Slide Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvPagesLibrary:
+                    case (int)CvSPListTemplateType.PagesLibrary:
                         sParentListType = "Pages Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvReportLibrary:
+                    case (int)CvSPListTemplateType.ReportLibrary:
                         sParentListType = "Report Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvDataConnectionLibrary:
+                    case (int)CvSPListTemplateType.DataConnectionLibrary:
                         sParentListType = "Data Connection Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvPictureLibrary:
+                    case (int)CvSPListTemplateType.PictureLibrary:
                         sParentListType = "Picture Library";
                         bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvXmlForm:
+                    case (int)CvSPListTemplateType.XMLForm:
                         sParentListType = "XmlForm Library";
                         break;
                     default:
@@ -3793,8 +3793,8 @@ namespace SPDirectDipBackupV2
 
 
                 // BACKUP ALERT INFORMATION
-                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.cvDocumentLibrary ||
-                    m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.cvPictureLibrary)
+                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DocumentLibrary ||
+                    m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.PictureLibrary)
                 {
 
                     string tempString1 = "";

@@ -6,7 +6,7 @@ using Microsoft.SqlServer.Server;
 using dmWebLib = DM2WebLib;
 
 using DM2WebLib.Utils;
-using dmAdminPref = DM2WebLib.dmAdminPref;
+using dmAdminPref = DM2WebDB.dmAdminPref;
 
 
 namespace DM2WebDB.SQL2005

@@ -17,7 +17,7 @@ namespace DM2WebDB.SQL2005
         {
             // Only fields named by the dmPanelColumnConfig.Columns enum are copied; any other
             // field in the source record is ignored.
-            string[] names = Enum.GetNames(typeof(DM2WebLib.dmPanelColumnConfig.Columns));
+            string[] names = Enum.GetNames(typeof(DM2WebDB.dmPanelColumnConfig.Columns));
             string nm;
 
             foreach (string name in names)

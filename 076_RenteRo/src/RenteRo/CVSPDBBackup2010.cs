@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using MileRelInterfaceNamespace;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 using Microsoft.SharePoint.Administration.Backup;
 using Microsoft.SharePoint.Administration;
 
@@ -43,7 +43,7 @@ namespace RenteRo
             }
             catch (Exception Ex)
             {
-                RALNEREXLogger.Debug(MethodInfo.GetCurrentMethod().Name,
+                CVSPLogger.Debug(MethodInfo.GetCurrentMethod().Name,
                     "Exception caught {0}. Trace {1}",
                     Ex.Message, Ex.StackTrace);
                 // A failed check reports false, so the item is not kept when filtering throws.
@@ -56,33 +56,33 @@ namespace RenteRo
         /// run before the broader is-checks, so a search application or proxy named here gets its
         /// own type instead of the generic service app or proxy type.
         /// </summary>
-        protected override RALNEREXObjectType GetBackupRestoreObjectTypeVersionBased()
+        protected override CVSPObjectType GetBackupRestoreObjectTypeVersionBased()
         {
             string sTypeName = m_spBackupRestoreItem.IBackupRestore.GetType().Name;
 
-            RALNEREXLogger.Debug(MethodInfo.GetCurrentMethod().Name,
+            CVSPLogger.Debug(MethodInfo.GetCurrentMethod().Name,
                 "Type Name for {0} in SharePoint is {1}",
                 m_sItemPathInFarm, sTypeName);
 
             if (string.Compare(sTypeName, "SearchSharedApplication") == 0)
-                return RALNEREXObjectType.SPObjectTypeSearchServiceApplication;
+                return CVSPObjectType.SPObjectTypeSearchServiceApplication;
             if (string.Compare(sTypeName, "SPServiceApplicationProxy") == 0)
-                return RALNEREXObjectType.SPObjectTypePlace;
+                return CVSPObjectType.SPObjectTypePlace;
             if (m_spBackupRestoreItem.IBackupRestore is SPServiceApplication)
-                return RALNEREXObjectType.SPObjectTypeServiceApp;
+                return CVSPObjectType.SPObjectTypeServiceApp;
             if (m_spBackupRestoreItem.IBackupRestore is SPServiceApplicationProxy)
-                return RALNEREXObjectType.SPObjectTypeServiceAppProxy;
+                return CVSPObjectType.SPObjectTypeServiceAppProxy;
             // Anything unmatched falls back to the web service type.
-            return RALNEREXObjectType.SPObjectTypeWebService;
+            return CVSPObjectType.SPObjectTypeWebService;
         }
 
         /// <summary>
         /// Fills basic metadata, then copies known backup parameters. A missing parameter leaves
         /// its field at the default.
         /// </summary>
-        protected override bool GetItemMetaData(out RALNEREXObjectInfo ralneRexObjectInfo)
+        protected override bool GetItemMetaData(out CVSPObjectInfo ralneRexObjectInfo)
         {
-            ralneRexObjectInfo = new RALNEREXObjectInfo();
+            ralneRexObjectInfo = new CVSPObjectInfo();
             try
             {
                 if (!GetBasicItemMetaData(ref ralneRexObjectInfo))
@@ -120,9 +120,9 @@ namespace RenteRo
             catch (Exception Ex)
             {
                 // On failure the out value is reset so callers never see partly filled metadata.
-                ralneRexObjectInfo = new RALNEREXObjectInfo();
+                ralneRexObjectInfo = new CVSPObjectInfo();
 
-                RALNEREXLogger.Debug(MethodInfo.GetCurrentMethod().Name,
+                CVSPLogger.Debug(MethodInfo.GetCurrentMethod().Name,
                     "Exception caught {0}. Trace {1}",
                     Ex.Message, Ex.StackTrace);
                 return false;

@@ -4,7 +4,7 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using System.Xml;
 using Microsoft.SharePoint.Administration.Backup;
-using RALNEREXUtilsNamespace;
+using CVSPUtilsNamespace;
 
 
 namespace RenteRo
@@ -29,10 +29,10 @@ namespace RenteRo
             {
                 // With SQL on a remote server, content and config databases are left out of the
                 // tree; Object sees the skip flag and emits nothing.
-                if (m_bSqlOnRemoteServer && RALNEREXUtils.IsContentOrConfigDb(spBackupRestore.IBackupRestore))
+                if (m_bSqlOnRemoteServer && CVSPUtils.IsContentOrConfigDb(spBackupRestore.IBackupRestore))
                 {
                     m_bItemSkipped = true;
-                    RALNEREXLogger.DebugLow(MethodInfo.GetCurrentMethod().Name, "Skipping {0}",
+                    CVSPLogger.DebugLow(MethodInfo.GetCurrentMethod().Name, "Skipping {0}",
                     GetEncodedObjectNameToUse(spBackupRestore));
                     return string.Empty;
                 }
@@ -61,7 +61,7 @@ namespace RenteRo
                 }
                 catch (Exception Ex)
                 {
-                    RALNEREXLogger.Error(MethodInfo.GetCurrentMethod().Name,
+                    CVSPLogger.Error(MethodInfo.GetCurrentMethod().Name,
                         "Caught exeption Error {0}. StackTrace {1}",
                         Ex.Message, Ex.StackTrace);
                     sOutput = string.Empty;

@@ -534,7 +534,7 @@ namespace MOSS2007
             String sConnErrMsg = "";
             // The connection object is a shared singleton, so this call connects it to the content
             // database server of this list's site.
-            bool bConnStatus = spObj.Connect(sDBHost, ref sConnErrMsg);
+            bool bConnStatus = spObj.Connect(sDBHost, out sConnErrMsg);
             if (bConnStatus == false)
             {
                 errExceptionMsg = sConnErrMsg;

@@ -2697,7 +2697,7 @@ namespace MOSS2007
 
                 SPSQLConnection.CSingletonSPSQLConnection con = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
                 String errMsg = "";
-                bool ret = con.Connect(server, ref errMsg);
+                bool ret = con.Connect(server, out errMsg);
                 if (ret == false)
                 {
                     errExceptionMsg = errMsg;

@@ -802,7 +802,7 @@ namespace SP2K3DocServer
 
                 SPSQLConnection.CSingletonSPSQLConnection sqlConnManager = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
                 string errRetStr = "";
-                if (sqlConnManager.Connect(dbServer, ref errRetStr) == false)
+                if (sqlConnManager.Connect(dbServer, out errRetStr) == false)
                 {
                     errExceptionMsg = errRetStr;
                     return false;

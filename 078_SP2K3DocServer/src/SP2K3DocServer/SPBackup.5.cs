@@ -22,7 +22,7 @@ using CVManagedUtils;
 using ManagedLogging;
 using ReporterSourceInteg;
 using SP2K3DocServer.DataMigration;
-using SP2K3DocServer.Rules;
+using Rules;
 
 namespace SP2K3DocServer
 {

@@ -815,7 +815,7 @@ namespace SP2K3DocServer
                 SPSQLConnection.CSingletonSPSQLConnection sqlConn = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
                 bool bIsOK = true;
                 temp_output = "";
-                bIsOK = sqlConn.Connect(sqlServer, ref temp_output);
+                bIsOK = sqlConn.Connect(sqlServer, out temp_output);
                 if (bIsOK == false) //failed to connect to SQLDB
                 {
                     errExceptionMsg = temp_output;

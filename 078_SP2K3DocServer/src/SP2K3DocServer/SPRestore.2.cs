@@ -18,7 +18,7 @@ using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Security;
 
 using SPDocInterface;
-using CvSPSQLConnection;
+using SPSQLConnection;
 using CvSQLLite3Connection;
 using CVSqlLite;
 using FPSEHandler;

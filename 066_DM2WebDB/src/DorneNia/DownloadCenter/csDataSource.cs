@@ -90,19 +90,19 @@ namespace DM2WebDB.DorneNia.DownloadCenter
             {
                 SqlCommand cmd = new SqlCommand("DCGetDownloadCenterLookupData");
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.AddWithValue("@i_GetUsers", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getListOfUsers));
-                cmd.Parameters.AddWithValue("@i_GetCommCellGroups", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getListOfGroups));
+                cmd.Parameters.AddWithValue("@i_GetUsers", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getListOfUsers));
+                cmd.Parameters.AddWithValue("@i_GetCommCellGroups", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getListOfGroups));
                 // Both CommCell and external groups are driven by the single getListOfGroups flag.
-                cmd.Parameters.AddWithValue("@i_GetExternalGroups", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getListOfGroups));
-                cmd.Parameters.AddWithValue("@i_GetCategories", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getCategories));
-                cmd.Parameters.AddWithValue("@i_GetSubCategories", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getSubCategories));
-                cmd.Parameters.AddWithValue("@i_GetPlatforms", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getPlatforms));
-                cmd.Parameters.AddWithValue("@i_GetDownloadTypes", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getDownloadTypes));
-                cmd.Parameters.AddWithValue("@i_GetProductVersions", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getProductVersions));
-                cmd.Parameters.AddWithValue("@i_GetRecutNumbers", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getRecutNumbers));
-                cmd.Parameters.AddWithValue("@i_GetVendors", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getVendors));
-                cmd.Parameters.AddWithValue("@i_GetServerTypes", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getServerTypes));
-                cmd.Parameters.AddWithValue("@i_GetDownloadedPackageUsers", DM2WebDB.DorneNia.dbBase.FormatBooleanForSQLAsBit(request.getDownloadedPackageUsers));
+                cmd.Parameters.AddWithValue("@i_GetExternalGroups", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getListOfGroups));
+                cmd.Parameters.AddWithValue("@i_GetCategories", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getCategories));
+                cmd.Parameters.AddWithValue("@i_GetSubCategories", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getSubCategories));
+                cmd.Parameters.AddWithValue("@i_GetPlatforms", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getPlatforms));
+                cmd.Parameters.AddWithValue("@i_GetDownloadTypes", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getDownloadTypes));
+                cmd.Parameters.AddWithValue("@i_GetProductVersions", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getProductVersions));
+                cmd.Parameters.AddWithValue("@i_GetRecutNumbers", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getRecutNumbers));
+                cmd.Parameters.AddWithValue("@i_GetVendors", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getVendors));
+                cmd.Parameters.AddWithValue("@i_GetServerTypes", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getServerTypes));
+                cmd.Parameters.AddWithValue("@i_GetDownloadedPackageUsers", DM2WebDB.dbBase.FormatBooleanForSQLAsBit(request.getDownloadedPackageUsers));
                 cmd.Parameters.AddWithValue("@i_PackageId", request.packageId);
                 // An empty list is passed when no restriction is given.
                 cmd.Parameters.AddWithValue("@s_WebServerIdList", restrictServersToList);

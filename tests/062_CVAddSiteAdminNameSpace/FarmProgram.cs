@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Tests.CVAddSiteAdmin
+{
+    // runs one of the programs (copied next to the tests) on a fresh copy of example/farm
+    internal static class FarmProgram
+    {
+        public static string NewFarm()
+        {
+            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "example", "farm");
+            string farm = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(farm, file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return farm;
+        }
+
+        public static int Run(string exe, string farm, out string output, params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + string.Join(" ", args.Select(a => "\"" + a.Replace("\\", "\\\\") + "\"")));
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            start.WorkingDirectory = farm;
+            start.EnvironmentVariables["SHAREPOINT_FARM"] = farm;
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process p = Process.Start(start))
+            {
+                output = p.StandardOutput.ReadToEnd();
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return p.ExitCode;
+            }
+        }
+    }
+}
