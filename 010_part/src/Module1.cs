@@ -1,3 +1,5 @@
+using TelleVia;
+
 internal partial class Module1
 {
     /// <summary>
@@ -6,7 +8,7 @@ internal partial class Module1
     /// SetLastError keeps the native last-error code so Marshal.GetLastWin32Error can report it
     /// after the call.
     /// </summary>
-    [System.Runtime.InteropServices.DllImportAttribute("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImportAttribute("msvcrt", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
@@ -16,7 +18,7 @@ internal partial class Module1
     /// Only tears the session down; the session's own memory is freed separately, by delete in
     /// DestroyAndFree.
     /// </summary>
-    [System.Runtime.InteropServices.DllImportAttribute("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImportAttribute("msvcrt", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     internal static unsafe extern void ReleaseSession(CVSession* p0);
@@ -25,7 +27,7 @@ internal partial class Module1
     /// Returns memory to the native deallocator, so it may only receive pointers from the matching
     /// native allocation, never managed or stack memory.
     /// </summary>
-    [System.Runtime.InteropServices.DllImportAttribute("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImportAttribute("msvcrt", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     internal static unsafe extern void delete(void* p0);
@@ -1401,7 +1403,7 @@ internal partial class Module1
     
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCriticalAttribute()]
-    internal static unsafe JobClientHandle* SetJobClientTarget(JobClientHandle* r, TelleViaNamespace.RALNEREXJobClient target)
+    internal static unsafe JobClientHandle* SetJobClientTarget(JobClientHandle* r, TelleVia.RALNEREXJobClient target)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
@@ -1410,19 +1412,19 @@ internal partial class Module1
     }
     
     [System.Security.SecuritySafeCriticalAttribute()]
-    internal static unsafe TelleViaNamespace.RALNEREXJobClient GetJobClientTarget(JobClientHandle* r)
+    internal static unsafe TelleVia.RALNEREXJobClient GetJobClientTarget(JobClientHandle* r)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
-        return ((TelleViaNamespace.RALNEREXJobClient)(val.Target));
+        return ((TelleVia.RALNEREXJobClient)(val.Target));
     }
     
     [System.Security.SecuritySafeCriticalAttribute()]
-    internal static unsafe TelleViaNamespace.RALNEREXJobClient ReadJobClient(JobClientHandle* r)
+    internal static unsafe TelleVia.RALNEREXJobClient ReadJobClient(JobClientHandle* r)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
-        return ((TelleViaNamespace.RALNEREXJobClient)(val.Target));
+        return ((TelleVia.RALNEREXJobClient)(val.Target));
     }
     
     /// <summary>
@@ -1452,7 +1454,7 @@ internal partial class Module1
     
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCriticalAttribute()]
-    internal static unsafe AppMgrHandle* SetAppMgrTarget(AppMgrHandle* r, TelleViaNamespace.RALNEREXAppMgr target)
+    internal static unsafe AppMgrHandle* SetAppMgrTarget(AppMgrHandle* r, TelleVia.RALNEREXAppMgr target)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
@@ -1461,19 +1463,19 @@ internal partial class Module1
     }
     
     [System.Security.SecuritySafeCriticalAttribute()]
-    internal static unsafe TelleViaNamespace.RALNEREXAppMgr GetAppMgrTarget(AppMgrHandle* r)
+    internal static unsafe TelleVia.RALNEREXAppMgr GetAppMgrTarget(AppMgrHandle* r)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
-        return ((TelleViaNamespace.RALNEREXAppMgr)(val.Target));
+        return ((TelleVia.RALNEREXAppMgr)(val.Target));
     }
     
     [System.Security.SecuritySafeCriticalAttribute()]
-    internal static unsafe TelleViaNamespace.RALNEREXAppMgr ReadAppMgr(AppMgrHandle* r)
+    internal static unsafe TelleVia.RALNEREXAppMgr ReadAppMgr(AppMgrHandle* r)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
-        return ((TelleViaNamespace.RALNEREXAppMgr)(val.Target));
+        return ((TelleVia.RALNEREXAppMgr)(val.Target));
     }
     
     /// <summary>
@@ -1503,7 +1505,7 @@ internal partial class Module1
     
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCriticalAttribute()]
-    internal static unsafe ArchiveHandle* SetArchiveTarget(ArchiveHandle* r, TelleViaNamespace.RALNEREXArchive target)
+    internal static unsafe ArchiveHandle* SetArchiveTarget(ArchiveHandle* r, TelleVia.RALNEREXArchive target)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
@@ -1512,11 +1514,11 @@ internal partial class Module1
     }
     
     [System.Security.SecuritySafeCriticalAttribute()]
-    internal static unsafe TelleViaNamespace.RALNEREXArchive GetArchiveTarget(ArchiveHandle* r)
+    internal static unsafe TelleVia.RALNEREXArchive GetArchiveTarget(ArchiveHandle* r)
     {
         System.IntPtr handle = new System.IntPtr(*((long*)(r)));
         System.Runtime.InteropServices.GCHandle val = ((System.Runtime.InteropServices.GCHandle)(handle));
         // Returns null until SetArchiveTarget has run on this handle.
-        return ((TelleViaNamespace.RALNEREXArchive)(val.Target));
+        return ((TelleVia.RALNEREXArchive)(val.Target));
     }
 }

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Net;
 
 using System.Management.Automation.Runspaces;
-using System.Management.Automation.Provider;
 using System.ComponentModel;
 using System.Management.Automation;
 using System.Collections.ObjectModel;

@@ -180,7 +180,7 @@ namespace SPDirectDip
         /// </summary>
         /// <param name="content"></param>
         /// <returns></returns>
-        public bool GetFileContent(out byte[] content)
+        public bool GetFileContent(ref byte[] content)
         {
             content = null;
             DataSet oDataSet = null;

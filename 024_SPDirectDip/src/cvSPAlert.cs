@@ -41,7 +41,7 @@ namespace SPDirectDip
             m_sListTitle = "";
             m_eNotifyFreq = AlertFrequency.Immediate;
             m_sNotifyTime = new DateTime();
-            m_eEventType = EventType.NewItems;
+            m_eEventType = EventType.Add;
             m_nUserId = 0;
             m_sAlertTitle = "";
             m_eAlertType = AlertType.List;

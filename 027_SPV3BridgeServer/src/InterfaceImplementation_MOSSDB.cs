@@ -13,7 +13,6 @@ using Microsoft.SharePoint.Administration;
 using System.Collections;
 using System.Collections.Generic;
 using Microsoft.SharePoint.Search;
-using Microsoft.SharePoint.Search.Query;
 using Microsoft.SharePoint.Search.Administration;
 using System.IO.Compression;
 using System.Configuration;

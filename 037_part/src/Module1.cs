@@ -1,4 +1,5 @@
 using System;
+using TelleVia;
 
 internal static unsafe partial class Module1
 {

@@ -2366,7 +2366,7 @@ namespace SPDirectDipBackupV3
                 try
                 {
                     // GetAttachments returns -1 on failure, which is treated as no attachments.
-                    if ((nAttachments = m_OtherListItem.GetAttachments(ref(allattachments))) == -1)
+                    if ((nAttachments = m_OtherListItem.GetAttachments(out(allattachments))) == -1)
                         nAttachments = 0;
                 }
                 catch (Exception)

@@ -580,7 +580,7 @@ namespace SPDirectDip
         /// <summary>
         /// content is null unless the result is true.
         /// </summary>
-        public bool GetFileContent(out byte[] content)
+        public bool GetFileContent(ref byte[] content)
         {
             content = null;
 

@@ -1418,7 +1418,7 @@ namespace CVSearchAndDBWrapper
 
                     DM2WebDB.dmLegalHold dmLegalhold = new DM2WebDB.dmLegalHold();
                     retStatus = dmLegalhold.Insert(legalHoldName, "Compliance Policy Created", retentionDate, sp, this.m_Params.LHDestClientID,
-                        m_Params.UserGUID, "", DM2WebDB.dmLegalHold.DM2CompliancePolicy_Flags.eCPBackupSet, out comppolicyID, out backupSetID);
+                        m_Params.UserGUID, "", DM2WebDB.dmLegalHold.DM2CompliancePolicy_Flags.eCPBackupSet, ref comppolicyID, ref backupSetID);
                     // Items are only added when the insert succeeded and returned a real backup
                     // set.
                     if (retStatus && backupSetID > 0)

@@ -18,7 +18,7 @@ namespace Microsoft.SharePoint
     }
 
     // the approval state of a list item
-    public class SPModerationInformation
+    public partial class SPModerationInformation
     {
         public string Comment { get; set; }
     }

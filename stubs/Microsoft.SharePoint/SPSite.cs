@@ -8,7 +8,7 @@ using Microsoft.SharePoint.Administration;
 
 namespace Microsoft.SharePoint
 {
-    public class SPSite : IDisposable
+    public partial class SPSite : IDisposable
     {
         internal readonly XElement X;
 
@@ -42,7 +42,7 @@ namespace Microsoft.SharePoint
         public void Dispose() { }
     }
 
-    public class SPWeb : IDisposable
+    public partial class SPWeb : IDisposable
     {
         internal readonly XElement X;
 
@@ -85,7 +85,7 @@ namespace Microsoft.SharePoint
         public void Dispose() { }
     }
 
-    public class SPWebCollection : SPElementCollection<SPWeb>
+    public partial class SPWebCollection : SPElementCollection<SPWeb>
     {
         internal SPWebCollection(Func<System.Collections.Generic.IEnumerable<XElement>> select, Func<XElement, SPWeb> wrap) : base(select, wrap) { }
     }

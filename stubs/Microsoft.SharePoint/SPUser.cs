@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
 {
-    public class SPUser
+    public partial class SPUser
     {
         internal readonly XElement X;
 
@@ -27,7 +27,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPUserCollection : SPElementCollection<SPUser>
+    public partial class SPUserCollection : SPElementCollection<SPUser>
     {
         readonly XElement site;
 
@@ -62,7 +62,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPGroup
+    public partial class SPGroup
     {
         internal readonly XElement X;
 
@@ -100,7 +100,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPGroupCollection : SPElementCollection<SPGroup>
+    public partial class SPGroupCollection : SPElementCollection<SPGroup>
     {
         internal SPGroupCollection(XElement site) : base(() => site.Elements("group"), g => new SPGroup(g)) { }
 

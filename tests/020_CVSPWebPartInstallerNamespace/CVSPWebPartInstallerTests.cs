@@ -13,8 +13,8 @@ namespace Tests.CVSPWebPartInstaller
             return XDocument.Load(Path.Combine(farm, "farm.xml")).Root;
         }
 
-        // After the deployment the installer restarts the timer service and the pool, which need the Windows
-        // service manager and IIS; what it did to the farm is there either way.
+        // After the deployment the installer restarts the timer service (kept in farm.xml by the service-manager
+        // stand-in) and then the pool, which needs IIS; what it did to the farm is there either way.
         [Fact]
         public void InstallAddsAndDeploysThePackageAndUninstallTakesItOut()
         {
@@ -26,6 +26,8 @@ namespace Tests.CVSPWebPartInstaller
             Assert.Equal("CVWebParts.wsp", (string)solution.Attribute("name"));
             Assert.Equal("true", (string)solution.Attribute("deployed"));
             Assert.True(File.Exists(Path.Combine(farm, "solutions", "CVWebParts.wsp")));
+            Assert.Contains("Completed Restarting Timer Service.", output);
+            Assert.Equal("Running", (string)Farm(farm).Elements("windowsservice").Single(x => (string)x.Attribute("name") == "SPTimerV4").Attribute("state"));
 
             Assert.Equal(0, FarmProgram.Run("cvspwebpartInstaller.exe", farm, out output, "-uninstall", "CVWebParts.wsp"));
             Assert.Empty(Farm(farm).Elements("solution"));

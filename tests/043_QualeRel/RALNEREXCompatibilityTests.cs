@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Tests.CVAddSiteAdmin;
 using Xunit;
 
@@ -15,6 +20,34 @@ namespace Tests.QualeRel
             FarmProgram.Run("RALNEREXCompatibility.exe", farm, out output, "-vm", "Instance001");
             Assert.Contains("Please enter parameter", output);
             Assert.DoesNotContain("Permission Check", output);
+        }
+
+        static XElement FarmAdministrators(string farm)
+        {
+            return XDocument.Load(Path.Combine(farm, "farm.xml")).Descendants("group").Single(g => (string)g.Attribute("name") == "Farm Administrators");
+        }
+
+        // The agent service GxCVD(Instance001) logs on as CORP\cvbackup, who is not a farm administrator.
+        [Fact]
+        public void CheckFindsTheAgentAccountMissingFromTheFarmAdministrators()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            FarmProgram.Run("RALNEREXCompatibility.exe", farm, out output, "-vm", "Instance001", "-check");
+            Assert.Matches(new Regex(@"Farm Admin\s+No"), output);
+            Assert.DoesNotContain("failed to get login username", output);
+            Assert.DoesNotContain("Permission Assign", output);
+            Assert.DoesNotContain(FarmAdministrators(farm).Elements("member"), m => (string)m.Attribute("login") == @"CORP\cvbackup");
+        }
+
+        [Fact]
+        public void AssignMakesTheAgentAccountFarmAdminAndTheUserSiteAdmin()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            FarmProgram.Run("RALNEREXCompatibility.exe", farm, out output, "-vm", "Instance001", "-assign");
+            Assert.Matches(new Regex(@"Assign Result[\s\S]*Farm Admin\s+Yes[\s\S]*Site Admin\s+Yes"), output);
+            Assert.Contains(FarmAdministrators(farm).Elements("member"), m => (string)m.Attribute("login") == @"CORP\cvbackup");
+            Assert.All(XDocument.Load(Path.Combine(farm, "farm.xml")).Descendants("site").Where(s => (string)s.Parent.Attribute("admin") != "true"),
+                s => Assert.Contains(s.Elements("user"), u => (string)u.Attribute("login") == Environment.UserName && (string)u.Attribute("siteadmin") == "true"));
         }
     }
 }

@@ -30,6 +30,7 @@ namespace Tests.CVAddSiteAdmin
             start.WorkingDirectory = farm;
             start.EnvironmentVariables["SHAREPOINT_FARM"] = farm;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(farm, "registry");
             using (Process p = Process.Start(start))
             {
                 output = p.StandardOutput.ReadToEnd();

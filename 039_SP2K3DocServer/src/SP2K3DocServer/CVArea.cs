@@ -4,6 +4,7 @@ namespace SP2K3DocServer
     using System;
     using System.Collections;
     using System.Net;
+    using Microsoft.SharePointPortalServer.WebQueryService;
 
     /// <summary>
     /// Process-wide singleton that maps absolute area URLs to area GUIDs and wraps one AreaService

@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using System.Diagnostics;
 using System.Security.Principal;
-using CVManagedUtils;
 using SPDocInterface;
 
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.WebPartPages;
 using Microsoft.SharePoint.Administration;
 using Microsoft.SharePoint.Utilities;
@@ -19,6 +17,7 @@ using System.Web;
 using SPSQLConnection;
 using System.Text.RegularExpressions;
 using System.Xml.XPath;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 
 namespace SP2K3DocServer

@@ -16,6 +16,7 @@ using System.Reflection;
 using ManagedLogging;
 using ManagedUtils;
 using FPSEHandler;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

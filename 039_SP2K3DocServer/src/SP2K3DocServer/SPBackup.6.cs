@@ -10,12 +10,10 @@ using System.DirectoryServices;
 using System.Security.Principal;
 using System.Text.RegularExpressions;
 using System.Web;
-using CVLogger;
 using SP2K3DocServer.DataMigration;
-using VMUtils;
 using System.Linq;
 using WClient = System.Net.WebClient;
-using Resolvers;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

@@ -13,6 +13,7 @@ using SPDocInterface;
 using FPSEHandler;
 using ManagedLogging;
 using SP2K3DocServer.DataMigration;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

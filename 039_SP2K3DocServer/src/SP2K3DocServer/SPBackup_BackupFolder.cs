@@ -8,7 +8,7 @@ using Microsoft.SharePoint.Utilities;
 
 using SPDocInterface;
 using ManagedLogging;
-using CVManagedUtilities;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

@@ -4,14 +4,12 @@ using System.Web;
 using System.Web.Services;
 using System.Data.SqlClient;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.SpecialFolders;
 using Microsoft.SharePoint.WebPartPages;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.Administration;
 
 using System.Security.Principal;
-using CVManagedUtils;
 using SPDocInterface;
 
 using ManagedLogging;

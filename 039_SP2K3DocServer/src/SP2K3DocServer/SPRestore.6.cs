@@ -11,6 +11,7 @@ using System.Web.Services;
 using System.Collections.Generic;
 using FPSEHandler;
 using ManagedLogging;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

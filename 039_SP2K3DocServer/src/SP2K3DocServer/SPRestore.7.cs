@@ -1,6 +1,5 @@
 using System;
 using SPDocInterface;
-using SQLite.NET;
 using System.Data;
 using System.IO;
 using System.Text;
@@ -8,7 +7,6 @@ using System.Web;
 using System.DirectoryServices;
 using System.Collections;
 using System.Globalization;
-using CVManagedUtils;
 using FPSEHandler;
 using System.Web.Services;
 using Microsoft.SharePoint;

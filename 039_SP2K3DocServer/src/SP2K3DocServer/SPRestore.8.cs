@@ -3,6 +3,7 @@ using System.Xml;
 using System.IO;
 using SPDocInterface;
 using SP2K3DocServer.XMLUtil;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 namespace SP2K3DocServer
 {

@@ -12,13 +12,13 @@ using System.Xml;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
 using System.Runtime.InteropServices;
-using Microsoft.SharePoint.Workflow;
 using System.Web.Configuration;
 using System.Collections.Generic;
 
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.AccessControl;
+using Microsoft.SharePointPortalServer.WebQueryService;
 #endregion
 
 namespace SP2K3DocServer

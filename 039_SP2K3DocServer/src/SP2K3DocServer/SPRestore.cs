@@ -15,7 +15,6 @@ using SPDocInterface;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
 
-using NORROVIO.Utils.MigrationUtilities.ReturnCodes;
 using ManagedLogging;
 using System.Web.Configuration;
 using SPSQLConnection;
@@ -27,7 +26,7 @@ using SP2K3DocServer.XMLUtil;
 namespace SP2K3DocServer {
   // SPRestore class on SharePoint database for backup/restore functionality
   // Inherited from ISPRestore interface
-  public partial class SPRestore: ISPRestore {
+  public partial class SPRestore: SPBackup, ISPRestore {
 
     /// <summary>
     /// Adds or overwrites a catalog file in an optional subfolder and then writes its field values.

@@ -257,7 +257,7 @@ namespace SPDirectDipBackupV2
                 if (item == null)
                 {
                     CvSPFolder subFolder = null;
-                    if (m_otherList.GetListSubFolder(new Guid(sId), ref subFolder) == false)
+                    if (m_otherList.GetListSubFolder(new Guid(sId), out subFolder) == false)
                     {
                         throw new Exception(m_otherList.GetError());
                     }
@@ -2484,7 +2484,7 @@ namespace SPDirectDipBackupV2
                 List<CvSPListItem> listAttachments = null;
                 try
                 {
-                    totalAttachments = m_OtherListItem.GetAttachments(ref listAttachments);
+                    totalAttachments = m_OtherListItem.GetAttachments(out listAttachments);
                     // GetAttachments reports failure as -1, and that is counted as no attachments.
                     if (totalAttachments == -1)
                         totalAttachments = 0;

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint.Administration
 {
-    public class SPFarm
+    public partial class SPFarm
     {
         public static SPFarm Local { get { return new SPFarm(); } }
 

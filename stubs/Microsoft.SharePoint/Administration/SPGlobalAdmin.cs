@@ -7,22 +7,22 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint.Administration
 {
-    public class SPGlobalAdmin : IDisposable
+    public partial class SPGlobalAdmin : IDisposable
     {
         // the configuration database: the first database of type "config" on the farm's servers
-        XElement ConfigDatabase
+        XElement ConfigDatabaseElement
         {
             get { return FarmStore.Root.Elements("server").Elements("dbinstance").Elements("database").FirstOrDefault(d => FarmStore.Get(d, "type") == "config"); }
         }
 
         public string ConfigDatabaseServer
         {
-            get { return ConfigDatabase == null ? "" : new SPDatabaseServiceInstance(ConfigDatabase.Parent).DisplayName; }
+            get { return ConfigDatabaseElement == null ? "" : new SPDatabaseServiceInstance(ConfigDatabaseElement.Parent).DisplayName; }
         }
 
         public string ConfigDatabaseName
         {
-            get { return ConfigDatabase == null ? "" : FarmStore.Get(ConfigDatabase, "name"); }
+            get { return ConfigDatabaseElement == null ? "" : FarmStore.Get(ConfigDatabaseElement, "name"); }
         }
 
         public SPVirtualServerCollection VirtualServers
@@ -39,10 +39,15 @@ namespace Microsoft.SharePoint.Administration
         NeedExtend,
         NeedUpgrade,
         Disabled,
-        SoftDeleted
+        SoftDeleted,
+        Upgrading,
+        Deleted,
+        Orphaned,
+        Unprovisioning,
+        Unsupported
     }
 
-    public class SPVirtualServer
+    public partial class SPVirtualServer
     {
         internal readonly XElement X;
 

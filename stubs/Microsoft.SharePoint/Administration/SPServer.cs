@@ -14,7 +14,7 @@ namespace Microsoft.SharePoint.Administration
         Invalid
     }
 
-    public class SPServer
+    public partial class SPServer
     {
         internal readonly XElement X;
 
@@ -54,14 +54,14 @@ namespace Microsoft.SharePoint.Administration
         internal SPServerCollection() : base(() => FarmStore.Root.Elements("server"), s => new SPServer(s)) { }
     }
 
-    public class SPServiceInstance
+    public partial class SPServiceInstance
     {
         internal readonly XElement X;
 
         internal SPServiceInstance(XElement x) { X = x; }
     }
 
-    public class SPServiceInstanceCollection : SPElementCollection<SPServiceInstance>
+    public partial class SPServiceInstanceCollection : SPElementCollection<SPServiceInstance>
     {
         internal SPServiceInstanceCollection(Func<System.Collections.Generic.IEnumerable<XElement>> select)
             : base(select, i => new SPDatabaseServiceInstance(i)) { }
@@ -84,7 +84,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPDatabase
+    public partial class SPDatabase
     {
         internal readonly XElement X;
 
@@ -106,7 +106,7 @@ namespace Microsoft.SharePoint.Administration
         public SPDatabaseServiceInstance ServiceInstance { get { return new SPDatabaseServiceInstance(X.Parent); } }
     }
 
-    public class SPConfigurationDatabase : SPDatabase
+    public partial class SPConfigurationDatabase : SPDatabase
     {
         internal SPConfigurationDatabase(XElement x) : base(x) { }
     }

@@ -18,7 +18,7 @@ namespace Microsoft.SharePoint.Administration
         Upgrading
     }
 
-    public class SPService
+    public partial class SPService
     {
         internal readonly string name;
 
@@ -51,7 +51,7 @@ namespace Microsoft.SharePoint.Administration
         internal SPTimerService() : base("SPTimerV4") { }
     }
 
-    public class SPWebService : SPService
+    public partial class SPWebService : SPService
     {
         readonly bool admin;
 
@@ -72,7 +72,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPServiceCollection : SPElementCollection<SPService>
+    public partial class SPServiceCollection : SPElementCollection<SPService>
     {
         static readonly Dictionary<string, Func<SPService>> services = new Dictionary<string, Func<SPService>>
         {

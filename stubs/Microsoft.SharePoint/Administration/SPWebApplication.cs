@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint.Administration
 {
-    public class SPWebApplication
+    public partial class SPWebApplication
     {
         internal readonly XElement X;
 
@@ -60,7 +60,7 @@ namespace Microsoft.SharePoint.Administration
         internal SPWebApplicationCollection(Func<System.Collections.Generic.IEnumerable<XElement>> select) : base(select, w => new SPWebApplication(w)) { }
     }
 
-    public class SPApplicationPool
+    public partial class SPApplicationPool
     {
         readonly XElement webApp;
 
@@ -80,7 +80,7 @@ namespace Microsoft.SharePoint.Administration
         Extranet
     }
 
-    public class SPSiteCollection : SPElementCollection<SPSite>
+    public partial class SPSiteCollection : SPElementCollection<SPSite>
     {
         readonly XElement webApp;
 
@@ -89,7 +89,7 @@ namespace Microsoft.SharePoint.Administration
         public SPWebApplication WebApplication { get { return new SPWebApplication(webApp); } }
     }
 
-    public class SPContentDatabase : SPDatabase
+    public partial class SPContentDatabase : SPDatabase
     {
         internal SPContentDatabase(XElement x) : base(x) { }
 
@@ -136,7 +136,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPContentDatabaseCollection : SPElementCollection<SPContentDatabase>
+    public partial class SPContentDatabaseCollection : SPElementCollection<SPContentDatabase>
     {
         internal SPContentDatabaseCollection(XElement webApp) : base(() => webApp.Elements("database"), d => new SPContentDatabase(d)) { }
     }

@@ -1,0 +1,222 @@
+// Stands in for the document server (Microsoft.SharePoint.dll): the farm backup and restore console. A backup or
+// restore operation walks the farm's tree of components (the farm, its configuration database, the web services
+// with their web applications and content databases, the search service); running it on one component writes that
+// component's element of farm.xml to <directory>/<id>.xml, or reads it back into the farm.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Microsoft.SharePoint.Administration.Backup
+{
+    // a farm object that takes part in backup and restore
+    public interface IBackupRestore
+    {
+    }
+
+    public enum SPBackupMethodType
+    {
+        Full,
+        Differential
+    }
+
+    public enum SPRestoreMethodType
+    {
+        New,
+        Overwrite
+    }
+
+    public class SPBackupRestoreSettings
+    {
+        public string Directory { get; set; }
+
+        public string IndividualItem { get; set; }
+
+        public bool IsVerbose { get; set; }
+
+        public int UpdateProgress { get; set; }
+
+        internal bool IsBackup { get { return this is SPBackupSettings; } }
+
+        public static SPBackupSettings GetBackupSettings(string directory, string backupMethod)
+        {
+            return new SPBackupSettings { Directory = directory, Method = (SPBackupMethodType)Enum.Parse(typeof(SPBackupMethodType), backupMethod, true) };
+        }
+
+        public static SPRestoreSettings GetRestoreSettings(string directory, string restoreMethod)
+        {
+            return new SPRestoreSettings { Directory = directory, RestoreMethod = (SPRestoreMethodType)Enum.Parse(typeof(SPRestoreMethodType), restoreMethod, true) };
+        }
+    }
+
+    public class SPBackupSettings : SPBackupRestoreSettings
+    {
+        public SPBackupMethodType Method { get; set; }
+    }
+
+    public class SPRestoreSettings : SPBackupRestoreSettings
+    {
+        public SPRestoreMethodType RestoreMethod { get; set; }
+    }
+
+    public class SPBackupRestoreInformation
+    {
+        readonly SPBackupRestoreParameterCollection parameters = new SPBackupRestoreParameterCollection();
+
+        public SPBackupRestoreParameterCollection Parameters { get { return parameters; } }
+    }
+
+    public class SPBackupRestoreParameter
+    {
+        public string Name { get; internal set; }
+
+        public bool ForceInputLtr { get; set; }
+
+        public string InputValue { get; set; }
+    }
+
+    // SPName and SPLocation: the new name and database folder a restored component takes
+    public class SPBackupRestoreParameterCollection
+    {
+        readonly Dictionary<string, SPBackupRestoreParameter> items = new Dictionary<string, SPBackupRestoreParameter>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "SPName", new SPBackupRestoreParameter { Name = "SPName" } },
+            { "SPLocation", new SPBackupRestoreParameter { Name = "SPLocation" } }
+        };
+
+        public SPBackupRestoreParameter this[string name] { get { return items[name]; } }
+    }
+
+    public class SPBackupRestoreObject
+    {
+        internal readonly XElement X;
+        readonly IBackupRestore component;
+        readonly string name;
+        readonly List<SPBackupRestoreObject> children;
+        readonly SPBackupRestoreInformation information = new SPBackupRestoreInformation();
+
+        internal SPBackupRestoreObject(XElement x, IBackupRestore component, string name, IEnumerable<SPBackupRestoreObject> children)
+        {
+            X = x;
+            this.component = component;
+            this.name = name;
+            this.children = children.ToList();
+            FullPath = name;
+            foreach (SPBackupRestoreObject o in this.children.SelectMany(c => c.Tree))
+                o.FullPath = name + "\\" + o.FullPath;
+        }
+
+        public Guid Id { get { return X == null ? Guid.Empty : FarmStore.Id(X); } }
+
+        public string Name { get { return name; } }
+
+        // the component's place in the tree: Farm\<parent>\<name>
+        public string FullPath { get; internal set; }
+
+        public IBackupRestore IBackupRestore { get { return component; } }
+
+        public SPBackupRestoreInformation Information { get { return information; } }
+
+        public SPBackupRestoreObjectCollection Children { get { return new SPBackupRestoreObjectCollection(children); } }
+
+        internal IEnumerable<SPBackupRestoreObject> Tree { get { return new[] { this }.Concat(children.SelectMany(c => c.Tree)); } }
+    }
+
+    public class SPBackupRestoreObjectCollection : System.Collections.ObjectModel.ReadOnlyCollection<SPBackupRestoreObject>
+    {
+        internal SPBackupRestoreObjectCollection(IList<SPBackupRestoreObject> items) : base(items) { }
+    }
+
+    public class SPBackupRestoreHistoryObject
+    {
+        public string FailureMessage { get; internal set; }
+    }
+
+    public static class SPBackupRestoreConsole
+    {
+        class Operation
+        {
+            internal SPBackupRestoreSettings Settings;
+            internal bool Active;
+            internal readonly SPBackupRestoreHistoryObject History = new SPBackupRestoreHistoryObject();
+        }
+
+        static readonly Dictionary<Guid, Operation> operations = new Dictionary<Guid, Operation>();
+
+        public static Guid CreateBackupRestore(SPBackupRestoreSettings settings)
+        {
+            Guid id = Guid.NewGuid();
+            operations[id] = new Operation { Settings = settings };
+            return id;
+        }
+
+        // the farm's component tree, or the components named so (a name or a path like Farm\Web Application\..)
+        public static SPBackupRestoreObjectCollection FindItems(Guid id, string name)
+        {
+            SPBackupRestoreObject farm = FarmTree();
+            if (string.IsNullOrEmpty(name))
+                return new SPBackupRestoreObjectCollection(new[] { farm });
+            string last = name.TrimEnd('\\').Substring(name.TrimEnd('\\').LastIndexOf('\\') + 1);
+            return new SPBackupRestoreObjectCollection(farm.Tree.Where(o => string.Compare(o.Name, last, true) == 0).ToList());
+        }
+
+        public static bool SetActive(Guid id)
+        {
+            if (operations.Values.Any(o => o.Active)) return false;
+            operations[id].Active = true;
+            return true;
+        }
+
+        public static SPBackupRestoreHistoryObject Get(Guid id)
+        {
+            return operations[id].History;
+        }
+
+        public static bool Remove(Guid id)
+        {
+            return operations.Remove(id);
+        }
+
+        public static bool Run(Guid id, SPBackupRestoreObject item)
+        {
+            Operation op = operations[id];
+            string file = Path.Combine(op.Settings.Directory, item.Id.ToString() + ".xml");
+            try
+            {
+                if (op.Settings.IsBackup)
+                {
+                    System.IO.Directory.CreateDirectory(op.Settings.Directory);
+                    item.X.Save(file);
+                    return true;
+                }
+                XElement saved = XElement.Load(file);
+                string newName = item.Information.Parameters["SPName"].InputValue;
+                if (!string.IsNullOrEmpty(newName)) saved.SetAttributeValue("name", newName);
+                item.X.ReplaceWith(saved);
+                FarmStore.Save();
+                return true;
+            }
+            catch (Exception e)
+            {
+                op.History.FailureMessage = e.Message;
+                return false;
+            }
+        }
+
+        static SPBackupRestoreObject FarmTree()
+        {
+            SPFarm farm = SPFarm.Local;
+            List<SPBackupRestoreObject> children = new List<SPBackupRestoreObject>();
+            foreach (XElement db in FarmStore.Root.Elements("server").Elements("dbinstance").Elements("database").Where(d => FarmStore.Get(d, "type") == "config"))
+                children.Add(new SPBackupRestoreObject(db, new SPConfigurationDatabase(db), FarmStore.Get(db, "name"), new SPBackupRestoreObject[0]));
+            foreach (SPWebService service in new[] { SPWebService.ContentService, SPWebService.AdministrationService })
+                children.Add(new SPBackupRestoreObject(null, service, service.Name == "" ? "Microsoft SharePoint Foundation Web Application" : service.Name,
+                    service.WebApplications.Cast<SPWebApplication>().Select(w => new SPBackupRestoreObject(w.X, w, w.Name,
+                        w.ContentDatabases.Cast<SPContentDatabase>().Select(d => new SPBackupRestoreObject(d.X, d, d.Name, new SPBackupRestoreObject[0]))))));
+            if (FarmStore.Root.Elements("server").Elements("spsearchserviceinstance").Any())
+                children.Add(new SPBackupRestoreObject(null, new Microsoft.SharePoint.Search.Administration.SPSearchService(), "SPSearch4", new SPBackupRestoreObject[0]));
+            return new SPBackupRestoreObject(FarmStore.Root, farm, "Farm", children);
+        }
+    }
+}
