@@ -588,19 +588,19 @@ namespace DalreDex
             string Err = "";
             switch (Status)
             {
-                case (int)DalreDex.Status.NOTCONFIGURED:
+                case (int)DalreDex.Status.None:
                     Err = "Not Configured.";
                     break;
 
-                case (int)DalreDex.Status.FAILED:
+                case (int)DalreDex.Status.Failed:
                     Err = "Failed.";
                     break;
 
-                case (int)DalreDex.Status.PreparedDB:
+                case (int)DalreDex.Status.Initialize:
                     Err = "Preparing Database.";
                     break;
 
-                case (int)DalreDex.Status.Mssqlexec:
+                case (int)DalreDex.Status.Msi:
                     Err = "Msi Exec Successful.";
                     break;
 
@@ -612,7 +612,7 @@ namespace DalreDex
                     Err = "Running.";
                     break;
 
-                case (int)DalreDex.Status.RBSCompleted:
+                case (int)DalreDex.Status.RBSEnabled:
                     Err = "RBS Installation Completed.";
                     break;
 

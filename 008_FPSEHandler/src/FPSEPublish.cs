@@ -939,7 +939,7 @@ public  string ResponseStub;
             }
         }
 
-        private static string EncodeStringForFPRequest(string str)
+        public static string EncodeStringForFPRequest(string str)
         {
             string encodedStr = string.Empty;
             char[] escapableChars = { '\\', ';', ']', '[', '|', '=', '@', '+', '$' };

@@ -17,7 +17,10 @@ namespace DalriNia
         XML_FILES = 3,
         BAK_FILES = 2,
         ALL_FILES_IN_FOLDER = 0,
-        ALL_FILES_IN_FOLDERAND_SUBFOLDER = 1
+        ALL_FILES_IN_FOLDERAND_SUBFOLDER = 1,
+        // a staged database item is the whole tree the backup console writes (spbrtoc.xml,
+        // spbackup.xml, spbr####\*.bak), so its data files are all files of the folder and below
+        DATA_FILE_EXTENSION = ALL_FILES_IN_FOLDERAND_SUBFOLDER
     }
     /// <summary>
     /// Streams a list of staged files as a sequence of typed buffers, one file after another.

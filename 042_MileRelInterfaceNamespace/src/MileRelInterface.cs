@@ -60,6 +60,19 @@ namespace MileRelInterfaceNamespace
 		ExternalList = 103,
 		ListItem = 200,
 		File = 201,		
+		// other spellings of the same object types, used by the site-level servers (059, 051)
+		Invalid = Unknown, UNKNOWN = Unknown, SP_INVALID = Unknown, RALNEREX_TYPE_NONE = Unknown, CVSPScanLevelNone = Unknown,
+		CVSP_MY_BASE = Farm, Root = Farm, CVSPScanLevelFarm = Farm,
+		WebApp = WebApplication, CVSPScanLevelWebApplication = WebApplication,
+		SITE_COLLECTION = SiteCollection, SPSite = SiteCollection, SP_SITE = SiteCollection, CVSPScanLevelSiteCollection = SiteCollection, OBJECT = SiteCollection,
+		WEB = Web, SPWeb = Web, SP_WEB = Web, SiteWeb = Web, CVSPScanLevelWeb = Web,
+		SPFolder = Folder, SP_FOLDER = Folder, CVSPScanLevelFolder = Folder,
+		LIST = List, SPList = List, SP_LIST = List, ListorFolder = List, CVSPScanLevelList = List,
+		SPDocumentLibrary = DocumentLibrary, SP_LIBRARY = DocumentLibrary, CVSP_OBJECT_LIBRARY = DocumentLibrary,
+		SP_EXTERNLIST = ExternalList,
+		LIST_ITEM = ListItem, SPListItem = ListItem, SP_LISTITEM = ListItem, CVSPScanLevelListItem = ListItem,
+		SPFile = File, SP_FILE = File,
+		CVSPScanLevelListItemVersion = 202,
 
 		///Sharepoint 2010 Specific Object Types
 		SPFarm							    =	    1000 ,
@@ -138,6 +151,11 @@ namespace MileRelInterfaceNamespace
         SharedServiceProvider_2k7           =       1073 ,
         UserProfileApplication_2K7          =       1074 ,
         SearchIndex_2k7                     =       1075 ,
+        // other spellings and further types used by the database-level server (068)
+        STI_OBJECT_TYPE_UNKNOWN = Unknown, CVSP_OBJECT_UNKNOWN = Unknown, STI_OBJECT_TYPE_SHAREPOINT_FARM = Farm,
+        STI_OBJECT_TYPE_USER_PROFILE_REGISTRY = SharedServiceProvider_2k7, STI_OBJECT_TYPE_USER_PROFILE_APPLICATION_PROXY = UserProfileApplication_2K7,
+        STI_OBJECT_TYPE_SHARED_SEARCH_SERVICE = SearchIndex_2k7, CVSP_OBJECT_SEARCH_SHAREDAPPLICATION = SearchIndex_2k7,
+        STI_OBJECT_TYPE_VERITAS_VSS_ARRAY_ITEM = 1076, CVSP_OBJECT_SERVICE_APPLICATION = 1077, CVSP_OBJECT_SERVICE_APPLICATION_PROXY = 1078,
 
 		/// <summary>
 		/// Upper bound above every real type, so 10000 must stay greater than any value added
@@ -207,6 +225,20 @@ namespace MileRelInterfaceNamespace
 		LookupListMapXML = 207,
 
         SiteCollectionProp = 208,
+        // other spellings of the same buffer types, used by the site-level servers (059)
+        UNKNOWN = None, CVSPInvalidBufferType = None,
+        LIST_ITEMS = Data, CVSPUserDataBuffer = Data,
+        VALIDATION_ERROR = Log,
+        CVSPItemNameBuffer = 209,
+        MANIFEST = ManifestXML, CVSPManifestXMLBuffer = ManifestXML,
+        EXPORT_SETTINGS = ExportSettingsXML, CVSPExportSettingsXMLBuffer = ExportSettingsXML,
+        EXPORT_REQUIREMENTS = RequirementsXML, CVSPRequirementsXMLBuffer = RequirementsXML,
+        ROOT_OBJECT_MAP = RootObjectMapXML, CVSPRootObjectMapXMLBuffer = RootObjectMapXML,
+        SYSTEM_DATA = SystemDataXML, CVSPSingletonSPObjectXMLBuffer = SystemDataXML,
+        USER_GROUP = UserGroupXML, CVSPSiteUsersAndGroupsXMLBuffer = UserGroupXML,
+        VIEW_FORMS_LIST = ViewFormsListXML, CVSPViewFormsListXMLBufferType = ViewFormsListXML,
+        LOOKUP_LIST_MAP = LookupListMapXML, CVSPLookupListXMLBufferType = LookupListMapXML,
+        LIST_UNIQUE_PERMISSIONS = ListUniquePermissionsXML, CVSPListUniquePermissionsXMLBufferType = ListUniquePermissionsXML,
 
         SpBackupRestHistoryXml		= 1000 ,
         SpBackupXML					= 1001 ,
@@ -217,6 +249,10 @@ namespace MileRelInterfaceNamespace
         /// </summary>
         SPDBBackupLinked            = 1003 ,
         SPDBBackupLinkedEOF         = 1004 ,
+        // other spellings and further types used by the database-level server (068)
+        CVSP_NONE = None, CVSP_FARM_BACKUP_ITEM = Data, CVSP_BACKUP_LOG = Log,
+        CVSP_BACKUP_METADATA = SpBackupRestHistoryXml, CVSP_BACKUP_XML = SpBackupXML, CVSP_CVSPINFO_XML = CVInfoXML,
+        BUFFER_TYPE_CONTENT = 1005, BUFFER_TYPE_VIRTUAL_PATH = 1006, CVSP_FARM_INFO = 1007,
 		// SharePoint Object Technology Related
 		ListUniquePermissionsXML    = 2000 ,
 	};
@@ -399,6 +435,10 @@ namespace MileRelInterfaceNamespace
         merge = 3,
         append = 4,
         New = 5
+        ,
+        // other spellings used by the site-level servers (059, 051)
+        Invalid = none, OVERWRITE = overwrite, Replace = overwrite, SkipExisting = skip, Merge = merge,
+        Rollback = 6, CopyWriteIfNewer = 7
     }
     /// <summary>
     /// Passed to SetScanProperties to choose the scan mode. None (0) is the default value when
@@ -411,7 +451,14 @@ namespace MileRelInterfaceNamespace
         Filter = 2,
         Destination = 3,
         Scan = 4, 
-        SiteCollection = 5
+        SiteCollection = 5,
+        RALNEREX_BrowseLevelObject = 6,
+        RALNEREX_BrowseLevelSite = 7,
+        // the database-level server's browse of the farm's component tree (068)
+        COMBINED_DB_LEVEL = 100
+        ,
+        // other spellings used by the site-level servers (059)
+        CHILD_OBJECT = RALNEREX_BrowseLevelObject, CVSPScanLevelTop = SiteCollection, CVSPScanLevelFolder = 8
     };
 
 	///Object level event handlers

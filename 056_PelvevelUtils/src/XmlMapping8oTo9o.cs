@@ -64,9 +64,7 @@ namespace Pelvevel.Utils
             {
                 newResultItem.appSpecific.eMail = oldResultItem.appSpecific.eMail;
             }
-            // Tags are copied only when there are at least two. A record with a single tag comes
-            // out with no tags.
-            if(oldResultItem.tags != null && oldResultItem.tags.Count > 1)
+            if(oldResultItem.tags != null && oldResultItem.tags.Count > 0)
             {
                 foreach(DM2ContentIndexingMsg.GTag tag in oldResultItem.tags)
                 {

@@ -64,7 +64,7 @@ namespace ZenriVio
         #region RALNEREXSiteServerDataMembers
 
         protected RALNEREXContentDeployment m_contentDeployment = new RALNEREXContentDeployment();
-        RALNEREXScanner m_scanner = new RALNEREXScanner();
+        CVSPScanner m_scanner = new CVSPScanner();
         CVSPPath m_currentPath = null;
         private enum RALNEREXSiteServerMode
         {

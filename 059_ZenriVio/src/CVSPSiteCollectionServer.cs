@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Navigation;
 using DalriNia;
 using MileRelInterfaceNamespace;
 using CVSPUtilsNamespace;

@@ -61,7 +61,7 @@ namespace CVSPRBSWebPart.Layouts.CVSPRBSWebPart
                 RBSType dType = rbsp.bRBSEnabled;
                 // NONE rows get a two-cell error row. button_Click tells these apart by a cell
                 // count below 4.
-                if (dType == RBSType.NONE)
+                if (dType == RBSType.Others)
                 {
                     CreateTableRowError(dbName);
                     continue;
@@ -81,7 +81,7 @@ namespace CVSPRBSWebPart.Layouts.CVSPRBSWebPart
                         }
                     }
                 }
-                if (dType == RBSType.SQL)
+                if (dType == RBSType.Pelvevel)
                 {
                     total++;
                     CreateReadOnlyTableRow(dbName, rbsp.nMinimumBlobStorageSize.ToString(),rbsp.sRBSCacheLocation, Progress);

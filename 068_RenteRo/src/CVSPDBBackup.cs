@@ -11,8 +11,6 @@ using CVSPUtilsNamespace;
 using MileRelInterfaceNamespace;
 using MsgDef = TMMsgMsg;
 using TMMsgMsg;
-using com.citrix.xms;
-using Microsoft.SharePoint.Administration.HealthAnalyzer;
 
 namespace RenteRo
 {
@@ -107,7 +105,7 @@ namespace RenteRo
                 CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "Caught exception {0}", ex.Message);
 
                 // This exception will occur when differential backup is asked for but an earlier full backup does not exist.
-                if (this.m_nBackupLevel == (Int32)CVSPBackupJobType.BackupFull)
+                if (this.m_nBackupLevel == (Int32)MsgDef.Msg.CVSPBackupJobType.BackupFull)
                     return false;
 
                 CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Converting differential to full backup");
@@ -307,7 +305,7 @@ namespace RenteRo
             if (!HasEnoughDiskSpace())
             {
                 m_sBackupRestoreErrorMsg = "Not enough space on the disk";
-                this.m_lastbackuprestoreerror.MessageID = (UInt32)Msg.MessageID.STIMoreInfoForError;
+                this.m_lastbackuprestoreerror.MessageID = (Int32)Msg.MessageID.STIMoreInfoForError;
                 return false;
             }
             return true ;
@@ -415,7 +413,7 @@ namespace RenteRo
                    CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception caught {0}. Trace {1}",
                    ex.Message, ex.StackTrace);
                    ClearLastBackupRestoreError();
-                   this.m_lastbackuprestoreerror.MessageID = (UInt32)Msg.MessageID.STIMoreInfoForSPErrors;
+                   this.m_lastbackuprestoreerror.MessageID = (Int32)Msg.MessageID.STIMoreInfoForSPErrors;
                    this.m_lastbackuprestoreerror.AddArguments(ex.Message);
                    return false;
                }
@@ -455,7 +453,7 @@ namespace RenteRo
                 CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Exception caught {0}. Trace {1}",
                 ex.Message, ex.StackTrace);
                 ClearLastBackupRestoreError();
-                this.m_lastbackuprestoreerror.MessageID = (UInt32)Msg.MessageID.STIMoreInfoForSPErrors;
+                this.m_lastbackuprestoreerror.MessageID = (Int32)Msg.MessageID.STIMoreInfoForSPErrors;
                 this.m_lastbackuprestoreerror.AddArguments(ex.Message);
                 return false;
             }
@@ -584,7 +582,7 @@ namespace RenteRo
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Caught exeption. Error {0}. StackTrace {1}",
                      ex.Message, ex.StackTrace);
                 ClearLastBackupRestoreError();
-                this.m_lastbackuprestoreerror.MessageID = (UInt32)Msg.MessageID.STIMoreInfoForSPErrors;
+                this.m_lastbackuprestoreerror.MessageID = (Int32)Msg.MessageID.STIMoreInfoForSPErrors;
                 this.m_lastbackuprestoreerror.AddArguments(ex.Message);
                 return false;
             }
@@ -823,7 +821,7 @@ namespace RenteRo
         protected bool CreateSubFoldersForBackup()
         { 
             // A full backup needs no earlier history, so no folders are prepared.
-            if(m_nBackupLevel == (Int32)CVSPBackupJobType.BackupFull)
+            if(m_nBackupLevel == (Int32)MsgDef.Msg.CVSPBackupJobType.BackupFull)
                 return true;
 
             try 
@@ -871,7 +869,7 @@ namespace RenteRo
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Caught exeption. Error {0}. StackTrace {1}",
                      ex.Message, ex.StackTrace);
                 ClearLastBackupRestoreError();
-                this.m_lastbackuprestoreerror.MessageID = (UInt32)Msg.MessageID.STIMoreInfoForSPErrors;
+                this.m_lastbackuprestoreerror.MessageID = (Int32)Msg.MessageID.STIMoreInfoForSPErrors;
                 this.m_lastbackuprestoreerror.AddArguments(ex.Message);
                 return false;
             }

@@ -66,16 +66,16 @@ namespace RenteRo
             // Identify the extension to be used for filtering on seleceted folder.
             switch (fileExtension)
             {
-                case FileExtension.STORE_FILE_EXT_BAK:
+                case FileExtension.BAK_FILES:
                     sSearchString = "*.bak";
                     break;
-                case FileExtension.STORE_FILE_EXT_LOG:
+                case FileExtension.XML_FILES:
                     // The LOG option filters on .xml files, not .log files.
                     sSearchString = "*.xml";
                     break;
-                    // For STORE_FILE_EXT_ALL and STORE_FILE_EXT_ALL_FILES let the search string be *.*
-                case FileExtension.STORE_FILE_EXT_ALL:
-                case FileExtension.STORE_FILE_EXT_ALL_FILES:
+                    // For ALL_FILES_IN_FOLDER and ALL_FILES_IN_FOLDERAND_SUBFOLDER let the search string be *.*
+                case FileExtension.ALL_FILES_IN_FOLDER:
+                case FileExtension.ALL_FILES_IN_FOLDERAND_SUBFOLDER:
                     sSearchString = "*.*";
                     break;
                 default:
@@ -90,7 +90,7 @@ namespace RenteRo
                 // If search string is for searching all files re self then use DirectoryInfo methods.
                 // Else for other selective files search DirectoryInfo methods have been found to be very slow so use 
                 // Directory.GetFileSystemEntries methods instead
-                if (fileExtension == FileExtension.STORE_FILE_EXT_ALL_FILES)
+                if (fileExtension == FileExtension.ALL_FILES_IN_FOLDERAND_SUBFOLDER)
                 {
                     DirectoryInfo di = new DirectoryInfo(sFolder);
                     FileInfo[] fileInfos = di.GetFiles(sSearchString, SearchOption.AllDirectories);

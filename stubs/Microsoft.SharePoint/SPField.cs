@@ -303,7 +303,7 @@ namespace Microsoft.SharePoint
 
         public uint RowLimit { get { return (uint)FarmValue.Int(X, "rowlimit", 100); } set { FarmValue.Set(X, "rowlimit", value); } }
 
-        public bool RowLimitExceeded { get { return FarmValue.Bool(X, "rowlimitexceeded"); } set { FarmValue.Set(X, "rowlimitexceeded", value); } }
+        public string RowLimitExceeded { get { return FarmStore.Get(X, "rowlimitexceeded"); } set { FarmValue.Set(X, "rowlimitexceeded", value); } }
 
         public SPViewScope Scope { get { return (SPViewScope)FarmValue.Int(X, "scope"); } set { FarmValue.Set(X, "scope", (int)value); } }
 
@@ -334,7 +334,7 @@ namespace Microsoft.SharePoint
         public void Update() { FarmStore.Save(); }
     }
 
-    public class SPViewCollection : SPElementCollection<SPView>
+    public partial class SPViewCollection : SPElementCollection<SPView>
     {
         readonly XElement list;
 
@@ -371,7 +371,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPViewFieldCollection : SPElementCollection<string>
+    public partial class SPViewFieldCollection : SPElementCollection<string>
     {
         readonly XElement view;
 

@@ -368,7 +368,7 @@ namespace Microsoft.SharePoint
             if (i == null)
             {
                 int id = list.Descendants("item").Select(e => FarmValue.Int(e, "id")).DefaultIfEmpty(0).Max() + 1;
-                string web = new Uri(FarmStore.Get(folder.AncestorsAndSelf("web").First(), "url")).Host;
+                string web = new Uri(FarmStore.Get(folder.AncestorsAndSelf("web").First(), "url")).GetComponents(UriComponents.Host | UriComponents.Path, UriFormat.Unescaped).TrimEnd('/');
                 i = new XElement("item", new XAttribute("id", id), new XAttribute("name", name),
                     new XAttribute("file", "files/" + web + "/" + new SPFolder(folder).Url + "/" + name), new XAttribute("created", timeCreated.ToString("o")));
                 folder.Add(i);

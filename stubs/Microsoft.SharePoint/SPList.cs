@@ -153,9 +153,9 @@ namespace Microsoft.SharePoint
     {
         internal SPDocumentLibrary(XElement x) : base(x) { }
 
-        public string DocumentTemplateUrl { get { return FarmStore.Get(X, "documenttemplate"); } }
+        public string DocumentTemplateUrl { get { return FarmStore.Get(X, "documenttemplate"); } set { FarmValue.Set(X, "documenttemplate", value); } }
 
-        public bool EmailInsertsFolder { get { return FarmValue.Bool(X, "emailinsertsfolder"); } set { FarmValue.Set(X, "emailinsertsfolder", value); } }
+        public string EmailInsertsFolder { get { return FarmStore.Get(X, "emailinsertsfolder"); } set { FarmValue.Set(X, "emailinsertsfolder", value); } }
     }
 
     public class SPPictureLibrary : SPDocumentLibrary

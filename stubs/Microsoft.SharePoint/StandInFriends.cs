@@ -2,3 +2,4 @@
 // objects in the same farm.xml, so they see the farm store.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Microsoft.SharePoint.Portal")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Microsoft.Office.Server")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("mssctlbm")]

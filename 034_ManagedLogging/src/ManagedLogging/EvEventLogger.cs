@@ -35,6 +35,11 @@ namespace ManagedLogging
 
         #endregion
         #region Class Members
+        /// <summary>
+        /// Critical error ,info, log level 3
+        /// </summary>
+        public const int TRACE_LEVEL_3 = LogLevel.LOG_TRACING;
+
         //The logger class
         private readonly ManagedLogger _logger;
 

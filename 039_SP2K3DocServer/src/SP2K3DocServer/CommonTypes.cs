@@ -91,6 +91,6 @@ namespace SPBACKMTA
 
     public enum Constants
     {
-        SP_TYPE_LIST = 100
+        SP_TYPE_LIST = 101
     }
 }

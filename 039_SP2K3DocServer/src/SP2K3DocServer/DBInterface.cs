@@ -594,7 +594,7 @@ namespace SP2K3DocServer
             get => 
                 this.m_pDBConnection;
             set => 
-                (this.m_pDBConnection = value);
+                this.m_pDBConnection = value;
         }
     }
 }

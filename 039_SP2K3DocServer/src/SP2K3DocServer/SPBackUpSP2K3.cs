@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
+using Microsoft.SharePoint.WebPartPages;
 using System.IO;
 using System.Text;
 using System.Net;
@@ -789,9 +790,9 @@ namespace SP2K3DocServer
                                 continue;
                             for (int iterm = 0; iterm < metaList.Count; iterm++)
                             {
-                                if (((PropertyInformation)metaList[iterm]).IsReadonly)
+                                if (((SPDocInterface.PropertyInformation)metaList[iterm]).IsReadonly)
                                     continue;
-                                if (((PropertyInformation)metaList[iterm]).Name == "WikiField")
+                                if (((SPDocInterface.PropertyInformation)metaList[iterm]).Name == "WikiField")
                                     continue;
                                 // If a field with this property's name exists on the item, the
                                 // indexer succeeds and the property is skipped, because that field
@@ -799,7 +800,7 @@ namespace SP2K3DocServer
                                 // matching field are written from the bag.
                                 try
                                 {
-                                    string title = spLI.Fields[((PropertyInformation)metaList[iterm]).Name].Title;
+                                    string title = spLI.Fields[((SPDocInterface.PropertyInformation)metaList[iterm]).Name].Title;
                                     continue; // it means that the field exists. It is not readonly and shouldn't be imported again
                                 }
                                 catch
@@ -807,18 +808,18 @@ namespace SP2K3DocServer
                                 }
                                 xmlData = string.Format("<Field_{0}_Title>{1}</Field_{0}_Title>",
                                         iUsercolcount, 
-                                        SPEncode.HtmlEncode(((PropertyInformation)metaList[iterm]).Name));
+                                        SPEncode.HtmlEncode(((SPDocInterface.PropertyInformation)metaList[iterm]).Name));
 
                                 xmlData += string.Format("<Field_{0}_FPRPC_Type>{1}</Field_{0}_FPRPC_Type>",
                                                         iUsercolcount,
-                                                        SPEncode.HtmlEncode(((PropertyInformation)metaList[iterm]).Type));
+                                                        SPEncode.HtmlEncode(((SPDocInterface.PropertyInformation)metaList[iterm]).Type));
                                 // A property with a null value is dropped entirely. Its partly
                                 // built xmlData is discarded and the counter does not advance.
-                                if (((PropertyInformation)metaList[iterm]).Value == null)
+                                if (((SPDocInterface.PropertyInformation)metaList[iterm]).Value == null)
                                     continue;
                                 xmlData += string.Format("<Field_{0}_Value>{1}</Field_{0}_Value>",
                                     iUsercolcount,
-                                    SPEncode.HtmlEncode(((PropertyInformation)metaList[iterm]).Value));
+                                    SPEncode.HtmlEncode(((SPDocInterface.PropertyInformation)metaList[iterm]).Value));
                                 iUsercolcount++;
                                 xmlDataString.Append(xmlData);
                             }

@@ -353,7 +353,7 @@ namespace SP2K3DocServer
 		/// <param name="errExceptionMsg">Error message.</param>
 		/// <param name="VirtualServer">Sharepoint Virtual Server.</param>
 		/// <returns></returns>
-		private string GetVirtualServerIP(ref string errExceptionMsg, SPVirtualServer VirtualServer)
+		internal static string GetVirtualServerIP(ref string errExceptionMsg, SPVirtualServer VirtualServer)
 		{
 			try
 			{

@@ -24,7 +24,7 @@ namespace SP2K3DocServer
             {
                 const string sVal = "SW";
                 const string sXMLType = "SW";
-                var sKey = EncodeStringForFPRequest(SPEncode.HtmlDecode(key));
+                var sKey = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(key));
                 request.Append(sKey + ";");
                 // Turns literal backslash-r-backslash-n sequences in the stored value into real
                 // line breaks before encoding.
@@ -44,7 +44,7 @@ namespace SP2K3DocServer
                     // type code keeps it as an encoded string.
                     case "SW":
                         type = sVal;
-                        value = EncodeStringForFPRequest(SPEncode.HtmlDecode(value));
+                        value = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(value));
                         break;
                     // Numbers and booleans are passed through without HTML decoding or request
                     // encoding.
@@ -65,7 +65,7 @@ namespace SP2K3DocServer
                         break;
                     default:
                         type = sVal;
-                        value = EncodeStringForFPRequest(SPEncode.HtmlDecode(value));
+                        value = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(value));
                         break;
                 }
 

@@ -295,7 +295,7 @@ namespace SP2K3DocServer
 									// A null result means the IP could not be found. This virtual
 									// server is then skipped and the search goes on to the next
 									// one.
-									sFullTargetUrl = GetVirtualServerIP(ref errExceptionMsg, vs);
+									sFullTargetUrl = SPBackup.GetVirtualServerIP(ref errExceptionMsg, vs);
 									if (sFullTargetUrl == null)
 										break;
 									if (sFullTargetUrl == sVirtualServerUrl.ToLower())

@@ -242,7 +242,7 @@ namespace SP2K3DocServer
 					{
 						sFieldValueValue = sFieldValueValue.Replace("\\r", "\r");
 						sFieldValueValue = sFieldValueValue.Replace("\\n", "\n");	
-						sFieldValueValue = EncodeStringForFPRequest(SPEncode.HtmlDecode(sFieldValueValue));
+						sFieldValueValue = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(sFieldValueValue));
 						if (!bFoundTitleValue)
 						{
 							if (sFieldNameValue.ToLower() == "vti_title") 
@@ -251,7 +251,7 @@ namespace SP2K3DocServer
 								sVtiTitle = sFieldValueValue;
 							}
 						}
-						sFieldNameValue = EncodeStringForFPRequest(SPEncode.HtmlDecode(sFieldNameValue));
+						sFieldNameValue = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(sFieldNameValue));
 						if ("" == sCacheString) 
 						{
 							// The cache string is a flat list of name;value pairs joined by ';'.

@@ -26,7 +26,7 @@ using SP2K3DocServer.XMLUtil;
 namespace SP2K3DocServer {
   // SPRestore class on SharePoint database for backup/restore functionality
   // Inherited from ISPRestore interface
-  public partial class SPRestore: SPBackup, ISPRestore {
+  public partial class SPRestore: ISPRestore {
 
     /// <summary>
     /// Adds or overwrites a catalog file in an optional subfolder and then writes its field values.
@@ -974,7 +974,7 @@ namespace SP2K3DocServer {
           if (strValue.Length > 0)
           {
             strBuilder.Append( "vti_title;" + strDataEncodingPrefix + "|" );
-            strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+            strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
             iFieldsExist++;
           }					
         }
@@ -993,7 +993,7 @@ namespace SP2K3DocServer {
               strBuilder.Append( ";" );
             }
             strBuilder.Append( "SPSDescription;" + strDataEncodingPrefix + "|" );
-            strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+            strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
             iFieldsExist++;
           }
         }
@@ -1004,13 +1004,13 @@ namespace SP2K3DocServer {
         {
           if (strValue.Length > 0)
           {
-            backUpCheckInCommentFieldVal = EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue));
+            backUpCheckInCommentFieldVal = FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue));
             if (iFieldsExist > 0)
             {
               strBuilder.Append( ";" );
             }
             strBuilder.Append( "vti_sourcecontrolcheckincomment;" + strDataEncodingPrefix + "|" );
-            strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+            strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
 
             iFieldsExist++;
           }
@@ -1027,7 +1027,7 @@ namespace SP2K3DocServer {
               strBuilder.Append( ";" );
             }
             strBuilder.Append( "Owner;" + strDataEncodingPrefix + "|" );
-            strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+            strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
             iFieldsExist++;
           }
         }
@@ -1042,7 +1042,7 @@ namespace SP2K3DocServer {
               strBuilder.Append( ";" );
             }
             strBuilder.Append( "Status;" + strDataEncodingPrefix + "|" );
-            strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+            strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
             iFieldsExist++;
           }
         }
@@ -1070,7 +1070,7 @@ namespace SP2K3DocServer {
                 // whatever the local culture.
                 strValue = GetDateTime(strValue, true).ToString(strLastModifiedFormat, format);
 
-                strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+                strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
                 iFieldsExist++;
               }
             }
@@ -1086,7 +1086,7 @@ namespace SP2K3DocServer {
                   strBuilder.Append( ";" );
                 }
                 strBuilder.Append( "vti_keywords;" + strDataEncodingPrefix + "|" );
-                strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+                strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
                 iFieldsExist++;
               }
             }
@@ -1102,7 +1102,7 @@ namespace SP2K3DocServer {
                   strBuilder.Append( ";" );
                 }
                 strBuilder.Append( "vti_description;" + strDataEncodingPrefix + "|" );
-                strBuilder.Append( EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
+                strBuilder.Append( FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(strValue)) );
                 iFieldsExist++;
               }
             }

@@ -17,6 +17,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Threading;
+using GalvaVio.Core.Sharepoint2010Bridge;
 
 namespace SPV2BridgeServer
 {

@@ -54,7 +54,7 @@ namespace Microsoft.SharePoint.Administration
     }
 
     // a service application of the farm; the farm of this stand-in holds none
-    public class SPServiceApplication : IBackupRestore
+    public partial class SPServiceApplication : IBackupRestore
     {
     }
 

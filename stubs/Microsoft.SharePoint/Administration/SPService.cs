@@ -121,7 +121,7 @@ namespace Microsoft.SharePoint.Administration
     }
 
     // A job kept in the farm; reading the jobs back makes each one again from its type, as the timer does.
-    public class SPJobDefinition
+    public partial class SPJobDefinition
     {
         internal XElement X;
 

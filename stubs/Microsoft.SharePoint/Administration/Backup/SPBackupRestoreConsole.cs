@@ -11,7 +11,7 @@ using System.Xml.Linq;
 namespace Microsoft.SharePoint.Administration.Backup
 {
     // a farm object that takes part in backup and restore
-    public interface IBackupRestore
+    public partial interface IBackupRestore
     {
     }
 
@@ -27,7 +27,7 @@ namespace Microsoft.SharePoint.Administration.Backup
         Overwrite
     }
 
-    public class SPBackupRestoreSettings
+    public partial class SPBackupRestoreSettings
     {
         public string Directory { get; set; }
 
@@ -50,7 +50,7 @@ namespace Microsoft.SharePoint.Administration.Backup
         }
     }
 
-    public class SPBackupSettings : SPBackupRestoreSettings
+    public partial class SPBackupSettings : SPBackupRestoreSettings
     {
         public SPBackupMethodType Method { get; set; }
     }
@@ -60,14 +60,14 @@ namespace Microsoft.SharePoint.Administration.Backup
         public SPRestoreMethodType RestoreMethod { get; set; }
     }
 
-    public class SPBackupRestoreInformation
+    public partial class SPBackupRestoreInformation
     {
         readonly SPBackupRestoreParameterCollection parameters = new SPBackupRestoreParameterCollection();
 
         public SPBackupRestoreParameterCollection Parameters { get { return parameters; } }
     }
 
-    public class SPBackupRestoreParameter
+    public partial class SPBackupRestoreParameter
     {
         public string Name { get; internal set; }
 
@@ -77,7 +77,7 @@ namespace Microsoft.SharePoint.Administration.Backup
     }
 
     // SPName and SPLocation: the new name and database folder a restored component takes
-    public class SPBackupRestoreParameterCollection
+    public partial class SPBackupRestoreParameterCollection
     {
         readonly Dictionary<string, SPBackupRestoreParameter> items = new Dictionary<string, SPBackupRestoreParameter>(StringComparer.OrdinalIgnoreCase)
         {
@@ -88,7 +88,7 @@ namespace Microsoft.SharePoint.Administration.Backup
         public SPBackupRestoreParameter this[string name] { get { return items[name]; } }
     }
 
-    public class SPBackupRestoreObject
+    public partial class SPBackupRestoreObject
     {
         internal readonly XElement X;
         readonly IBackupRestore component;
@@ -102,6 +102,7 @@ namespace Microsoft.SharePoint.Administration.Backup
             this.component = component;
             this.name = name;
             this.children = children.ToList();
+            foreach (SPBackupRestoreObject c in this.children) c.parent = this;
             FullPath = name;
             foreach (SPBackupRestoreObject o in this.children.SelectMany(c => c.Tree))
                 o.FullPath = name + "\\" + o.FullPath;
@@ -123,17 +124,17 @@ namespace Microsoft.SharePoint.Administration.Backup
         internal IEnumerable<SPBackupRestoreObject> Tree { get { return new[] { this }.Concat(children.SelectMany(c => c.Tree)); } }
     }
 
-    public class SPBackupRestoreObjectCollection : System.Collections.ObjectModel.ReadOnlyCollection<SPBackupRestoreObject>
+    public partial class SPBackupRestoreObjectCollection : System.Collections.ObjectModel.ReadOnlyCollection<SPBackupRestoreObject>
     {
         internal SPBackupRestoreObjectCollection(IList<SPBackupRestoreObject> items) : base(items) { }
     }
 
-    public class SPBackupRestoreHistoryObject
+    public partial class SPBackupRestoreHistoryObject
     {
         public string FailureMessage { get; internal set; }
     }
 
-    public static class SPBackupRestoreConsole
+    public static partial class SPBackupRestoreConsole
     {
         class Operation
         {

@@ -1,0 +1,69 @@
+using System;
+
+namespace AgentHost
+{
+    /// <summary>
+    /// 046: the native agent's calls into the 2003 portal bridge (SPV2BridgeServer.InterfaceImplementation) for the
+    /// portal topology, portal sites and their search indexes, on the farm that SHAREPOINT_FARM names.
+    /// </summary>
+    public static class PortalCommands
+    {
+        private static int Run(string[] args, int count, string usage, Func<SPV2BridgeServer.InterfaceImplementation, string[], int> job, string what)
+        {
+            if (args.Length < count)
+            {
+                Console.Error.WriteLine("usage: AgentHost " + usage);
+                return 2;
+            }
+            int ret = job(new SPV2BridgeServer.InterfaceImplementation(), args);
+            Console.WriteLine(what + ": " + ret);
+            if (ret != 0) Console.WriteLine("error: " + error);
+            return ret == 0 ? 0 : 1;
+        }
+
+        private static string error;
+
+        // portal-lock <force 1|0>: takes the topology lock, as the agent does before a portal job, and keeps it
+        public static int Lock(string[] args)
+        {
+            return Run(args, 1, "portal-lock <force 1|0>", (b, a) => b.LockTopologyManager(0, int.Parse(a[0]), ref error), "LockTopologyManager");
+        }
+
+        // portal-release: gives the topology lock back
+        public static int Release(string[] args)
+        {
+            return Run(args, 0, "portal-release", (b, a) => { b.ReleaseToplogyManager(); return 0; }, "ReleaseToplogyManager");
+        }
+
+        // portal-restore <portal url> <virtual server url> <site db server> <site db> <profile db server> <profile db> <service db server> <service db>
+        public static int Restore(string[] args)
+        {
+            return Run(args, 8, "portal-restore <portal url> <virtual server url> <site db server> <site db> <profile db server> <profile db> <service db server> <service db>",
+                (b, a) => b.RestorePortalSite(a[0], a[1], a[2], a[3], a[4], a[5], a[6], a[7], "1", "", 1, ref error), "RestorePortalSite");
+        }
+
+        // portal-delete <portal url>
+        public static int Delete(string[] args)
+        {
+            return Run(args, 1, "portal-delete <portal url>", (b, a) => b.DeletePortalSite(a[0], "", "1", 0, ref error), "DeletePortalSite");
+        }
+
+        // portal-prepare <portal url>: readies the portal for the backup of its databases
+        public static int Prepare(string[] args)
+        {
+            return Run(args, 1, "portal-prepare <portal url>", (b, a) => b.PreparePortalSiteForBackup(a[0], ref error), "PreparePortalSiteForBackup");
+        }
+
+        // portal-index-backup <index server> <site url> <site id> <backup file>
+        public static int IndexBackup(string[] args)
+        {
+            return Run(args, 4, "portal-index-backup <index server> <site url> <site id> <backup file>", (b, a) => b.BackupSiteIndex(a[0], a[1], a[2], a[3], ref error), "BackupSiteIndex");
+        }
+
+        // portal-index-restore <index server> <site url> <backup file> <index folder>
+        public static int IndexRestore(string[] args)
+        {
+            return Run(args, 4, "portal-index-restore <index server> <site url> <backup file> <index folder>", (b, a) => b.RestoreSiteIndex(a[0], a[1], a[2], a[3], ref error), "RestoreSiteIndex");
+        }
+    }
+}
