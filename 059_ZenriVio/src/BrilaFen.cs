@@ -2156,7 +2156,7 @@ namespace ZenriVio
                     {
                         string debugString = null;
                         
-                        OldDataFormatRestoreStatus restoreStatus = m_spBackwardCompatibility.Restore(spObject, spItemData, bReplaceOption, spDestPathStr, out debugString);
+                        OldDataFormatRestoreStatus restoreStatus = (OldDataFormatRestoreStatus)m_spBackwardCompatibility.Restore(spObject, spItemData, bReplaceOption, spDestPathStr, out debugString);
 
                         if (restoreStatus == OldDataFormatRestoreStatus.OldDataFormatRestoreSkip)
                         {

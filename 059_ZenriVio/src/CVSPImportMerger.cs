@@ -10,7 +10,10 @@ using System.Xml.Serialization;
 using MileRelInterfaceNamespace;
 using CVSPUtilsNamespace;
 using CVSPBackwardCompatibility;
-using PrideZa;
+using RootObjectMap = PrideZa.RootObjectMap;
+using LookupListMap = PrideZa.LookupListMap;
+using ViewFormsList = PrideZa.ViewFormsList;
+using ExportSettings = PrideZa.ExportSettings;
 using System.Globalization;
 
 namespace ZenriVio

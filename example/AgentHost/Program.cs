@@ -85,6 +85,12 @@ namespace AgentHost
                 ["portal-prepare"] = PortalCommands.Prepare,
                 ["portal-index-backup"] = PortalCommands.IndexBackup,
                 ["portal-index-restore"] = PortalCommands.IndexRestore,
+                ["udf-resultitem-to9"] = ConsoleCommands.ResultItemTo9,
+                ["udf-legalhold-to9"] = ConsoleCommands.LegalHoldTo9,
+                ["udf-owner"] = ConsoleCommands.Owner,
+                ["udf-xmlchars"] = ConsoleCommands.XmlChars,
+                ["records-submit"] = ConsoleCommands.RecordsSubmit,
+                ["records-fields"] = ConsoleCommands.RecordsFields,
                 // subcommands: one line each, added with the part that brings the job
             };
 

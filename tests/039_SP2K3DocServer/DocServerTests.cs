@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Tests.CVAddSiteAdmin;
+using Xunit;
+
+namespace Tests.SP2K3DocServerTests
+{
+    // AgentHost's doc-* jobs: the 2003 module loaded through 063's factory, on a copy of example/farm
+    public class DocServerTests
+    {
+        const string Vs = "http://intranet/", Site = "http://intranet", Web = "http://intranet";
+
+        static string NewFarm()
+        {
+            string farm = FarmProgram.NewFarm();
+            // the agent's log folder, as the instance's registry names it
+            Directory.CreateDirectory(Path.Combine(farm, "C:", "Galaxy", "Log Files"));
+            return farm;
+        }
+
+        static int Run(string farm, out string output, params string[] args)
+        {
+            return FarmProgram.Run("AgentHost.exe", farm, out output, args);
+        }
+
+        [Fact]
+        public void BrowseListsTheWebsAndTheListsOfAWeb()
+        {
+            string farm = NewFarm(), output;
+            Assert.Equal(0, Run(farm, out output, "doc-browse", Vs, Site));
+            Assert.Contains("http://intranet/hr", output);
+            Assert.Equal(0, Run(farm, out output, "doc-browse", Vs, Site, Web));
+            Assert.Contains("Shared Documents", output);
+            Assert.Contains("Announcements", output);
+        }
+
+        [Fact]
+        public void BackupWritesTheMetadataAndTheContentOfADocument()
+        {
+            string farm = NewFarm(), output, staged = Path.Combine(farm, "handbook.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "Shared Documents", "Handbook.txt", staged));
+            byte[] data = File.ReadAllBytes(staged);
+            int xmlLength = BitConverter.ToInt32(data, 0);
+            Assert.Contains("<Name>Handbook.txt</Name><Author>CORP\\bob</Author>", Encoding.Unicode.GetString(data, 4, xmlLength));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt")), data.Skip(4 + xmlLength).ToArray());
+            // an item the web does not hold
+            Assert.Equal(1, Run(farm, out output, "doc-backup", Vs, Site, Web, "Shared Documents", "Nothing.txt", staged));
+        }
+
+        [Fact]
+        public void RestorePutsTheLibraryAndThenTheDocumentIntoAnotherWeb()
+        {
+            string farm = NewFarm(), output, list = Path.Combine(farm, "list.bin"), doc = Path.Combine(farm, "doc.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "Shared Documents", "-", list));
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "Shared Documents", "Handbook.txt", doc));
+            // the library does not exist in the target web yet: the list must come first
+            Assert.Equal(1, Run(farm, out output, "doc-restore", doc, Vs, Site, "http://intranet/it", "Shared Documents", "Handbook.txt"));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", list, Vs, Site, "http://intranet/it", "Shared Documents", "-"));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", doc, Vs, Site, "http://intranet/it", "Shared Documents", "Handbook.txt"));
+            Assert.StartsWith("Staff handbook", File.ReadAllText(Path.Combine(farm, "files", "intranet", "it", "Shared Documents", "Handbook.txt")));
+        }
+
+        [Fact]
+        public void UserScanListsTheGroupsAndUsersOfTheSites()
+        {
+            string farm = NewFarm(), output;
+            Assert.Equal(0, Run(farm, out output, "doc-users"));
+            Assert.Contains("Intranet Owners", output);
+            Assert.Contains("CORP\\bob", output);
+        }
+    }
+}
