@@ -1,15 +1,16 @@
-// Declarations of the module's native half (generated from the call sites; no bodies).
+// The native half of the bridge module (026): its native types and entry points, declared from the call sites; no bodies.
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using Microsoft.VisualC;
 
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct __enative_startup_state { }
+internal enum __enative_startup_state {  }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct _EXCEPTION_POINTERS { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct _s__ThrowInfo { }
+[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+internal unsafe struct ApplicationId { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct ApplProperties { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -28,21 +29,20 @@ internal unsafe struct CvIDASubclient { }
 internal unsafe struct CVPlatformInfo { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct CvSPDBSubclient { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct cvTaskOptions { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+internal enum cvTaskOptions {  }
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct es { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct et { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct eu { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct ev { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct EvEvent { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct ew { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct ex { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct IniParser { }
@@ -56,10 +56,14 @@ internal unsafe struct MsExchangeMBoxInstance { }
 internal unsafe struct MsSharePointDocInstance { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct MsSharePointDocSubclient { }
-[NativeCppClass, StructLayout(LayoutKind.Sequential)]
+[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct nq { }
+internal enum OpenMode_t {  }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct OpenMode_t { }
+internal unsafe struct Progress
+{
+    internal enum State {  }
+}
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct PropertiesList { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -101,12 +105,9 @@ namespace lmx
     internal unsafe struct c_xml_reader_memory { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct c_xml_writer { }
-    [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct elmx_error { }
-    [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct elmx_whitespace { }
-    [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct elxp_attr_elem { }
+    internal enum elmx_error { ELMX_OK, }
+    internal enum elmx_whitespace {  }
+    internal enum elxp_attr_elem {  }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct em { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -115,11 +116,6 @@ namespace lmx
     internal unsafe struct s_event_map { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct s_ns_map { }
-}
-namespace Progress
-{
-    [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct State { }
 }
 namespace SPIni
 {
@@ -393,102 +389,101 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern bool dfx(SPDBIniParser* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_Site* dne(int p0, SPIni.c_Site* p1);
+    internal static extern SPIni.c_Site* dne(void* p0, SPIni.c_Site* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_TeamDatabase* doo(int p0, SPIni.c_TeamDatabase* p1);
+    internal static extern SPIni.c_TeamDatabase* doo(void* p0, SPIni.c_TeamDatabase* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_V2IndexService* dpk(int p0, SPIni.c_V2IndexService* p1);
+    internal static extern SPIni.c_V2IndexService* dpk(void* p0, SPIni.c_V2IndexService* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_GlobalSearchSettingsProxyBypassAddress* dqe(int p0, SPIni.c_GlobalSearchSettingsProxyBypassAddress* p1);
+    internal static extern SPIni.c_GlobalSearchSettingsProxyBypassAddress* dqe(void* p0, SPIni.c_GlobalSearchSettingsProxyBypassAddress* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_GlobalSearchSettingsRuleSite* dqu(int p0, SPIni.c_GlobalSearchSettingsRuleSite* p1);
+    internal static extern SPIni.c_GlobalSearchSettingsRuleSite* dqu(void* p0, SPIni.c_GlobalSearchSettingsRuleSite* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_GlobalSearchSettingsRuleHitRate* dro(int p0, SPIni.c_GlobalSearchSettingsRuleHitRate* p1);
+    internal static extern SPIni.c_GlobalSearchSettingsRuleHitRate* dro(void* p0, SPIni.c_GlobalSearchSettingsRuleHitRate* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_PrefixType* dsi(int p0, SPIni.c_PrefixType* p1);
+    internal static extern SPIni.c_PrefixType* dsi(void* p0, SPIni.c_PrefixType* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SSPWebApplication* dta(int p0, SPIni.c_SSPWebApplication* p1);
+    internal static extern SPIni.c_SSPWebApplication* dta(void* p0, SPIni.c_SSPWebApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_WebApplicationContentDatabase* duc(int p0, SPIni.c_WebApplicationContentDatabase* p1);
+    internal static extern SPIni.c_WebApplicationContentDatabase* duc(void* p0, SPIni.c_WebApplicationContentDatabase* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_Database* dvc(int p0, SPIni.c_Database* p1);
+    internal static extern SPIni.c_Database* dvc(void* p0, SPIni.c_Database* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SearchSharedApplication* dvu(int p0, SPIni.c_SearchSharedApplication* p1);
+    internal static extern SPIni.c_SearchSharedApplication* dvu(void* p0, SPIni.c_SearchSharedApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_ProjectServerSite* dwm(int p0, SPIni.c_ProjectServerSite* p1);
+    internal static extern SPIni.c_ProjectServerSite* dwm(void* p0, SPIni.c_ProjectServerSite* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_ProjectServerApplication* dye(int p0, SPIni.c_ProjectServerApplication* p1);
+    internal static extern SPIni.c_ProjectServerApplication* dye(void* p0, SPIni.c_ProjectServerApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SearchApplication* dza(int p0, SPIni.c_SearchApplication* p1);
+    internal static extern SPIni.c_SearchApplication* dza(void* p0, SPIni.c_SearchApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SiteCollection* dzw(int p0, SPIni.c_SiteCollection* p1);
+    internal static extern SPIni.c_SiteCollection* dzw(void* p0, SPIni.c_SiteCollection* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SiteExport* eaw(int p0, SPIni.c_SiteExport* p1);
+    internal static extern SPIni.c_SiteExport* eaw(void* p0, SPIni.c_SiteExport* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SharePointV2PortalSite* ebw(int p0, SPIni.c_SharePointV2PortalSite* p1);
+    internal static extern SPIni.c_SharePointV2PortalSite* ebw(void* p0, SPIni.c_SharePointV2PortalSite* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_WSSV2Site* eds(int p0, SPIni.c_WSSV2Site* p1);
+    internal static extern SPIni.c_WSSV2Site* eds(void* p0, SPIni.c_WSSV2Site* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SharedServiceProvider* efk(int p0, SPIni.c_SharedServiceProvider* p1);
+    internal static extern SPIni.c_SharedServiceProvider* efk(void* p0, SPIni.c_SharedServiceProvider* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_WindowsSharePointServicesWebApplication* eik(int p0, SPIni.c_WindowsSharePointServicesWebApplication* p1);
+    internal static extern SPIni.c_WindowsSharePointServicesWebApplication* eik(void* p0, SPIni.c_WindowsSharePointServicesWebApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SPSearch* ekf(int p0, SPIni.c_SPSearch* p1);
+    internal static extern SPIni.c_SPSearch* ekf(void* p0, SPIni.c_SPSearch* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_GlobalSearchSettings* elv(int p0, SPIni.c_GlobalSearchSettings* p1);
+    internal static extern SPIni.c_GlobalSearchSettings* elv(void* p0, SPIni.c_GlobalSearchSettings* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_SPV2FarmSettings* eob(int p0, SPIni.c_SPV2FarmSettings* p1);
+    internal static extern SPIni.c_SPV2FarmSettings* eob(void* p0, SPIni.c_SPV2FarmSettings* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_ServiceApplication* eoz(int p0, SPIni.c_ServiceApplication* p1);
+    internal static extern SPIni.c_ServiceApplication* eoz(void* p0, SPIni.c_ServiceApplication* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPIni.c_ServiceApplicationProxy* erd(int p0, SPIni.c_ServiceApplicationProxy* p1);
+    internal static extern SPIni.c_ServiceApplicationProxy* erd(void* p0, SPIni.c_ServiceApplicationProxy* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int exl(SPIni.c_SharePointEntities_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
+    internal static extern lmx.elmx_error exl(SPIni.c_SharePointEntities_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
     internal static uint __native_dllmain_reason;
-    internal static int __native_startup_state;
+    internal static __enative_startup_state __native_startup_state;
     internal static uint __native_vcclrit_reason;
     internal static bool dbs;
     internal static bool dbv;
     internal static int dbw;
     internal static bool dbz;
     internal static ulong dcg;
-    internal static int dch;
-    internal static int dci;
-    internal static int lmx;
+    internal static delegate*<void>* dch;
+    internal static delegate*<void>* dci;
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int fip(SPIni.c_SharePointEntities* p0, sbyte* p1);
+    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int fip(SPIni.c_SharePointEntities* p0, stlp_std.bg* p1);
+    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.bg* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int fip(SPIni.c_SharePointEntities* p0, stlp_std.bm* p1);
+    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.bm* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int fiq(SPIni.c_SharePointEntities* p0, sbyte* p1, ulong p2);
+    internal static extern lmx.elmx_error fiq(SPIni.c_SharePointEntities* p0, sbyte* p1, ulong p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int fiq(SPIni.c_SharePointEntities* p0, sbyte* p1);
+    internal static extern lmx.elmx_error fiq(SPIni.c_SharePointEntities* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_SPOption* ftr(int p0, SPParam.c_SPOption* p1);
+    internal static extern SPParam.c_SPOption* ftr(void* p0, SPParam.c_SPOption* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_BackupSiteCollectionOptions* fun(int p0, SPParam.c_BackupSiteCollectionOptions* p1);
+    internal static extern SPParam.c_BackupSiteCollectionOptions* fun(void* p0, SPParam.c_BackupSiteCollectionOptions* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_RestoreSiteCollectionOptions* fvr(int p0, SPParam.c_RestoreSiteCollectionOptions* p1);
+    internal static extern SPParam.c_RestoreSiteCollectionOptions* fvr(void* p0, SPParam.c_RestoreSiteCollectionOptions* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_BackupFarmOptions* fxh(int p0, SPParam.c_BackupFarmOptions* p1);
+    internal static extern SPParam.c_BackupFarmOptions* fxh(void* p0, SPParam.c_BackupFarmOptions* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_FarmCredentials* fyl(int p0, SPParam.c_FarmCredentials* p1);
+    internal static extern SPParam.c_FarmCredentials* fyl(void* p0, SPParam.c_FarmCredentials* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern SPParam.c_RestoreFarmOptions* fzp(int p0, SPParam.c_RestoreFarmOptions* p1);
+    internal static extern SPParam.c_RestoreFarmOptions* fzp(void* p0, SPParam.c_RestoreFarmOptions* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gcv(SPParam.c_SharePoint2k10Parameter_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
+    internal static extern lmx.elmx_error gcv(SPParam.c_SharePoint2k10Parameter_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gdj(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1);
+    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bg* p1);
+    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bg* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bm* p1);
+    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bm* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gdk(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1, ulong p2);
+    internal static extern lmx.elmx_error gdk(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1, ulong p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int gdk(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1);
+    internal static extern lmx.elmx_error gdk(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern bool gfw();
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
@@ -502,115 +497,115 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void ghc(object p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern void* ghd();
+    internal static extern object ghd();
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void ghe();
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbo(SPIni.c_ProjectServerSite* p0);
+    internal static extern void* hbo(SPIni.c_ProjectServerSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbp(SPIni.c_ProjectServerSite* p0);
+    internal static extern void* hbp(SPIni.c_ProjectServerSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbq(SPIni.c_ProjectServerSite* p0);
+    internal static extern void* hbq(SPIni.c_ProjectServerSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbr(SPIni.c_ProjectServerSite* p0);
+    internal static extern void* hbr(SPIni.c_ProjectServerSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbs(SPIni.c_ProjectServerApplication* p0, ulong p1);
+    internal static extern void* hbs(SPIni.c_ProjectServerApplication* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbt(SPIni.c_SiteCollection* p0, ulong p1);
+    internal static extern void* hbt(SPIni.c_SiteCollection* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbu(SPIni.c_SiteExport* p0, ulong p1);
+    internal static extern void* hbu(SPIni.c_SiteExport* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbv(SPIni.c_SharePointV2PortalSite* p0);
+    internal static extern void* hbv(SPIni.c_SharePointV2PortalSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbw(SPIni.c_SharePointV2PortalSite* p0);
+    internal static extern void* hbw(SPIni.c_SharePointV2PortalSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbx(SPIni.c_SharePointV2PortalSite* p0);
+    internal static extern void* hbx(SPIni.c_SharePointV2PortalSite* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hby(SPIni.c_SharePointV2PortalSite* p0, ulong p1);
+    internal static extern void* hby(SPIni.c_SharePointV2PortalSite* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hbz(SPIni.c_SharePointV2PortalSite* p0, ulong p1);
+    internal static extern void* hbz(SPIni.c_SharePointV2PortalSite* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hca(SPIni.c_WSSV2Site* p0, ulong p1);
+    internal static extern void* hca(SPIni.c_WSSV2Site* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcb(SPIni.c_WSSV2Site* p0, ulong p1);
+    internal static extern void* hcb(SPIni.c_WSSV2Site* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcc(SPIni.c_WSSV2Site* p0, ulong p1);
+    internal static extern void* hcc(SPIni.c_WSSV2Site* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcd(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hcd(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hce(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hce(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcf(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hcf(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcg(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hcg(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hch(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hch(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hci(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hci(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcj(SPIni.c_SharedServiceProvider* p0, ulong p1);
+    internal static extern void* hcj(SPIni.c_SharedServiceProvider* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hck(SPIni.c_SharedServiceProvider* p0);
+    internal static extern void* hck(SPIni.c_SharedServiceProvider* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcl(SPIni.c_WindowsSharePointServicesWebApplication* p0, ulong p1);
+    internal static extern void* hcl(SPIni.c_WindowsSharePointServicesWebApplication* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcm(SPIni.c_WindowsSharePointServicesWebApplication* p0, ulong p1);
+    internal static extern void* hcm(SPIni.c_WindowsSharePointServicesWebApplication* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcn(SPIni.c_SPSearch* p0, ulong p1);
+    internal static extern void* hcn(SPIni.c_SPSearch* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hco(SPIni.c_GlobalSearchSettings* p0, ulong p1);
+    internal static extern void* hco(SPIni.c_GlobalSearchSettings* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcp(SPIni.c_GlobalSearchSettings* p0, ulong p1);
+    internal static extern void* hcp(SPIni.c_GlobalSearchSettings* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcq(SPIni.c_GlobalSearchSettings* p0, ulong p1);
+    internal static extern void* hcq(SPIni.c_GlobalSearchSettings* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcr(SPIni.c_ServiceApplication* p0);
+    internal static extern void* hcr(SPIni.c_ServiceApplication* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcs(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcs(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hct(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hct(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcu(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcu(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcv(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcv(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcw(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcw(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcx(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcx(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcy(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcy(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hcz(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hcz(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hda(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hda(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdb(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hdb(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdc(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hdc(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdd(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hdd(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hde(SPIni.c_SharePointEntities_2* p0, ulong p1);
+    internal static extern void* hde(SPIni.c_SharePointEntities_2* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdf(SPParam.c_BackupSiteCollectionOptions* p0, ulong p1);
+    internal static extern void* hdf(SPParam.c_BackupSiteCollectionOptions* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdg(SPParam.c_RestoreSiteCollectionOptions* p0, ulong p1);
+    internal static extern void* hdg(SPParam.c_RestoreSiteCollectionOptions* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdh(SPParam.c_BackupFarmOptions* p0, ulong p1);
+    internal static extern void* hdh(SPParam.c_BackupFarmOptions* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdi(SPParam.c_FarmCredentials* p0, ulong p1);
+    internal static extern void* hdi(SPParam.c_FarmCredentials* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdj(SPParam.c_RestoreFarmOptions* p0);
+    internal static extern void* hdj(SPParam.c_RestoreFarmOptions* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdk(SPParam.c_RestoreFarmOptions* p0, ulong p1);
+    internal static extern void* hdk(SPParam.c_RestoreFarmOptions* p0, ulong p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdl(SPParam.c_SharePoint2k10Parameter_2* p0);
+    internal static extern void* hdl(SPParam.c_SharePoint2k10Parameter_2* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdm(SPParam.c_SharePoint2k10Parameter_2* p0);
+    internal static extern void* hdm(SPParam.c_SharePoint2k10Parameter_2* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdn(SPParam.c_SharePoint2k10Parameter_2* p0);
+    internal static extern void* hdn(SPParam.c_SharePoint2k10Parameter_2* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdo(SPParam.c_SharePoint2k10Parameter_2* p0);
+    internal static extern void* hdo(SPParam.c_SharePoint2k10Parameter_2* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern int hdp(SPParam.c_SharePoint2k10Parameter_2* p0, ulong p1);
+    internal static extern void* hdp(SPParam.c_SharePoint2k10Parameter_2* p0, ulong p1);
 }

@@ -22,7 +22,7 @@ using SharepointXmlEntities;
 namespace SPV3BridgeServer
 {
     [Guid("A2C93D0D-0CBB-47dc-9399-5AAA7622D9D9")]
-    public class InterfaceImplementation_MOSSDB : IManagedInterface_MOSSDB
+    public class InterfaceImplementation_MOSSDB : IManagedInterface_MOSSDB, SPV3WSSBridgeServer.IManagedInterface_WSSV3DB
     {
         [DllImport("kernel32.dll", EntryPoint = "GetPrivateProfileString")]
         static extern int GetPrivateProfileString(String lpAppName, String lpKeyName, String lpString, StringBuilder lpReturnedString, int nSize, String lpFileName);

@@ -247,7 +247,7 @@ namespace QuaneTra
 
             try
             {
-                if (!(this.m_scanner.GetNext(scanHandle, ref spObj)))
+                if (!(this.m_scanner.GetNext(scanHandle, out spObj)))
                 {
                     CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "End of Scanner GetNext");
                     return false;

@@ -132,7 +132,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodname, "Exception while merging import - {0}", e.ToString());
 
                 m_lasterror = "Exception while merging import " + e.Message;
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while merging import " + e.Message);
                 return false;
             }
@@ -270,7 +270,7 @@ namespace ZenriVio
                 string methodname = mb.Name;
                 CVSPLogger.Error(methodname, "exception - [{0}]", e.ToString());
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while merging import " + e.Message);
                 return false;
             }
@@ -422,7 +422,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while merging import " + e.Message);
 
                 return false;
@@ -563,7 +563,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while merging import " + e.Message);
 
                 return false;
@@ -650,7 +650,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while merging object " + e.Message);
 
                 return false;
@@ -823,7 +823,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while open currentManifest " + e.Message);
 
                 return false;
@@ -883,7 +883,7 @@ namespace ZenriVio
             {
                 CVSPLogger.Error(MethodInfo.GetCurrentMethod().Name, "exception - {0}", e.ToString());
                 m_lasterror = "Exception - " + e.Message;
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception while extracting version " + e.Message);
                 return false;
             }
@@ -982,7 +982,7 @@ namespace ZenriVio
 
                 m_lasterror = "Failed to updateVersionInfo - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Failed to updateVersionInfo - " + e.Message);
             }
         }
@@ -1008,7 +1008,7 @@ namespace ZenriVio
 
                 m_lasterror = "Failed to LoadXML - " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Failed to LoadXML - " + e.Message);
 
                 return null;
@@ -1032,7 +1032,7 @@ namespace ZenriVio
             CVSPLogger.Error(MethodInfo.GetCurrentMethod().Name, "Could not find SPObjects node in {0}", fileName);
             m_lasterror = "Could not find SPObjects node in " + fileName;
 
-            m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+            m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
             m_lastexporterror.AddArguments("Could not find SPObjects node in " + fileName);
 
             return null;
@@ -1078,7 +1078,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate settings for import " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate settings for import " + e.Message);
 
                 return false;
@@ -1219,7 +1219,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required folder files for import " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate required folder files for import " + e.Message);
 
                 return false;
@@ -1247,7 +1247,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required list files for import  " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate required list files for import  " + e.Message);
 
                 return false;
@@ -1344,7 +1344,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required listitem files for import " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate required listitem files for import " + e.Message);               
                 return false;
             }
@@ -1447,7 +1447,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required listitem files for import " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to validate item for merge " + e.Message);
                 return false;
             }
@@ -1678,7 +1678,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required files for out of place import" + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate required files for out of place import" + e.Message);
                 return false;
             }
@@ -1758,7 +1758,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception to populate required folder files for import " + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception to populate required folder files for import " + e.Message);
 
                 return false;
@@ -1846,7 +1846,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception  in " + methodname + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception  in " + methodname + e.Message);
 
                 return false;
@@ -1871,7 +1871,7 @@ namespace ZenriVio
 
                 m_lasterror = "Exception  in " + methodname + e.Message;
 
-                m_lastexporterror.MessageID = (uint)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
+                m_lastexporterror.MessageID = (int)CVSPTypes.ECVSPErrorCodes.CVSP_CMD_FAILED;
                 m_lastexporterror.AddArguments("Exception  in " + methodname + e.Message);
 
                 return false;

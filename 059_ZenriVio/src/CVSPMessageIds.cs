@@ -4,7 +4,7 @@ namespace HubMessage
     /// Message ids the site-collection server reports through SetMessageId. The catalog that numbers
     /// them is not in the tree; they follow the server's other ids (0x1B0000xx).
     /// </summary>
-    public enum HubMessageType : uint
+    public enum HubMessageType
     {
         MSG_CVSP_SERVER_FAILED_TO_BACKUP = 0x1B0000E0,
         MSG_CVSP_SERVER_FAILED_TO_RESTORE = 0x1B0000E1,
@@ -18,7 +18,7 @@ namespace CVSPTypes
     /// <summary>
     /// Error code the import merger reports when rewriting the package fails.
     /// </summary>
-    public enum ECVSPErrorCodes : uint
+    public enum ECVSPErrorCodes
     {
         CVSP_CMD_FAILED = 0x1B0000E4
     }

@@ -228,7 +228,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
 
                 return false;
             }
@@ -266,7 +266,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -373,7 +373,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return 0;
             }
         }
@@ -463,7 +463,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Thread Abort Exception - {0}", tAbort.ExceptionState);
                 SetLastError(tAbort.Message);
                 Addarguments(tAbort.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 // ResetAbort stops the abort from being raised again at the end of this catch
                 // block, so the caller gets false instead of an unwinding thread.
                 System.Threading.Thread.ResetAbort();
@@ -475,7 +475,7 @@ namespace ZenriVio
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
                 Addarguments(" ");
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_PRE_BACKUP_FAILED);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_PRE_BACKUP_FAILED);
                 return false;
 
             }
@@ -512,7 +512,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "Exception - {0}", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -536,7 +536,7 @@ namespace ZenriVio
                     {
                         CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Failed to get site object");
                         Addarguments("");
-                        SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                        SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                         return false;
                     }
                     return true;
@@ -561,7 +561,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -600,7 +600,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "Exception - {0}", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -624,7 +624,7 @@ namespace ZenriVio
             {
                 CVSPLogger.Error(methodName, "Backup file name not set");
                 Addarguments("");
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
 
@@ -640,7 +640,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "Exception [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
 
@@ -711,7 +711,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -746,7 +746,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_BACKUP);
                 return false;
             }
         }
@@ -803,7 +803,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 return false;
             }
         }
@@ -870,7 +870,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "FAILED Site collection restore [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 return false;
             }
 
@@ -1000,7 +1000,7 @@ namespace ZenriVio
                             String failureMessage = "Could not locate content database for web app " + cvspSite;
                             SetLastError(failureMessage);
                             Addarguments(failureMessage);
-                            SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                            SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                             OnRestoreObjectFailed(spPath.GetSPPath(), failureMessage);
                         }
                     }
@@ -1093,7 +1093,7 @@ namespace ZenriVio
                         // Any other exception is taken to mean the destination path is unusable.
                         SetLastError("Please select a valid Destination path");
                         Addarguments(ex.Message);
-                        SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_PRE_RESTORE_FAILED);
+                        SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_PRE_RESTORE_FAILED);
                         OnRestoreObjectFailed(spPath.GetSPPath(), ex.Message);
                         if (m_bUnattachedContentDBEnabled)
                             return false;
@@ -1243,7 +1243,7 @@ namespace ZenriVio
                 CVSPLogger.Error(methodName, "FAILED Site collection restore [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 OnRestoreObjectFailed(spPath.GetSPPath(), ex.Message);
                 return false;
             }
@@ -1309,7 +1309,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 return false;
             }
         }
@@ -1413,7 +1413,7 @@ namespace ZenriVio
                     CVSPLogger.debug(MethodBase.GetCurrentMethod().Name, message);
                     SetLastError(message);
                     Addarguments(message);
-                    SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                    SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                     return false;
                 }
 
@@ -1456,7 +1456,7 @@ namespace ZenriVio
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, "Exception - [{0}]", ex.ToString());
                 SetLastError(ex.Message);
                 Addarguments(ex.Message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 return false;
             }
         }
@@ -1480,7 +1480,7 @@ namespace ZenriVio
                 CVSPLogger.debug(MethodBase.GetCurrentMethod().Name, message);
                 SetLastError(message);
                 Addarguments(message);
-                SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 return false;
             }
 
@@ -1641,7 +1641,7 @@ namespace ZenriVio
                     CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, SPResource.GetString("SQLServerNotFound"));
                     SetLastError(SPResource.GetString("SQLServerNotFound"));
                     Addarguments(SPResource.GetString("SQLServerNotFound"));
-                    SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                    SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                     return mossDB;
                 }
                 mossDB = dbSvcInstance.Databases.GetValue<SPContentDatabase>(strDatabase);
@@ -1650,7 +1650,7 @@ namespace ZenriVio
                     CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
                     SetLastError(SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
                     Addarguments(SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
-                    SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                    SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                 }
 
                 if (mossDB == null)
@@ -1674,7 +1674,7 @@ namespace ZenriVio
                     CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
                     SetLastError(SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
                     Addarguments(SPResource.GetString("DatabaseNotAssociatedWebApplication", strDatabase));
-                    SetMessageId((uint)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
+                    SetMessageId((int)HubMessage.HubMessageType.MSG_CVSP_SERVER_FAILED_TO_RESTORE);
                     mossDB = null;
                 }
             }

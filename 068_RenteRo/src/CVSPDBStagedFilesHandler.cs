@@ -99,7 +99,7 @@ namespace RenteRo
                     foreach (FileInfo fi in fileInfos)
                         sListfiles.Add(fi.FullName);
 
-                    m_sFolderName = sFolder;
+                    m_sFolderName = di.FullName;
                 }
                 else
                 {

@@ -57,6 +57,43 @@ namespace SPDocOfflineV2
 			return true;
 		}
 
+		// the full url of a virtual server given by its server relative url
+		protected virtual bool GetVirtualServer(string sURL, out string sURL_Name, out string sErrException)
+		{
+			sURL_Name = sURL;
+			sErrException = "";
+			return true;
+		}
+
+		// the urls of all virtual servers of the farm
+		protected virtual int GetAllVirtualServers(ref string errExceptionMsg, ref ArrayList arrServers)
+		{
+			string sError;
+			List<CvSPVirtualServer> servers;
+			if (!CvSPVirtualServer.GetVirtualServers(m_sConfigDB, null, out servers, out sError))
+			{
+				errExceptionMsg = sError;
+				return -1;
+			}
+			if (servers != null)
+				foreach (CvSPVirtualServer vs in servers)
+					arrServers.Add(vs.GetFullUrl());
+			return 0;
+		}
+
+		// the time of an item of the list other than a document library (m_otherList), found by its name
+		protected virtual int GetTimeInfoForListItem(ref string errExceptionMsg, ref DateTime modifyTime, string sFileName)
+		{
+			errExceptionMsg = "No item " + sFileName;
+			return -1;
+		}
+
+		// the galleries (catalogs) that are walked like lists
+		protected virtual bool IsSupportedGallery(CvSPListTemplateType iType)
+		{
+			return false;
+		}
+
 		protected virtual bool InitializeDirectDipEnv(out string sError)
 		{
 			return CInitSQLServer.InitializeSQLServerConnection(m_sSQLServerInstance, out sError);

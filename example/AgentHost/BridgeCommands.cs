@@ -5,7 +5,8 @@ namespace AgentHost
 {
     /// <summary>
     /// 027, 029, 053, 054: the native agent's calls into the bridge servers. The first argument picks the bridge
-    /// as the agent does by the farm's generation: v3 (InterfaceImplementation_MOSSDB), v4
+    /// as the agent does by the farm's generation: v3 (InterfaceImplementation_MOSSDB), wss3 (the same class through
+    /// 001's IManagedInterface_WSSV3DB), v4
     /// (InterfaceImplementation_MOSSV4DB), wss4 (InterfaceImplementation_WSSV4DB), wss2 (InterfaceImplementation_WSSDB), v2 (046 InterfaceImplementation).
     /// The farm is the one SHAREPOINT_FARM names.
     /// </summary>
@@ -33,19 +34,20 @@ namespace AgentHost
             switch (version)
             {
                 case "v3": bridge = new SPV3BridgeServer.InterfaceImplementation_MOSSDB(); break;
+                case "wss3": bridge = (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)new SPV3BridgeServer.InterfaceImplementation_MOSSDB(); break;
                 case "v4": bridge = new SPV4BridgeServer.InterfaceImplementation_MOSSV4DB(); break;
                 case "wss4": bridge = new SPV4WSSBridgeServer.InterfaceImplementation_WSSV4DB(); break;
                 case "wss2": bridge = new SPV2WSSBridgeServer.InterfaceImplementation_WSSDB(); break;
                 case "v2": bridge = new SPV2BridgeServer.InterfaceImplementation(); break;
-                default: throw new ArgumentException("unknown bridge " + version + "; use v3, v4, wss4, wss2 or v2");
+                default: throw new ArgumentException("unknown bridge " + version + "; use v3, wss3, v4, wss4, wss2 or v2");
             }
             return bridge;
         }
 
-        // bridge-topology <v3|v4|wss4|wss2|v2> <xml file> [agent dir]
+        // bridge-topology <v3|wss3|v4|wss4|wss2|v2> <xml file> [agent dir]
         public static int Topology(string[] args)
         {
-            if (Usage(args, 2, "bridge-topology <v3|v4|wss4|wss2|v2> <xml file> [agent dir]")) return 2;
+            if (Usage(args, 2, "bridge-topology <v3|wss3|v4|wss4|wss2|v2> <xml file> [agent dir]")) return 2;
             string error = "";
             string agentDir = args.Length > 2 ? args[2] : Path.GetTempPath();
             dynamic bridge = Create(args[0]);
@@ -54,10 +56,10 @@ namespace AgentHost
             return Result(ret, "GetXmlTopology", error);
         }
 
-        // bridge-backup-site <v3|v4|wss4|wss2|v2> <web application or virtual server url> <site url> <backup file>
+        // bridge-backup-site <v3|wss3|v4|wss4|wss2|v2> <web application or virtual server url> <site url> <backup file>
         public static int BackupSite(string[] args)
         {
-            if (Usage(args, 4, "bridge-backup-site <v3|v4|wss4|wss2|v2> <web application> <site url> <backup file>")) return 2;
+            if (Usage(args, 4, "bridge-backup-site <v3|wss3|v4|wss4|wss2|v2> <web application> <site url> <backup file>")) return 2;
             string error = "";
             long size = 0;
             dynamic bridge = Create(args[0]);
@@ -66,14 +68,14 @@ namespace AgentHost
             return Result(ret, "BackupSite", error);
         }
 
-        // bridge-restore-site <v3|v4|wss4|wss2|v2> <web application or virtual server url> <site url> <backup file> <overwrite 1|0>
+        // bridge-restore-site <v3|wss3|v4|wss4|wss2|v2> <web application or virtual server url> <site url> <backup file> <overwrite 1|0>
         public static int RestoreSite(string[] args)
         {
-            if (Usage(args, 5, "bridge-restore-site <v3|v4|wss4|wss2|v2> <web application> <site url> <backup file> <overwrite 1|0>")) return 2;
+            if (Usage(args, 5, "bridge-restore-site <v3|wss3|v4|wss4|wss2|v2> <web application> <site url> <backup file> <overwrite 1|0>")) return 2;
             string error = "";
             dynamic bridge = Create(args[0]);
             int ret;
-            if (args[0] == "v3")
+            if (args[0] == "v3" || args[0] == "wss3")
             {
                 bool hostHeader = false;
                 ((SPV3BridgeServer.InterfaceImplementation_MOSSDB)bridge).GetHostHeaderEnabled(args[1], args[2], ref hostHeader, ref error);

@@ -91,6 +91,12 @@ namespace AgentHost
                 ["udf-xmlchars"] = ConsoleCommands.XmlChars,
                 ["records-submit"] = ConsoleCommands.RecordsSubmit,
                 ["records-fields"] = ConsoleCommands.RecordsFields,
+                ["doc-browse"] = DocServerCommands.Browse,
+                ["doc-backup"] = DocServerCommands.BackupItem,
+                ["doc-restore"] = DocServerCommands.Restore,
+                ["doc-users"] = DocServerCommands.Users,
+                ["peldavel-menu"] = LayoutsCommands.Menu,
+                ["peldavel-page"] = LayoutsCommands.Page,
                 // subcommands: one line each, added with the part that brings the job
             };
 

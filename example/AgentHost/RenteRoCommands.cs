@@ -44,11 +44,13 @@ namespace AgentHost
             return 1;
         }
 
-        // db-browse <2007|2010> <path, e.g. \MB\Farm>: the farm's backup components under the path
+        // db-browse <2007|2010> <path, e.g. \MB\Farm> [sql on remote server: true|false]: the farm's backup
+        // components under the path (the databases only when SQL Server is local)
         public static int Browse(string[] args)
         {
-            if (Usage(args, 2, "db-browse <2007|2010> <path>")) return 2;
+            if (Usage(args, 2, "db-browse <2007|2010> <path> [true|false]")) return 2;
             MileRel server = Server(args[0], Path.GetTempPath());
+            if (args.Length > 2) server.SetProperty("sqlDBOnRemoteServer", bool.Parse(args[2]));
             server.SetScanProperties(CVSPBrowseLevel.COMBINED_DB_LEVEL, false);
             object handle;
             if (!server.Scan(Item(args[1]), out handle)) return Fail(server, "Scan");
@@ -93,6 +95,7 @@ namespace AgentHost
             if (Usage(args, 4, "db-restore <2007|2010> <path> <share folder> <backup folder> [overwrite]")) return 2;
             MileRel server = Server(args[0], args[2]);
             server.SetRestoreProperties(args[2], args.Length > 4 ? CVSPRestoreOptionType.overwrite : CVSPRestoreOptionType.New, 14);
+            server.AppendPropertyList("RestoreSelectedItems", new CVSPDBPath(args[1]).GetSimpanaPath());
             server.RestoreObjectFailed += e => Console.WriteLine("restore failed: " + e.SPPath + ": " + e.ErrorReason);
             server.RestoreObjectSucceeded += e => Console.WriteLine("restored: " + e.SPPath);
             if (!server.PreRestore(args[1]) || !server.OpenForRestore(args[1])) return Fail(server, "OpenForRestore");

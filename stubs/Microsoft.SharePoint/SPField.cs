@@ -389,7 +389,7 @@ namespace Microsoft.SharePoint
         public void DeleteAll() { view.Elements("viewfield").Remove(); }
     }
 
-    public class SPQuery
+    public partial class SPQuery
     {
         public string Query { get; set; }
 

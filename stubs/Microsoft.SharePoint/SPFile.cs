@@ -21,7 +21,7 @@ namespace Microsoft.SharePoint
         public SPModerationStatusType Status { get; set; }
     }
 
-    public class SPFolder
+    public partial class SPFolder
     {
         internal readonly XElement X;
 
@@ -112,7 +112,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPListItem
+    public partial class SPListItem
     {
         internal readonly XElement X;
 
@@ -227,7 +227,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPFile
+    public partial class SPFile
     {
         internal readonly XElement X;
 

@@ -44,7 +44,7 @@ namespace Microsoft.SharePoint
 
     public enum SPListTypes { GenericList, DocumentLibrary }
 
-    public class SPList
+    public partial class SPList
     {
         internal readonly XElement X;
 

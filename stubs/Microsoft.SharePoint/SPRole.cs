@@ -175,7 +175,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public partial class SPUser : SPMember
+    public partial class SPUser : SPPrincipal
     {
         internal override XElement Element { get { return X; } }
 
@@ -210,7 +210,7 @@ namespace Microsoft.SharePoint
         internal SPGroupCollection(Func<System.Collections.Generic.IEnumerable<XElement>> select) : base(select, g => new SPGroup(g)) { }
     }
 
-    public partial class SPGroup : SPMember
+    public partial class SPGroup : SPPrincipal
     {
         internal override XElement Element { get { return X; } }
 

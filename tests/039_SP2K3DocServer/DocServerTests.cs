@@ -63,6 +63,18 @@ namespace Tests.SP2K3DocServerTests
         }
 
         [Fact]
+        public void OutOfPlaceRestoreAddsTheWebWithItsUsersUnderTheTarget()
+        {
+            string farm = NewFarm(), output, web = Path.Combine(farm, "web.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "-", "-", web));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", web, Vs, "http://intranet/sites/projects", "http://intranet/sites/projects", "-", "-", "outofplace"));
+            string xml = File.ReadAllText(Path.Combine(farm, "farm.xml"));
+            string projects = xml.Substring(xml.IndexOf("url=\"http://intranet/sites/projects\""));
+            Assert.Contains("url=\"http://intranet/sites/projects/intranet\" title=\"Intranet\"", projects);
+            Assert.Contains("login=\"CORP\\alice\"", projects.Substring(0, projects.IndexOf("</site>")));
+        }
+
+        [Fact]
         public void UserScanListsTheGroupsAndUsersOfTheSites()
         {
             string farm = NewFarm(), output;

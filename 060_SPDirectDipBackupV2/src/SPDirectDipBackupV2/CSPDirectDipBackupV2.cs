@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using SPDirectDip;
 using FPSEHandler;
 using SPV2DirectDipHelper;
+using Microsoft.SharePointPortalServer.WebQueryService;
 
 using SPDirectDipBackupV2.Views;
 

@@ -49,7 +49,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPServerCollection : SPElementCollection<SPServer>
+    public partial class SPServerCollection : SPElementCollection<SPServer>
     {
         internal SPServerCollection() : base(() => FarmStore.Root.Elements("server"), s => new SPServer(s)) { }
     }
@@ -67,7 +67,7 @@ namespace Microsoft.SharePoint.Administration
             : base(select, i => new SPDatabaseServiceInstance(i)) { }
     }
 
-    public class SPDatabaseServiceInstance : SPServiceInstance
+    public partial class SPDatabaseServiceInstance : SPServiceInstance
     {
         internal SPDatabaseServiceInstance(XElement x) : base(x) { }
 
@@ -111,7 +111,7 @@ namespace Microsoft.SharePoint.Administration
         internal SPConfigurationDatabase(XElement x) : base(x) { }
     }
 
-    public class SPDatabaseCollection : SPElementCollection<SPDatabase>
+    public partial class SPDatabaseCollection : SPElementCollection<SPDatabase>
     {
         internal SPDatabaseCollection(Func<System.Collections.Generic.IEnumerable<XElement>> select, Func<XElement, SPDatabase> wrap) : base(select, wrap) { }
     }

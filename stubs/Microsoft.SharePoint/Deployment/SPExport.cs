@@ -49,7 +49,7 @@ namespace Microsoft.SharePoint.Deployment
         public bool HaltOnWarning { get; set; }
     }
 
-    public class SPExportSettings : SPDeploymentSettings
+    public partial class SPExportSettings : SPDeploymentSettings
     {
         readonly List<SPExportObject> exportObjects = new List<SPExportObject>();
 
@@ -213,6 +213,14 @@ namespace Microsoft.SharePoint.Deployment
             return Convert.ToBase64String(sid);
         }
 
+        // items carry their number in "id", so their guid is kept in "uniqueid"
+        static Guid UniqueId(XElement x)
+        {
+            if (x.Name != "item") return FarmStore.Id(x);
+            if (x.Attribute("uniqueid") == null) x.SetAttributeValue("uniqueid", Guid.NewGuid());
+            return new Guid((string)x.Attribute("uniqueid"));
+        }
+
         static string UrlOf(XElement x)
         {
             if (x.Name == "web") return Package.ServerRelative(FarmStore.Get(x, "url"));
@@ -224,7 +232,7 @@ namespace Microsoft.SharePoint.Deployment
         {
             XElement web = x.AncestorsAndSelf("web").First();
             XElement parentWeb = x.Name == "web" ? x.Parent.Name == "web" ? x.Parent : null : web;
-            XElement o = new XElement(Package.Manifest + "SPObject", new XAttribute("Id", FarmStore.Id(x)), new XAttribute("ObjectType", type),
+            XElement o = new XElement(Package.Manifest + "SPObject", new XAttribute("Id", UniqueId(x)), new XAttribute("ObjectType", type),
                 new XAttribute("ParentId", FarmStore.Id(x.Parent)), new XAttribute("Url", UrlOf(x)), body);
             if (parentWeb != null)
             {
@@ -266,7 +274,7 @@ namespace Microsoft.SharePoint.Deployment
                 DateTime modified = FarmValue.Time(item, "modified");
                 if (since != DateTime.MinValue && modified.ToUniversalTime() <= since) continue;
                 string url = UrlOf(folder).TrimEnd('/') + "/" + FarmStore.Get(item, "name");
-                XElement listItem = new XElement(Package.Manifest + "ListItem", new XAttribute("Id", FarmStore.Id(item)), new XAttribute("IntId", FarmStore.Get(item, "id")),
+                XElement listItem = new XElement(Package.Manifest + "ListItem", new XAttribute("Id", UniqueId(item)), new XAttribute("IntId", FarmStore.Get(item, "id")),
                     new XAttribute("DocType", FarmStore.Get(item, "file") == "" ? "Item" : "File"), new XAttribute("Name", FarmStore.Get(item, "name")),
                     new XAttribute("Author", FarmStore.Get(item, "author")), new XAttribute("TimeLastModified", modified.ToString("s", CultureInfo.InvariantCulture)),
                     new XElement(Package.Manifest + "Fields", item.Elements("field").Select(f => new XElement(Package.Manifest + "Field",
@@ -294,7 +302,7 @@ namespace Microsoft.SharePoint.Deployment
             string source = FarmStore.ContentPath(content);
             if (File.Exists(source)) File.Copy(source, Path.Combine(settings.FileLocation, dat), true);
             else File.WriteAllBytes(Path.Combine(settings.FileLocation, dat), new byte[0]);
-            return new XElement(Package.Manifest + "File", new XAttribute("Url", url), new XAttribute("Id", FarmStore.Id(item)),
+            return new XElement(Package.Manifest + "File", new XAttribute("Url", url), new XAttribute("Id", UniqueId(item)),
                 new XAttribute("Name", FarmStore.Get(item, "name")), new XAttribute("FileValue", dat), new XAttribute("Version", version),
                 new XAttribute("Author", FarmStore.Get(item, "author")), new XAttribute("TimeLastModified", FarmValue.Time(item, "modified").ToString("s", CultureInfo.InvariantCulture)));
         }
@@ -471,7 +479,7 @@ namespace Microsoft.SharePoint.Deployment
                 return;
             }
             // a file: its content, and its versions before it
-            string stored = "files/" + host.Host + new Uri(host, target).AbsolutePath;
+            string stored = "files/" + host.Host + Uri.UnescapeDataString(new Uri(host, target).AbsolutePath);
             if (settings.UpdateVersions == SPUpdateVersions.Overwrite) item.Elements("version").Remove();
             foreach (XElement v in body.Elements(Package.Manifest + "Versions").Elements())
                 item.Add(new XElement("version", new XAttribute("label", FarmStore.Get(v, "Version")), new XAttribute("file", Store(v, stored + "._v" + FarmStore.Get(v, "Version"))), new XAttribute("author", FarmStore.Get(v, "Author"))));

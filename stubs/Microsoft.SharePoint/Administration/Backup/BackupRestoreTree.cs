@@ -181,13 +181,19 @@ namespace Microsoft.SharePoint.Administration.Backup
             formatter.PostObject(o, depth);
         }
 
-        // makes the item the one component the operation runs on; a backup opens its spbr#### folder and its
-        // entry at the top of the directory's history
+        // makes the item the one component the operation runs on. A backup opens its spbr#### folder, which
+        // Run then writes to, and its entry at the top of the directory's history; a restore reads from the
+        // folder of the latest backup in that history.
         public static void SetOnlyBackupRestoreItem(Guid id, SPBackupRestoreObject item)
         {
             SPBackupRestoreSettings settings = operations[id].Settings;
             settings.IndividualItem = item.FullPath;
-            if (!settings.IsBackup) return;
+            if (!settings.IsBackup)
+            {
+                SPBackupRestoreHistoryList backups = GetHistory(settings.Directory, true);
+                if (backups.Count > 0) settings.Directory = backups[0].Directory;
+                return;
+            }
             System.IO.Directory.CreateDirectory(settings.Directory);
             string file = Path.Combine(settings.Directory, HistoryFile);
             XElement history = File.Exists(file) ? XElement.Load(file) : new XElement("SPBackupRestoreHistory");
@@ -200,6 +206,7 @@ namespace Microsoft.SharePoint.Administration.Backup
             history.Save(file);
             FarmStore.Root.SetAttributeValue("backuplocation", settings.Directory);
             FarmStore.Save();
+            settings.Directory = directory;
         }
 
         public static SPBackupRestoreHistoryList GetHistory(string directory, bool ignoreErrors)

@@ -15,10 +15,6 @@ namespace Microsoft.SharePointPortalServer.WebQueryService {
 
         const string ns = "http://microsoft.com/webservices/SharePointPortalServer/WebQueryService/";
 
-        public AreaService() {
-            this.Url = "";
-        }
-
         [SoapDocumentMethod(ns + "GetHomeAreaID", RequestNamespace=ns, ResponseNamespace=ns)]
         public Guid GetHomeAreaID() {
             return (Guid)this.Invoke("GetHomeAreaID", new object[0])[0];

@@ -1,0 +1,67 @@
+using System.IO;
+using CVSPUtilsNamespace;
+using Tests.CVAddSiteAdmin;
+using Xunit;
+
+namespace Tests.RenteRo
+{
+    // the database-level server's jobs, run by AgentHost on a copy of the sample farm
+    public class RenteRoTests
+    {
+        const string WebApp = @"\MB\Farm\Microsoft SharePoint Foundation Web Application\SharePoint - 80";
+
+        [Fact]
+        public void BrowseListsDatabasesOnlyWhenSqlIsLocal()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-browse", "2007", @"\MB\Farm", "false"));
+            Assert.Contains(@"\MB\Farm\SharePoint_Config", output);
+            Assert.Contains(@"\MB\Farm\Microsoft SharePoint Foundation Web Application", output);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-browse", "2010", WebApp));
+            Assert.DoesNotContain("WSS_Content_Intranet", output);
+        }
+
+        [Fact]
+        public void BackupStreamsTheStagedComponent()
+        {
+            string farm = FarmProgram.NewFarm(), output, media = Path.Combine(farm, "media");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2007", WebApp, Path.Combine(farm, "share"), media));
+            string buffers = File.ReadAllText(Path.Combine(media, "buffers.txt"));
+            Assert.Contains("1002\tCVSPInfo.Xml", buffers);
+            Assert.Contains("1000\tspbrtoc.xml", buffers);
+            Assert.Contains("title=\"Intranet\"", File.ReadAllText(Path.Combine(media, "7a2b3c4d-1111-4a2b-8c3d-000000000001.xml")));
+        }
+
+        [Fact]
+        public void RestoreOverwritesTheComponentFromTheBackup()
+        {
+            string farm = FarmProgram.NewFarm(), output, media = Path.Combine(farm, "media"), share = Path.Combine(farm, "share");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2007", WebApp, share, media));
+            string xml = Path.Combine(farm, "farm.xml");
+            File.WriteAllText(xml, File.ReadAllText(xml).Replace("title=\"Intranet\"", "title=\"Changed\""));
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2007", WebApp, share, media, "overwrite"));
+            Assert.Contains("restored: " + WebApp, output);
+            Assert.Contains("title=\"Intranet\"", File.ReadAllText(xml));
+        }
+
+        [Fact]
+        public void BackupOfAComponentNotInTheFarmFails()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2007", @"\MB\Farm\NoSuchService", Path.Combine(farm, "share"), Path.Combine(farm, "media")));
+            Assert.Contains("Could not find item Farm\\NoSuchService", output);
+        }
+
+        // the three forms 068 keys its maps and staging folders on
+        [Fact]
+        public void DbPathGivesXmlFarmAndStagingForms()
+        {
+            CVSPDBPath path = new CVSPDBPath(@"\MB\Farm\Web App");
+            Assert.Equal("Farm/Web_x0020_App", path.GetXmlPath());
+            Assert.Equal(@"Farm\Web App", path.GetFarmPath());
+            Assert.False(path.IsFarmRoot());
+            Assert.True(new CVSPDBPath(@"\MB").IsFarmRoot());
+            Assert.Equal(path.GenerateStagingLocation(Path.GetTempPath()), new CVSPDBPath("Farm/Web_x0020_App", new CVSPDBPath(@"\MB")).GenerateStagingLocation(Path.GetTempPath()));
+        }
+    }
+}
