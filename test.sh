@@ -7,7 +7,7 @@ dotnet build All.sln -nologo -v q -clp:ErrorsOnly
 export MONO_IOMAP=all
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 status=0
-mono "$runner" tests/bin/Debug/Tests.dll -nologo -parallel none > tests/bin/results.txt 2>&1 || status=$?
+timeout 1500 mono "$runner" tests/bin/Debug/Tests.dll -noappdomain -nologo -parallel none > tests/bin/results.txt 2>&1 || status=$?
 grep -v "^\s*$" tests/bin/results.txt | grep -v "^  \(Discover\|Start\|Finish\)" || true
 summary=$(grep -E "Total: [0-9]+" tests/bin/results.txt | tail -1)
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")

@@ -7,6 +7,9 @@ namespace SPDirectDip
     public enum CvSPListTemplateType
     {
         InvalidType = -1,
+        SPCatalogTaxonomy = -2,          // list kinds that no list template id of this schema names
+        SPStorageManagementPolicy = -3,
+        SPCustomList = -4,
         GenericList = 100,
         DocumentLibrary = 101,
         Survey = 102,

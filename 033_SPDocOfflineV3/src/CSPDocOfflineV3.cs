@@ -8,7 +8,7 @@ using System.IO;
 using System.Collections.Generic;
 
 using SPDocOfflineV2;
-using SPDocOfflineInterfaces;
+using SPDirectDipInterfaces;
 
 using SPDirectDip;
 
@@ -36,7 +36,7 @@ namespace SPDocOfflineV3
 		    switch (listTemplate)
             {
                 case CvSPListTemplateType.Tasks:
-                case CvSPListTemplateType.CvSPListTemplateType_Wiki:
+                case CvSPListTemplateType.WebPageLibrary:
                     return false;
             }
             return true;
@@ -74,7 +74,7 @@ namespace SPDocOfflineV3
 			if (ServerSideCode.SPDoclibSMT == (ServerSideCode)folderInfo.m_ParentList.m_nServerTemplate)
 			{
 				List<CvSPFolder> subFolders = null;
-				if (!folderInfo.GetSubFolders(ref subFolders))
+				if (!folderInfo.GetSubFolders(out subFolders))
 					throw new Exception(folderInfo.GetError());
 
 				code = "";
@@ -88,7 +88,7 @@ namespace SPDocOfflineV3
 						dirInfos.Add(folderLine);
 
 						List<CvSPListItem> folderItems = null;
-						if (!subFolder.GetListItems(ref folderItems))
+						if (!subFolder.GetListItems(out folderItems))
 							throw new Exception(subFolder.GetError());
 
 						if (null != folderItems)
@@ -127,7 +127,7 @@ namespace SPDocOfflineV3
 			else
 			{
 				List<CvSPListItem> listItems = null;
-				if (!parentList.GetListItems(ref listItems))
+				if (!parentList.GetListItems(out listItems))
 					throw new Exception(parentList.GetError());
 
 				if (null != listItems)

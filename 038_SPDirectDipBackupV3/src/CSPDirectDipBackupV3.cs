@@ -12,7 +12,7 @@ using System.Runtime.InteropServices;
 using System.Collections.Specialized;
 using System.Net;
 using SPDocOfflineV3;
-using SPDirectDipV3;
+using SPDirectDipInterfaces;
 using SPDirectDipBackupV3.Views;
 using SPEncode = Microsoft.SharePoint.Utilities.SPEncode;
 
@@ -101,7 +101,7 @@ namespace SPDirectDipBackupV3
                             bIsSystemList = true;
                         break;
                     case "user information list":
-                        if (listTemplate == CvSPListTemplateType.SPCatalogUser)
+                        if (listTemplate == CvSPListTemplateType.UserInformation)
                             bIsSystemList = true;
                         break;
                     case "workflow history":
@@ -257,7 +257,7 @@ namespace SPDirectDipBackupV3
                 if (listItem == null)
                 {
                     SPDirectDip.CvSPFolder subFolder = null;
-                    if (!m_otherList.GetListSubFolder(m_backupItemId, ref subFolder))
+                    if (!m_otherList.GetListSubFolder(m_backupItemId, out subFolder))
                         throw new Exception(m_otherList.GetError());
                     // A GUID that is not a list item may be a folder. Its item form is used so
                     // folders get the same time and version handling.
@@ -415,7 +415,7 @@ namespace SPDirectDipBackupV3
             {
                 int nGroupCount = 0;
                 List<CvSPGroup> groups = null;
-                if (!m_CvSPWeb.GetGroupsWithRolesAndUser(ref groups))
+                if (!m_CvSPWeb.GetGroupsWithRolesAndUser(out groups))
                     throw new Exception(m_CvSPWeb.GetError());
                 if (groups != null)
                 {
@@ -605,7 +605,7 @@ namespace SPDirectDipBackupV3
                         case (int)CvSPListTemplateType.DocumentLibrary:
                             ParentListType = "Document Library";
                             break;
-                        case (int)CvSPListTemplateType.SPWikiPageLibrary:
+                        case (int)CvSPListTemplateType.WebPageLibrary:
                             ParentListType = "Wiki Page Library";
                             break;
                         case (int)CvSPListTemplateType.TransMgmtLib:
@@ -1789,7 +1789,7 @@ namespace SPDirectDipBackupV3
                 xmlDataString.AppendFormat("<DefaultView>{0}</DefaultView>", m_CvSPView.IsDefaultView().ToString());
                 xmlDataString.AppendFormat("<PersonalView>{0}</PersonalView>", m_CvSPView.IsPersonalView().ToString());
                 refAttics = m_CvSPView.GetViewType().ToString();
-                if (refAttics != CvSPViewtype.SPREQ_INVALID_VIEWTYPE.ToString())
+                if (refAttics != CvSPViewtype.Unknow.ToString())
                     xmlDataString.AppendFormat("<Type>{0}</Type>", refAttics);
                 if (m_CvSPView.m_bAggregationStatus.ToString() != null)
                     xmlDataString.AppendFormat("<AggregationsStatus>{0}</AggregationsStatus>", m_CvSPView.m_bAggregationStatus.ToString());
@@ -3050,7 +3050,7 @@ namespace SPDirectDipBackupV3
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.DocumentLibrary) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.PictureLibrary) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.XMLForm) &&
-								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SPWikiPageLibrary) &&
+								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.WebPageLibrary) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.SlideLibrary) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.ReportLibrary) &&
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.TransMgmtLib) &&
@@ -3087,7 +3087,7 @@ namespace SPDirectDipBackupV3
 					switch (otherList.m_nServerTemplate)
 					{
 						case (int)CvSPListTemplateType.DocumentLibrary:
-						case (int)CvSPListTemplateType.SPWikiPageLibrary:
+						case (int)CvSPListTemplateType.WebPageLibrary:
 						case (int)CvSPListTemplateType.SlideLibrary:
 						case (int)CvSPListTemplateType.ReportLibrary:
 						case (int)CvSPListTemplateType.PagesLibrary:
@@ -3103,10 +3103,10 @@ namespace SPDirectDipBackupV3
 
 							GetMinorVersioningStatus(ref xmlDataString, docLibrary);
 							GetDocLibAdvancedProperties(ref xmlDataString, docLibrary);
-							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.SPWikiPageLibrary)
+							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.WebPageLibrary)
 							{
 								xmlDataString += "<WikiPageLibrary>yes</WikiPageLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.SPWikiPageLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.WebPageLibrary;
 							}
 							if (otherList.m_nServerTemplate == (int)CvSPListTemplateType.TransMgmtLib)
 							{
@@ -3196,7 +3196,7 @@ namespace SPDirectDipBackupV3
 						case (int)CvSPListTemplateType.Categories:
 						case (int)CvSPListTemplateType.Comments:
 						case (int)CvSPListTemplateType.SPCatalogTaxonomy:												 
-						case (int)CvSPListTemplateType.SPIssues:
+						case (int)CvSPListTemplateType.IssueTracking:
 						case (int)CvSPListTemplateType.SPStorageManagementPolicy:
 						case (int)CvSPListTemplateType.Announcements:
 						case (int)CvSPListTemplateType.Contacts:
@@ -3372,7 +3372,7 @@ namespace SPDirectDipBackupV3
                         if (bBackupFileForTypeGallery == false)
                             bBackupFileForTypeGallery = true;
                         break;
-                    case (int)CvSPListTemplateType.SPWikiPageLibrary:
+                    case (int)CvSPListTemplateType.WebPageLibrary:
                         sBaseType = "Wiki Page Library";
                         bBackupFileForTypeGallery = true;
                         break;

@@ -810,6 +810,7 @@ namespace SPDirectDip
     public enum CvSPListTemplateType
     {
         InvalidType = -1,
+        cvUsageReportsLibrary = -2,      // a gallery kind that no list template id of this schema names
         GenericList = 100,
         DocumentLibrary = 101,
         Survey = 102,

@@ -298,12 +298,14 @@ namespace ZenriVio
 
         public virtual string Get_WebApp_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
-            return fullPath.GetSiteCollection();
+            // the root site collection sits at the web application's own url
+            return fullPath.GetSiteCollection() == "" ? "/" : fullPath.GetSiteCollection();
         }
 
         public virtual string Get_Site_Collection_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
-            return fullPath.GetWeb();
+            // the root web sits at the site collection's own url
+            return fullPath.GetWeb() == "" ? "/" : fullPath.GetWeb();
         }
     }
 }

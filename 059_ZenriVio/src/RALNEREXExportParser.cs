@@ -1813,7 +1813,7 @@ namespace ZenriVio
 
         private static bool IsPathInsideFolder(string baseFolder, string candidatePath)
         {
-            string basePath = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + "\\";
+            string basePath = Path.GetFullPath(baseFolder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(candidatePath);
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase);
         }

@@ -32,6 +32,25 @@ namespace SPDocOfflineV2
 		protected string m_sSQLServerInstance = "";
 		protected string m_sConfigDB = "";
 		protected string m_sMachineName = Environment.MachineName;
+		protected bool m_bBackupAlerts = false;
+		protected int m_nFileSequence = 0;
+		protected int m_nVersion = 0;
+		// where the last GetTimeInfo put the job: the object BackupFolder / BackupItem write next
+		protected CvSPVirtualServer m_CvSPVirtualServer = null;
+		protected CvSPSite m_CvSPSite = null;
+		protected CvSPWeb m_CvSPWeb = null;
+		protected CvSPList m_otherList = null;
+		protected int m_currentListType = 0;
+		protected CvSPView m_CvSPView = null;
+		protected CvSPListItem m_OtherListItem = null;
+		protected CvSPListItem m_CvSPListItemVersion = null;
+		protected CvSPFile m_CvSPFile = null;
+		protected string m_sFolderPath = "";
+		protected bool m_bIsWeb = false;
+		protected bool m_bIsView = false;
+		protected bool m_bIsOtherList = false;
+		protected bool m_bIsWebMetaDataFilesFolder = false;
+		protected bool m_bIsDocFromVersionHistory = false;
 
 		public CSPDocOfflineV2()
 		{
@@ -211,15 +230,9 @@ namespace SPDocOfflineV2
 			try
 			{
 				if (IsEmpty(sVirtualServerUrl))
-				{
-					List<CvSPVirtualServer> servers;
-					if (!CvSPVirtualServer.GetVirtualServers(m_sConfigDB, null, out servers, out sError))
-						throw new Exception(sError);
-					if (servers != null)
-						foreach (CvSPVirtualServer vs in servers)
-							arrNames.Add(vs.GetFullUrl());
-					return 0;
-				}
+					return GetAllVirtualServers(ref errExceptionMsg, ref arrNames);
+				if (!GetVirtualServer(sVirtualServerUrl, out sVirtualServerUrl, out sError))
+					throw new Exception(sError);
 				CvSPVirtualServer server = new CvSPVirtualServer(m_sConfigDB, sVirtualServerUrl, m_sMachineName);
 				if (!server.PopulateVirtualServer())
 					throw new Exception(server.GetError());
@@ -336,20 +349,165 @@ namespace SPDocOfflineV2
 			return parts.Length > 1 ? String.Join("/", parts, 1, parts.Length - 1) : "";
 		}
 
+		// puts the job at the object named by the path: the web (no folder, no file), its "WebMetaDataFiles" folder or
+		// one of its files, a view ("list\~Views", the view's name), a list or folder (no file), or an item of a list
 		public int GetTimeInfo(ref string errExceptionMsg, ref DateTime modifyTime, string sVirtualServerUrl, string sSiteUrl,
 			string sWebUrl, string sFolderPathCombo, string sFileName)
 		{
 			try
 			{
-				CvSPListItem item = GetItem(sVirtualServerUrl, sSiteUrl, sWebUrl, sFolderPathCombo, sFileName);
-				modifyTime = item.m_dtTimeLastModified;
-				return 0;
+				m_bIsOtherList = false;
+				m_bIsView = false;
+				m_bIsWeb = false;
+				m_bIsWebMetaDataFilesFolder = false;
+				m_bIsDocFromVersionHistory = false;
+				m_CvSPListItemVersion = null;
+				m_CvSPVirtualServer = new CvSPVirtualServer(m_sConfigDB, sVirtualServerUrl, m_sMachineName);
+				if (!m_CvSPVirtualServer.PopulateVirtualServer())
+					throw new Exception(m_CvSPVirtualServer.GetError());
+				m_CvSPWeb = GetWeb(m_CvSPVirtualServer, sSiteUrl, sWebUrl);
+				if (IsEmpty(sFolderPathCombo) && IsEmpty(sFileName))
+				{
+					m_bIsWeb = true;
+					return 0;
+				}
+				if (sFolderPathCombo == "WebMetaDataFiles")
+				{
+					m_bIsWebMetaDataFilesFolder = true;
+					if (IsEmpty(sFileName))
+						return 0;
+					m_OtherListItem = m_CvSPWeb.GetWebMetaDataListItem(sFileName);
+					if (m_OtherListItem == null)
+						throw new Exception(m_CvSPWeb.GetError());
+					modifyTime = m_OtherListItem.m_dtTimeLastModified;
+					return 0;
+				}
+				m_sFolderPath = sFolderPathCombo.Replace('\\', '/');
+				string sListName = GetFolderNameOrTitleFromPath(m_sFolderPath, 0);
+				if (m_sFolderPath == sListName + "/~Views")
+					return GetView(ref errExceptionMsg, ref modifyTime, sListName, sFileName);
+				if (IsEmpty(sFileName))
+					return 0;
+				if (CheckIfListExist(ref errExceptionMsg, sListName, ref m_otherList) != 0)
+					return -1;
+				m_currentListType = m_otherList.m_nServerTemplate;
+				if (IsDocumentLibrary(m_otherList))
+					return GetTimeInfoForDocumentLibraryItem(ref errExceptionMsg, ref modifyTime, sFileName);
+				return GetTimeInfoForListItem(ref errExceptionMsg, ref modifyTime, sFileName);
 			}
 			catch (Exception e)
 			{
 				errExceptionMsg = e.Message;
 				return -1;
 			}
+		}
+
+		// a library's items are backed up as files; the supported galleries, though libraries, as list items
+		protected bool IsDocumentLibrary(CvSPList list)
+		{
+			switch ((CvSPListTemplateType)list.m_nServerTemplate)
+			{
+				case CvSPListTemplateType.DocumentLibrary:
+				case CvSPListTemplateType.PictureLibrary:
+				case CvSPListTemplateType.XMLForm:
+				case CvSPListTemplateType.WebPageLibrary:
+				case CvSPListTemplateType.DataConnectionLibrary:
+				case CvSPListTemplateType.ReportLibrary:
+				case CvSPListTemplateType.PagesLibrary:
+				case CvSPListTemplateType.TransMgmtLib:
+				case CvSPListTemplateType.SlideLibrary:
+					return true;
+			}
+			return list.m_nBaseType == (int)CvSPBaseType.DocumentLibrary && !IsSupportedGallery((CvSPListTemplateType)list.m_nServerTemplate);
+		}
+
+		// "name" is the current document; "name<sep>version" (all versions backed up) one of its older versions
+		protected int GetTimeInfoForDocumentLibraryItem(ref string errExceptionMsg, ref DateTime modifyTime, string sFileName)
+		{
+			string sVersion = null;
+			int nSep = sFileName.LastIndexOf(m_sAsciiSepFileNameVersionString);
+			if (m_bBackupAllVersions && nSep > -1)
+			{
+				sVersion = sFileName.Substring(nSep + 1);
+				sFileName = sFileName.Substring(0, nSep);
+			}
+			CvSPFolder folder = null;
+			if (GetListFolder(ref errExceptionMsg, m_otherList, GetFolderNameOrTitleFromPath(m_sFolderPath, 101), ref folder) == -1)
+				return -1;
+			m_OtherListItem = folder.GetListItem(sFileName);
+			if (m_OtherListItem == null)
+			{
+				errExceptionMsg = "Cannot find file '" + sFileName + "' in '" + m_sFolderPath + "'. " + folder.GetError();
+				return -1;
+			}
+			modifyTime = m_OtherListItem.m_dtTimeLastModified;
+			if (sVersion == null || sVersion == m_OtherListItem.m_sUIVersionString)
+				return 0;
+			List<CvSPListItem> versions = m_OtherListItem.GetVersions();
+			if (versions != null)
+				foreach (CvSPListItem version in versions)
+					if (version.m_sUIVersionString == sVersion)
+						m_CvSPListItemVersion = version;
+			if (m_CvSPListItemVersion == null)
+			{
+				errExceptionMsg = string.Format("Cannot find Version ID '{0}' for file '{1}'.", sVersion, sFileName);
+				return -1;
+			}
+			modifyTime = m_CvSPListItemVersion.m_dtTimeLastModified;
+			m_bIsDocFromVersionHistory = true;
+			return 0;
+		}
+
+		// the view of the list named by its name or its guid
+		int GetView(ref string errExceptionMsg, ref DateTime modifyTime, string sListName, string sViewName)
+		{
+			CvSPList list = null;
+			if (CheckIfListExist(ref errExceptionMsg, sListName, ref list) != 0)
+				return -1;
+			List<CvSPView> views;
+			if (!list.GetViews(out views))
+			{
+				errExceptionMsg = list.GetError();
+				return -1;
+			}
+			m_CvSPView = null;
+			if (views != null)
+				foreach (CvSPView view in views)
+					if (view.m_sViewName == sViewName || view.m_gViewGuid.ToString() == sViewName)
+						m_CvSPView = view;
+			if (m_CvSPView == null)
+			{
+				errExceptionMsg = "Cannot find view '" + sViewName + "' in list '" + sListName + "'";
+				return -1;
+			}
+			m_otherList = list;
+			m_bIsView = true;
+			return 0;
+		}
+
+		// the list of the current web (m_CvSPWeb) named by its url or title
+		protected int CheckIfListExist(ref string errExceptionMsg, string sListName, ref CvSPList list)
+		{
+			if (!m_CvSPWeb.GetList(GetFolderNameOrTitleFromPath(sListName, 0), out list) || list == null)
+			{
+				errExceptionMsg = "List '" + sListName + "' not found in web '" + m_CvSPWeb.m_sFullUrl + "'. " + m_CvSPWeb.GetError();
+				return -1;
+			}
+			return 0;
+		}
+
+		// the record of the web's "WebMetaDataFiles" folder: its name and the number of files in it
+		protected int BackupWebMetaDataFolder(ref string errExceptionMsg, ref byte[] folderData)
+		{
+			List<CvSPListItem> items = m_CvSPWeb.GetWebMetaDataListItems();
+			string sMeta = "<FolderMetaData><Type>WebMetaDataFolder</Type><SPVersion>" + GetSPVersion().ToString() + "</SPVersion><Files>" +
+				(items == null ? 0 : items.Count) + "</Files></FolderMetaData>" + '\0';
+			byte[] metaDataPrime = new UnicodeEncoding().GetBytes(sMeta);
+			byte[] metaDataSize = BitConverter.GetBytes((UInt32)metaDataPrime.Length);
+			folderData = new byte[metaDataSize.Length + metaDataPrime.Length];
+			metaDataSize.CopyTo(folderData, 0);
+			metaDataPrime.CopyTo(folderData, metaDataSize.Length);
+			return 0;
 		}
 
 		// writes the file's content under sDestinationLocation

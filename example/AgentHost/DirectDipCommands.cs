@@ -70,6 +70,59 @@ namespace AgentHost
             return got && rc == 0 ? 0 : 1;
         }
 
+        /// <summary>dd-backup &lt;bindir&gt; &lt;2003|2007&gt; [virtualserver site web [folder [file]]]</summary>
+        public static int Backup(string[] args)
+        {
+            if (args.Length < 2 || (args[1] != "2003" && args[1] != "2007"))
+            {
+                Console.Error.WriteLine("usage: AgentHost dd-backup <bindir> <2003|2007> [virtualserver site web [folder [file]]]");
+                return 2;
+            }
+            DocServerFactory factory = DocServerFactory.Instance;
+            // the agent lets the factory choose by the installed object model; 2007 is asked for by name
+            bool loaded = args[1] == "2003" ? factory.LoadDirectDipAssembly(78, args[0]) : factory.Load2007DirectDipAssembly(78, args[0]);
+            ISPDirectDipBackup dd = factory.DirectDipBackupObject;
+            Console.WriteLine("loaded: " + loaded + " " + (dd == null ? "none" : dd.GetType().FullName + " SPVersion " + dd.GetSPVersion()));
+            if (dd == null)
+                return 1;
+            string err = "";
+            int rc = dd.Initialize(ref err, Path.GetTempPath(), Path.GetTempPath(), Path.GetTempPath(), "Instance001", "AgentHost", 78, 1, 0, true, true, 1 << 20);
+            Console.WriteLine("Initialize: " + rc + " " + err);
+            string file = "";
+            bool webConfigModified = false, recallMenuAdded = false;
+            rc = dd.GetVirtualServers(ref err, ref file, false, "", args[0], "Instance001", false, ref webConfigModified, ref recallMenuAdded);
+            Console.WriteLine("GetVirtualServers: " + rc + (rc == 0 ? "" : " " + err));
+            if (rc == 0)
+                Console.Write(File.ReadAllText(file));
+            if (rc != 0 || args.Length < 5)
+                return rc == 0 ? 0 : 1;
+            file = "";
+            rc = dd.GetBrowseInfo(ref err, ref file, args[2], args[3], args[4], Arg(args, 5));
+            Console.WriteLine("GetBrowseInfo: " + rc + (rc == 0 ? "" : " " + err));
+            if (rc == 0)
+                Console.Write(File.ReadAllText(file));
+            DateTime modified = DateTime.MinValue;
+            rc = dd.GetTimeInfo(ref err, ref modified, args[2], args[3], args[4], Arg(args, 5), Arg(args, 6));
+            Console.WriteLine("GetTimeInfo: " + rc + (rc == 0 ? " " + modified.ToString("s") : " " + err));
+            if (rc != 0)
+                return 1;
+            byte[] data = null;
+            if (Arg(args, 6) == null)
+            {
+                rc = dd.BackupFolder(ref err, ref data);
+                Console.WriteLine("BackupFolder: " + rc + (rc == 0 ? " " + Record(data) : " " + err));
+                return rc == 0 ? 0 : 1;
+            }
+            string attrs = "", sid = "";
+            byte[] meta = null;
+            rc = dd.BackupItem(ref err, ref attrs, ref meta, ref data, ref sid);
+            Console.WriteLine("BackupItem: " + rc + (rc < 0 ? " " + err : " " + attrs + " " + Record(meta) + " " + (data == null ? 0 : data.Length) + " bytes"));
+            return rc < 0 ? 1 : 0;
+        }
+
+        // a folder or item record: a 4-byte length and UTF-16 XML
+        private static string Record(byte[] data) => data == null || data.Length < 4 ? "" : System.Text.Encoding.Unicode.GetString(data, 4, data.Length - 4).TrimEnd('\0');
+
         private static string Arg(string[] args, int i) => args.Length > i ? args[i] : null;
     }
 }

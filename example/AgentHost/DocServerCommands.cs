@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using SPDocFactory;
 using SPDocInterface;
 
@@ -9,17 +10,29 @@ namespace AgentHost
     /// 039: the 2003 document-server module (SP2K3DocServer.DLL beside AgentHost.exe), loaded through 063's factory
     /// for apptype 78 and driven through 011's interfaces as the agent does. A folder path is the browse output's
     /// "title&lt;0x0E&gt;name" form; "-" stands for no file (the folder or web itself).
+    /// A first argument 2007 or 2010 loads that version's module (SP2k7DocServer.DLL / SP2k10DocServer.DLL) instead.
     /// </summary>
     public static class DocServerCommands
     {
         private const int AppType = 78;
+        private static string Version = "2003";
+
+        // takes a leading 2003/2007/2010 off the arguments
+        private static string[] TakeVersion(string[] args)
+        {
+            if (args.Length == 0 || (args[0] != "2003" && args[0] != "2007" && args[0] != "2010")) return args;
+            Version = args[0];
+            return args.Skip(1).ToArray();
+        }
 
         private static DocServerFactory Load()
         {
             DocServerFactory factory = DocServerFactory.Instance;
-            if (!factory.Load2003Assembly(AppType, AppDomain.CurrentDomain.BaseDirectory))
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            bool loaded = Version == "2010" ? factory.Load2010Assembly(AppType, bin) : Version == "2007" ? factory.Load2007Assembly(AppType, bin) : factory.Load2003Assembly(AppType, bin);
+            if (!loaded)
             {
-                Console.Error.WriteLine("cannot load the 2003 document-server module from " + AppDomain.CurrentDomain.BaseDirectory);
+                Console.Error.WriteLine("cannot load the " + Version + " document-server module from " + bin);
                 return null;
             }
             return factory;
@@ -30,7 +43,7 @@ namespace AgentHost
             err = "";
             DocServerFactory factory = Load();
             if (factory == null) return null;
-            ISPBackup backup = factory.BackupObjectV2;
+            ISPBackup backup = factory.BackupObject;
             return backup.Initialize(ref err, agentDir, agentDir, "Instance001", "SP2K3DocServer", AppType, 1, 0, true, false, long.MaxValue, "", "") == 0 ? backup : null;
         }
 
@@ -45,6 +58,7 @@ namespace AgentHost
         /// <summary>doc-browse [virtual server url] [site url] [web url] [folder path]: the next level down, one per line</summary>
         public static int Browse(string[] args)
         {
+            args = TakeVersion(args);
             string agentDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "docserver-browse")).FullName;
             ISPBackup backup = Backup(agentDir, out string err);
             if (backup == null) return Fail("Initialize", -1, err);
@@ -58,6 +72,7 @@ namespace AgentHost
         /// <summary>doc-backup &lt;vs&gt; &lt;site&gt; &lt;web&gt; &lt;folder&gt; &lt;file|-&gt; &lt;out&gt;: the item's metadata and content (or the folder's data) into out</summary>
         public static int BackupItem(string[] args)
         {
+            args = TakeVersion(args);
             if (args.Length < 6)
             {
                 Console.Error.WriteLine("usage: AgentHost doc-backup <vs url> <site url> <web url> <folder path|-> <file name|-> <out file>");
@@ -95,6 +110,7 @@ namespace AgentHost
         /// <summary>doc-restore &lt;staged file&gt; &lt;vs&gt; &lt;site&gt; &lt;web&gt; &lt;folder&gt; &lt;file|-&gt; [outofplace]: RestoreFile, or RestoreFolder for "-"</summary>
         public static int Restore(string[] args)
         {
+            args = TakeVersion(args);
             if (args.Length < 6)
             {
                 Console.Error.WriteLine("usage: AgentHost doc-restore <staged file> <vs url> <site url> <web url> <folder path|-> <file name|-> [outofplace]");
@@ -102,7 +118,7 @@ namespace AgentHost
             }
             DocServerFactory factory = Load();
             if (factory == null) return 1;
-            ISPRestore restore = factory.RestoreObjectV2;
+            ISPRestore restore = factory.RestoreObject;
             string staging = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "docserver-staging")).FullName;
             restore.Initialize(false, args.Length > 6 && args[6] == "outofplace", true, false, "SP2K3DocServer", staging, "Instance001", AppType, 1, 0,
                 true, long.MaxValue, staging, "", "");
@@ -119,9 +135,10 @@ namespace AgentHost
         /// <summary>doc-users: the groups, roles and users of all sites, as the user scanner reports them</summary>
         public static int Users(string[] args)
         {
+            args = TakeVersion(args);
             DocServerFactory factory = Load();
             if (factory == null) return 1;
-            Console.WriteLine(factory.UserScannerV2.GetGroupsAndUsers());
+            Console.WriteLine(factory.UserScanner.GetGroupsAndUsers());
             return 0;
         }
     }

@@ -97,6 +97,19 @@ namespace AgentHost
                 ["doc-users"] = DocServerCommands.Users,
                 ["peldavel-menu"] = LayoutsCommands.Menu,
                 ["peldavel-page"] = LayoutsCommands.Page,
+                ["rbs-feature-activate"] = RbsCommands.FeatureActivate,
+                ["rbs-feature-deactivate"] = RbsCommands.FeatureDeactivate,
+                ["rbs-timerjob-run"] = RbsCommands.TimerJobRun,
+                ["rbs-configure"] = RbsCommands.Configure,
+                ["rbs-list"] = RbsCommands.List,
+                ["rbs-stublist"] = RbsCommands.StubList,
+                ["db-browse"] = RenteRoCommands.Browse,
+                ["db-backup"] = RenteRoCommands.Backup,
+                ["db-restore"] = RenteRoCommands.Restore,
+                ["site-browse"] = MileRelCommands.SiteBrowse,
+                ["site-backup"] = MileRelCommands.SiteBackup,
+                ["site-restore"] = MileRelCommands.SiteRestore,
+                ["dd-backup"] = DirectDipCommands.Backup,
                 // subcommands: one line each, added with the part that brings the job
             };
 

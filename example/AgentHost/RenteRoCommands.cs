@@ -27,6 +27,7 @@ namespace AgentHost
         {
             MileRel server = version == "2010" ? (MileRel)new DaldaRen.EvneLio() : new GarreVex2007Namespace.GarreVex2007();
             server.Initialize();
+            Directory.CreateDirectory(share);
             server.SetProperty("networkShareStaged", share);
             server.SetProperty("StagingDir", share);
             return server;
@@ -96,6 +97,8 @@ namespace AgentHost
             MileRel server = Server(args[0], args[2]);
             server.SetRestoreProperties(args[2], args.Length > 4 ? CVSPRestoreOptionType.overwrite : CVSPRestoreOptionType.New, 14);
             server.AppendPropertyList("RestoreSelectedItems", new CVSPDBPath(args[1]).GetSimpanaPath());
+            System.Collections.ArrayList options = new System.Collections.ArrayList();
+            server.SetPropertyList("RestoreOptionsXML", ref options);
             server.RestoreObjectFailed += e => Console.WriteLine("restore failed: " + e.SPPath + ": " + e.ErrorReason);
             server.RestoreObjectSucceeded += e => Console.WriteLine("restored: " + e.SPPath);
             if (!server.PreRestore(args[1]) || !server.OpenForRestore(args[1])) return Fail(server, "OpenForRestore");
@@ -104,7 +107,8 @@ namespace AgentHost
                 string[] buffer = line.Split('\t');
                 string file = Path.Combine(args[3], buffer[1].TrimStart('\\', '/').Replace('\\', Path.DirectorySeparatorChar));
                 byte[] data = File.ReadAllBytes(file);
-                if (!server.Write(int.Parse(buffer[0]), buffer[1], data.Length, data)) return Fail(server, "Write");
+                // the agent's buffer names are Windows paths; under Mono the staged names come with '/'
+                if (!server.Write(int.Parse(buffer[0]), buffer[1].Replace('/', '\\'), data.Length, data)) return Fail(server, "Write");
             }
             server.Close();
             if (!server.PostRestore(args[1])) return Fail(server, "PostRestore");

@@ -12,7 +12,8 @@ namespace Tests.ManagedLoggingTests
         {
             // The logger is process-wide, so it runs in a domain of its own and leaves the other tests' logger alone.
             string dir = Path.Combine(Path.GetTempPath(), "managedlogger-" + Path.GetRandomFileName());
-            AppDomain domain = AppDomain.CreateDomain("logging", null, AppDomain.CurrentDomain.SetupInformation);
+            var setup = new AppDomainSetup { ApplicationBase = Tests.CVAddSiteAdmin.FarmProgram.Bin };
+            AppDomain domain = AppDomain.CreateDomain("logging", null, setup);
             try
             {
                 domain.SetData("dir", dir);

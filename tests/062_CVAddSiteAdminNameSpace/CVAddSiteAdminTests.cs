@@ -10,7 +10,7 @@ namespace Tests.CVAddSiteAdmin
     {
         static string[] Args(string farm, string url, string version)
         {
-            return new[] { "-VER", version, "-URL", url, "-UL", "CORP\\bob", "-UE", "bob@corp.example", "-UN", "Bob Writer", "-SPATH", AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') };
+            return new[] { "-VER", version, "-URL", url, "-UL", "CORP\\bob", "-UE", "bob@corp.example", "-UN", "Bob Writer", "-SPATH", Tests.CVAddSiteAdmin.FarmProgram.Bin.TrimEnd('/') };
         }
 
         [Fact]

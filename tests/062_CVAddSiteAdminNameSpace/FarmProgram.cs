@@ -8,9 +8,12 @@ namespace Tests.CVAddSiteAdmin
     // runs one of the programs (copied next to the tests) on a fresh copy of example/farm
     internal static class FarmProgram
     {
+        // the folder of the tests and of the programs copied next to them (the runner's own domain has another base)
+        public static readonly string Bin = Path.GetDirectoryName(typeof(FarmProgram).Assembly.Location) + Path.DirectorySeparatorChar;
+
         public static string NewFarm()
         {
-            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "example", "farm");
+            string source = Path.Combine(Bin, "..", "..", "..", "example", "farm");
             string farm = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
@@ -23,7 +26,7 @@ namespace Tests.CVAddSiteAdmin
 
         public static int Run(string exe, string farm, out string output, params string[] args)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + "\" " + string.Join(" ", args.Select(a => "\"" + a.Replace("\\", "\\\\") + "\"")));
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + string.Join(" ", args.Select(a => "\"" + a.Replace("\\", "\\\\") + "\"")));
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError = true;

@@ -17,7 +17,7 @@ namespace Tests.SPDocFactoryTests
             Assert.False(factory.Load2003Assembly(5, bin));
 
             // SP2K3DocServer.dll is built beside the tests; the factory asks for SP2K3DocServer.DLL
-            Assert.True(factory.Load2003Assembly(78, AppDomain.CurrentDomain.BaseDirectory));
+            Assert.True(factory.Load2003Assembly(78, Tests.CVAddSiteAdmin.FarmProgram.Bin));
             Assert.Equal("SP2K3DocServer.SPBackup", factory.BackupObjectV2.GetType().FullName);
             Assert.Equal("SP2K3DocServer.SPRestore", factory.RestoreObjectV2.GetType().FullName);
             Assert.Equal("SP2K3DocServer.UserScanner", factory.UserScannerV2.GetType().FullName);

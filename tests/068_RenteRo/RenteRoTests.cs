@@ -29,7 +29,7 @@ namespace Tests.RenteRo
             string buffers = File.ReadAllText(Path.Combine(media, "buffers.txt"));
             Assert.Contains("1002\tCVSPInfo.Xml", buffers);
             Assert.Contains("1000\tspbrtoc.xml", buffers);
-            Assert.Contains("title=\"Intranet\"", File.ReadAllText(Path.Combine(media, "7a2b3c4d-1111-4a2b-8c3d-000000000001.xml")));
+            Assert.Contains("title=\"Intranet\"", File.ReadAllText(Path.Combine(media, "spbr0000", "7a2b3c4d-1111-4a2b-8c3d-000000000001.xml")));
         }
 
         [Fact]
@@ -49,7 +49,8 @@ namespace Tests.RenteRo
         {
             string farm = FarmProgram.NewFarm(), output;
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2007", @"\MB\Farm\NoSuchService", Path.Combine(farm, "share"), Path.Combine(farm, "media")));
-            Assert.Contains("Could not find item Farm\\NoSuchService", output);
+            Assert.Contains("Backup failed", output);
+            Assert.False(Directory.Exists(Path.Combine(farm, "media")));
         }
 
         // the three forms 068 keys its maps and staging folders on

@@ -9,7 +9,7 @@ namespace Tests.SPV3OfflineBackupHelper
     // the 2007 offline helper, loaded by the factory from SPV3OfflineBackupHelper.DLL as the agent does
     public class OfflineBackupHelperTests
     {
-        static string Bin => AppDomain.CurrentDomain.BaseDirectory;
+        static string Bin => Tests.CVAddSiteAdmin.FarmProgram.Bin;
 
         [Fact]
         public void FactoryLoadsTheVersion12HelperAndNotAMissingVersion11One()

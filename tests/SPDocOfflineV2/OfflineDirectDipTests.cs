@@ -11,7 +11,7 @@ namespace Tests.SPDocOfflineV2
         [Fact]
         public void UnreachableSqlServerEndsInTheErrorPath()
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string bin = Tests.CVAddSiteAdmin.FarmProgram.Bin;
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(output);

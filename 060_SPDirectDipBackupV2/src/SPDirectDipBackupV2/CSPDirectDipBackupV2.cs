@@ -293,7 +293,7 @@ namespace SPDirectDipBackupV2
             {
                 case CvSPListTemplateType.cvUsageReportsLibrary:        // 111
                 case CvSPListTemplateType.WebTemplateCatalog :        // 113
-                case CvSPListTemplateType.cvPartCatalog:                // 114
+                case CvSPListTemplateType.WebPartCatalog:                // 114
                     bReturn = true;
                     break;
                 case CvSPListTemplateType.MasterPageCatalog :         // 112
@@ -696,7 +696,7 @@ namespace SPDirectDipBackupV2
                     case (int)CvSPListTemplateType.DocumentLibrary:
                         sParentListType = "Document Library";
                         break;
-                    case (int)CvSPListTemplateType.cvWikiPageLibrary:
+                    case (int)CvSPListTemplateType.WebPageLibrary:
                         sParentListType = "Wiki Page Library";
                         break;
                     case (int)CvSPListTemplateType.TransMgmtLib:
@@ -2861,7 +2861,7 @@ namespace SPDirectDipBackupV2
                             if (list.m_nServerTemplate != (int)CvSPListTemplateType.DocumentLibrary && 
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.PictureLibrary &&
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.XMLForm && 
-                                list.m_nServerTemplate != (int)CvSPListTemplateType.cvWikiPageLibrary &&
+                                list.m_nServerTemplate != (int)CvSPListTemplateType.WebPageLibrary &&
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.SlideLibrary && 
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.ReportLibrary &&
                                 list.m_nServerTemplate != (int)CvSPListTemplateType.TransMgmtLib &&
@@ -2900,7 +2900,7 @@ namespace SPDirectDipBackupV2
                     switch ((CvSPListTemplateType)list.m_nServerTemplate)
                     {
                         case CvSPListTemplateType.DocumentLibrary:
-                        case CvSPListTemplateType.cvWikiPageLibrary:
+                        case CvSPListTemplateType.WebPageLibrary:
                         case CvSPListTemplateType.TransMgmtLib:
                         case CvSPListTemplateType.SlideLibrary:
                         case CvSPListTemplateType.ReportLibrary:
@@ -2925,10 +2925,10 @@ namespace SPDirectDipBackupV2
 
                             // m_currentListType is set here so that later document and version
                             // backups label their parent list type.
-                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.cvWikiPageLibrary)
+                            if (list.m_nServerTemplate == (int)CvSPListTemplateType.WebPageLibrary)
                             {
                                 metaDataString += "<WikiPageLibrary>yes</WikiPageLibrary>";
-                                m_currentListType = (int)CvSPListTemplateType.cvWikiPageLibrary;
+                                m_currentListType = (int)CvSPListTemplateType.WebPageLibrary;
                             }
                             if (list.m_nServerTemplate == (int)CvSPListTemplateType.TransMgmtLib)
                             {
@@ -3073,7 +3073,7 @@ namespace SPDirectDipBackupV2
                             metaDataPrime3.CopyTo(folderData, metaDataSize3.Length);
 
                             break;
-                        case CvSPListTemplateType.cvNotSupported:
+                        case CvSPListTemplateType.InvalidType:
                             errExceptionMsg = string.Format("Invalid list type '{0}' for item '{1}' in web '{2}'", list.m_nServerTemplate.ToString(), m_sFolderPath, m_CvSPWeb.m_sUrl);
                             return -1;
                         default:
@@ -3651,7 +3651,7 @@ namespace SPDirectDipBackupV2
                         if (bFound == false)
                             bFound = true;
                         break;
-                    case (int)CvSPListTemplateType.cvWikiPageLibrary:
+                    case (int)CvSPListTemplateType.WebPageLibrary:
                         sParentListType = "Wiki Page Library";
                         bFound = true;
                         break;

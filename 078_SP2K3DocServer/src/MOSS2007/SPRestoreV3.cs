@@ -25,7 +25,6 @@ using Microsoft.SharePoint.Workflow;
 using Microsoft.SharePoint.Navigation;
 using Microsoft.SharePoint.Taxonomy;
 
-using Interop.SPDocServer;
 
 using ManagedLogging;
 

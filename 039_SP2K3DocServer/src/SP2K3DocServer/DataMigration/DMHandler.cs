@@ -21,7 +21,7 @@ namespace SP2K3DocServer.DataMigration
     using System.Web.Services;
     using System.IO;
 
-    public class DMHandler
+    public partial class DMHandler
     {
         private long m_nJobID = 0;
         private bool m_bCreateStubs = false;

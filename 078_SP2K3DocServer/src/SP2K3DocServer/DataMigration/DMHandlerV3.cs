@@ -1,8 +1,6 @@
 using System;
 using ManagedLogging;
 using System.Web;
-using CvDBWrapper;
-using CvManagedDB;
 using ManagedUtils;
 using System.Timers;
 using System.Reflection;
@@ -11,7 +9,6 @@ using System.Xml.XPath;
 using System.Security.Principal;
 using System.IO;
 using Microsoft.SharePoint;
-using CvDocServer.ConversionProcessor;
 using Microsoft.SharePoint;
 
 using System.Security.Policy;
@@ -20,7 +17,6 @@ using System.Security.Permissions;
 using Microsoft.SharePoint.Administration;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
-using ManagedContentOrganizer;
 using Microsoft.SharePoint.Taxonomy;
 using System.Diagnostics.Eventing;
 using System.Security;

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using SPDirectDipInterfaces;
+using SPDocFactory;
+using Xunit;
+
+namespace Tests.SPDirectDipBackupV2
+{
+    // the DirectDip backup job as the agent runs it: 063's factory loads the module by file name, the tests' farm is
+    // empty, so the helper finds no virtual server, and the content needs the SQL Server it cannot reach
+    public class DirectDipBackupTests
+    {
+        [Theory]
+        [InlineData(2, "SPDirectDipBackupV2.CSPDirectDipBackupV2")]
+        [InlineData(3, "SPDirectDipBackupV3.CSPDirectDipBackupV3")]
+        public void FactoryLoadsTheModuleWhichListsVirtualServersAndFailsOnTheContent(int version, string module)
+        {
+            string bin = Tests.CVAddSiteAdmin.FarmProgram.Bin;
+            DocServerFactory factory = DocServerFactory.Instance;
+            Assert.True(version == 2 ? factory.Load2003DirectDipAssembly(78, bin) : factory.Load2007DirectDipAssembly(78, bin));
+            ISPDirectDipBackup dd = version == 2 ? factory.DirectDipBackupObjectV2 : factory.DirectDipBackupObjectV3;
+            Assert.Equal(module, dd.GetType().FullName);
+            Assert.Equal(version, dd.GetSPVersion());
+            string err = "", file = "";
+            string tmp = Path.GetTempPath();
+            Assert.Equal(0, dd.Initialize(ref err, tmp, tmp, tmp, "Instance001", "Tests", 78, 1, 0, true, true, 1 << 20));
+            bool modified = false, added = false;
+            int rc = dd.GetVirtualServers(ref err, ref file, false, "", bin, "Instance001", false, ref modified, ref added);
+            Assert.Equal(-1, rc);
+            Assert.Equal(-1, dd.GetBrowseInfo(ref err, ref file, "http://intranet", "http://intranet", "http://intranet", null));
+            Assert.NotEqual("", err);
+        }
+    }
+}
