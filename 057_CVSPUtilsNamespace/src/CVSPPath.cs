@@ -79,7 +79,12 @@ namespace CVSPUtilsNamespace
                 if (!String.IsNullOrEmpty(siteCollection))
                 {
                     if (siteCollection.Contains(m_webApp) && siteCollection.Contains(":"))
+                    {
                         m_siteCollection = siteCollection.Substring(m_webApp.Length);
+                        // The root site collection becomes "/" so the levels below it are not dropped.
+                        if (0 == m_siteCollection.Length)
+                            m_siteCollection = "/";
+                    }
                     else
                         m_siteCollection = siteCollection;
                 }

@@ -259,7 +259,7 @@ namespace ZenriVio
         {
             try
             {
-                List<string> exportedFiles = Directory.GetFiles(path, "*", SearchOption.AllDirectories).ToList();
+                List<string> exportedFiles = Directory.GetFiles(path, "*", SearchOption.AllDirectories).Select(f => f.Replace(Path.DirectorySeparatorChar, '\\')).ToList();
 
                 foreach (string dstDir in m_objects.Keys)
                 {
@@ -268,7 +268,7 @@ namespace ZenriVio
                         continue;
                     foreach (string objFile in m_objects[dstDir].files)
                     {
-                        exportedFiles.Remove(objFile);
+                        exportedFiles.Remove(objFile.Replace(Path.DirectorySeparatorChar, '\\'));
                         FileInfo fi = new FileInfo(objFile);
                         size += (ulong)fi.Length;
                     }

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using Pelvevel.LogUtil;
 using DM2WebLib.Utils;
 
 namespace DM2WebLib

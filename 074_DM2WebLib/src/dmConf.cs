@@ -1911,14 +1911,4 @@ namespace DM2WebLib
             return retVal;
         }
     }
-
-    /// <summary>
-    /// The mode starts as WEBMODE, set by the field initializer. It becomes SERVICEMODE only
-    /// through SetDBInfo.
-    /// </summary>
-    internal enum CALLMODE
-    {
-        SERVICEMODE = 0,
-        WEBMODE
-    }
 }

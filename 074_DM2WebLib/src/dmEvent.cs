@@ -1,8 +1,6 @@
-using QSDKManagedWrapper;
 
 namespace DM2WebLib
 {
-    using CvXmlMsgWrapper;
 
     /// <summary>
     /// This class has no members.

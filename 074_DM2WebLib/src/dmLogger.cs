@@ -1,4 +1,3 @@
-using CSharpLogAdapter;
 
 
 namespace DM2WebLib

@@ -47,5 +47,12 @@ namespace ManagedUtils
         {
             return sEBSId == uploadedFileId && sEBSId != "" ? (int)uploadedFileSize : -1;
         }
+
+        // where the store left the temporary copy of the last uploaded file's contents on its share: none outside EBS mode
+        public static int WrapGetFileLocationOnNetShare(ref string sFileName)
+        {
+            sFileName = IsEBSMode() && uploadedFileId != "" ? System.IO.Path.Combine(Environment.GetEnvironmentVariable("CV_EBS_STORE"), uploadedFileId) : "";
+            return 0;
+        }
     }
 }

@@ -3,6 +3,8 @@ using System.IO;
 using CVSPUtilsNamespace;
 using DalriNia;
 using MileRelInterfaceNamespace;
+using QuaneTra;
+using XmlManagedMsg;
 using ZenriVio;
 
 namespace AgentHost
@@ -12,7 +14,11 @@ namespace AgentHost
     /// SHAREPOINT_FARM names. Browse walks the farm through Scan/GetNextForScan; backup exports an object to a staging
     /// folder (PreBackup), streams what the export holds (Backup, GetNextForBackup, OpenForBackup, Read) into one
     /// file; restore writes that file's streams back to staging (OpenForRestore, Write) and imports them (PostRestore).
-    /// The agent hands staging folders over as shares, so the folder is given rooted with "//".
+    /// The file keeps what the agent keeps: the selected object's path, then each object's path, type, export metadata
+    /// and streams; restore hands them back as the job's selection and each object's properties.
+    /// The agent hands staging folders over as shares of this machine (\\host\share\...), and the export parser
+    /// rebuilds paths in that form; under Mono a file call maps \\host\x to /host/x while an xml reader's uri drops
+    /// the host, so the folder is given as \\host\..\full path, which both resolve to the same local folder.
     /// </summary>
     public static class MileRelCommands
     {
@@ -37,9 +43,14 @@ namespace AgentHost
             if (staging != null)
             {
                 Directory.CreateDirectory(staging);
-                server.SetProperty("networkShareStaged", "//." + Path.GetFullPath(staging));
+                server.SetProperty("networkShareStaged", Share(staging));
             }
             return server;
+        }
+
+        private static string Share(string staging)
+        {
+            return "\\\\" + Environment.MachineName + "\\.." + Path.GetFullPath(staging).Replace('/', '\\');
         }
 
         // the object the agent names by its web url and, below it, a list or folder url relative to the web
@@ -89,12 +100,15 @@ namespace AgentHost
             int objects = 0;
             using (BinaryWriter file = new BinaryWriter(File.Create(args[3])))
             {
+                file.Write(CVSPObject.GetSPObjectFromXml(pathXml).sContentPath.GetSPPath());
                 string spPath;
                 CVSPObjectInfo info;
                 while (server.GetNextForBackup(out spPath, out info))
                 {
                     if (!server.OpenForBackup(spPath)) return Failed(server, "OpenForBackup " + spPath);
                     file.Write(spPath);
+                    file.Write((int)info.type);
+                    file.Write(info.spExportObjectMetadata ?? "");
                     int type, size;
                     string name;
                     byte[] buffer;
@@ -128,9 +142,12 @@ namespace AgentHost
             int objects = 0;
             using (BinaryReader file = new BinaryReader(File.OpenRead(args[0])))
             {
+                server.AppendPropertyList("RestoreSelectedItems", file.ReadString());
                 while (file.BaseStream.Position < file.BaseStream.Length)
                 {
                     string spPath = file.ReadString();
+                    server.SetProperty("ObjectType", file.ReadInt32());
+                    server.SetProperty("ExportMetadata", file.ReadString());
                     if (!server.PreRestore(spPath)) return Failed(server, "PreRestore");
                     if (!server.OpenForRestore(spPath)) return Failed(server, "OpenForRestore " + spPath);
                     int type;
@@ -138,7 +155,10 @@ namespace AgentHost
                     {
                         string name = file.ReadString();
                         int size = file.ReadInt32();
-                        if (!server.Write(type, name, size, file.ReadBytes(size))) return Failed(server, "Write " + spPath);
+                        byte[] data = file.ReadBytes(size);
+                        // the export's log is kept for diagnosis only: the import writer has no file for it
+                        if (type == (int)CVSPBufferType.VALIDATION_ERROR) continue;
+                        if (!server.Write(type, name, size, data)) return Failed(server, "Write " + spPath);
                     }
                     server.Close();
                     objects++;
@@ -148,6 +168,28 @@ namespace AgentHost
             if (!server.PostRestore(dest)) return Failed(server, "PostRestore");
             server.CleanUp();
             Console.WriteLine("restored " + objects + " objects" + (dest == "" ? " in place" : " to " + args[3]));
+            return 0;
+        }
+
+        // mining-restore <sql instance> <content database> <web url> <list or folder url | -> <staging folder>
+        // <restore option> <destination web url> [list or folder url]: 051's offline mining, an object exported from
+        // a content database that is not attached (PreBackup) and imported into the farm (PostRestore)
+        public static int MiningRestore(string[] args)
+        {
+            if (Usage(args, 7, "mining-restore <sql instance> <content database> <web url> <list or folder url | -> <staging folder> <restore option> <destination web url> [list or folder url]")) return 2;
+            CVSPMiningServer2010 server = new CVSPMiningServer2010();
+            if (!server.Initialize()) return Failed(server, "Initialize");
+            Directory.CreateDirectory(args[4]);
+            server.SetProperty("networkShareStaged", Share(args[4]));
+            server.SetProperty("RestoreOption", args[5]);
+            server.SetProperty("OfflineMiningOptionsXML", XMLEncoder.encode(new TMMsgMsg.OfflineMiningRestoreOptions { sqlInstance = args[0], configDatabase = args[1] }));
+            string source = CVSPObject.GetSPObjectFromXml(PathXml(args[2], args[3] == "-" ? "" : args[3])).sContentPath.GetSPPath();
+            server.AppendPropertyList("RestoreSelectedItems", source);
+            if (!server.PreBackup(source)) return Failed(server, "PreBackup");
+            string dest = CVSPObject.GetSPObjectFromXml(PathXml(args[6], args.Length > 7 ? args[7] : "")).sContentPath.GetSPPath();
+            if (!server.PostRestore(XMLEncoder.encode(new EVGuiMsg.SharePointItem { contentPath = dest, relativePath = dest }))) return Failed(server, "PostRestore");
+            server.CleanUp();
+            Console.WriteLine("restored " + args[2] + (args[3] == "-" ? "" : "/" + args[3]) + " from " + args[1] + " to " + args[6]);
             return 0;
         }
     }

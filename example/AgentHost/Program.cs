@@ -110,6 +110,11 @@ namespace AgentHost
                 ["site-backup"] = MileRelCommands.SiteBackup,
                 ["site-restore"] = MileRelCommands.SiteRestore,
                 ["dd-backup"] = DirectDipCommands.Backup,
+                ["webconsole-dbinfo"] = WebConsoleCommands.DbInfo,
+                ["webconsole-search-convert"] = WebConsoleCommands.SearchConvert,
+                ["webconsole-search-keyword"] = WebConsoleCommands.SearchKeyword,
+                ["remote-browse"] = RemoteBrowseCommands.Browse,
+                ["mining-restore"] = MileRelCommands.MiningRestore,
                 // subcommands: one line each, added with the part that brings the job
             };
 

@@ -45,12 +45,12 @@ namespace Microsoft.SharePoint
         public string Name { get { return FarmStore.Get(X, "name"); } }
     }
 
-    public class SPFieldLinkCollection : SPElementCollection<SPFieldLink>
+    public partial class SPFieldLinkCollection : SPElementCollection<SPFieldLink>
     {
         internal SPFieldLinkCollection(XElement type) : base(() => type.Elements("fieldlink"), l => new SPFieldLink(l)) { }
     }
 
-    public class SPContentTypeCollection : SPElementCollection<SPContentType>
+    public partial class SPContentTypeCollection : SPElementCollection<SPContentType>
     {
         readonly XElement owner;
         internal SPContentTypeCollection(XElement owner) : base(() => owner.Elements("contenttype"), c => new SPContentType(c)) { this.owner = owner; }
@@ -72,7 +72,7 @@ namespace Microsoft.SharePoint
         public string VersionLabel { get { return FarmStore.Get(X, "label"); } }
         public int VersionId { get { string[] l = VersionLabel.Split('.'); return int.Parse(l[0]) * 512 + (l.Length > 1 ? int.Parse(l[1]) : 0); } }
         public DateTime Created { get { return FarmValue.Time(X, "created"); } }
-        public SPUser CreatedBy { get { return new SPWeb(X.Ancestors("web").First()).EnsureUser(FarmStore.Get(X, "author")); } }
+        public SPFieldUserValue CreatedBy { get { SPUser u = new SPWeb(X.Ancestors("web").First()).EnsureUser(FarmStore.Get(X, "author")); return new SPFieldUserValue(null, u.ID, u.Name) { User = u }; } }
         public SPFieldCollection Fields { get { return ListItem.Fields; } }
         // a field's value as this version kept it, else the item's
         public object this[string fieldName]
@@ -81,12 +81,12 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPListItemVersionCollection : SPElementCollection<SPListItemVersion>
+    public partial class SPListItemVersionCollection : SPElementCollection<SPListItemVersion>
     {
         internal SPListItemVersionCollection(XElement item) : base(() => item.Elements("version").Reverse(), v => new SPListItemVersion(v)) { }
     }
 
-    public class SPFieldUserValue
+    public partial class SPFieldUserValue
     {
         public SPFieldUserValue(SPWeb web, int lookupId, string lookupValue) { LookupId = lookupId; LookupValue = lookupValue; }
         public int LookupId { get; private set; }
@@ -120,7 +120,7 @@ namespace Microsoft.SharePoint
         public Guid DefinitionId { get { return FarmStore.Id(X); } }
     }
 
-    public class SPFeatureCollection : SPElementCollection<SPFeature>
+    public partial class SPFeatureCollection : SPElementCollection<SPFeature>
     {
         readonly XElement owner;
         internal SPFeatureCollection(XElement owner) : base(() => owner.Elements("feature"), f => new SPFeature(f)) { this.owner = owner; }
@@ -237,7 +237,7 @@ namespace Microsoft.SharePoint
 
 namespace Microsoft.SharePoint.Navigation
 {
-    public class SPNavigation
+    public partial class SPNavigation
     {
         readonly XElement web;
         internal SPNavigation(XElement web) { this.web = web; }

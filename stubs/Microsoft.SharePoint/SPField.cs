@@ -26,7 +26,7 @@ namespace Microsoft.SharePoint
 
     public enum SPUrlFieldFormatType { Hyperlink, Image }
 
-    public class SPField
+    public partial class SPField
     {
         internal readonly XElement X;
 
@@ -48,6 +48,7 @@ namespace Microsoft.SharePoint
                 case "User": return new SPFieldUser(x);
                 case "URL": return new SPFieldUrl(x);
                 case "Calculated": return new SPFieldCalculated(x);
+                case "TaxonomyFieldType": return (SPField)Activator.CreateInstance(System.Type.GetType("Microsoft.SharePoint.Taxonomy.TaxonomyField, Microsoft.SharePoint.Taxonomy", true), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { x }, null);
                 default: return new SPField(x);
             }
         }
@@ -97,7 +98,7 @@ namespace Microsoft.SharePoint
         public int MaxLength { get { return FarmValue.Int(X, "maxlength", 255); } set { FarmValue.Set(X, "maxlength", value); } }
     }
 
-    public class SPFieldMultiLineText : SPField
+    public partial class SPFieldMultiLineText : SPField
     {
         internal SPFieldMultiLineText(XElement x) : base(x) { }
 
@@ -176,7 +177,7 @@ namespace Microsoft.SharePoint
         public string GridTextRangeHigh { get { return FarmStore.Get(X, "gridhigh"); } set { FarmValue.Set(X, "gridhigh", value); } }
     }
 
-    public class SPFieldLookup : SPField
+    public partial class SPFieldLookup : SPField
     {
         internal SPFieldLookup(XElement x) : base(x) { }
 
@@ -185,7 +186,7 @@ namespace Microsoft.SharePoint
         public string LookupField { get { return FarmStore.Get(X, "lookupfield"); } set { FarmValue.Set(X, "lookupfield", value); } }
     }
 
-    public class SPFieldUser : SPFieldLookup
+    public partial class SPFieldUser : SPFieldLookup
     {
         internal SPFieldUser(XElement x) : base(x) { }
     }
@@ -214,7 +215,7 @@ namespace Microsoft.SharePoint
         public bool ShowAsPercentage { get { return FarmValue.Bool(X, "percentage"); } set { FarmValue.Set(X, "percentage", value); } }
     }
 
-    public class SPFieldCollection : SPElementCollection<SPField>
+    public partial class SPFieldCollection : SPElementCollection<SPField>
     {
         readonly XElement list;
 

@@ -184,7 +184,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPListItemCollection : SPElementCollection<SPListItem>
+    public partial class SPListItemCollection : SPElementCollection<SPListItem>
     {
         readonly XElement list;
 
@@ -411,7 +411,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPFileVersion
+    public partial class SPFileVersion
     {
         internal readonly XElement X;
 
@@ -441,7 +441,7 @@ namespace Microsoft.SharePoint
         public byte[] OpenBinary() { return System.IO.File.ReadAllBytes(FarmStore.ContentPath(FarmStore.Get(X, "file"))); }
     }
 
-    public class SPFileVersionCollection : SPElementCollection<SPFileVersion>
+    public partial class SPFileVersionCollection : SPElementCollection<SPFileVersion>
     {
         internal SPFileVersionCollection(SPFile file) : base(() => file.X.Elements("version").Reverse().Skip(1).Reverse(), v => new SPFileVersion(v)) { }
 

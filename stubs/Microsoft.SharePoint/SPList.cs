@@ -37,7 +37,7 @@ namespace Microsoft.SharePoint
         Contacts = 105, Events = 106, Tasks = 107, DiscussionBoard = 108, PictureLibrary = 109, DataSources = 110,
         WebTemplateCatalog = 111, WebPartCatalog = 113, ListTemplateCatalog = 114, XMLForm = 115, WebPageLibrary = 119,
         CustomGrid = 120, DataConnectionLibrary = 130, GanttTasks = 150, Meetings = 200, HomePageLibrary = 212,
-        IssueTracking = 1100, TranslationManagementLibrary = 1300
+        IssueTracking = 1100, TranslationManagementLibrary = 1300, MasterPageCatalog = 116, SolutionCatalog = 121, NoCodePublic = 122, ThemeCatalog = 123, MeetingUser = 202, Posts = 301, Comments = 302, Categories = 303, Facility = 402, Whereabouts = 403, CallTrack = 404, Circulation = 405, Timecard = 420, Holidays = 421, IMEDic = 499, AdminTasks = 1200, HealthRules = 1220, HealthReports = 1221
     }
 
     public enum SPBaseType { UnspecifiedBaseType = -1, GenericList = 0, DocumentLibrary = 1, Unused = 2, DiscussionBoard = 3, Survey = 4, Issue = 5 }
@@ -131,7 +131,8 @@ namespace Microsoft.SharePoint
 
         public SPListItemCollection Items { get { return new SPListItemCollection(() => X.Descendants("item"), X); } }
 
-        public SPListItemCollection GetItems(SPQuery query) { return Items; }
+        // the items below the query's folder (the whole list without one)
+        public SPListItemCollection GetItems(SPQuery query) { return query.Folder == null ? Items : new SPListItemCollection(() => query.Folder.X.Descendants("item"), X); }
 
         public SPListItem GetItemById(int id)
         {
@@ -149,7 +150,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPDocumentLibrary : SPList
+    public partial class SPDocumentLibrary : SPList
     {
         internal SPDocumentLibrary(XElement x) : base(x) { }
 
@@ -176,7 +177,7 @@ namespace Microsoft.SharePoint
         public bool EnableAssignedToEmail { get { return FarmValue.Bool(X, "assignedtoemail"); } set { FarmValue.Set(X, "assignedtoemail", value); } }
     }
 
-    public class SPListCollection : SPElementCollection<SPList>
+    public partial class SPListCollection : SPElementCollection<SPList>
     {
         readonly XElement web;
 
@@ -228,7 +229,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPListTemplate
+    public partial class SPListTemplate
     {
         internal SPListTemplate(SPListTemplateType type) { Type = type; }
 

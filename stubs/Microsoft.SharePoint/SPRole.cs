@@ -28,7 +28,7 @@ namespace Microsoft.SharePoint
         public int ID { get { return Element.Parent.Elements(Element.Name).ToList().IndexOf(Element) + 1; } }
     }
 
-    public class SPRole : SPMember
+    public partial class SPRole : SPMember
     {
         internal readonly XElement X;
 
@@ -93,7 +93,7 @@ namespace Microsoft.SharePoint
         public SPRights PermissionMask { get { long m; return (SPRights)(long.TryParse(FarmStore.Get(X, "mask"), out m) ? m : 0); } set { FarmValue.Set(X, "mask", (long)value); } }
     }
 
-    public class SPPermissionCollection : SPElementCollection<SPPermission>
+    public partial class SPPermissionCollection : SPElementCollection<SPPermission>
     {
         readonly XElement owner;
 
@@ -124,7 +124,7 @@ namespace Microsoft.SharePoint
 
     public enum SPAlertType { Item, List }
 
-    public class SPAlert
+    public partial class SPAlert
     {
         internal readonly XElement X;
 
@@ -132,7 +132,7 @@ namespace Microsoft.SharePoint
 
         public string Title { get { return FarmStore.Get(X, "title"); } set { FarmValue.Set(X, "title", value); } }
 
-        public SPAlertType AlertType { get { return FarmStore.Get(X, "item") == "" ? SPAlertType.List : SPAlertType.Item; } }
+        public SPAlertType AlertType { get { return FarmStore.Get(X, "item") == "" ? SPAlertType.List : SPAlertType.Item; } set { if (value == SPAlertType.List) FarmValue.Set(X, "item", ""); } }
 
         public SPEventType EventType { get { return (SPEventType)FarmValue.Int(X, "event", -1); } set { FarmValue.Set(X, "event", (int)value); } }
 
@@ -140,16 +140,16 @@ namespace Microsoft.SharePoint
 
         XElement Web { get { return X.Parent; } }
 
-        public SPList List { get { return SPList.Wrap(Web.Elements("list").First(l => FarmStore.Id(l).ToString() == FarmStore.Get(X, "list"))); } }
+        public SPList List { get { return SPList.Wrap(Web.Elements("list").First(l => FarmStore.Id(l).ToString() == FarmStore.Get(X, "list"))); } set { MoveTo(value.X); } }
 
-        public SPListItem Item { get { return AlertType == SPAlertType.List ? null : List.GetItemById(FarmValue.Int(X, "item")); } }
+        public SPListItem Item { get { return AlertType == SPAlertType.List ? null : List.GetItemById(FarmValue.Int(X, "item")); } set { MoveTo(value.X.Ancestors("list").First()); FarmValue.Set(X, "item", value.ID); } }
 
-        public SPUser User { get { return new SPWeb(Web).SiteUsers[FarmStore.Get(X, "user")]; } }
+        public SPUser User { get { return new SPWeb(Web).SiteUsers[FarmStore.Get(X, "user")]; } set { FarmValue.Set(X, "user", value.LoginName); } }
 
         public void Update() { FarmStore.Save(); }
     }
 
-    public class SPAlertCollection : SPElementCollection<SPAlert>
+    public partial class SPAlertCollection : SPElementCollection<SPAlert>
     {
         readonly XElement site;
         readonly string login;

@@ -12,11 +12,15 @@ namespace Microsoft.SharePoint
     {
         internal readonly XElement X;
 
+        // the url the site was opened with, whose web OpenWeb opens
+        readonly string requestUrl;
+
         internal SPSite(XElement x) { X = x; }
 
         // opens the site collection whose url is the longest start of the given url
         public SPSite(string requestUrl)
         {
+            this.requestUrl = requestUrl;
             X = FarmStore.Root.Descendants("site")
                 .Where(s => requestUrl.TrimEnd('/').StartsWith(FarmStore.Get(s, "url").TrimEnd('/'), StringComparison.OrdinalIgnoreCase))
                 .OrderByDescending(s => FarmStore.Get(s, "url").Length).FirstOrDefault();

@@ -102,7 +102,7 @@ namespace Microsoft.SharePoint
 
     public partial class SPGroupCollection : SPElementCollection<SPGroup>
     {
-        internal SPGroupCollection(XElement site) : base(() => site.Elements("group"), g => new SPGroup(g)) { }
+        internal SPGroupCollection(XElement site) : base(() => site.Elements("group"), g => new SPGroup(g)) { this.site = site; }
 
         public SPGroup this[string name]
         {

@@ -166,7 +166,7 @@ namespace Microsoft.SharePoint
                    t => new SPWebTemplate(FarmStore.Get(t, "name"), 1)) { }
     }
 
-    public class SPRegionalSettings
+    public partial class SPRegionalSettings
     {
         readonly XElement web;
 

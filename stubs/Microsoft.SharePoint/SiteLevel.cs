@@ -230,7 +230,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPRoleDefinitionBindingCollection : IEnumerable<SPRoleDefinition>
+    public partial class SPRoleDefinitionBindingCollection : IEnumerable<SPRoleDefinition>
     {
         readonly List<SPRoleDefinition> roles = new List<SPRoleDefinition>();
 
@@ -250,7 +250,7 @@ namespace Microsoft.SharePoint
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
-    public class SPRoleAssignment
+    public partial class SPRoleAssignment
     {
         readonly SPRoleDefinitionBindingCollection bindings = new SPRoleDefinitionBindingCollection();
 
@@ -281,7 +281,7 @@ namespace Microsoft.SharePoint
             XElement u = site.Elements("user").FirstOrDefault(x => string.Compare(FarmStore.Get(x, "login"), member, true) == 0);
             XElement g = site.Elements("group").FirstOrDefault(x => string.Compare(FarmStore.Get(x, "name"), member, true) == 0);
             if (u == null && g == null) throw new SPException("The member " + member + " of a role assignment cannot be found.");
-            SPRoleAssignment assignment = new SPRoleAssignment(u != null ? (SPPrincipal)new SPUser(u) : new SPGroup(g));
+            SPRoleAssignment assignment = new SPRoleAssignment(u != null ? (SPPrincipal)new SPUser(u) : new SPGroup(g)) { Owner = owner };
             SPRoleDefinitionCollection roles = new SPWeb(owner.AncestorsAndSelf("web").First()).RoleDefinitions;
             foreach (XElement b in a.Elements("binding"))
                 if (roles[FarmStore.Get(b, "role")] != null) assignment.RoleDefinitionBindings.Add(roles[FarmStore.Get(b, "role")]);

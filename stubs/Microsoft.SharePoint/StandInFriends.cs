@@ -3,3 +3,4 @@
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Microsoft.SharePoint.Portal")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Microsoft.Office.Server")]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("mssctlbm")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Microsoft.SharePoint.Taxonomy")]

@@ -20,6 +20,13 @@ namespace Tests.CVSPUtilsTests
         {
             Assert.Equal(CVSPPath.GeneratePath("http://portal", "", "", ""), CVSPPath.GeneratePath("http://portal", "", "/web", "x"));
         }
+
+        [Fact]
+        public void RootSiteCollectionGivenAsUrlKeepsTheLevelsBelowIt()
+        {
+            CVSPPath path = new CVSPPath(new CVSPPath("http://portal", "http://portal", "http://portal/hr", "Lists/Tasks").GetSPPath());
+            Assert.Equal(("/", "/hr", "Lists/Tasks"), (path.GetSiteCollection(), path.GetWeb(), path.GetSubPath()));
+        }
     }
 
     public class ChangeTokenStoreTests

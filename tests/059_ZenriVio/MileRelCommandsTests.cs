@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using Tests.CVAddSiteAdmin;
 
@@ -14,7 +17,25 @@ namespace Tests.ZenriVio
             Assert.Contains("CVSPScanLevelWebApplication http://intranet", output);
             Assert.Contains("    SPWeb http://intranet/hr", output);
             Assert.Contains("DocumentLibrary http://intranet/Shared Documents", output);
+            Assert.Contains("SPListItem http://intranet/Shared Documents/Handbook.txt", output);
             Assert.DoesNotContain("spsrv01:2010", output);
+        }
+
+        // a library exported through staging to a file, a document deleted, the file restored in place
+        [Fact]
+        public void BackupAndRestoreBringBackADeletedDocument()
+        {
+            string farm = FarmProgram.NewFarm(), output, staging = Path.Combine(farm, "staging"), file = Path.Combine(farm, "docs.bak");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-backup", "http://intranet", "Shared Documents", staging, file));
+            Assert.Contains("backed up 4 objects", output);
+            string xml = Path.Combine(farm, "farm.xml");
+            XDocument doc = XDocument.Load(xml);
+            doc.Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt").Remove();
+            doc.Save(xml);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Replace"));
+            XElement item = XDocument.Load(xml).Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt");
+            Assert.Equal("Staff handbook", (string)item.Element("field").Attribute("value"));
+            Assert.Equal("Shared Documents", (string)item.Parent.Attribute("title"));
         }
     }
 }

@@ -23,5 +23,21 @@ namespace Tests.SPDocFactoryTests
             Assert.Equal("SP2K3DocServer.UserScanner", factory.UserScannerV2.GetType().FullName);
             Assert.Equal("Rules.SizeRule", factory.CreateSizeRule(1024).GetType().FullName);
         }
+
+        [Fact]
+        public void Load2007And2010TakeTheirVersionClassesFromTheirModules()
+        {
+            DocServerFactory factory = DocServerFactory.Instance;
+            Assert.True(factory.Load2007Assembly(78, Tests.CVAddSiteAdmin.FarmProgram.Bin));
+            Assert.Equal("SP2k7DocServer", factory.BackupObjectV3.GetType().Assembly.GetName().Name);
+            Assert.Equal("MOSS2007.SPRestoreV3", factory.RestoreObjectV3.GetType().FullName);
+            Assert.True(factory.Load2010Assembly(78, Tests.CVAddSiteAdmin.FarmProgram.Bin));
+            Assert.Equal("MOSS2010.SPBackupV4", factory.BackupObjectV4.GetType().FullName);
+            Assert.Equal("SP2k10DocServer", factory.RestoreObjectV4.GetType().Assembly.GetName().Name);
+            Assert.Equal("SP2K3DocServer.UserScanner", factory.UserScannerV4.GetType().FullName);
+            // app type 89, data migration: the same classes under the DM module names
+            Assert.True(factory.Load2007Assembly(89, Tests.CVAddSiteAdmin.FarmProgram.Bin));
+            Assert.Equal("MOSS2007Server", factory.RestoreObjectV3.GetType().Assembly.GetName().Name);
+        }
     }
 }

@@ -131,6 +131,11 @@ namespace SP2K3DocServer
 		/// </summary>
 		protected void addListItemField(SPListItem item, string sFieldTitle, string sFieldName, string sValue, string sFieldType)
 		{
+			SetListItemProperty(item, sFieldTitle, sFieldType, sValue, sFieldName);
+		}
+
+		protected virtual int SetListItemProperty(SPListItem item, string sFieldTitle, string sFieldType, string sValue, string sFieldName)
+		{
 			string sField = (sFieldName == null || sFieldName.Length == 0) ? sFieldTitle : sFieldName;
 			switch (sFieldType)
 			{
@@ -157,6 +162,7 @@ namespace SP2K3DocServer
 					item[sField] = sValue;
 					break;
 			}
+			return 0;
 		}
 
 		// The 2003 server has no minor versions, content types, workflows, ratings or publishing: the

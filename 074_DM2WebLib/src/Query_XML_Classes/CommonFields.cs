@@ -1,3 +1,4 @@
+using Pelvevel.Utils;
 namespace DM2WebLib.Query_XML_Classes
 {
     using DM2WebLib.Utils;

@@ -212,7 +212,7 @@ namespace DM2WebLib.Query_XML_Classes
             return ValidationReturnTypes.error;
         }
 
-        protected override bool CreateQueryBuilder(out DM2WebLib.Query_XML_Classes.IXMLBuilder xmlbuilder)
+        protected override bool CreateQueryBuilder(out DM2WebLib.IXMLBuilder xmlbuilder)
         {
             xmlbuilder = new CFieldsAdminCompXMLBuilder();
             if (xmlbuilder != null)

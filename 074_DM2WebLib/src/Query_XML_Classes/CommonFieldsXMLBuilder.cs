@@ -3,6 +3,7 @@ using System.Xml;
 using System.Text;
 
 using DM2WebLib.Utils;
+using Pelvevel.Utils;
 
 
 namespace DM2WebLib.Query_XML_Classes

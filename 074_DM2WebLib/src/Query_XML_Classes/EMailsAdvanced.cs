@@ -3,6 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 
 using DM2WebLib.Utils;
+using Pelvevel.Utils;
 
 namespace DM2WebLib.Query_XML_Classes
 {

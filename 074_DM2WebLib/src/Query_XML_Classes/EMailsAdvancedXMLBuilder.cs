@@ -119,14 +119,14 @@ namespace DM2WebLib.Query_XML_Classes
             {
                 // Dates go out as Unix time from Utilities; a MinValue date is sent as an empty
                 // string.
-                ulong receiveFromDateUL = Utilities.DateTimeToUnixTime(emailStruct.ReceiveFromDate);
+                ulong receiveFromDateUL = (ulong)Utilities.DateTimeToUnixTime(emailStruct.ReceiveFromDate);
                 xmlw.WriteAttributeString("receiveFromDate", receiveFromDateUL.ToString());
             }
             else xmlw.WriteAttributeString("receiveFromDate", "");
 
             if (emailStruct.ReceiveToDate != DateTime.MinValue)
             {
-                ulong receiveToDateUL = Utilities.DateTimeToUnixTime(emailStruct.ReceiveToDate);
+                ulong receiveToDateUL = (ulong)Utilities.DateTimeToUnixTime(emailStruct.ReceiveToDate);
                 xmlw.WriteAttributeString("receiveToDate", receiveToDateUL.ToString());
             }
             else xmlw.WriteAttributeString("receiveToDate", "");

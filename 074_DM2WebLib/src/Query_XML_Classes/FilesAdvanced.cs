@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DM2WebLib.Utils;
+using Pelvevel.Utils;
 
 namespace DM2WebLib.Query_XML_Classes
 {

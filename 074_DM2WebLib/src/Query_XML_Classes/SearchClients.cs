@@ -1,6 +1,4 @@
 using System;
-using Pelvevel.Lib;
-using Pelvevel.LogUtil;
 namespace DM2WebLib.Query_XML_Classes
 {
     /// <summary>

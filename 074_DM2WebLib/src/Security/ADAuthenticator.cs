@@ -6,7 +6,6 @@ using System.Security.Principal;
 using System.Data;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using EvDebug;
 using DM2WebLib;
 using DM2WebLib.Utils;
 using DM2WebLib.DM2Cache;

@@ -9,7 +9,6 @@ using DM2WebLib.Security.utils;
 using DM2WebLib.Utils;
 using System.Data.SqlClient;
 using System.Data;
-using DM2WebLib.Security.model;
 
 namespace DM2WebLib.Security
 {

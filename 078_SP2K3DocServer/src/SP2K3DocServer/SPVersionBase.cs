@@ -27,12 +27,6 @@ namespace SP2K3DocServer
         {
         }
 
-        protected virtual int SetListItemProperty(SPListItem spListItem, string Field, string strListItemFieldType, string Value, string strFieldInternalName)
-        {
-            addListItemField(spListItem, Field, strFieldInternalName, Value, strListItemFieldType);
-            return 0;
-        }
-
         /// <summary>
         /// Creates the backed-up group i of the site unless it exists, owned by its backed-up owner group
         /// (created first) or owner user, else by the site owner.

@@ -339,10 +339,13 @@ namespace Microsoft.SharePoint
 
         public void Close() { }
 
-        // the site object keeps no request url, so this is the root web
+        // the web of the url the site was opened with: the deepest web whose url starts it (the root web without one)
         public SPWeb OpenWeb()
         {
-            return RootWeb;
+            string url = (requestUrl ?? "").TrimEnd('/') + "/";
+            XElement web = X.Descendants("web").Where(w => url.StartsWith(FarmStore.Get(w, "url").TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase))
+                .OrderByDescending(w => FarmStore.Get(w, "url").Length).FirstOrDefault();
+            return web == null ? RootWeb : new SPWeb(web);
         }
 
         // the bytes the site's files take in the farm

@@ -28,7 +28,7 @@ namespace Microsoft.SharePoint.Administration
         public SPUrlZone UrlZone { get; private set; }
     }
 
-    public class SPAlternateUrlCollection
+    public partial class SPAlternateUrlCollection
     {
         readonly XElement webApp;
 
@@ -43,7 +43,7 @@ namespace Microsoft.SharePoint.Administration
         }
     }
 
-    public class SPIisSettings
+    public partial class SPIisSettings
     {
         internal SPIisSettings(Uri url)
         {

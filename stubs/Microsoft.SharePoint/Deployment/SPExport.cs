@@ -193,7 +193,7 @@ namespace Microsoft.SharePoint.Deployment
             new XElement(Package.Manifest + "Requirements").Save(Path.Combine(settings.FileLocation, "Requirements.xml"));
             new XElement(Package.Manifest + "SystemData", new XElement(Package.Manifest + "SchemaVersion", new XAttribute("Version", "14.0.0.0")))
                 .Save(Path.Combine(settings.FileLocation, "SystemData.xml"));
-            new XElement(Package.Manifest + "ViewFormsList").Save(Path.Combine(settings.FileLocation, "ViewFormsList.xml"));
+            new XElement((XNamespace)"urn:deployment-viewformlist-schema" + "ViewFormsList").Save(Path.Combine(settings.FileLocation, "ViewFormsList.xml"));
             new XElement(Package.Manifest + "LookupListMap").Save(Path.Combine(settings.FileLocation, "LookupListMap.xml"));
             new XElement(Package.UserGroups + "UserGroupMap", new XElement(Package.UserGroups + "Users",
                 site.Elements("user").Select((u, i) => new XElement(Package.UserGroups + "User", new XAttribute("Id", i + 1), new XAttribute("Name", FarmStore.Get(u, "name")),
@@ -344,17 +344,20 @@ namespace Microsoft.SharePoint.Deployment
             List<XElement> objects = manifest.Elements(Package.Manifest + "SPObject").ToList();
             if (ProgressUpdated != null) ProgressUpdated(this, new SPDeploymentEventArgs { ObjectsTotal = objects.Count });
 
-            // the root objects: those named in RootObjectMap.xml, else the objects whose parent is not in the package
+            // the root objects: those RootObjectMap.xml names by id (with the url it gives them), else the objects whose parent is not in the package
             string rootMap = Path.Combine(settings.FileLocation, "RootObjectMap.xml");
             HashSet<string> ids = new HashSet<string>(objects.Select(o => FarmStore.Get(o, "Id")));
-            IEnumerable<string> rootUrls = File.Exists(rootMap)
-                ? XElement.Load(rootMap).Elements(Package.RootObjects + "RootObject").Select(r => FarmStore.Get(r, "Url"))
-                : objects.Where(o => !ids.Contains(FarmStore.Get(o, "ParentId"))).Select(o => FarmStore.Get(o, "Url"));
+            IEnumerable<XElement> rootEntries = File.Exists(rootMap)
+                ? XElement.Load(rootMap).Elements(Package.RootObjects + "RootObject")
+                : objects.Where(o => !ids.Contains(FarmStore.Get(o, "ParentId")));
             List<SPImportObject> roots = new List<SPImportObject>();
-            foreach (string url in rootUrls.Distinct())
+            Dictionary<string, string> mapped = new Dictionary<string, string>();
+            foreach (XElement entry in rootEntries)
             {
-                XElement o = objects.FirstOrDefault(x => FarmStore.Same(FarmStore.Get(x, "Url"), url));
-                if (o == null) continue;
+                XElement o = objects.FirstOrDefault(x => string.Compare(FarmStore.Get(x, "Id"), FarmStore.Get(entry, "Id"), true) == 0);
+                if (o == null || roots.Any(r => string.Compare(r.Id.ToString(), FarmStore.Get(o, "Id"), true) == 0)) continue;
+                string url = FarmStore.Get(o, "Url");
+                mapped[url] = FarmStore.Get(entry, "Url");
                 string parentWebUrl = FarmStore.Get(o, "ParentWebUrl");
                 roots.Add(new SPImportObject { Id = new Guid(FarmStore.Get(o, "Id")), Type = TypeOf(FarmStore.Get(o, "ObjectType")), SourceUrl = url,
                     ParentId = FarmStore.Get(o, "ParentId") == "" ? Guid.Empty : new Guid(FarmStore.Get(o, "ParentId")), TargetName = Package.Leaf(url),
@@ -367,7 +370,9 @@ namespace Microsoft.SharePoint.Deployment
             foreach (SPImportObject root in roots)
             {
                 string target;
-                if (root.TargetParentUrl == null)
+                if (root.Type != SPDeploymentObjectType.Web && !FarmStore.Same(mapped[root.SourceUrl], root.SourceUrl))
+                    target = mapped[root.SourceUrl];
+                else if (root.TargetParentUrl == null)
                     target = root.SourceUrl;
                 else if (root.Type == SPDeploymentObjectType.Web
                     && (FarmStore.Same(Package.ServerRelative(root.TargetParentUrl), root.SourceUrl) || root.SourceUrl == "/"))
@@ -387,7 +392,10 @@ namespace Microsoft.SharePoint.Deployment
                 {
                     string target = Move(moves, source);
                     importObject.TargetParentUrl = target.Substring(0, target.TrimEnd('/').LastIndexOf('/') + 1);
-                    ImportObject(site, host, o, type, target, Move(moves, FarmStore.Get(o, "ParentWebUrl")));
+                    // the web the object lands in: the deepest web of the site whose url starts its target
+                    string parentWeb = site.Descendants("web").Select(w => Package.ServerRelative(FarmStore.Get(w, "url")))
+                        .Where(w => (target.TrimEnd('/') + "/").StartsWith(w.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase)).OrderByDescending(w => w.Length).FirstOrDefault() ?? "/";
+                    ImportObject(site, host, o, type, target, parentWeb);
                     if (ObjectImported != null) ObjectImported(this, new SPObjectImportedEventArgs { Type = type, SourceUrl = source, TargetUrl = target });
                 }
                 catch (Exception e)

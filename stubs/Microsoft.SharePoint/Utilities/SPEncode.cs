@@ -12,7 +12,7 @@ namespace Microsoft.SharePoint.Utilities
         public static string UrlEncode(string s) { return HttpUtility.UrlPathEncode(s); }
     }
 
-    public class SPUtility
+    public partial class SPUtility
     {
         // the display name and e-mail of a login, from the users of the web's site collection
         public static bool GetNTFullNameandEmailfromLogin(SPWeb web, string login, out string displayName, out string email)

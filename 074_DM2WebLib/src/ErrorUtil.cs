@@ -1,0 +1,16 @@
+using System;
+
+namespace DM2WebLib
+{
+    public class ErrorUtil
+    {
+        /// <summary>An exception as a message error: code 1003 (a caught exception) and its message.</summary>
+        public static DM2ContentIndexingMsg.Error buildError(Exception ex)
+        {
+            DM2ContentIndexingMsg.Error error = new DM2ContentIndexingMsg.Error();
+            error.errorCode = 1003;
+            error.errLogMessage = ex.Message;
+            return error;
+        }
+    }
+}

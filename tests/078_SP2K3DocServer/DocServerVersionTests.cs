@@ -1,0 +1,50 @@
+using System.IO;
+using Tests.CVAddSiteAdmin;
+using Xunit;
+
+namespace Tests.SP2k7DocServerTests
+{
+    // AgentHost's doc-* jobs with the 2007 and 2010 modules (SP2k7DocServer.DLL, SP2k10DocServer.DLL) loaded
+    // through 063's factory, on a copy of example/farm
+    public class DocServerVersionTests
+    {
+        const string Vs = "http://intranet/", Site = "http://intranet", Web = "http://intranet";
+
+        static string NewFarm()
+        {
+            string farm = FarmProgram.NewFarm();
+            Directory.CreateDirectory(Path.Combine(farm, "C:", "Galaxy", "Log Files"));
+            return farm;
+        }
+
+        static int Run(string farm, out string output, params string[] args)
+        {
+            return FarmProgram.Run("AgentHost.exe", farm, out output, args);
+        }
+
+        [Theory]
+        [InlineData("2007")]
+        [InlineData("2010")]
+        public void LibraryAndDocumentRoundTripIntoAnotherWeb(string version)
+        {
+            string farm = NewFarm(), output, list = Path.Combine(farm, "list.bin"), doc = Path.Combine(farm, "doc.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", version, Vs, Site, Web, "Shared Documents", "-", list));
+            Assert.Equal(0, Run(farm, out output, "doc-backup", version, Vs, Site, Web, "Shared Documents", "Handbook.txt", doc));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", version, list, Vs, Site, "http://intranet/it", "Shared Documents", "-"));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", version, doc, Vs, Site, "http://intranet/it", "Shared Documents", "Handbook.txt"));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt")),
+                File.ReadAllBytes(Path.Combine(farm, "files", "intranet", "it", "Shared Documents", "Handbook.txt")));
+        }
+
+        [Theory]
+        [InlineData("2007")]
+        [InlineData("2010")]
+        public void UserScanListsTheGroupsAndUsers(string version)
+        {
+            string farm = NewFarm(), output;
+            Assert.Equal(0, Run(farm, out output, "doc-users", version));
+            Assert.Contains("Intranet Owners", output);
+            Assert.Contains("CORP\\carol", output);
+        }
+    }
+}
