@@ -8,9 +8,7 @@ using System.Text;
 using DM2WebDB;
 using DM2WebLib;
 
-using MediaInfoDatacontract;
 using DM2ContentIndexingDataContract;
-using DM2DataContract;
 
 namespace DM2WebDB
 {

@@ -1,15 +1,7 @@
 using System.Data.Common;
 using System.Data.SqlClient;
-using Pelvevel.Sims;
-using Pelvevel.Sims.Services;
-using Pelvevel.Sims.Security;
-using Pelvevel.Sims.Utils;
-using Pelvevel.Sims.Metadata;
-using Pelvevel.Sims.DataTypes;
-using Pelvevel.DataAccounting;
 using DM2WebDB.SQL2005;
 using DM2WebDB.DorneNia;
-using Idevient.Sql.Utils.ADOX;
 using DM2ContentIndexingMsg;
 using System.Web.UI.WebControls;
 

@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using System.Data.SqlClient;
 
-using Pelvevel.Universal.Util;
 
 namespace DM2WebDB
 {

@@ -3,9 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using DM2WebLib;
-using DM2WebLib.csdb;
-using DM2WebDB.Utils;
-using DM2WebLib.CommonHelper;
 using DM2WebDB.SQL2005;
 using DM2WebDB.DorneNia;
 using DM2WebDB.dmInterface;
@@ -13,7 +10,6 @@ using DM2ContentIndexingDataContract;
 using DM2ContentIndexingMsg;
 using System.Collections.Generic;
 using DM2WebLib.Utils;
-using DM2WebDB.DorneNia.Linq;
 using DM2WebLib.Security;
 
 

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using DM2WebDB.SQL2005;
-using DM2WebDB.Utils;
 using DM2WebLib.Utils;
-using DM2WebLib.Entity;
 
 namespace DM2WebDB
 {

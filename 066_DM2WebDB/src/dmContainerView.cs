@@ -7,12 +7,9 @@ using System.Linq.Expressions;
 
 using DM2WebLib;
 using DM2WebLib.Utils;
-using DMServices;
 using DM2WebDB.dataContext;
 using DM2WebDB.SQL2005;
 
-using QSAPI;
-using QSAPP;
 
 namespace DM2WebDB
 {

@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using DM2WebLib.Utils;
 using DM2WebLib;
 using DM2ContentIndexingMsg;
-using Navigator_Service = Navigator_Service_CCPCData;
 
 namespace DM2WebDB
 {

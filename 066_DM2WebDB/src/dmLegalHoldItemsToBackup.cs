@@ -7,17 +7,11 @@ using System.Data.Common;
 
 using DM2WebDB;
 using DM2WebDB.dmInterface;
-using DM2WebDB.Exceptions;
-using DM2WebLib.QiWeb.Utils;
-using Navigator_Service = Navigator_Service_CCPCData;
 using DM2WebDB.SQL2005;
 using DM2WebLib.Utils;
 using DM2WebLib;
-using DM2WebLib.CVFSBrowse;
-using DM2WebLib.QiWeb.Engines.DataDirector;
 using DM2ContentIndexingMsg;
 using System.Data.SqlClient;
-using CMessageFactory;
 
 namespace DM2WebDB
 {

@@ -115,6 +115,8 @@ namespace AgentHost
                 ["webconsole-search-keyword"] = WebConsoleCommands.SearchKeyword,
                 ["remote-browse"] = RemoteBrowseCommands.Browse,
                 ["mining-restore"] = MileRelCommands.MiningRestore,
+                ["rbs-page"] = RbsPageCommands.Page,
+                ["rbs-page-apply"] = RbsPageCommands.Apply,
                 // subcommands: one line each, added with the part that brings the job
             };
 

@@ -36,6 +36,22 @@ namespace Tests.MossOfficeServer
         }
 
         [Fact]
+        public void SettingsRestoredFromTheIniFileAreSavedBackAndAMissingEntryStopsTheRestore()
+        {
+            string farm = FarmProgram.NewFarm(), output, ini = Path.Combine(farm, "search.ini"), again = Path.Combine(farm, "again.ini");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "search-settings", ini));
+            string text = File.ReadAllText(ini).Replace("ConnectionTimeout=60", "ConnectionTimeout=75").Replace("RuleHitRates_1=4", "RuleHitRates_1=7");
+            File.WriteAllText(ini, text);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "search-restore-settings", ini));
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "search-settings", again));
+            Assert.Contains("ConnectionTimeout=75", output);
+            Assert.Contains("RuleHitRates_1=7", output);
+            File.WriteAllText(ini, text.Replace("ContactEmail=", "Contact="));
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "search-restore-settings", ini));
+            Assert.Contains("Error reading INI entry 'strContactEmail'", output);
+        }
+
+        [Fact]
         public void CrawlsOfTheProviderArePausedAndResumed()
         {
             string farm = FarmProgram.NewFarm(), output, xml = Path.Combine(farm, "farm.xml");

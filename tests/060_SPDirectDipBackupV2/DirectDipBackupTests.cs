@@ -30,5 +30,21 @@ namespace Tests.SPDirectDipBackupV2
             Assert.Equal(-1, dd.GetBrowseInfo(ref err, ref file, "http://intranet", "http://intranet", "http://intranet", null));
             Assert.NotEqual("", err);
         }
+
+        // on the sample farm the helper (022 or 025) writes the farm's SQL instance to CvSPMachine.ini in the agent
+        // directory, the module reads it back and goes on to connect to that SQL Server, which is not here
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void InitializeWritesTheSqlInstanceOfTheFarmAndFailsOnTheConnection(string version)
+        {
+            string farm = Tests.CVAddSiteAdmin.FarmProgram.NewFarm(), output, ini = Path.Combine(Path.GetTempPath(), "CvSPMachine.ini");
+            File.Delete(ini);
+            Tests.CVAddSiteAdmin.FarmProgram.Run("AgentHost.exe", farm, out output, "dd-backup", Tests.CVAddSiteAdmin.FarmProgram.Bin, version);
+            string text = File.ReadAllText(ini);
+            Assert.Contains("[CvSPInfo" + version + "]", text);
+            Assert.Contains("CvSPSQLInstance=SPSRV01\\SHAREPOINT", text);
+            Assert.Matches("Initialize: 0 .*SQL Server", output);
+        }
     }
 }

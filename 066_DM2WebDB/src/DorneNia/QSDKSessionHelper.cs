@@ -1,9 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using csSecurityLib;
-using csWrapper;
-using CYS.QSDK.Sec.Wrapper;
 using DM2WebLib;
 using DM2WebLib.Security.utils;
 using DM2WebLib.Utils;

@@ -5,11 +5,9 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using TMMsgMsg;
-using TM_MsgSFLib;
 using DM2WebLib.Utils;
 using DM2ContentIndexingMsg;
 using DM2WebLib;
-using CVCommonUtils;
 
 namespace DM2WebDB.DorneNia
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using DM2WebLib;
 using DM2WebLib.Utils;
-using DM2WebLib.WebAuth;
 
 
 namespace DM2WebDB.DorneNia

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using DM2WebLib;
 using DM2WebLib.Utils;
-using DM2WebLib.WebAuth;
 
 
 namespace DM2WebDB.DorneNia

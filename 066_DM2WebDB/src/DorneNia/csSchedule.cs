@@ -12,7 +12,6 @@ namespace DM2WebDB.DorneNia
     using TMMsgMsg = global::TMCommonMsg;
     using ArchivePerfMsg = DM2ContentIndexingMsg;
     using ErrorMessageFramework;
-    using DM2WebLib.Net.Config;
 
     internal sealed class csSchedule : csBase
 

@@ -6,7 +6,6 @@ using Microsoft.SqlServer.Server;
 using dmWebLib = DM2WebLib;
 
 using DM2WebLib.Utils;
-using dmInitSettings = DM2WebLib.dmInitSettings;
 
 
 namespace DM2WebDB.SQL2005

@@ -6,7 +6,6 @@ using System.IO;
 
 using DM2WebLib;
 using DM2WebLib.Utils;
-using CVAppMgrManaged;
 
 namespace DM2WebDB.SQL2005
 {

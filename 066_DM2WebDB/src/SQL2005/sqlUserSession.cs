@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Data.Common;
 using DM2WebLib;
 using DM2WebLib.Utils;
-using DM2WebLib.ReportController;
 
 namespace DM2WebDB.SQL2005
 {

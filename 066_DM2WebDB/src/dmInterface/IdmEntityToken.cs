@@ -1,6 +1,5 @@
 #region
 
-using DM2WebDB.DBConnect;
 
 #endregion
 

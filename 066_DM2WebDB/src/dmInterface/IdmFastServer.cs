@@ -1,7 +1,6 @@
 #region
 
 using System.Data;
-using DM2WebDB.DBConnect;
 using DM2ContentIndexingMsg;
 
 #endregion

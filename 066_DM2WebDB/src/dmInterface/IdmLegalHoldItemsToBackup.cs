@@ -3,7 +3,6 @@
 using System;
 using System.Data;
 using System.IO;
-using DM2WebDB.DBConnect;
 using System.Data.Common;
 using CVGuiMsg;
 

@@ -2,7 +2,6 @@
 
 using System.Data;
 using System.Data.Common;
-using DM2WebDB.DBConnect;
 
 #endregion
 

@@ -1,7 +1,6 @@
 #region
 
 using DM2ContentIndexingDataContract;
-using DM2WebDB.DBConnect;
 using CVGuiMsg;
 using DM2ContentIndexingMsg;
 

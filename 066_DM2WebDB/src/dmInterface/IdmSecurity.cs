@@ -1,7 +1,6 @@
 #region
 
 using DM2WebLib;
-using DM2WebDB.DBConnect;
 using System.Data;
 
 #endregion

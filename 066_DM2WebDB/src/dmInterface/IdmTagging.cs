@@ -1,7 +1,6 @@
 #region
 
 using System.Collections;
-using DM2WebDB.DBConnect;
 using DM2ContentIndexingMsg;
 using DM2ContentIndexingDataContract;
 

@@ -4,7 +4,7 @@ using System.Web.UI.WebControls;
 
 namespace Microsoft.SharePoint.WebControls
 {
-    public class WebApplicationSelector : WebControl
+    public partial class WebApplicationSelector : WebControl
     {
         public string CurrentName { get; set; }
 
