@@ -9,6 +9,7 @@ using DM2WebDB;
 using DM2WebLib;
 
 using DM2ContentIndexingDataContract;
+using Utils = DM2WebLib.Utils;
 
 namespace DM2WebDB
 {

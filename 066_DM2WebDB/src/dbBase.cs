@@ -318,7 +318,7 @@ namespace DM2WebDB
         /// <param name="debug"></param>
         /// <param name="always"></param>
         // This should be used for logging purpose only, do not expect nice sql out of this. 
-        protected static void GetSQLString(SqlCommand cmd, string function, EvDebugDM2Wrapper debug, bool always)
+        protected static void GetSQLString(SqlCommand cmd, string function, EvDebugDM2Wrapper debug, bool always = false)
         {
             var callerMethod = "dbBase.GetSQLString";
             try

@@ -91,12 +91,12 @@ namespace DM2WebDB
         /// This function gets legacy requests in chunks and for each request converts it to v90 format
         /// It reads 10 requests at a time and then calls SearchRequestConverter class
         /// </summary>
-        /// <returns> returns 0 if all legacy requests migrated successfully else returns 1.The return code is based on ProcessExitCode Enum values</returns>
+        /// <returns> returns 0 if all legacy requests migrated successfully else returns 2 (Failed).The return code is based on ProcessExitCode Enum values</returns>
         public ProcessExitCode migrateLegacyCompliancePolicyRequests()
         {
             DataTable requestTable = null;
             int offset = 0;
-            ProcessExitCode retValue = ProcessExitCode.SUCCESS;
+            ProcessExitCode retValue = ProcessExitCode.Success;
             // Pages through legacy requests 10 at a time until a page comes back null or empty.
             do
             {
@@ -168,7 +168,7 @@ namespace DM2WebDB
                             }
                             else
                             {
-                                retValue = ProcessExitCode.GENERAL_FAILURE;
+                                retValue = ProcessExitCode.Failed;
                                 LogUtil.getLogger().DebugLvl("dmQuery.migrateLegacyCompliancePolicyRequests",
                                   EvDebug.CVDebug.LVL4,
                                     "Updating Migrated Search Request to 9.0 format for Compliance Policy RecordId = [{0}] ha failed",
@@ -177,7 +177,7 @@ namespace DM2WebDB
                         }
                         catch (Exception ex)
                         {
-                            retValue = ProcessExitCode.GENERAL_FAILURE;
+                            retValue = ProcessExitCode.Failed;
                             if (id > 0)
                             {
                                 LogUtil.getLogger().DebugLvl("dmQuery.migrateLegacyCompliancePolicyRequests",

@@ -121,7 +121,7 @@ namespace DM2WebDB
         /// </summary>
         public ProcessExitCode createMySets()
         {
-            ProcessExitCode procExitCode = ProcessExitCode.CV_SUCCESS;
+            ProcessExitCode procExitCode = ProcessExitCode.Success;
             try
             {
                 //Get all existing users
@@ -140,7 +140,7 @@ namespace DM2WebDB
                 // No point if we cannot get the users from the DB.
                 if (loUserIDs == null || loUserIDs.Rows.Count == 0)
                 {
-                    return ProcessExitCode.CV_SUCCESS;
+                    return ProcessExitCode.Success;
                 }
 
                 //For existing Ids create Review Set Container, Query Set Container and Download Set Container
@@ -156,25 +156,25 @@ namespace DM2WebDB
 
                     if (userId > 0)
                     {
-                        containerID = createMySet("My ReviewSet", "Default Review Set (System Created)", DM2EntityType.ENTITY_TYPE_REVIEWSET, userId);
+                        containerID = createMySet("My ReviewSet", "Default Review Set (System Created)", DM2EntityType.DM2ContainerReviewSet, userId);
                         // A negative container ID means the create failed. The remaining set types
                         // for this user are still tried.
                         if (containerID < 0)
                         {
-                            procExitCode = ProcessExitCode.CV_ERROR;
+                            procExitCode = ProcessExitCode.Failed;
                             debugMsg.DebugLvl("dmContainer:createMySets()", 1, "Unable to create My ReviewSet container for userId: [{0}]", userId);
                         }
-                        containerID = createMySet("My QuerySet", "Default Query Set (System Created)", DM2EntityType.ENTITY_TYPE_REVIEWQUERYSET, userId);
+                        containerID = createMySet("My QuerySet", "Default Query Set (System Created)", DM2EntityType.DM2ContainerQuerySet, userId);
                         if (containerID < 0)
                         {
-                            procExitCode = ProcessExitCode.CV_ERROR;
+                            procExitCode = ProcessExitCode.Failed;
                             debugMsg.DebugLvl("dmContainer:createMySets()", 1, "Unable to create My QuerySet container for userId: [{0}]", userId);
                         }
 
-                        containerID = createMySet("My ExportSet", "Default Export Set (System Created)", DM2EntityType.ENTITY_TYPE_EXPORTSET, userId);
+                        containerID = createMySet("My ExportSet", "Default Export Set (System Created)", DM2EntityType.DM2ContainerExportSet, userId);
                         if (containerID < 0)
                         {
-                            procExitCode = ProcessExitCode.CV_ERROR;
+                            procExitCode = ProcessExitCode.Failed;
                             debugMsg.DebugLvl("dmContainer:createMySets()", 1, "Unable to create My ExportSet container for userId: [{0}]", userId);
                         }
                     }
@@ -182,7 +182,7 @@ namespace DM2WebDB
             }
             catch (Exception ex)
             {
-                procExitCode = ProcessExitCode.CV_FATAL_ERROR;
+                procExitCode = ProcessExitCode.Failed;
                 LogUtil.getLogger().logException("dmContainer:createMySets()", ex);
             }
             // This is logged on every path, including after an exception.
@@ -211,13 +211,13 @@ namespace DM2WebDB
         /// </summary>
         public ProcessExitCode updateMySetInfo()
         {
-            ProcessExitCode procExitCode = ProcessExitCode.CV_SUCCESS;
+            ProcessExitCode procExitCode = ProcessExitCode.Success;
             try
             {
                 //Get review set info
                 List<int> setTypes = new List<int>();
-                setTypes.Add((int)DM2EntityType.ENTITY_TYPE_EXPORTSET);
-                setTypes.Add((int)DM2EntityType.ENTITY_TYPE_REVIEWQUERYSET);
+                setTypes.Add((int)DM2EntityType.DM2ContainerExportSet);
+                setTypes.Add((int)DM2EntityType.DM2ContainerQuerySet);
                 DataTable setInfo = GetUserSetInfo(setTypes);
                 dmDownload loDataDownload = new dmDownload();
                 dmQuery loDataQuery = new dmQuery();
@@ -233,11 +233,11 @@ namespace DM2WebDB
                         // Convert.ToInt32 throws on DBNull, which is caught below and gives
                         // CV_FATAL_ERROR, so the remaining rows are not processed.
                         containerType = Convert.ToInt32(row["ContainerType"]);
-                        if (containerType == (int)DM2EntityType.ENTITY_TYPE_REVIEWQUERYSET)
+                        if (containerType == (int)DM2EntityType.DM2ContainerQuerySet)
                         {
                             loDataQuery.UpdateSetForUserQueries(containerGuid, userGuid);
                         }
-                        else if (containerType == (int)DM2EntityType.ENTITY_TYPE_EXPORTSET)
+                        else if (containerType == (int)DM2EntityType.DM2ContainerExportSet)
                         {
                             loDataDownload.UpdateSetForUserDownloads(containerGuid, userGuid);
                         }
@@ -247,7 +247,7 @@ namespace DM2WebDB
             }
             catch (Exception ex)
             {
-                procExitCode = ProcessExitCode.CV_FATAL_ERROR;
+                procExitCode = ProcessExitCode.Failed;
                 LogUtil.getLogger().logException("dmContainer.updateMySetInfo", ex);
             }
             LogUtil.getLogger().DebugLvl("dmContainer.updateMySetInfo", 2, "Completed procedure for relating entries of legacy queries and downloads in database to default Query Set and Download Set appropriately.");
@@ -322,7 +322,7 @@ namespace DM2WebDB
                     loContainer = new Container();
                     loContainer.containerGuid = Convert.ToString(row[dmContainer.Columns.ContainerID.ToString()]);
                     loContainer.containerName = Convert.ToString(row[dmContainer.Columns.ContainerName.ToString()]);
-                    loContainer.containerType = DM2EntityType.ENTITY_TYPE_REVIEWSET;
+                    loContainer.containerType = DM2EntityType.DM2ContainerReviewSet;
                     loContainer.ownerInfo = new UserInfo();
                     loContainer.ownerInfo.userGuid = Convert.ToString(row[dmContainer.Columns.UserGUID.ToString()]);
                     loContainer.ownerInfo.userName = row[dmContainer.Columns_User.UserName.ToString()] != DBNull.Value ? Convert.ToString(row[dmContainer.Columns_User.UserName.ToString()]) : string.Empty;

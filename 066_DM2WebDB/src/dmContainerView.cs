@@ -218,14 +218,14 @@ namespace DM2WebDB
         {
             // Asks the restore service for the archive containers that belong to this user only.
             DM2ContentIndexingDataContract.GetContainersReq getContainersRequest = new DM2ContentIndexingDataContract.GetContainersReq();
-            DM2ContentIndexingDataContract.AttributeFlag flags = new DM2ContentIndexingDataContract.AttributeFlag();
+            DM2ContentIndexingMsg.AttributeFlag flags = new DM2ContentIndexingMsg.AttributeFlag();
             flags.all = true;
             getContainersRequest.attribute = flags;
             getContainersRequest.attribute = flags;
             DM2ContentIndexingDataContract.DM2GetEntityOptions option = DM2ContentIndexingDataContract.DM2GetEntityOptions.USER_ONLY;
             getContainersRequest.getContainerOptions = option;
             getContainersRequest.userGuid = userGuid;
-            getContainersRequest.entityType = DM2ContentIndexingDataContract.DM2EntityType.ARCHIVE;
+            getContainersRequest.entityType = DM2ContentIndexingMsg.DM2EntityType.ARCHIVE;
             DM2ContentIndexingDataContract.GetContainersResp retVal = new DM2ContentIndexingDataContract.GetContainersResp();
             // Any reply that is not a GetContainersResp, null included, gives back the empty
             // response built above.
@@ -275,7 +275,7 @@ namespace DM2WebDB
             // startIndex is passed as a row offset. The sort is fixed at ascending with the
             // CREATEDTIME option.
             int totalCount = 0;
-            List<string> items = GetItems(req, SortDirection.ASC, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, request.pagingData.pageSize, request.pagingData.startIndex, request.containerOpReq.userGuid, out totalCount);
+            List<string> items = GetItems(req, SortDirection.ascending, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, request.pagingData.pageSize, request.pagingData.startIndex, request.containerOpReq.userGuid, out totalCount);
             DM2ContentIndexingMsg.GetContainerItemResp getContainerItemResp = createResponse(items);
             getContainerItemResp.totalHits = totalCount;
             getContainerItemResp.fromResultOffset = request.pagingData.startIndex;
@@ -294,7 +294,7 @@ namespace DM2WebDB
         {            
             int totalCount = 0;
             // resultOffset and pageSize are cast to int, so values above int.MaxValue wrap around.
-            List<string> items = GetItems(request, SortDirection.ASC, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, (int)gInfo.pageSize, (int)gInfo.resultOffset, userGuid, out totalCount);
+            List<string> items = GetItems(request, SortDirection.ascending, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, (int)gInfo.pageSize, (int)gInfo.resultOffset, userGuid, out totalCount);
             // If GetItems failed it returns null, and the foreach in createResponse then throws.
             DM2ContentIndexingMsg.GetContainerItemResp getContainerItemResp = createResponse(items);
             getContainerItemResp.totalHits = totalCount;
@@ -848,17 +848,17 @@ namespace DM2WebDB
                     results = dataContext.ResultItemViews.Where(whereFilter);
                     if (orderByOption == DM2ContentIndexingMsg.ItemViewFilterOption.ITEMMODIFIEDTIME)
                     {
-                        results = sortOrder == SortDirection.ASC ? results.OrderBy(p => p.ItemModifiedTime) :
+                        results = sortOrder == SortDirection.ascending ? results.OrderBy(p => p.ItemModifiedTime) :
                                                                    results.OrderByDescending(p => p.ItemModifiedTime);
                     }
                     else if (orderByOption == DM2ContentIndexingMsg.ItemViewFilterOption.FILENAME)
                     {
-                        results = sortOrder == SortDirection.ASC ? results.OrderBy(p => p.OriginalFullPath) :
+                        results = sortOrder == SortDirection.ascending ? results.OrderBy(p => p.OriginalFullPath) :
                                                                    results.OrderByDescending(p => p.OriginalFullPath);
                     }
                     else
                     {
-                        results = sortOrder == SortDirection.ASC ? results.OrderBy(p => p.ItemModifiedTime) :
+                        results = sortOrder == SortDirection.ascending ? results.OrderBy(p => p.ItemModifiedTime) :
                                                                    results.OrderByDescending(p => p.ItemModifiedTime);
                     }
 

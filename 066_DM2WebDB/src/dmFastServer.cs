@@ -66,7 +66,7 @@ namespace DM2WebDB
         /// <summary>
         /// Uses a new csFastServer without this object's keys.
         /// </summary>
-        public CIServer getDownloadCenterSearchServer()
+        public DM2ContentIndexingDataContract.CIServer getDownloadCenterSearchServer()
         {
             return new csFastServer().getDownloadCenterCloud();
         }

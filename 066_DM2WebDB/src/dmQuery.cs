@@ -203,13 +203,13 @@ namespace DM2WebDB {
                             }
                             else
                             {
-                                exitCode = ProcessExitCode.Failure;
+                                exitCode = ProcessExitCode.Failed;
                                 LogUtil.getLogger().DebugLvl("dmQuery.migrateQueries", 4, @"Updating Migrated Query for QueryId = [{0}] has failed", queryId);
                             }
                         }
                         catch (Exception ex)
                         {
-                            exitCode = ProcessExitCode.Failure;
+                            exitCode = ProcessExitCode.Failed;
                             LogUtil.getLogger().DebugLvl("dmQuery.migrateQueries", 4, @"Migrating Query for QueryId = [{0}] has failed", queryId);
                             LogUtil.getLogger().logException("dmQuery.migrateQueries", ex);
                             try

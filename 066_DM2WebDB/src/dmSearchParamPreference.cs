@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using DM2WebLib.Utils;
 using DM2WebDB.SQL2005;
+using DM2WebLib;
 #endregion
 
 namespace DM2WebDB {

@@ -8,6 +8,7 @@ using DM2ContentIndexingDataContract;
 using System.IO;
 using DM2WebLib.DM2Cache;
 using System.Linq;
+using DM2ContentIndexingMsg;
 
 namespace DM2WebDB
 {

@@ -149,9 +149,9 @@ namespace DM2WebDB
                         readXml = XMLHelper.ReadXml(strResponse, null, "CVGuiDataContract", "IMWSDataContract");
                         if (readXml is CVGuiDataContract.GenericResp)
                         {
-                            DM2ContentIndexingDataContract.Error error = ErrorUtil.GetDM2ErrorObject((CVGuiDataContract.GenericResp)readXml);
+                            DM2ContentIndexingMsg.Error error = ErrorUtil.GetDM2ErrorObject((CVGuiDataContract.GenericResp)readXml);
                             response = new TagOperationResp();
-                            response.errList = new List<DM2ContentIndexingDataContract.Error>();
+                            response.errList = new List<DM2ContentIndexingMsg.Error>();
                             response.errList.Add(error);
                             LogUtil.getLogger().DebugLvl(FUNC, 1, "The Error Message from the CS Stored Proc:[{0}] and Error Code:[{1}]", ((CVGuiDataContract.GenericResp)readXml).errorMessage, ((CVGuiDataContract.GenericResp)readXml).errorCode);
                         }

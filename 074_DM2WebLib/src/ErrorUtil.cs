@@ -12,5 +12,14 @@ namespace DM2WebLib
             error.errLogMessage = ex.Message;
             return error;
         }
+
+        /// <summary>A reply of the CommServe as a message error: its code and its message.</summary>
+        public static DM2ContentIndexingMsg.Error GetDM2ErrorObject(CVGuiDataContract.GenericResp resp)
+        {
+            DM2ContentIndexingMsg.Error error = new DM2ContentIndexingMsg.Error();
+            error.errorCode = resp.errorCode;
+            error.errLogMessage = resp.errorMessage;
+            return error;
+        }
     }
 }

@@ -13,6 +13,10 @@ namespace DM2WebLib
         private static EvDebugDM2Wrapper _staticLoggerObject = null;    // Set to null only when not initializes
 
         private string _moduleName;
+
+        // Log levels that 066 names; a message is written when the logger's level is at least this.
+        public const int DM2_DEBUG_LEVEL_1 = 1, DM2_DEBUG_LEVEL_3 = 3, DM2_DEBUG_LEVEL_5 = 5, DM2_DEBUG_LEVEL_10 = 10;
+        public const int DEBUG_LEVEL1 = 1, DEBUG_LEVEL2 = 2, DEBUG_LEVEL3 = 3, DEBUG_LEVEL5 = 5;
         private ulong  _oJobId;
 
         public string ModuleName
@@ -168,6 +172,10 @@ namespace DM2WebLib
         public void DebugLvl(string function, int DebugLvl, string umessage, params object[] argList)
         {
             _logger.LogFunction(DebugLvl, function, oJobId, umessage, argList);
+        }
+        public void DebugLvl(string function, long DebugLvl, string umessage, params object[] argList)
+        {
+            _logger.LogFunction((int)DebugLvl, function, oJobId, umessage, argList);
         }
         public void DebugLvl(string function, int DebugLvl, ulong JobId, string umessage, params object[] argList)
         {

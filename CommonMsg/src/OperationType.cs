@@ -10,6 +10,7 @@ namespace CommonMsg
         SearchAllVersions = 4,
         SeachSelfRestoreView = 5,
         mixed = 6,
-        MessageRecall = 7
+        MessageRecall = 7,
+        DELETE = 8
     }
 }

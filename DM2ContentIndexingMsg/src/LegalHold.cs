@@ -7,11 +7,16 @@ namespace DM2ContentIndexingMsg
     /// <summary>Kind of a container (review set, legal hold, ...) as its number.</summary>
     public enum DM2EntityType
     {
+        ARCHIVE,
+        DM2ContainerReviewSet,
+        DM2ContainerQuerySet,
+        DM2ContainerExportSet,
     }
 
     /// <summary>Kind of a container's owner as its number.</summary>
     public enum DM2OwnerType
     {
+        DM2_OT_USER,
     }
 
     /// <summary>
@@ -145,6 +150,7 @@ namespace DM2ContentIndexingMsg
     {
         [XmlAttribute] public string comments { get; set; }
         [XmlAttribute] public string modifiedDateTime { get; set; }
+        [XmlAttribute] public string creationDateTime { get; set; }
     }
 
     [System.SerializableAttribute()]

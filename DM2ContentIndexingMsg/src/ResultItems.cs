@@ -69,6 +69,7 @@ namespace DM2ContentIndexingMsg
         public GSecurity security { get; set; }
         public GTags tags { get; set; }
         public GResultItemMetaData metaData { get; set; }
+        [XmlAttribute] public int restoreStatus { get; set; }
     }
 
     /// <summary>What only one application type has: for mail, the mail's header fields.</summary>
@@ -96,6 +97,15 @@ namespace DM2ContentIndexingMsg
     [System.SerializableAttribute()]
     public class GResultItemMetaData
     {
+        [XmlAttribute] public string containerIdList { get; set; }
+        [XmlAttribute] public string legalHoldList { get; set; }
+        [XmlAttribute] public string DBtagIdList { get; set; }
+        [XmlAttribute] public string tagIdList { get; set; }
+        [XmlAttribute] public int legalHoldStatus { get; set; }
+        [XmlAttribute] public int ermStatus { get; set; }
+        [XmlAttribute] public string destinationPath { get; set; }
+        [XmlAttribute] public string comment { get; set; }
+        public List<UserComment> comments { get; set; }
     }
 
     [System.SerializableAttribute()]

@@ -7,7 +7,7 @@ namespace DM2ContentIndexingMsg
     // The search messages: the older (8.0) SearchRequest of the web console and the current
     // CVSearchReq that the content index takes, with the typed values and filters it carries.
 
-    public enum SiteMode { ONLINE, OFFLINE, DM, CONNECTOR, SiteCustomized }
+    public enum SiteMode { ONLINE, OFFLINE, DM, CONNECTOR, SiteCustomized, DM2_MODE_COMPUSER, DM2_MODE_ENDUSER }
 
     /// <summary>How the keyword of an advanced search is read.</summary>
     public enum SearchMode { keyword, RAW, rawFQL, inputXML, xmlString }
@@ -16,7 +16,7 @@ namespace DM2ContentIndexingMsg
 
     public enum DiscoveryOptions { NONE, ALL, EMAIL, FILE, NONEMAIL }
 
-    public enum IRBooleanOperator { AND, OR, NOT }
+    public enum IRBooleanOperator { AND, OR, NOT, NOOPERATOR }
 
     public enum SortDir { Ascending, Descending }
 
@@ -44,6 +44,7 @@ namespace DM2ContentIndexingMsg
         public GCFieldsAllUsers cFieldsAllUsers { get; set; }
         public GCFieldsAdminComp cFieldsAdminComp { get; set; }
         public GAppTypeSpecificQuery appTypeSpecific { get; set; }
+        public CVSearchReq searchReq90 { get; set; }
     }
 
     [System.SerializableAttribute()]
@@ -198,6 +199,7 @@ namespace DM2ContentIndexingMsg
     public class FieldValue
     {
         [XmlAttribute] public string field { get; set; }
+        [XmlAttribute] public string fieldGuid { get; set; }
         [XmlAttribute] public IRBooleanOperator intraFieldOp { get; set; }
         public Value fieldValues { get; set; }
     }
@@ -207,6 +209,7 @@ namespace DM2ContentIndexingMsg
     {
         public List<string> values { get; set; }
         public ValueType valtype { get; set; }
+        [XmlAttribute] public bool isRange { get; set; }
     }
 
     /// <summary>The data type of a value and the modifiers that say how the index matches it.</summary>

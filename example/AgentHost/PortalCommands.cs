@@ -65,5 +65,32 @@ namespace AgentHost
         {
             return Run(args, 4, "portal-index-restore <index server> <site url> <backup file> <index folder>", (b, a) => b.RestoreSiteIndex(a[0], a[1], a[2], a[3], ref error), "RestoreSiteIndex");
         }
+
+        // portal-add-workspaces <ini>: adds the document workspaces of the ini's [Workspaces] to the topology
+        public static int AddWorkspaces(string[] args)
+        {
+            return Run(args, 1, "portal-add-workspaces <ini>", (b, a) => b.AddWorkspacesToConfigurationDatabase(a[0], ref error), "AddWorkspacesToConfigurationDatabase");
+        }
+
+        // portal-add-teamsite <ini> <virtual server url> <db server> <db name> <db type 1=portal content|0=teamsite> <extend 1|0>
+        public static int AddTeamsite(string[] args)
+        {
+            return Run(args, 6, "portal-add-teamsite <ini> <virtual server url> <db server> <db name> <db type 1|0> <extend 1|0>",
+                (b, a) => b.AddTeamsiteToConfigurationDatabase(a[0], a[1], a[2], a[3], int.Parse(a[4]), a[5], ref error), "AddTeamsiteToConfigurationDatabase");
+        }
+
+        // wss2-add-teamsite <ini> <virtual server url> <db server> <db name> <db type 1|0> <extend 1|0>: the same on the 2003 team services bridge (029)
+        public static int WssAddTeamsite(string[] args)
+        {
+            if (args.Length < 6)
+            {
+                Console.Error.WriteLine("usage: AgentHost wss2-add-teamsite <ini> <virtual server url> <db server> <db name> <db type 1|0> <extend 1|0>");
+                return 2;
+            }
+            int ret = new SPV2WSSBridgeServer.InterfaceImplementation_WSSDB().AddTeamsiteToConfigurationDatabase(args[0], args[1], args[2], args[3], int.Parse(args[4]), args[5], ref error);
+            Console.WriteLine("AddTeamsiteToConfigurationDatabase: " + ret);
+            if (ret != 0) Console.WriteLine("error: " + error);
+            return ret == 0 ? 0 : 1;
+        }
     }
 }

@@ -117,6 +117,9 @@ namespace AgentHost
                 ["mining-restore"] = MileRelCommands.MiningRestore,
                 ["rbs-page"] = RbsPageCommands.Page,
                 ["rbs-page-apply"] = RbsPageCommands.Apply,
+                ["portal-add-workspaces"] = PortalCommands.AddWorkspaces,
+                ["portal-add-teamsite"] = PortalCommands.AddTeamsite,
+                ["wss2-add-teamsite"] = PortalCommands.WssAddTeamsite,
                 // subcommands: one line each, added with the part that brings the job
             };
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Tests.CVAddSiteAdmin;
 using Xunit;
 
@@ -43,6 +44,36 @@ namespace Tests.SPV2Bridge
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "bridge-backup-site", "v2", "http://intranet", "http://intranet/sites/projects", file));
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "bridge-restore-site", "v2", "http://intranet", "http://intranet/sites/copy", file, "0"));
             Assert.Contains("url=\"http://intranet/sites/copy\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
+        }
+
+        // workspaces are rebuilt on the default document service's server, keeping only the path; known names are skipped
+        [Fact]
+        public void WorkspacesOfTheIniAreAddedOnTheDocumentServiceServerOnce()
+        {
+            string farm = FarmProgram.NewFarm(), output, ini = Path.Combine(farm, "sp.ini");
+            File.WriteAllText(ini, "[Workspaces]\nnumworkspaces=2\nworkspace_name_1=Budget\nworkspace_url_1=http://old/ws/Budget\nworkspace_name_2=Notes\nworkspace_url_2=http://old\n");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-add-workspaces", ini));
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-add-workspaces", ini));
+            string xml = File.ReadAllText(Path.Combine(farm, "farm.xml"));
+            Assert.Single(Regex.Matches(xml, "url=\"http://SPSRV01/ws/Budget\""));
+            Assert.Single(Regex.Matches(xml, "url=\"http://SPSRV01/Notes\""));
+            File.WriteAllText(ini, "[Workspaces]\nnumworkspaces=0\n");
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-add-workspaces", ini));
+            Assert.Contains("No workspaces were available", output);
+        }
+
+        // the portal bridge adds the team site database with its prefixes; the team services bridge also needs the pool
+        [Fact]
+        public void TeamsiteDatabaseIsAddedWithItsPrefixes()
+        {
+            string farm = FarmProgram.NewFarm(), output, ini = Path.Combine(farm, "sp.ini");
+            File.WriteAllText(ini, "[Teamsite Database]\nWarning Site Count=1900\nMaximum Site Count=2000\nnumprefixes=1\nprefix_1_name=teams\nprefix_1_type=1\n");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-add-teamsite", ini, "http://intranet", "SQL1", "WSS_Content_Teams", "0", "0"));
+            string xml = File.ReadAllText(Path.Combine(farm, "farm.xml"));
+            Assert.Contains("<prefix name=\"teams\"", xml);
+            Assert.Contains("name=\"WSS_Content_Teams\" connection=\"Data Source=SQL1;", xml);
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "wss2-add-teamsite", ini, "http://intranet", "SQL1", "WSS_Content_Teams2", "0", "0"));
+            Assert.Contains("'ApplicationPoolId'", output);
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Tests.XmlManagedMsgTests
             object list = XMLDecoder.ReadXml("<SQLiDA_DBTableList><tableNames>a</tableNames><tableNames>b</tableNames></SQLiDA_DBTableList>",
                 null, "SQLiDAMsg", "SQLiDAMsg");
             Assert.Equal(new[] { "a", "b" }, ((DBTableList)list).tableNames);
-            Assert.Equal(TagType.Tag_DBTableList.GetHashCode(), XMLDecoder.getTagType("<SQLiDA_DBTableList/>").GetHashCode());
+            Assert.Equal(SQLiDAMsg.TagType.Tag_DBTableList.GetHashCode(), XMLDecoder.getTagType("<SQLiDA_DBTableList/>").GetHashCode());
             Assert.Null(XMLDecoder.getTagType("<Unknown_Msg/>"));
         }
 

@@ -18,7 +18,6 @@ using DM2WebLib;
 
 using DM2WebLib.Utils;
 using CVGuiDataContract;
-using CVGuiCommonContract;
 using QSDKApiCsWrapper;
 using ErrorMessageFramework;
 

@@ -79,11 +79,11 @@ namespace DM2WebDB.DorneNia
         /// Builds a CIServer from the first row of DCGetSearchServer, or returns null when there is
         /// no row or any column read fails.
         /// </summary>
-        internal CIServer getDownloadCenterCloud()
+        internal DM2ContentIndexingDataContract.CIServer getDownloadCenterCloud()
         {
             EvDebugDM2Wrapper logger = LogUtil.getLogger();
             SqlCommand cmd = null;
-            CIServer ciSvr = null;
+            DM2ContentIndexingDataContract.CIServer ciSvr = null;
             try
             {
                 cmd = new SqlCommand("DCGetSearchServer");
@@ -92,7 +92,7 @@ namespace DM2WebDB.DorneNia
                 if (dtFastServers != null && dtFastServers.Rows.Count > 0)
                 {
                     DataRow row = dtFastServers.Rows[0];
-                    ciSvr = new CIServer();
+                    ciSvr = new DM2ContentIndexingDataContract.CIServer();
                     ciSvr.cIServerURL = row[dmFastServer.Columns_GetFastServers.serverName.ToString()].ToString();
                     // The direct int casts need clientId and cloudId to come back as int. A null
                     // or another type throws, and the result is null.

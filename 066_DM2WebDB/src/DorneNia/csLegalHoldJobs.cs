@@ -49,7 +49,7 @@ namespace DM2WebDB.DorneNia
 			string spName = "";
 			// If no procedure name is resolved, the caller gets an empty table, the same as for a
 			// query that found nothing.
-			if (!GetSPToExecute("JMGetJobStatusForLegalHoldJobs", "99999999999999999999", out spName))	return retDT;
+			if (!GetSPToExecute("JMGetJobStatusForLegalHoldJobs", "99999999999999999999", ref spName))	return retDT;
 
 			try
 			{
@@ -104,7 +104,7 @@ namespace DM2WebDB.DorneNia
 			}
 			xmlTextStr += @"</CVGui_GetLegalHoldFromBackuSetReq>";
 			string spName = "";
-			if (!GetSPToExecute("JMGetJobStatusForLegalHoldJobs", "99999999999999999999", out spName))	return retDT;
+			if (!GetSPToExecute("JMGetJobStatusForLegalHoldJobs", "99999999999999999999", ref spName))	return retDT;
 
 			try
 			{
@@ -137,7 +137,7 @@ namespace DM2WebDB.DorneNia
 			string xmlTextStr = "";
 			xmlTextStr += @"<CVGui_GetBackupHistoryReq backupSetId=""" + backupSetID + @""" />";
 			string spName = "";
-			if (!GetSPToExecute("JMGetBackupHistory", "99999999999999999999", out spName))		return retDT;
+			if (!GetSPToExecute("JMGetBackupHistory", "99999999999999999999", ref spName))		return retDT;
 
 			try
 			{
@@ -178,7 +178,7 @@ namespace DM2WebDB.DorneNia
 			}
 
 			string spName = "";
-			if (!GetSPToExecute("archPinJobsOnPrimaryCopyWrapper", "99999999999999999999", out spName))
+			if (!GetSPToExecute("archPinJobsOnPrimaryCopyWrapper", "99999999999999999999", ref spName))
 				return false;
 
 			try
@@ -225,7 +225,7 @@ namespace DM2WebDB.DorneNia
 			}
 
 			string spName = "";
-			if (!GetSPToExecute("archPinJobsOnPrimaryCopyWrapper", "99999999999999999999", out spName))
+			if (!GetSPToExecute("archPinJobsOnPrimaryCopyWrapper", "99999999999999999999", ref spName))
 				return false;
 
 			try
@@ -273,7 +273,7 @@ namespace DM2WebDB.DorneNia
 			}
 
 			string spName = "";
-			if (!GetSPToExecute("deleteBackupByJobsOnAllCopy", "99999999999999999999", out spName))
+			if (!GetSPToExecute("deleteBackupByJobsOnAllCopy", "99999999999999999999", ref spName))
 				return false;
 
 			try

@@ -50,7 +50,7 @@ namespace DM2WebDB.DorneNia
 				jobList == null ? "null" : jobList, expirationTime.ToLongDateString());
 
 			string spName = "";
-			if (!GetSPToExecute("archPinJobsByCopyPrecedenceWrapper", "99999999999999999999", out spName)) 
+			if (!GetSPToExecute("archPinJobsByCopyPrecedenceWrapper", "99999999999999999999", ref spName)) 
 				return false;
 
 			// The procedure is looked up before the empty check, so an empty list still costs a
@@ -88,7 +88,7 @@ namespace DM2WebDB.DorneNia
 				mediaList == null ? "null" : mediaList, expirationTime.ToLongDateString());
 
 			string spName = "";
-			if (!GetSPToExecute("MMPinMedia", "99999999999999999999", out spName)) 
+			if (!GetSPToExecute("MMPinMedia", "99999999999999999999", ref spName)) 
 				return false;
 
 			if (mediaList == null || mediaList.Length <= 0)
@@ -129,7 +129,7 @@ namespace DM2WebDB.DorneNia
 				return null;
 
 			string spName = "";
-			if (!GetSPToExecute("archFileMediaByOffsetWrapper", "99999999999999999999", out spName)) 
+			if (!GetSPToExecute("archFileMediaByOffsetWrapper", "99999999999999999999", ref spName)) 
 				return retDT;
 
 			try
@@ -166,7 +166,7 @@ namespace DM2WebDB.DorneNia
 				return null;
 
 			string spName = "";
-			if (!GetSPToExecute("archViewSearchedJobsWrapper", "99999999999999999999", out spName)) 
+			if (!GetSPToExecute("archViewSearchedJobsWrapper", "99999999999999999999", ref spName)) 
 				return retDT;
 
 			try

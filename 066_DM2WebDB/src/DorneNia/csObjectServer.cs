@@ -29,7 +29,7 @@ namespace DM2WebDB.DorneNia
 			string spName = string.Empty;
 			string query = string.Empty; //For logging
 			// An unresolved procedure returns an empty table, the same as no matching servers.
-			if (!GetSPToExecute("DM2GetObjectServerClients", "99999999999999999999", out spName)) return retDT;
+			if (!GetSPToExecute("DM2GetObjectServerClients", "99999999999999999999", ref spName)) return retDT;
 
 			try
 			{

@@ -36,7 +36,7 @@ namespace DM2WebDB.DorneNia
 				userGUID == null ? "null" : userGUID, searchQuery == null ? "null" : searchQuery);
 
 			string spName = "";
-			if (!GetSPToExecute("DM2AuditSearchQuery", "99999999999999999999", out spName)) 
+			if (!GetSPToExecute("DM2AuditSearchQuery", "99999999999999999999", ref spName)) 
 				return false;
 
 			// The null check comes after the procedure lookup, so nulls are still logged above as

@@ -8,8 +8,8 @@ namespace DM2WebDB.DorneNia
     using DM2WebLib.Utils;
 
     using DM2WrapperMsg = DM2WebLib;
-    using CVGuiMsg = global::QCOMMON;
-    using TMMsgMsg = global::TMCommonMsg;
+    using CVGuiMsg = global::CVGuiMsg;
+    using TMMsgMsg = global::TMMsgMsg;
     using ArchivePerfMsg = DM2ContentIndexingMsg;
     using ErrorMessageFramework;
 

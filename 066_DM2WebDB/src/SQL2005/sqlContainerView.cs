@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using DM2ContentIndexingMsg;
 using DM2WebLib.Utils;
 using System.Collections.Generic;
+using DM2WebLib;
 namespace DM2WebDB.SQL2005
 {
     ///<summary>

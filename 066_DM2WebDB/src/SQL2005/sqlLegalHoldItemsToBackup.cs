@@ -396,7 +396,7 @@ namespace DM2WebDB.SQL2005
                     cmd.Parameters.Add(o_groupingxml);
 
                     DateTime startTime = DateTime.Now;
-                    getItems.resultItemsTable = doSelectCommand(cmd, AlwaysUnicode: true);
+                    getItems.resultItemsTable = doSelectCommand(cmd);
                     DateTime endTime = DateTime.Now;
                     logger.DebugLvl("sqlLegalHoldItems::GetLegalHoldItemsWithGrouping", 2,
                                        "Time taken by sp_dm2_GetLegalHoldItemsWithGrouping : [{0}]ms",

@@ -306,7 +306,7 @@ namespace DM2WebDB.SQL2005
                 returnParameter.Direction = ParameterDirection.Output;
                 command.Parameters.Add(returnParameter);
 
-                var queries = this.doSelectCommand(command);
+                var queries = doSelectCommand(command);
                 // The output value is read only after the select runs, because the procedure sets
                 // it during the call.
                 totalCount = Convert.ToInt32(returnParameter.Value);

@@ -949,7 +949,7 @@ namespace DM2WebDB.SQL2005
                                             // The metadata object is replaced, not merged, so
                                             // fields whose column is DBNull end up at their
                                             // defaults rather than keeping earlier values.
-                                            item.metaData = new DM2ContentIndexingDataContract.GResultItemMetaData();
+                                            item.metaData = new DM2ContentIndexingMsg.GResultItemMetaData();
                                             if (metaRow["ResultSetId"] != DBNull.Value)
                                                 item.ResultItemID = Convert.ToString(metaRow["ResultSetId"]);
                                             if (metaRow["ContainerList"] != DBNull.Value)
@@ -1141,9 +1141,9 @@ namespace DM2WebDB.SQL2005
                                                 commentString = Convert.ToString(row["Comment"]);
                                                 if (commentString != null && commentString.IndexOf("DM2ContentIndexing_GetAnnotationResp") > -1)
                                                 {
-                                                    object annotationResp = new DM2ContentIndexingMsg.GetAnnotationResp();
+                                                    object annotationResp = new DM2ContentIndexingDataContract.GetAnnotationResp();
                                                     XMLDecoder.ReadXml(commentString, annotationResp);
-                                                    DM2ContentIndexingMsg.GetAnnotationResp annResp = (DM2ContentIndexingMsg.GetAnnotationResp)annotationResp;
+                                                    DM2ContentIndexingDataContract.GetAnnotationResp annResp = (DM2ContentIndexingDataContract.GetAnnotationResp)annotationResp;
                                                     if (annResp != null && annResp.comments != null)
                                                     {
                                                         filteredCItem.result.metaData.comments = annResp.comments;

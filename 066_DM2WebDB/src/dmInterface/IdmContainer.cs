@@ -45,7 +45,7 @@ namespace DM2WebDB.dmInterface
         object setSharedUserAndGroupsOnEntity(object req);
 
         //function for sharing - fetching domain users and user groups from dmqueryset
-        object getUserAndUserGroupsForSharing(object req, SiteMode mode);
+        object getUserAndUserGroupsForSharing(object req, DM2ContentIndexingMsg.SiteMode mode);
 
         /// <summary>
         /// Count of the user's containers of the given entity type.

@@ -59,7 +59,7 @@ namespace DM2WebDB.dmInterface
 		/// For backward compatibility returns the Content Indexing Master Server credentials
 		/// </summary>
 		/// <returns>UserInfo of Content Indexing Master Server</returns>
-        DM2ContentIndexingDataContract.UserInfo GetMasterUserCredentialForBrowse();
+        DM2ContentIndexingMsg.UserInfo GetMasterUserCredentialForBrowse();
 
         /// <summary>
         /// Returns text from validating the user against the domain and canonical name.

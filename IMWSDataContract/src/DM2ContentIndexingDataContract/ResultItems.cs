@@ -33,6 +33,14 @@ namespace DM2ContentIndexingDataContract
     public class GResultItem : ProcessingInfoBase
     {
         public NameValueMaps customProperties { get; set; }
+        [XmlAttribute] public string ResultItemID { get; set; }
+        [XmlAttribute] public string documentId { get; set; }
+        [XmlAttribute] public int commcellNo { get; set; }
+        [XmlAttribute] public long aFileId { get; set; }
+        [XmlAttribute] public long aFileOffset { get; set; }
+        [XmlAttribute] public int restoreStatus { get; set; }
+        public DM2ContentIndexingMsg.GTags tags { get; set; }
+        public DM2ContentIndexingMsg.GResultItemMetaData metaData { get; set; }
     }
 
     [System.SerializableAttribute()]
