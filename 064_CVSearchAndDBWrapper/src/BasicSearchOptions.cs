@@ -11,11 +11,11 @@ namespace CVSearchAndDBWrapper
     /// </summary>
     public class BasicSearchOptions
     {
-        private Query_XML_Classes.EMailsAdvanced        _emailOptions;
-        private Query_XML_Classes.FilesAdvanced          _fileOptions;
-        public Query_XML_Classes.CommonFields           fields;
-        public Query_XML_Classes.AppTypeAdvanced        apptypeAdv;
-        public Query_XML_Classes.CommonFieldsAdminComp  commonFieldAdminComp;
+        private DM2WebLib.Query_XML_Classes.EMailsAdvanced        _emailOptions;
+        private DM2WebLib.Query_XML_Classes.FilesAdvanced          _fileOptions;
+        public DM2WebLib.Query_XML_Classes.CommonFields           fields;
+        public DM2WebLib.Query_XML_Classes.AppTypeAdvanced        apptypeAdv;
+        public DM2WebLib.Query_XML_Classes.CommonFieldsAdminComp  commonFieldAdminComp;
 
         /// <summary>
         /// These e-mail source flags only change while searchEmail is true, so SearchEmails must be
@@ -70,14 +70,14 @@ namespace CVSearchAndDBWrapper
         public BasicSearchOptions()
         {
             // The common fields default to query language "en" until a caller changes it.
-            fields = new Query_XML_Classes.CommonFields();
+            fields = new DM2WebLib.Query_XML_Classes.CommonFields();
             fields.QueryLanguage = "en";
-            _emailOptions = new Query_XML_Classes.EMailsAdvanced();
-            _fileOptions =  new Query_XML_Classes.FilesAdvanced();
-            commonFieldAdminComp = new Query_XML_Classes.CommonFieldsAdminComp();
+            _emailOptions = new DM2WebLib.Query_XML_Classes.EMailsAdvanced();
+            _fileOptions =  new DM2WebLib.Query_XML_Classes.FilesAdvanced();
+            commonFieldAdminComp = new DM2WebLib.Query_XML_Classes.CommonFieldsAdminComp();
         }
         
-        public Query_XML_Classes.EMailsAdvanced EmailOptions
+        public DM2WebLib.Query_XML_Classes.EMailsAdvanced EmailOptions
         {
             get
             {
@@ -88,7 +88,7 @@ namespace CVSearchAndDBWrapper
                 _emailOptions = value;
             }
         }
-        public Query_XML_Classes.FilesAdvanced FileOptions
+        public DM2WebLib.Query_XML_Classes.FilesAdvanced FileOptions
         {
             get
             {

@@ -7,13 +7,10 @@ using DM2WebBusiness;
 using DM2WebLib;
 using DM2WebDB;
 using DM2WebLib.Utils;
-using CVInfoMgmt.Service;
-using com.pelvevel.biz.BulkJobOption;
-using com.pelvevel.biz;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using com.pelvevel.cd;
 using DM2ContentIndexingDataContract;
+using DM2ContentIndexingMsg;
 
 namespace CVSearchAndDBWrapper
 {

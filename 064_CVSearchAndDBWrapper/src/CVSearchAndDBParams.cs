@@ -1,6 +1,5 @@
 using DM2WebLib;
 using DM2WebDB;
-using DM2WebBusiness;
 
 namespace CVSearchAndDBWrapper 
 {

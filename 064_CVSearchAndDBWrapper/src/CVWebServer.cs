@@ -1,8 +1,5 @@
 using DM2WebLib;
-using DM2WebBusiness;
 using DM2WebDB;
-using com.pelvevel.printhandler;
-using com.pelvevel.biz;
 
 namespace CVSearchAndDBWrapper
 {

@@ -9,9 +9,6 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using DM2WebLib.Utils;
 using com.pelvevel.search;
-using com.pelvevel.biz.search;
-using com.pelvevel.logging;
-using CVInfoMgmt.Service;
 
 namespace CVSearchAndDBWrapper
 {

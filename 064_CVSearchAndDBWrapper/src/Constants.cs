@@ -3,13 +3,10 @@ using System.Xml.Serialization;
 
 using DM2WebLib;
 using DM2WebLib.Utils;
-using DM2WebBusiness;
 using DM2WebDB;
-using CVInfoMgmt.Service;
-using IMWSDataContract;
+using DM2ContentIndexingDataContract;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using com.pelvevel.cd;
 
 namespace CVSearchAndDBWrapper
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using DM2WebDB;
-using DM2WebBusiness;
 using DM2WebLib.Result_XML_Classes;
 using DM2WebLib;
 using DM2WebLib.Utils;

@@ -7,16 +7,16 @@ namespace CVSearchAndDBWrapper
     /// </summary>
     public class ResultItemDataHolder
     {
-        Result_XML_Classes.ResultItem           _item;
+        DM2WebLib.Result_XML_Classes.ResultItem           _item;
         DM2WebDB.dmResultSet.ERestoreStatus     _status;
 
-        public ResultItemDataHolder(Result_XML_Classes.ResultItem item, DM2WebDB.dmResultSet.ERestoreStatus status)
+        public ResultItemDataHolder(DM2WebLib.Result_XML_Classes.ResultItem item, DM2WebDB.dmResultSet.ERestoreStatus status)
         {
             _item   = item;
             _status = status;
         }
 
-        public Result_XML_Classes.ResultItem ResultItemData
+        public DM2WebLib.Result_XML_Classes.ResultItem ResultItemData
         {
             get
             {

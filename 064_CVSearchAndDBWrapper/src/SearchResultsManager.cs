@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using com.pelvevel.dm2.common;
-using com.pelvevel.logger;
+using Diagnostics;
 using DM2WebLib;
-using DM2WebLib.ViewHistoryDef;
-using com.pelvevel.dm2.xmlclasses;
-using com.pelvevel.dm2.datadefinitions;
 using CommonDataContract;
+using CVInfoMgmt.Service;
 using System.Text;
 using System.Xml.Serialization;
 using System.IO;
@@ -40,7 +37,7 @@ namespace CVSearchAndDBWrapper
         private string rawFQLString;
         private DM2WebLib.Query_XML_Classes.DM2Search searchCriteria;
 
-        private Result_XML_Classes.ProccessingInformation piNode;
+        private DM2WebLib.Result_XML_Classes.ProccessingInformation piNode;
 
         private int currentPageNum;
         private int totalNumOfPages;
@@ -347,7 +344,7 @@ namespace CVSearchAndDBWrapper
             {
                 DM2ContentIndexingDataContract.GenericReq req = new DM2ContentIndexingDataContract.GenericReq();
 
-                DM2ContentIndexingDataContract.SearchRequest searchReq = new DM2ContentIndexingDataContract.SearchRequest();
+                DM2ContentIndexingMsg.SearchRequest searchReq = new DM2ContentIndexingMsg.SearchRequest();
                 // The stored request string is parsed as a SearchRequest wrapper. Only its
                 // searchReq90 part is re-encoded and sent, and this XML must parse or no request
                 // is made.
@@ -372,7 +369,7 @@ namespace CVSearchAndDBWrapper
                 string strWSResponse = this.searchServiceInst.processMessage(genericReqXMLString);
 
                 DM2ContentIndexingDataContract.GenericResp genericResp = new DM2ContentIndexingDataContract.GenericResp();
-                genericResp.errList = new List<DM2ContentIndexingDataContract.Error>();
+                genericResp.errList = new List<DM2ContentIndexingMsg.Error>();
                 // errList is pre-set to an empty list, so the Count check below works even when
                 // the response carries no error list.
                 XmlManagedMsg.XMLDecoder.ReadXml(strWSResponse, genericResp);
@@ -472,7 +469,7 @@ namespace CVSearchAndDBWrapper
             this.searchStatus = false;
 
 
-            DM2ContentIndexingDataContract.CVSearchReq curReq = new DM2ContentIndexingDataContract.CVSearchReq();
+            DM2ContentIndexingMsg.CVSearchReq curReq = new DM2ContentIndexingMsg.CVSearchReq();
             XmlManagedMsg.XMLDecoder.ReadXml(m_searchRequestStr, curReq);
             // The same stored request is re-sent each time, with only the offset and page size
             // changed, rather than asking for a page number.
@@ -886,8 +883,8 @@ namespace CVSearchAndDBWrapper
             bool retStatus = false;
             com.pelvevel.biz.restore.RestoreAll restoreAll = new com.pelvevel.biz.restore.RestoreAll();
             DM2ContentIndexingDataContract.RestoreAllReq restoreReq = new DM2ContentIndexingDataContract.RestoreAllReq();
-            restoreReq.userInfo = new DM2ContentIndexingDataContract.UserInfo();
-            restoreReq.container = new DM2ContentIndexingDataContract.Container();
+            restoreReq.userInfo = new DM2ContentIndexingMsg.UserInfo();
+            restoreReq.container = new DM2ContentIndexingMsg.Container();
 
             // This also resolves or creates the review container, so m_resultSetID is set by the
             // time of the check below.
@@ -902,7 +899,7 @@ namespace CVSearchAndDBWrapper
                 return false;
             }
 
-            DM2ContentIndexingDataContract.SearchRequest searchReq = new DM2ContentIndexingDataContract.SearchRequest();
+            DM2ContentIndexingMsg.SearchRequest searchReq = new DM2ContentIndexingMsg.SearchRequest();
             if (null == XmlManagedMsg.XMLDecoder.ReadXml(m_searchRequestStr, searchReq))
             {
                 Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways,
@@ -945,7 +942,7 @@ namespace CVSearchAndDBWrapper
             return retStatus;
         }
 
-        private DM2ContentIndexingDataContract.EventOperation populateEventOperation(DM2ContentIndexingDataContract.RestoreAllReq restoreReq, DM2ContentIndexingDataContract.CVSearchReq searchReq)
+        private DM2ContentIndexingDataContract.EventOperation populateEventOperation(DM2ContentIndexingDataContract.RestoreAllReq restoreReq, DM2ContentIndexingMsg.CVSearchReq searchReq)
         {
             DM2ContentIndexingDataContract.EventOperation evtOp = new DM2ContentIndexingDataContract.EventOperation();
             evtOp.type = DM2ContentIndexingDataContract.EventType.RestoreAll;
@@ -1013,7 +1010,7 @@ namespace CVSearchAndDBWrapper
             }
         }
 
-        private  bool populateRestoreBinItem(string resultSetID, Result_XML_Classes.ResultItem eachItem, int index, DM2WebLib.TextFileWriter txtWriterObj, ref DM2WebDB.dmRestoreBinItem _restBinItem)
+        private  bool populateRestoreBinItem(string resultSetID, DM2WebLib.Result_XML_Classes.ResultItem eachItem, int index, DM2WebLib.TextFileWriter txtWriterObj, ref DM2WebDB.dmRestoreBinItem _restBinItem)
         {
             string m = MethodTrace.GetFullyQualifiedMethodName();
 
@@ -1068,7 +1065,7 @@ namespace CVSearchAndDBWrapper
             DM2ContentIndexingDataContract.GetContainersResp getReviewSetResp = reviewSetObj.getContainers(getReviewSetReq);
             if (getReviewSetResp != null)
             {
-                foreach (DM2ContentIndexingDataContract.Container container in getReviewSetResp.containers)
+                foreach (DM2ContentIndexingMsg.Container container in getReviewSetResp.containers)
                 {
                     // Containers are matched by exact, case-sensitive name, and the first match
                     // wins.
@@ -1088,14 +1085,14 @@ namespace CVSearchAndDBWrapper
                 Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways, "Going to create a new container");
 
                 DM2ContentIndexingDataContract.ContainerOperationReq newContReq = new DM2ContentIndexingDataContract.ContainerOperationReq();
-                newContReq.container = new DM2ContentIndexingDataContract.Container();
+                newContReq.container = new DM2ContentIndexingMsg.Container();
                 newContReq.container.containerName = m_Params.ResultSetName;
                 newContReq.container.containerType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
                 newContReq.container.description = "Created by Content Director policy";
                 newContReq.entityType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
                 newContReq.operationType = CommonDataContract.OperationType.CreateReviewSet;
                 newContReq.userGuid = m_Params.UserGUID;
-                newContReq.fromSite = DM2ContentIndexingDataContract.SiteMode.SiteCustomized;
+                newContReq.fromSite = DM2ContentIndexingMsg.SiteMode.SiteCustomized;
 
                 DM2ContentIndexingDataContract.ContainerOperationResp containerResp = reviewSetObj.performContainerOperation(newContReq);
                 if (containerResp.errList != null && containerResp.errList.Count > 0)
@@ -1118,7 +1115,7 @@ namespace CVSearchAndDBWrapper
             return m_resultSetID;
         }
 
-        private bool setValuesOnFile(DM2WebLib.TextFileWriter txtWriterObj, Result_XML_Classes.ResultItem eachItem)
+        private bool setValuesOnFile(DM2WebLib.TextFileWriter txtWriterObj, DM2WebLib.Result_XML_Classes.ResultItem eachItem)
         {
             string m = MethodTrace.GetFullyQualifiedMethodName();
 
@@ -1171,14 +1168,14 @@ namespace CVSearchAndDBWrapper
             strValues.Append(eachItem.ClientId);                                        //Client Id
             strValues.Append(WSBulkRstPathImportDelimiter);
 
-            Result_XML_Classes.Tags tags = (Result_XML_Classes.Tags)eachItem.GetNode(typeof(Result_XML_Classes.Tags).ToString());
+            DM2WebLib.Result_XML_Classes.Tags tags = (DM2WebLib.Result_XML_Classes.Tags)eachItem.GetNode(typeof(DM2WebLib.Result_XML_Classes.Tags).ToString());
             // The Tags node is read without a null check, so every item passed in must carry one.
-            DM2WebLib.IdmResultSetBase[] tagNodes = tags.GetNodeList(typeof(Result_XML_Classes.Tag).ToString());
+            DM2WebLib.IdmResultSetBase[] tagNodes = tags.GetNodeList(typeof(DM2WebLib.Result_XML_Classes.Tag).ToString());
             if (tagNodes != null)
             {
                 for (int i = 0; i < tagNodes.Length; i++)
                 {
-                    Result_XML_Classes.Tag tagnode = (Result_XML_Classes.Tag)tagNodes[i];
+                    DM2WebLib.Result_XML_Classes.Tag tagnode = (DM2WebLib.Result_XML_Classes.Tag)tagNodes[i];
 
                     // Only tags owned by the policy user are written. Tags of other users are left
                     // out of the row.
@@ -1217,7 +1214,7 @@ namespace CVSearchAndDBWrapper
             int clientId = Utils.getDestinationClientID();
             if (clientId <= 0)
             {
-                DM2WebLib.EvDebugDM2Wrapper.instance().DebugLvl(METHOD_NAME,DM2WebLib.EvDebugDM2Wrapper.Urgent,
+                Logger.instance().DebugLvl(METHOD_NAME,DM2WebLib.EvDebugDM2Wrapper.DEBUG_LEVEL1,
                     "RESTORE CANNOT PROCEED. DESTINATION CLIENT ID:[{0}].", clientId);
                 return false;
             }
@@ -1263,12 +1260,12 @@ namespace CVSearchAndDBWrapper
             }
             else
             {
-                Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.Debug2, (ulong)m_Params.JobID,
+                Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.DEBUG_LEVEL2, (ulong)m_Params.JobID,
                     "Failed to get the list of items that should be populated in the schedular table for restore");
                 return false;
             }
 
-            DM2WebLib.EvDebugDM2Wrapper.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.Debug2, (ulong)m_Params.JobID,
+            Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.DEBUG_LEVEL2, (ulong)m_Params.JobID,
                 "To-be-Restored list count [{0}], Restored list count [{1}].", 
                 rstItemList.RestoreItemCount, restoredList.RestoreItemCount);
 
@@ -1276,14 +1273,14 @@ namespace CVSearchAndDBWrapper
             // receive the new values.
             if (!new DM2WebDB.dmSchedule().SubmitRestoreToScheduler(m_Params.UserGUID, rstItemList, null, ref jobId,ref LHJobId, false))
             {
-                Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.Urgent, "Restore job could not be submitted.");
+                Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.DEBUG_LEVEL1, "Restore job could not be submitted.");
                 return false;
             }
-            DM2WebLib.EvDebugDM2Wrapper.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.Urgent, "Restore job submitted successfully.");
+            Logger.instance().DebugLvl(METHOD_NAME, DM2WebLib.EvDebugDM2Wrapper.DEBUG_LEVEL1, "Restore job submitted successfully.");
             return true;
         }
 
-        private void addRestoreSearchItems(Result_XML_Classes.ResultItem eachItem, DM2WebDB.dmResultSet.ERestoreStatus status,
+        private void addRestoreSearchItems(DM2WebLib.Result_XML_Classes.ResultItem eachItem, DM2WebDB.dmResultSet.ERestoreStatus status,
                             bool isPSTRestore, bool isRestoreToZIP, bool isLegalHold, ref DM2WebDB.InsertPowerRstSearchPathReq rstSearchItemList, ref DM2WebDB.InsertPowerRstSearchPathReq restoredList, ref double toBeViewedTotalSizeInKB, bool isERM)
         {
             DM2WebDB.PowerRstSearchItem item = new DM2WebDB.PowerRstSearchItem(0, 0, eachItem.CommCellNo, eachItem.AppType, eachItem.AppId, (int)eachItem.AFileId,
@@ -1292,7 +1289,7 @@ namespace CVSearchAndDBWrapper
             {
                 // Email items must carry an AppTypeSpecific node with an EMail node, or this
                 // throws.
-                Result_XML_Classes.EMail email = (Result_XML_Classes.EMail)eachItem.GetNode(typeof(Result_XML_Classes.AppTypeSpecific).ToString()).GetNode(typeof(Result_XML_Classes.EMail).ToString());
+                DM2WebLib.Result_XML_Classes.EMail email = (DM2WebLib.Result_XML_Classes.EMail)eachItem.GetNode(typeof(DM2WebLib.Result_XML_Classes.AppTypeSpecific).ToString()).GetNode(typeof(DM2WebLib.Result_XML_Classes.EMail).ToString());
                 item.exchLinkName = email.Links; //start with the legacy NSF file links. 
                 if (email.Links == null)
                 {
@@ -1517,15 +1514,15 @@ namespace CVSearchAndDBWrapper
                     // LH - Create Legal Hold 
                     com.pelvevel.biz.container.ContainerManagement containerMgmtObj = new com.pelvevel.biz.container.ContainerManagement();
                     DM2ContentIndexingDataContract.ContainerOperationReq createContReq = new DM2ContentIndexingDataContract.ContainerOperationReq();
-                    createContReq.container = new DM2ContentIndexingDataContract.Container();
+                    createContReq.container = new DM2ContentIndexingMsg.Container();
                     createContReq.container.containerName = m_Params.LegalHoldName;
                     createContReq.container.containerType = DM2ContentIndexingDataContract.DM2EntityType.LegalHold;
                     createContReq.container.description = "Created by Content Director policy";
                     createContReq.entityType = DM2ContentIndexingDataContract.DM2EntityType.LegalHold;
                     createContReq.operationType = CommonDataContract.OperationType.CreateLegalHold;
                     createContReq.userGuid = m_Params.UserGUID;
-                    createContReq.fromSite = DM2ContentIndexingDataContract.SiteMode.SiteCustomized;
-                    createContReq.container.legalHold = new DM2ContentIndexingDataContract.LegalHold();
+                    createContReq.fromSite = DM2ContentIndexingMsg.SiteMode.SiteCustomized;
+                    createContReq.container.legalHold = new DM2ContentIndexingMsg.LegalHold();
                     createContReq.container.legalHold.description = "Created by Content Director policy";
                     createContReq.container.legalHold.emailIds = "";
                     createContReq.container.legalHold.name = m_Params.LegalHoldName;
@@ -1568,7 +1565,7 @@ namespace CVSearchAndDBWrapper
                 if (isReferenceCopy)
                 {
                     reqContainerOpOnItems.operationOn = DM2ContentIndexingDataContract.ContainerItemOpOn.FromSearchRequest;
-                    DM2ContentIndexingDataContract.SearchRequest searchReq = new DM2ContentIndexingDataContract.SearchRequest();
+                    DM2ContentIndexingMsg.SearchRequest searchReq = new DM2ContentIndexingMsg.SearchRequest();
                     if (null == XmlManagedMsg.XMLDecoder.ReadXml(m_searchRequestStr, searchReq))
                     {
                         Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways,
@@ -1583,11 +1580,11 @@ namespace CVSearchAndDBWrapper
                 else
                 {
                     reqContainerOpOnItems.operationOn = DM2ContentIndexingDataContract.ContainerItemOpOn.FromContainer;
-                    reqContainerOpOnItems.orgContainer = new DM2ContentIndexingDataContract.Container();
+                    reqContainerOpOnItems.orgContainer = new DM2ContentIndexingMsg.Container();
                     reqContainerOpOnItems.orgContainer.containerGuid = this.m_resultSetID;
                 }
                 reqContainerOpOnItems.operationType = DM2ContentIndexingDataContract.ContainerItemOpType.Add;
-                reqContainerOpOnItems.userInfo = new DM2ContentIndexingDataContract.UserInfo();
+                reqContainerOpOnItems.userInfo = new DM2ContentIndexingMsg.UserInfo();
                 reqContainerOpOnItems.userInfo.userGuid = m_Params.UserGUID;
                 com.pelvevel.biz.legalhold.LegalHoldImpl legalholdObj = new com.pelvevel.biz.legalhold.LegalHoldImpl();
                 reqContainerOpOnItems.container = legalholdObj.getLegalHold(m_Params.LegalHoldName, m_Params.UserGUID);
@@ -1733,7 +1730,7 @@ namespace CVSearchAndDBWrapper
                     for (int nItems = 0; nItems < items.Count; nItems++)
                     {
                         ResultItemDataHolder item = items[nItems] as ResultItemDataHolder;
-                        Result_XML_Classes.ResultItem resultItem = item.ResultItemData;
+                        DM2WebLib.Result_XML_Classes.ResultItem resultItem = item.ResultItemData;
 
                         string fileName = string.Empty;
 
@@ -1750,7 +1747,7 @@ namespace CVSearchAndDBWrapper
                                 attachmentNodeNameSpec = "";
                             }
 
-                            Result_XML_Classes.EMail email = (Result_XML_Classes.EMail)resultItem.GetNode(typeof(Result_XML_Classes.AppTypeSpecific).ToString()).GetNode(typeof(Result_XML_Classes.EMail).ToString());
+                            DM2WebLib.Result_XML_Classes.EMail email = (DM2WebLib.Result_XML_Classes.EMail)resultItem.GetNode(typeof(DM2WebLib.Result_XML_Classes.AppTypeSpecific).ToString()).GetNode(typeof(DM2WebLib.Result_XML_Classes.EMail).ToString());
                             if (email != null && email.Subject != null
                                 && email.Subject.Trim() != string.Empty)
                             {

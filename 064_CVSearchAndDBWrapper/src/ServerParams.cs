@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using DM2WebBusiness;
 
 namespace CVSearchAndDBWrapper
 {

@@ -3,13 +3,13 @@ using System.IO;
 using System.Collections;
 using System.Configuration;
 using System.Data;
-using IMWSDataContract;
-using DM2WebBusiness.service;
+using DM2ContentIndexingDataContract;
 
 namespace CVSearchAndDBWrapper
 {
     public class Utils
     {
+        public enum TraceLvl { TRACE_LVL_1 = 1, TRACE_LVL_2 = 2, TRACE_LVL_3 = 3, TRACE_LVL_5 = 5 }
         static DM2WebLib.EvDebugDM2Wrapper     debug = new DM2WebLib.EvDebugDM2Wrapper();
         public static DataTable                fastServersDT;
 
