@@ -13,7 +13,7 @@ namespace CVSearchAndDBWrapper
         /// </summary>
         public SearchParams() {
             PageSize = Constants.DEFAULT_PAGE_SIZE;        
-            UserType = UserType.NormalUser;
+            UserType = UserType.endUser;
             TagsToAdd = new ArrayList();
             TagsToDelete = new ArrayList();
             // -1 marks that no storage policy is chosen.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using Diagnostics;
 using DM2WebLib;
-using CommonDataContract;
+using CommonMsg;
 using CVInfoMgmt.Service;
 using System.Text;
 using System.Xml.Serialization;
@@ -914,7 +914,7 @@ namespace CVSearchAndDBWrapper
             restoreReq.userInfo.userGuid = m_Params.UserGUID;
             restoreReq.userInfo.userName = m_Params.User;
             restoreReq.container.containerGuid = m_resultSetID;
-            restoreReq.container.containerType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
+            restoreReq.container.containerType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerReviewSet;
             // The context and the event parameters mark these items as coming from a director
             // policy, not from an interactive restore.
             restoreReq.eContext = DM2ContentIndexingDataContract.ERetrieveAllContext.eFromDirectorPolicy;
@@ -1061,7 +1061,7 @@ namespace CVSearchAndDBWrapper
             com.pelvevel.biz.container.ContainerManagement reviewSetObj = new com.pelvevel.biz.container.ContainerManagement();
             DM2ContentIndexingDataContract.GetContainersReq getReviewSetReq = new DM2ContentIndexingDataContract.GetContainersReq();
             getReviewSetReq.userGuid = m_Params.UserGUID;
-            getReviewSetReq.entityType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
+            getReviewSetReq.entityType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerReviewSet;
             DM2ContentIndexingDataContract.GetContainersResp getReviewSetResp = reviewSetObj.getContainers(getReviewSetReq);
             if (getReviewSetResp != null)
             {
@@ -1087,10 +1087,10 @@ namespace CVSearchAndDBWrapper
                 DM2ContentIndexingDataContract.ContainerOperationReq newContReq = new DM2ContentIndexingDataContract.ContainerOperationReq();
                 newContReq.container = new DM2ContentIndexingMsg.Container();
                 newContReq.container.containerName = m_Params.ResultSetName;
-                newContReq.container.containerType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
+                newContReq.container.containerType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerReviewSet;
                 newContReq.container.description = "Created by Content Director policy";
-                newContReq.entityType = DM2ContentIndexingDataContract.DM2EntityType.ReviewSet;
-                newContReq.operationType = CommonDataContract.OperationType.CreateReviewSet;
+                newContReq.entityType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerReviewSet;
+                newContReq.operationType = CommonMsg.OperationType.CreateReviewSet;
                 newContReq.userGuid = m_Params.UserGUID;
                 newContReq.fromSite = DM2ContentIndexingMsg.SiteMode.SiteCustomized;
 
@@ -1235,7 +1235,7 @@ namespace CVSearchAndDBWrapper
                     // is stored for them.
                     if ((resultItem.Attribute & System.Convert.ToInt32(DM2WebDB.EDMResultSetAttribute.IS_COMPOSITE)) == System.Convert.ToInt32(DM2WebDB.EDMResultSetAttribute.IS_COMPOSITE))
                     {
-                        resultItem.AppType = DM2WebLib.Constants.EXCHANGE_MAIL;
+                        resultItem.AppType = DM2WebLib.APPTYPECONSTANTS.CV_APPTYPE_MSEXCHANGE_MAILBOX;
                     }
 
                     //arc files configured to be excluded are skipped
@@ -1516,10 +1516,10 @@ namespace CVSearchAndDBWrapper
                     DM2ContentIndexingDataContract.ContainerOperationReq createContReq = new DM2ContentIndexingDataContract.ContainerOperationReq();
                     createContReq.container = new DM2ContentIndexingMsg.Container();
                     createContReq.container.containerName = m_Params.LegalHoldName;
-                    createContReq.container.containerType = DM2ContentIndexingDataContract.DM2EntityType.LegalHold;
+                    createContReq.container.containerType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerLegalHold;
                     createContReq.container.description = "Created by Content Director policy";
-                    createContReq.entityType = DM2ContentIndexingDataContract.DM2EntityType.LegalHold;
-                    createContReq.operationType = CommonDataContract.OperationType.CreateLegalHold;
+                    createContReq.entityType = DM2ContentIndexingMsg.DM2EntityType.DM2ContainerLegalHold;
+                    createContReq.operationType = CommonMsg.OperationType.CreateLegalHold;
                     createContReq.userGuid = m_Params.UserGUID;
                     createContReq.fromSite = DM2ContentIndexingMsg.SiteMode.SiteCustomized;
                     createContReq.container.legalHold = new DM2ContentIndexingMsg.LegalHold();
@@ -1649,10 +1649,10 @@ namespace CVSearchAndDBWrapper
                 for (int i = 0; i < legalHoldDT.Rows.Count; i++)
                 {
                     DataRow row = legalHoldDT.Rows[i];
-                    string compName = row[((int)DM2WebDB.dmLegalHold.Columns.DisplayName).ToString()].ToString();
+                    string compName = row[((int)DM2WebDB.dmLegalHold.Columns.CompPolicyName).ToString()].ToString();
                     if (legalHoldName == compName)
                     {
-                        compPolicyID = row[((int)DM2WebDB.dmLegalHold.Columns.CompPolicyId).ToString()].ToString();
+                        compPolicyID = row[((int)DM2WebDB.dmLegalHold.Columns.CompPolicyID).ToString()].ToString();
                         break;
                     }
                 }
@@ -1675,12 +1675,12 @@ namespace CVSearchAndDBWrapper
                 for (int i = 0; i < legalHoldDT.Rows.Count; i++)
                 {
                     DataRow row = legalHoldDT.Rows[i];
-                    string compName = row[((int)DM2WebDB.dmLegalHold.Columns.DisplayName).ToString()].ToString();
+                    string compName = row[((int)DM2WebDB.dmLegalHold.Columns.CompPolicyName).ToString()].ToString();
                     if (legaholdName == compName)
                     {
                         // If the value does not parse, TryParse sets backupSetId to 0, which
                         // callers treat as not found.
-                        int.TryParse(row[((int)DM2WebDB.dmLegalHold.Columns.PrimaryBackupsetId).ToString()].ToString(), out backupSetId);
+                        int.TryParse(row[((int)DM2WebDB.dmLegalHold.Columns.BackupsetId).ToString()].ToString(), out backupSetId);
                         break;
                     }
                 }
@@ -1854,7 +1854,7 @@ namespace CVSearchAndDBWrapper
                     tagTable = new DM2WebDB.dmTagging().getTagInfo(tagID, 0, unchecked((DM2WebDB.EDMEnabledDisabledTag)(-1)));
                     foreach (DataRow row in tagTable.Rows)
                     {
-                        tagName = row[((int)DM2WebDB.dmTagging.Columns.Name).ToString()].ToString();
+                        tagName = row[((int)DM2WebDB.dmTagging.Columns.name).ToString()].ToString();
                         // Dictionary.Add throws if the tag query returns more than one row for the
                         // ID.
                         tagDict.Add(tagID, tagName);

@@ -117,11 +117,11 @@ namespace CVSearchAndDBWrapper
             foreach (System.Data.DataRow    row in fastServersDT.Rows)
             {
                 CIServerConfig  cis     = new CIServerConfig();
-                cis.CIServerURL         = row[DM2WebDB.dmFastServer.Columns_GetFastServers.iUrl.ToString()].ToString();
+                cis.CIServerURL         = row[DM2WebDB.dmFastServer.Columns_GetFastServers.serverName.ToString()].ToString();
                 // The casts to int throw if a row holds a null or non-integer client or cloud ID.
-                cis.ClientID            = (int) row[DM2WebDB.dmFastServer.Columns_GetFastServers.iClientID.ToString()];
-                cis.ClientName          = row[DM2WebDB.dmFastServer.Columns_GetFastServers.iClientName.ToString()].ToString();
-                cis.CloudID             = (int) row[DM2WebDB.dmFastServer.Columns_GetFastServers.iCloudID.ToString()];
+                cis.ClientID            = (int) row[DM2WebDB.dmFastServer.Columns_GetFastServers.clientId.ToString()];
+                cis.ClientName          = row[DM2WebDB.dmFastServer.Columns_GetFastServers.clientName.ToString()].ToString();
+                cis.CloudID             = (int) row[DM2WebDB.dmFastServer.Columns_GetFastServers.cloudId.ToString()];
                 CIServerList.Add(cis);
             }
             return CIServerList;

@@ -73,7 +73,8 @@ namespace DM2WebDB
 	    Restored_to_zip = 2,
 	    Mark_deleted = 4,
 	    Mark_Legally_Held = 8,
-	    Mark_Legal_Restored_Item = 16
+	    Mark_Legal_Restored_Item = 16,
+	    IS_COMPOSITE = 32
     }
     public enum EDMJobType
     {

@@ -49,7 +49,8 @@ namespace DM2WebDB
         public enum DM2CompliancePolicy_Flags : int
         {
             DM2_COMPLIANCEPOLICY_LEGACY_LH              = 1,
-            DM2_COMPLIANCEPOLICY_REFCOPY                = 2
+            DM2_COMPLIANCEPOLICY_REFCOPY                = 2,
+            eCPBackupSet                                = 4
         };
 
         /// <summary>

@@ -287,7 +287,10 @@ namespace DM2WebDB
             ItemAdded,
             IndexGUID,
             ID,
-            ContainerItemID
+            ContainerItemID,
+            xmlData,
+            ResultItemID,
+            Restored
         }
 
         public enum ResultSetFilterFlags
@@ -315,7 +318,9 @@ namespace DM2WebDB
             Failed,
             Suspended,
             Killed,
-            Ready_to_submit
+            Ready_to_submit,
+            UI_RESTORE,
+            ARCFILE_INPROG
         }
 
         public enum ERMStatus

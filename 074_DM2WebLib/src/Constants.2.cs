@@ -19,7 +19,8 @@ namespace DM2WebLib
     {
         both = 0,
         online,
-        offline
+        offline,
+        Arcfile
     }
 
     /// <summary>

@@ -25,7 +25,8 @@ namespace DM2WebLib
     {
         Any,
         Exact_Phrase,
-        All
+        All,
+        Boolean
     };
 
     #endregion
@@ -83,7 +84,8 @@ namespace DM2WebLib
     {
         none,
         galaxy,
-        web
+        web,
+        PowerRestore
     }
 
     #endregion

@@ -11,6 +11,8 @@ namespace CommonMsg
         SeachSelfRestoreView = 5,
         mixed = 6,
         MessageRecall = 7,
-        DELETE = 8
+        DELETE = 8,
+        CreateReviewSet,
+        CreateLegalHold
     }
 }

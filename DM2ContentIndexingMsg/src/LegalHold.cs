@@ -11,6 +11,7 @@ namespace DM2ContentIndexingMsg
         DM2ContainerReviewSet,
         DM2ContainerQuerySet,
         DM2ContainerExportSet,
+        DM2ContainerLegalHold,
     }
 
     /// <summary>Kind of a container's owner as its number.</summary>
@@ -101,14 +102,22 @@ namespace DM2ContentIndexingMsg
         [XmlAttribute] public DM2EntityType containerType { get; set; }
         [XmlAttribute] public int attribute { get; set; }
         [XmlAttribute] public DM2OwnerType containerOwnerType { get; set; }
+        [XmlAttribute] public string description { get; set; }
         public UserInfo ownerInfo { get; set; }
         public LegalHold legalHold { get; set; }
     }
 
-    /// <summary>Hold settings of a container; the converter only creates it empty.</summary>
+    /// <summary>Hold settings of a container.</summary>
     [System.SerializableAttribute()]
     public class LegalHold
     {
+        [XmlAttribute] public string name { get; set; }
+        [XmlAttribute] public string description { get; set; }
+        [XmlAttribute] public string emailIds { get; set; }
+        [XmlAttribute] public string userId { get; set; }
+        [XmlAttribute] public int storagePolicy { get; set; }
+        [XmlAttribute] public long retentionPeriod { get; set; }
+        [XmlAttribute] public int isReferenceCopy { get; set; }
     }
 
     [System.SerializableAttribute()]

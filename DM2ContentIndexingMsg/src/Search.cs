@@ -124,7 +124,7 @@ namespace DM2ContentIndexingMsg
     public class SearchProcessingInfo
     {
         [XmlAttribute] public uint pageSize { get; set; }
-        [XmlAttribute] public int resultOffset { get; set; }
+        [XmlAttribute] public long resultOffset { get; set; }
         public List<SearchParameters> queryParams { get; set; }
     }
 
