@@ -1239,7 +1239,7 @@ namespace CVSearchAndDBWrapper
                     }
 
                     //arc files configured to be excluded are skipped
-                    arcFilesToSkip = DM2WebLib.Utilities.getListofArcFilesTobeSkipped();
+                    arcFilesToSkip = Utils.getListofArcFilesTobeSkipped();
                     double toBeViewedTotalSizeInKB = 0;
                     if (arcFilesToSkip != null)
                     {

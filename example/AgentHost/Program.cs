@@ -120,6 +120,7 @@ namespace AgentHost
                 ["portal-add-workspaces"] = PortalCommands.AddWorkspaces,
                 ["portal-add-teamsite"] = PortalCommands.AddTeamsite,
                 ["wss2-add-teamsite"] = PortalCommands.WssAddTeamsite,
+                ["search-wrapper"] = SearchWrapperCommands.Run,
                 // subcommands: one line each, added with the part that brings the job
             };
 
