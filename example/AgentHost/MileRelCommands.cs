@@ -65,7 +65,8 @@ namespace AgentHost
             }
         }
 
-        private static void Browse(BrilaFen server, string pathXml, int depth)
+        // walks the tree below pathXml through Scan/GetNextForScan, as the remote-browse module does too
+        internal static void Browse(MileRelInterface server, string pathXml, int depth)
         {
             object handle;
             if (!server.Scan(pathXml, out handle)) { Console.WriteLine(new string(' ', depth * 2) + "scan failed: " + server.GetLastError()); return; }

@@ -14,20 +14,6 @@ namespace AgentHost
     /// </summary>
     public static class RemoteBrowseCommands
     {
-        private static void Walk(MileRelInterface server, string pathXml, int depth)
-        {
-            object handle;
-            if (!server.Scan(pathXml, out handle)) { Console.WriteLine(new string(' ', depth * 2) + "scan failed: " + server.GetLastError()); return; }
-            string child;
-            while (server.GetNextForScan(handle, out child))
-            {
-                CVSPObject o = CVSPObject.GetSPObjectFromXml(child);
-                Console.WriteLine(new string(' ', depth * 2) + o.ObjType + " " + o.sFullPath);
-                if (o.ObjType != CVSPObjectType.ListItem)
-                    Walk(server, child, depth + 1);
-            }
-        }
-
         // remote-browse <Document|SiteCollection|Database|OfflineMiningServer> [browse level] [path: \MB\Farm (Database), \MB
         // (OfflineMiningServer)] [SQL instance and name of the detached content database (OfflineMiningServer)]
         public static unsafe int Browse(string[] args)
@@ -43,7 +29,7 @@ namespace AgentHost
             Console.WriteLine(type + " server " + server.GetType().FullName + " ready");
             if (!database && !mining)
             {
-                Walk(server, new CVSPObject() { sRelativePath = "Farm", ObjType = CVSPObjectType.Farm, sContentPath = new CVSPPath("", "", "", "") }.SerialzeToXml(), 0);
+                MileRelCommands.Browse(server, new CVSPObject() { sRelativePath = "Farm", ObjType = CVSPObjectType.Farm, sContentPath = new CVSPPath("", "", "", "") }.SerialzeToXml(), 0);
                 return 0;
             }
             // the agent hands the mining server the browse request's database as a RemoteBrowseInitReq

@@ -12,7 +12,7 @@ namespace Tests.SP2K3DocServerTests
     {
         const string Vs = "http://intranet/", Site = "http://intranet", Web = "http://intranet";
 
-        static string NewFarm()
+        internal static string NewFarm()
         {
             string farm = FarmProgram.NewFarm();
             // the agent's log folder, as the instance's registry names it
@@ -20,7 +20,7 @@ namespace Tests.SP2K3DocServerTests
             return farm;
         }
 
-        static int Run(string farm, out string output, params string[] args)
+        internal static int Run(string farm, out string output, params string[] args)
         {
             return FarmProgram.Run("AgentHost.exe", farm, out output, args);
         }

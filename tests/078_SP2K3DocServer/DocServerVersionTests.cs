@@ -1,5 +1,5 @@
 using System.IO;
-using Tests.CVAddSiteAdmin;
+using static Tests.SP2K3DocServerTests.DocServerTests;
 using Xunit;
 
 namespace Tests.SP2k7DocServerTests
@@ -9,18 +9,6 @@ namespace Tests.SP2k7DocServerTests
     public class DocServerVersionTests
     {
         const string Vs = "http://intranet/", Site = "http://intranet", Web = "http://intranet";
-
-        static string NewFarm()
-        {
-            string farm = FarmProgram.NewFarm();
-            Directory.CreateDirectory(Path.Combine(farm, "C:", "Galaxy", "Log Files"));
-            return farm;
-        }
-
-        static int Run(string farm, out string output, params string[] args)
-        {
-            return FarmProgram.Run("AgentHost.exe", farm, out output, args);
-        }
 
         [Theory]
         [InlineData("2007")]
