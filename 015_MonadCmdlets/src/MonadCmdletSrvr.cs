@@ -181,7 +181,7 @@ namespace MonadCmdlets
                 {
                     cmdString = "get-storagegroup" ;
                 }
-                returnResults = null;
+                returnResults = RunCommandString(cmdString);
 
                 foreach (System.Management.Automation.PSObject returnResult in returnResults)
                 {
@@ -227,7 +227,7 @@ namespace MonadCmdlets
                 {
                     cmdString = "get-exchangeserver" ;
                 }
-                 returnResults = null;
+                 returnResults = RunCommandString(cmdString);
 
                 PSPropertyInfo nameParamer = null;
                 PSPropertyInfo dnParamer = null;
@@ -290,7 +290,7 @@ namespace MonadCmdlets
             try
             {
                 string cmdString = "get-storagegroup '" + strSG + "'";
-                 Collection<System.Management.Automation.PSObject> returnResults = null;
+                 Collection<System.Management.Automation.PSObject> returnResults = RunCommandString(cmdString);
                 foreach (System.Management.Automation.PSObject returnResult in returnResults)
                 {
                     localReplParamer = returnResult.Properties["HasLocalCopy"];
@@ -316,7 +316,7 @@ namespace MonadCmdlets
             try
             {
                 string cmdString = "get-mailboxdatabase '" + strMbxDb + "'";
-                Collection<System.Management.Automation.PSObject> returnResults = null;
+                Collection<System.Management.Automation.PSObject> returnResults = RunCommandString(cmdString);
                 PSPropertyInfo journalRecipientParamer = null;
                 foreach (System.Management.Automation.PSObject returnResult in returnResults)
                 {
@@ -720,7 +720,7 @@ namespace MonadCmdlets
                         cmdString = "Get-PublicFolder";
 
                 }
-                returnResults = null;
+                returnResults = RunCommandString(cmdString);
                 sPubFolder oextTempFolder;
 
                 PSPropertyInfo nameParamer = null;
@@ -793,18 +793,19 @@ namespace MonadCmdlets
             try
             {
                 strExchSrvr = GetHostNameFromIpOrHostName(strExchSrvr);
+                string cmdString = "";
                 if (strExchSrvr == null)
                 {
                     if (strSG == null)
                     {
                         if (strMbxDb != null)
-                            string.Concat("get-mailbox -Database:'", strMbxDb, "'");
+                            cmdString = string.Concat("get-mailbox -Database:'", strMbxDb, "'");
                     }
                     else
                     {
                         if (strMbxDb == null)
-                            string.Concat("get-mailbox -Database:'", strSG, "'");
-                        else string.Concat("get-mailbox -Database:'", strSG, "\\", strMbxDb, "'");
+                            cmdString = string.Concat("get-mailbox -Database:'", strSG, "'");
+                        else cmdString = string.Concat("get-mailbox -Database:'", strSG, "\\", strMbxDb, "'");
                     }
                 }
                 else
@@ -812,17 +813,18 @@ namespace MonadCmdlets
                     if (strSG == null)
                     {
                         if (strMbxDb == null)
-                            string.Concat("get-mailbox -Database:'", strExchSrvr, "'");
-                        else string.Concat("get-mailbox -Database:'", strExchSrvr, "\\", strMbxDb, "'");
+                            cmdString = string.Concat("get-mailbox -Database:'", strExchSrvr, "'");
+                        else cmdString = string.Concat("get-mailbox -Database:'", strExchSrvr, "\\", strMbxDb, "'");
                     }
                     else
                     {
                         if (strMbxDb == null)
-                            string.Concat("get-mailbox -Database:'", strExchSrvr, "'");
-                        else string.Concat("get-mailbox -Database:'", strExchSrvr, "\\", strSG, "\\", strMbxDb, "'");
+                            cmdString = string.Concat("get-mailbox -Database:'", strExchSrvr, "'");
+                        else cmdString = string.Concat("get-mailbox -Database:'", strExchSrvr, "\\", strSG, "\\", strMbxDb, "'");
                     }
 
                 }
+                returnResults = RunCommandString(cmdString);
                 sMailbox oextTempMbxEntry;
 
 
@@ -1158,7 +1160,7 @@ namespace MonadCmdlets
                 {
                     cmdString = "";
                 }
-                returnResults = null;
+                returnResults = RunCommandString(cmdString);
                 foreach (System.Management.Automation.PSObject returnResult in returnResults)
                 {
                     mbxServerParamer = returnResult.Properties["SummaryCopyStatus"];
@@ -1905,6 +1907,22 @@ namespace MonadCmdlets
             }
 
             return (exchMajorVer == 15);
+        }
+
+        // Runs a command line in a runspace with the server's snap-in, as the methods that build a Command run theirs.
+        private Collection<System.Management.Automation.PSObject> RunCommandString(string cmdString)
+        {
+            RunspaceConfiguration rsConfig = RunspaceConfiguration.Create();
+            PSSnapInException snapInException = null;
+            rsConfig.AddPSSnapIn(ReadExchangeConfig().strPowershellSnapinName, out snapInException);
+            Runspace rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
+            rsPshell.Open();
+            using (Pipeline pipeline = rsPshell.CreatePipeline(cmdString))
+            {
+                Collection<System.Management.Automation.PSObject> returnResults = pipeline.Invoke();
+                rsPshell.Close();
+                return returnResults;
+            }
         }
 
         /// <summary>

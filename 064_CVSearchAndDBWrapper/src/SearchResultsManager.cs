@@ -300,7 +300,7 @@ namespace CVSearchAndDBWrapper
                 Logger.instance().DebugLvl(m, (byte)DebugLevel.Verbose1, (ulong)m_Params.JobID, sb.ToString());
                 sb = null;
 
-                this.m_Params.XMLString = inputXmlString;
+                this.m_Params.XMLString = this.m_searchRequestStr = inputXmlString;
 
                 status = prepareSearchFromXMLQuery();
             }

@@ -79,6 +79,13 @@ namespace System.Management.Automation.Runspaces
         public void Close() { }
 
         public Pipeline CreatePipeline() { return new Pipeline(); }
+
+        public Pipeline CreatePipeline(string command)
+        {
+            Pipeline pipeline = new Pipeline();
+            pipeline.Commands.Add(new Command(command));
+            return pipeline;
+        }
     }
 
     public class CommandCollection : Collection<Command>
