@@ -29,9 +29,9 @@ namespace CVSPBackwardCompatibility
         {
             m_SPVersion = spVersion;
             string pDLLLocation=Assembly.GetExecutingAssembly().Location;
-            // Derives this assembly's directory with its trailing backslash; the version-specific
+            // Derives this assembly's directory with its trailing separator; the version-specific
             // restore module is loaded from the same directory.
-            int last = pDLLLocation.LastIndexOf('\\');
+            int last = pDLLLocation.LastIndexOfAny(new[]{'\\','/'});
             string dir = pDLLLocation.Substring(0, last + 1);
 
             bool ok = CreateInstance(dir);

@@ -29,13 +29,13 @@ namespace AgentHost
             return true;
         }
 
-        private static int Failed(MileRel server, string what)
+        internal static int Failed(MileRel server, string what)
         {
             Console.WriteLine(what + " failed: " + server.GetLastError());
             return 1;
         }
 
-        private static BrilaFen Create(string staging)
+        internal static BrilaFen Create(string staging)
         {
             BrilaFen server = new BrilaFen();
             server.Initialize();

@@ -121,6 +121,7 @@ namespace AgentHost
                 ["portal-add-teamsite"] = PortalCommands.AddTeamsite,
                 ["wss2-add-teamsite"] = PortalCommands.WssAddTeamsite,
                 ["search-wrapper"] = SearchWrapperCommands.Run,
+                ["site-restore-old"] = OldFormatCommands.SiteRestoreOld,
                 // subcommands: one line each, added with the part that brings the job
             };
 
