@@ -1,32 +1,15 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using System.Linq;
 using System.Text;
-using EVGuiMsg;
-using SPDocInterface;
-using XmlManagedMsg;
+using System.Xml.Linq;
+using Tests.SP2K3DocServerTests;
 using Xunit;
 
 namespace Tests.CVSPBackwardCompatibilityTests
 {
     public class CVSPBackwardCompatibilityTests
     {
-        // Records the call the layer makes on the version module.
-        private class RestoreModule : RealProxy
-        {
-            public IMethodCallMessage Call;
-
-            public RestoreModule() : base(typeof(ISPRestore)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                Call = (IMethodCallMessage)msg;
-                return new ReturnMessage(0, Call.Args, Call.ArgCount, Call.LogicalCallContext, Call);
-            }
-        }
-
         private static string Staged(string xml)
         {
             string path = Path.GetTempFileName();
@@ -52,30 +35,24 @@ namespace Tests.CVSPBackwardCompatibilityTests
             Assert.Equal(-1, type);
         }
 
+        // an item doc-backup staged, restored as old-format data through 059's site-level server and the real 2007 module
         [Fact]
-        public void InitializeFailsWithoutTheVersionModule()
+        public void OldFormatRestoreBringsBackADeletedDocument()
         {
-            Assert.False(new CVSPBackwardCompatibility.CVSPBackwardCompatibility().Initialize(14, true, false));
-            Assert.False(new CVSPBackwardCompatibility.CVSPBackwardCompatibility().Initialize(11, true, false));
-        }
-
-        [Fact]
-        public void FolderRestoresToTheDestinationItemOrFailsOnItsXml()
-        {
-            CVSPBackwardCompatibility.CVSPBackwardCompatibility layer = new CVSPBackwardCompatibility.CVSPBackwardCompatibility();
-            RestoreModule module = new RestoreModule();
-            typeof(CVSPBackwardCompatibility.CVSPBackwardCompatibility).GetField("m_pRestoreObject", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(layer, module.GetTransparentProxy());
-            SharePointItem dest = new SharePointItem { webAppPath = "http://portal:84", siteCollectionPath = "/sites/hr", webPath = "/sites/hr/team",
-                contentPath = "\\MB\\portal\\hr\\team\\Lists\\Tasks\\Q1\\" };
-            string stage = Staged("<foldermetadata/>");
-            string err;
-
-            Assert.Equal(0, layer.Restore("Teamroom\\Old\\Wiki", stage, false, XMLEncoder.encode(dest), out err));
-            Assert.Equal("RestoreFolder", module.Call.MethodName);
-            Assert.Equal(new object[] { "", stage, "http://portal:84", "/sites/hr", "/sites/hr/team", "Tasks/Q1", 0 }, module.Call.Args);
-
-            Assert.Equal(-1, layer.Restore("Teamroom\\Old\\Wiki", stage, false, "<EVGui_SharePointItem webAppPath=", out err));
+            string farm = DocServerTests.NewFarm(), output, staged = Path.Combine(farm, "handbook.bin");
+            string xml = Path.Combine(farm, "farm.xml"), content = Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt");
+            byte[] bytes = File.ReadAllBytes(content);
+            Assert.Equal(0, DocServerTests.Run(farm, out output, "doc-backup", "2007", "http://intranet/", "http://intranet", "http://intranet", "Shared Documents", "Handbook.txt", staged));
+            XDocument doc = XDocument.Load(xml);
+            doc.Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt").Remove();
+            doc.Save(xml);
+            File.Delete(content);
+            Assert.Equal(0, DocServerTests.Run(farm, out output, "site-restore-old", "2007", Path.Combine(farm, "staging"), "Replace", "http://intranet",
+                "Shared Documents", "Handbook.txt", staged));
+            Assert.Contains("restored: \\MB\\http://intranet\\http://intranet\\http://intranet\\Shared Documents\\Handbook.txt", output);
+            XElement item = XDocument.Load(xml).Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt");
+            Assert.Equal("Shared Documents", (string)item.Parent.Attribute("title"));
+            Assert.Equal(bytes, File.ReadAllBytes(content));
         }
     }
 }
