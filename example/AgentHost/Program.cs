@@ -121,6 +121,9 @@ namespace AgentHost
                 ["portal-add-teamsite"] = PortalCommands.AddTeamsite,
                 ["wss2-add-teamsite"] = PortalCommands.WssAddTeamsite,
                 ["search-wrapper"] = SearchWrapperCommands.Run,
+                ["doc-archive-scan"] = DocJobCommands.ArchiveScan,
+                ["doc-largefile"] = DocJobCommands.LargeFile,
+                ["doc-archive-stub"] = DocJobCommands.ArchiveStub,
                 // subcommands: one line each, added with the part that brings the job
             };
 
