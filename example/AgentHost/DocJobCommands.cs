@@ -133,6 +133,7 @@ namespace AgentHost
                     count++;
                 }
             }
+            backup.CloseDatabase();
             Console.WriteLine(count + " item(s) staged in " + staging);
             return 0;
         }
