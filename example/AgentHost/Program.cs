@@ -122,6 +122,9 @@ namespace AgentHost
                 ["wss2-add-teamsite"] = PortalCommands.WssAddTeamsite,
                 ["search-wrapper"] = SearchWrapperCommands.Run,
                 ["site-restore-old"] = OldFormatCommands.SiteRestoreOld,
+                ["doc-archive-scan"] = DocJobCommands.ArchiveScan,
+                ["doc-largefile"] = DocJobCommands.LargeFile,
+                ["doc-archive-stub"] = DocJobCommands.ArchiveStub,
                 // subcommands: one line each, added with the part that brings the job
             };
 
