@@ -38,13 +38,14 @@ namespace AgentHost
             return factory;
         }
 
-        private static ISPBackup Backup(string agentDir, out string err)
+        // a browse runs without a job (job id 0), so the engine rebuilds its listing file each time
+        private static ISPBackup Backup(string agentDir, out string err, long jobId = 1)
         {
             err = "";
             DocServerFactory factory = Load();
             if (factory == null) return null;
             ISPBackup backup = factory.BackupObject;
-            return backup.Initialize(ref err, agentDir, agentDir, "Instance001", "SP2K3DocServer", AppType, 1, 0, true, false, long.MaxValue, "", "") == 0 ? backup : null;
+            return backup.Initialize(ref err, agentDir, agentDir, "Instance001", "SP2K3DocServer", AppType, jobId, 0, true, false, long.MaxValue, "", "") == 0 ? backup : null;
         }
 
         private static string Arg(string[] args, int i) => args.Length > i && args[i] != "-" ? args[i] : "";
@@ -60,7 +61,7 @@ namespace AgentHost
         {
             args = TakeVersion(args);
             string agentDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "docserver-browse")).FullName;
-            ISPBackup backup = Backup(agentDir, out string err);
+            ISPBackup backup = Backup(agentDir, out string err, 0);
             if (backup == null) return Fail("Initialize", -1, err);
             string file = "";
             int ret = backup.GetBrowseInfo(ref err, ref file, Arg(args, 0), Arg(args, 1), Arg(args, 2), Arg(args, 3));
