@@ -131,7 +131,16 @@ namespace AgentHost
                 Console.Error.WriteLine("usage: AgentHost <subcommand> [args]; subcommands: " + string.Join(", ", Commands.Keys));
                 return 2;
             }
-            return command(args.Skip(1).ToArray());
+            try
+            {
+                return command(args.Skip(1).ToArray());
+            }
+            catch (Exception e)
+            {
+                // a mistake in the input (or a failure the job does not catch) ends in one error line
+                Console.Error.WriteLine(args[0] + ": " + e.GetType().Name + ": " + e.Message);
+                return 1;
+            }
         }
     }
 }
