@@ -387,7 +387,8 @@ namespace Microsoft.SharePoint.Deployment
             {
                 SPDeploymentObjectType type = TypeOf(FarmStore.Get(o, "ObjectType"));
                 string source = FarmStore.Get(o, "Url");
-                SPImportObject importObject = new SPImportObject { Type = type, SourceUrl = source, TargetName = Package.Leaf(source) };
+                // the object an error names carries its url relative to its web (059 matches it as the tail of the manifest's url)
+                SPImportObject importObject = new SPImportObject { Type = type, SourceUrl = source.Substring(FarmStore.Get(o, "ParentWebUrl").TrimEnd('/').Length).TrimStart('/'), TargetName = Package.Leaf(source) };
                 try
                 {
                     string target = Move(moves, source);
