@@ -140,7 +140,9 @@ namespace AgentHost
             if (Usage(args, 3, "site-restore <backup file> <staging folder> <restore option> [destination web url [list or folder url]]")) return 2;
             BrilaFen server = Create(args[1]);
             server.SetProperty("RestoreOption", args[2]);
-            int objects = 0;
+            // the agent hears of each object that failed through the server's event
+            int objects = 0, failed = 0;
+            server.RestoreObjectFailed += e => { failed++; Console.WriteLine("restore failed: " + e.SPPath + ": " + e.ErrorReason); };
             using (BinaryReader file = new BinaryReader(File.OpenRead(args[0])))
             {
                 server.AppendPropertyList("RestoreSelectedItems", file.ReadString());
@@ -168,8 +170,8 @@ namespace AgentHost
             string dest = args.Length > 3 ? PathXml(args[3], args.Length > 4 ? args[4] : "") : "";
             if (!server.PostRestore(dest)) return Failed(server, "PostRestore");
             server.CleanUp();
-            Console.WriteLine("restored " + objects + " objects" + (dest == "" ? " in place" : " to " + args[3]));
-            return 0;
+            Console.WriteLine("restored " + objects + " objects" + (dest == "" ? " in place" : " to " + args[3]) + (failed > 0 ? ", " + failed + " failed" : ""));
+            return failed > 0 ? 1 : 0;
         }
 
         // mining-restore <sql instance> <content database> <web url> <list or folder url | -> <staging folder>

@@ -1,0 +1,23 @@
+using System.IO;
+using Tests.CVAddSiteAdmin;
+using Xunit;
+
+namespace Tests.ZenriVio
+{
+    public class SiteRestoreTests
+    {
+        // a document the farm cannot store fails in the import: the server's event names it and the job exits 1
+        [Fact]
+        public void AFailedObjectIsPrintedAndTheRestoreExits1()
+        {
+            string farm = FarmProgram.NewFarm(), output, staging = Path.Combine(farm, "staging"), file = Path.Combine(farm, "docs.bak");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-backup", "http://intranet", "Shared Documents", staging, file));
+            // the library's content folder is a file now
+            string contents = Path.Combine(farm, "files", "intranet", "Shared Documents");
+            Directory.Delete(contents, true);
+            File.WriteAllText(contents, "");
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Replace"));
+            Assert.Contains("restore failed: http://intranet/Shared Documents/Handbook.txt: ", output);
+        }
+    }
+}
