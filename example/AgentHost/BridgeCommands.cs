@@ -26,22 +26,46 @@ namespace AgentHost
             return ret == 0 ? 0 : 1;
         }
 
-        // the bridge object; its event logger needs the agent instance's registry keys, which are not here, so
-        // InitializeEventLogger is not called and the bridge logs nothing
+        // the bridge object, its event logger set up as the agent does first: the sample registry's instance, whose
+        // keys the bridge then reads (its log folder, and e.g. 053's bUseSPAdminAPI), the bridge's name and the job
         private static object Create(string version)
         {
-            object bridge;
+            const string instance = "Instance001";
+            const int jobId = 1;
             switch (version)
             {
-                case "v3": bridge = new SPV3BridgeServer.InterfaceImplementation_MOSSDB(); break;
-                case "wss3": bridge = (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)new SPV3BridgeServer.InterfaceImplementation_MOSSDB(); break;
-                case "v4": bridge = new SPV4BridgeServer.InterfaceImplementation_MOSSV4DB(); break;
-                case "wss4": bridge = new SPV4WSSBridgeServer.InterfaceImplementation_WSSV4DB(); break;
-                case "wss2": bridge = new SPV2WSSBridgeServer.InterfaceImplementation_WSSDB(); break;
-                case "v2": bridge = new SPV2BridgeServer.InterfaceImplementation(); break;
+                case "v3":
+                    SPV3BridgeServer.IManagedInterface_MOSSDB v3 = new SPV3BridgeServer.InterfaceImplementation_MOSSDB();
+                    v3.InitializeEventLogger(instance, "SPV3BridgeServer", jobId);
+                    return v3;
+                case "wss3":
+                    SPV3WSSBridgeServer.IManagedInterface_WSSV3DB wss3 = new SPV3BridgeServer.InterfaceImplementation_MOSSDB();
+                    wss3.InitializeEventLogger(instance, "SPV3WSSBridgeServer", jobId);
+                    return wss3;
+                case "v4":
+                    SPV4BridgeServer.IManagedInterface_MOSSV4DB v4 = new SPV4BridgeServer.InterfaceImplementation_MOSSV4DB();
+                    v4.InitializeEventLogger(instance, "SPV4BridgeServer", jobId);
+                    return v4;
+                case "wss4":
+                    SPV4WSSBridgeServer.IManagedInterface_WSSV4DB wss4 = new SPV4WSSBridgeServer.InterfaceImplementation_WSSV4DB();
+                    wss4.InitializeEventLogger(instance, "SPV4WSSBridgeServer", jobId);
+                    return wss4;
+                case "wss2":
+                    SPV2WSSBridgeServer.IManagedInterface_WSSDB wss2 = new SPV2WSSBridgeServer.InterfaceImplementation_WSSDB();
+                    wss2.InitializeEventLogger(instance, "SPV2WSSBridgeServer", jobId);
+                    return wss2;
+                case "v2":
+                    SPV2BridgeServer.IManagedInterface v2 = new SPV2BridgeServer.InterfaceImplementation();
+                    v2.InitializeEventLogger(instance, "SPV2BridgeServer", jobId);
+                    return v2;
                 default: throw new ArgumentException("unknown bridge " + version + "; use v3, wss3, v4, wss4, wss2 or v2");
             }
-            return bridge;
+        }
+
+        // wss3: 027's class held through 001's interface, as the agent holds it; null for the other bridges
+        private static SPV3WSSBridgeServer.IManagedInterface_WSSV3DB Wss3(string version, object bridge)
+        {
+            return version == "wss3" ? (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)bridge : null;
         }
 
         // bridge-topology <v3|wss3|v4|wss4|wss2|v2> <xml file> [agent dir]
@@ -50,8 +74,10 @@ namespace AgentHost
             if (Usage(args, 2, "bridge-topology <v3|wss3|v4|wss4|wss2|v2> <xml file> [agent dir]")) return 2;
             string error = "";
             string agentDir = args.Length > 2 ? args[2] : Path.GetTempPath();
-            dynamic bridge = Create(args[0]);
-            int ret = args[0] == "wss2" || args[0] == "v2" ? bridge.GetXmlTopology(args[1], ref error) : bridge.GetXmlMOSSTopology(args[1], agentDir, ref error);
+            object bridge = Create(args[0]);
+            SPV3WSSBridgeServer.IManagedInterface_WSSV3DB wss3 = Wss3(args[0], bridge);
+            int ret = wss3 != null ? wss3.GetXmlMOSSTopology(args[1], agentDir, ref error)
+                : args[0] == "wss2" || args[0] == "v2" ? ((dynamic)bridge).GetXmlTopology(args[1], ref error) : ((dynamic)bridge).GetXmlMOSSTopology(args[1], agentDir, ref error);
             if (ret == 0) Console.WriteLine(File.ReadAllText(args[1]));
             return Result(ret, "GetXmlTopology", error);
         }
@@ -62,8 +88,10 @@ namespace AgentHost
             if (Usage(args, 4, "bridge-backup-site <v3|wss3|v4|wss4|wss2|v2> <web application> <site url> <backup file>")) return 2;
             string error = "";
             long size = 0;
-            dynamic bridge = Create(args[0]);
-            int ret = bridge.BackupSite(args[1], args[2], args[3], ref size, ref error);
+            object bridge = Create(args[0]);
+            SPV3WSSBridgeServer.IManagedInterface_WSSV3DB wss3 = Wss3(args[0], bridge);
+            int ret = wss3 != null ? wss3.BackupSite(args[1], args[2], args[3], ref size, ref error)
+                : ((dynamic)bridge).BackupSite(args[1], args[2], args[3], ref size, ref error);
             Console.WriteLine("size: " + size);
             return Result(ret, "BackupSite", error);
         }
@@ -73,16 +101,23 @@ namespace AgentHost
         {
             if (Usage(args, 5, "bridge-restore-site <v3|wss3|v4|wss4|wss2|v2> <web application> <site url> <backup file> <overwrite 1|0>")) return 2;
             string error = "";
-            dynamic bridge = Create(args[0]);
+            object bridge = Create(args[0]);
+            SPV3WSSBridgeServer.IManagedInterface_WSSV3DB wss3 = Wss3(args[0], bridge);
             int ret;
-            if (args[0] == "v3" || args[0] == "wss3")
+            bool hostHeader = false;
+            if (wss3 != null)
             {
-                bool hostHeader = false;
-                ((SPV3BridgeServer.InterfaceImplementation_MOSSDB)bridge).GetHostHeaderEnabled(args[1], args[2], ref hostHeader, ref error);
-                ret = bridge.RestoreSite(args[2], args[1], args[3], args[4], hostHeader, ref error);
+                wss3.GetHostHeaderEnabled(args[1], args[2], ref hostHeader, ref error);
+                ret = wss3.RestoreSite(args[2], args[1], args[3], args[4], hostHeader, ref error);
+            }
+            else if (args[0] == "v3")
+            {
+                SPV3BridgeServer.InterfaceImplementation_MOSSDB v3 = (SPV3BridgeServer.InterfaceImplementation_MOSSDB)bridge;
+                v3.GetHostHeaderEnabled(args[1], args[2], ref hostHeader, ref error);
+                ret = v3.RestoreSite(args[2], args[1], args[3], args[4], hostHeader, ref error);
             }
             else
-                ret = bridge.RestoreSite(args[2], args[1], args[3], args[4], ref error);
+                ret = ((dynamic)bridge).RestoreSite(args[2], args[1], args[3], args[4], ref error);
             return Result(ret, "RestoreSite", error);
         }
 

@@ -21,6 +21,8 @@ namespace Tests.CVAddSiteAdmin
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
+            // the agent's log folder, as the sample instance's registry names it (the bridges' loggers write there)
+            Directory.CreateDirectory(Path.Combine(farm, "C:", "Galaxy", "Log Files"));
             return farm;
         }
 
