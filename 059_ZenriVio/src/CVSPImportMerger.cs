@@ -1272,7 +1272,7 @@ namespace ZenriVio
                 // For example, C:\b\item\2.0\Manifest.xml becomes C:\b\item. All version manifests
                 // under that folder are then gathered.
                 string strRootFolder = manifestFile.Substring(0, manifestFile.IndexOf(MANIFEST_XML_FILE_NAME) - 1);
-                strRootFolder = strRootFolder.Substring(0, strRootFolder.LastIndexOf("\\"));
+                strRootFolder = strRootFolder.Substring(0, strRootFolder.LastIndexOf(Path.DirectorySeparatorChar));
 
                 string[] mergedManifestFiles  = Directory.GetFiles(strRootFolder, MANIFEST_XML_FILE_NAME, SearchOption.AllDirectories);
                 if (mergedManifestFiles.Length > 1)

@@ -193,7 +193,10 @@ namespace Microsoft.SharePoint.Deployment
             new XElement(Package.Manifest + "Requirements").Save(Path.Combine(settings.FileLocation, "Requirements.xml"));
             new XElement(Package.Manifest + "SystemData", new XElement(Package.Manifest + "SchemaVersion", new XAttribute("Version", "14.0.0.0")))
                 .Save(Path.Combine(settings.FileLocation, "SystemData.xml"));
-            new XElement((XNamespace)"urn:deployment-viewformlist-schema" + "ViewFormsList").Save(Path.Combine(settings.FileLocation, "ViewFormsList.xml"));
+            XNamespace viewForms = "urn:deployment-viewformlist-schema";
+            new XElement(viewForms + "ViewFormsList", manifest.Descendants(Package.Manifest + "Views").Elements().Concat(manifest.Descendants(Package.Manifest + "Forms").Elements())
+                .Select(v => new XElement(viewForms + "ViewForm", new XAttribute("Id", FarmStore.Get(v, "Name")), new XAttribute("Type", v.Name.LocalName))))
+                .Save(Path.Combine(settings.FileLocation, "ViewFormsList.xml"));
             new XElement(Package.Manifest + "LookupListMap").Save(Path.Combine(settings.FileLocation, "LookupListMap.xml"));
             new XElement(Package.UserGroups + "UserGroupMap", new XElement(Package.UserGroups + "Users",
                 site.Elements("user").Select((u, i) => new XElement(Package.UserGroups + "User", new XAttribute("Id", i + 1), new XAttribute("Name", FarmStore.Get(u, "name")),
@@ -255,9 +258,15 @@ namespace Microsoft.SharePoint.Deployment
         void AddList(XElement manifest, XElement list, DateTime since)
         {
             bool library = FarmStore.Get(list, "type") != "GenericList";
+            // its views, and the display, edit and new forms every list has (a library's under Forms/)
+            string forms = new SPFolder(list).Url + (library ? "/Forms/" : "/");
             manifest.Add(SPObject(list, library ? "SPDocumentLibrary" : "SPList", new XElement(Package.Manifest + "List", new XAttribute("Id", FarmStore.Id(list)),
                 new XAttribute("Title", FarmStore.Get(list, "title")), new XAttribute("BaseTemplate", library ? "DocumentLibrary" : "GenericList"),
-                new XAttribute("RootFolderUrl", new SPFolder(list).Url))));
+                new XAttribute("RootFolderUrl", new SPFolder(list).Url),
+                new XElement(Package.Manifest + "Views", list.Elements("view").Select(v => new XElement(Package.Manifest + "View", new XAttribute("Name", FarmStore.Id(v).ToString("B").ToUpperInvariant()),
+                    new XAttribute("DisplayName", FarmStore.Get(v, "title"))))),
+                new XElement(Package.Manifest + "Forms", new[] { "DisplayForm:DispForm", "EditForm:EditForm", "NewForm:NewForm" }.Select(f => new XElement(Package.Manifest + "Form",
+                    new XAttribute("Name", f.Split(':')[1]), new XAttribute("Type", f.Split(':')[0]), new XAttribute("Url", forms + f.Split(':')[1] + ".aspx")))))));
             AddContent(manifest, list, since);
         }
 
@@ -274,21 +283,28 @@ namespace Microsoft.SharePoint.Deployment
                 DateTime modified = FarmValue.Time(item, "modified");
                 if (since != DateTime.MinValue && modified.ToUniversalTime() <= since) continue;
                 string url = UrlOf(folder).TrimEnd('/') + "/" + FarmStore.Get(item, "name");
+                // the item's versions, oldest first and the current one last, as its version collection holds them
+                List<XElement> versions = item.Elements("version").ToList();
+                string current = versions.Count == 0 ? "1.0" : FarmStore.Get(versions.Last(), "label");
+                if (settings.IncludeVersions != SPIncludeVersions.All) versions = versions.Skip(versions.Count - 1).ToList();
+                Func<XElement, XElement> fields = x => new XElement(Package.Manifest + "Fields", x.Elements("field").Select(f => new XElement(Package.Manifest + "Field",
+                    new XAttribute("Name", FarmStore.Get(f, "name")), new XAttribute("Value", FarmStore.Get(f, "value")))));
                 XElement listItem = new XElement(Package.Manifest + "ListItem", new XAttribute("Id", UniqueId(item)), new XAttribute("IntId", FarmStore.Get(item, "id")),
                     new XAttribute("DocType", FarmStore.Get(item, "file") == "" ? "Item" : "File"), new XAttribute("Name", FarmStore.Get(item, "name")),
                     new XAttribute("Author", FarmStore.Get(item, "author")), new XAttribute("TimeLastModified", modified.ToString("s", CultureInfo.InvariantCulture)),
-                    new XElement(Package.Manifest + "Fields", item.Elements("field").Select(f => new XElement(Package.Manifest + "Field",
-                        new XAttribute("Name", FarmStore.Get(f, "name")), new XAttribute("Value", FarmStore.Get(f, "value"))))));
+                    new XAttribute("Version", current),
+                    new XElement(Package.Manifest + "Versions", (versions.Count == 0 ? new[] { item } : versions.ToArray()).Select(v => new XElement(Package.Manifest + "ListItem",
+                        new XAttribute("Id", UniqueId(item)), new XAttribute("IntId", FarmStore.Get(item, "id")), new XAttribute("Version", v == item ? current : FarmStore.Get(v, "label")),
+                        new XAttribute("Author", FarmStore.Get(v, "author") == "" ? FarmStore.Get(item, "author") : FarmStore.Get(v, "author")),
+                        fields(v.Elements("field").Any() && v != versions.LastOrDefault() ? v : item)))),
+                    fields(item));
                 if (FarmStore.Get(item, "file") != "")
                 {
-                    List<XElement> versions = item.Elements("version").ToList();
-                    XElement current = versions.LastOrDefault();
-                    XElement file = FileElement(item, FarmStore.Get(item, "file"), current == null ? "1.0" : FarmStore.Get(current, "label"), url);
+                    XElement file = FileElement(item, FarmStore.Get(item, "file"), current, url);
                     file.Add(new XAttribute("ListItemIntId", FarmStore.Get(item, "id")));
-                    listItem.Add(new XAttribute("Version", FarmStore.Get(file, "Version")));
-                    if (settings.IncludeVersions == SPIncludeVersions.All && versions.Count > 1)
-                        file.Add(new XElement(Package.Manifest + "Versions", versions.Take(versions.Count - 1)
-                            .Select(v => FileElement(item, FarmStore.Get(v, "file"), FarmStore.Get(v, "label"), url))));
+                    file.Add(new XElement(Package.Manifest + "Versions", versions.Count == 0 ? new[] { new XElement(file) }
+                        : versions.Select(v => v == versions.Last() ? new XElement(file) : FileElement(item, FarmStore.Get(v, "file"), FarmStore.Get(v, "label"), url))));
+                    file.Element(Package.Manifest + "Versions").Elements().Attributes("ListItemIntId").Remove();
                     manifest.Add(SPObject(item, "SPFile", file));
                 }
                 manifest.Add(SPObject(item, "SPListItem", listItem));
@@ -481,15 +497,17 @@ namespace Microsoft.SharePoint.Deployment
             }
             if (type == SPDeploymentObjectType.ListItem)
             {
+                // the fields of the item, else of its current version
+                XElement current = body.Elements(Package.Manifest + "Versions").Elements().LastOrDefault(v => FarmStore.Get(v, "Version") == FarmStore.Get(body, "Version"));
                 item.Elements("field").Remove();
-                item.Add(body.Elements(Package.Manifest + "Fields").Elements().Select(f => new XElement("field", new XAttribute("name", FarmStore.Get(f, "Name")), new XAttribute("value", FarmStore.Get(f, "Value")))));
+                item.Add((body.Element(Package.Manifest + "Fields") ?? (current == null ? body : current).Element(Package.Manifest + "Fields") ?? new XElement("none")).Elements().Select(f => new XElement("field", new XAttribute("name", FarmStore.Get(f, "Name")), new XAttribute("value", FarmStore.Get(f, "Value")))));
                 if (FarmStore.Get(body, "Author") != "") item.SetAttributeValue("author", FarmStore.Get(body, "Author"));
                 return;
             }
             // a file: its content, and its versions before it
             string stored = "files/" + host.Host + Uri.UnescapeDataString(new Uri(host, target).AbsolutePath);
             if (settings.UpdateVersions == SPUpdateVersions.Overwrite) item.Elements("version").Remove();
-            foreach (XElement v in body.Elements(Package.Manifest + "Versions").Elements())
+            foreach (XElement v in body.Elements(Package.Manifest + "Versions").Elements().Where(v => FarmStore.Get(v, "Version") != FarmStore.Get(body, "Version")))
                 item.Add(new XElement("version", new XAttribute("label", FarmStore.Get(v, "Version")), new XAttribute("file", Store(v, stored + "._v" + FarmStore.Get(v, "Version"))), new XAttribute("author", FarmStore.Get(v, "Author"))));
             item.SetAttributeValue("file", Store(body, stored));
             item.Add(new XElement("version", new XAttribute("label", FarmStore.Get(body, "Version")), new XAttribute("file", stored), new XAttribute("author", FarmStore.Get(body, "Author"))));

@@ -77,9 +77,8 @@ namespace Microsoft.SharePoint.Administration.Backup
 
         public string GetParameter(string name)
         {
-            SPBackupRestoreParameter p;
-            try { p = parameters[name]; } catch (KeyNotFoundException) { return ""; }
-            return p.InputValue ?? "";
+            SPBackupRestoreParameter p = parameters[name];
+            return p == null ? "" : p.InputValue ?? "";
         }
 
         public void SetUserNamePassword(string userName, string password)

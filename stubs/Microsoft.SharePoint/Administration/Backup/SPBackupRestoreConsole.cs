@@ -85,7 +85,8 @@ namespace Microsoft.SharePoint.Administration.Backup
             { "SPLocation", new SPBackupRestoreParameter { Name = "SPLocation" } }
         };
 
-        public SPBackupRestoreParameter this[string name] { get { return items[name]; } }
+        // null for a name the component does not hold
+        public SPBackupRestoreParameter this[string name] { get { SPBackupRestoreParameter p; return items.TryGetValue(name, out p) ? p : null; } }
     }
 
     public partial class SPBackupRestoreObject
