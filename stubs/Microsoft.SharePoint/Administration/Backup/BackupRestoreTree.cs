@@ -231,7 +231,7 @@ namespace Microsoft.SharePoint.Administration.Backup
         // the bytes the component's part of the farm takes, as Run writes it
         public static ulong DiskSizeRequired(Guid id, SPBackupRestoreObject item)
         {
-            return item.X == null ? 0 : (ulong)Encoding.UTF8.GetByteCount(item.X.ToString());
+            return item.X == null ? 0 : (ulong)Encoding.UTF8.GetByteCount(Saved(item).ToString());
         }
 
         public static void DiskSize(string path, out ulong totalBytes, out ulong freeBytes)

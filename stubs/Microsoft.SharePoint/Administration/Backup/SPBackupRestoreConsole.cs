@@ -1,7 +1,8 @@
 // Stands in for the document server (Microsoft.SharePoint.dll): the farm backup and restore console. A backup or
 // restore operation walks the farm's tree of components (the farm, its configuration database, the web services
 // with their web applications and content databases, the search service); running it on one component writes that
-// component's element of farm.xml to <directory>/<id>.xml, or reads it back into the farm.
+// component's element of farm.xml (a content database's with its site collections, and the contents of their files)
+// to <directory>/<id>.xml, or reads it back into the farm.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -189,10 +190,27 @@ namespace Microsoft.SharePoint.Administration.Backup
                 if (op.Settings.IsBackup)
                 {
                     System.IO.Directory.CreateDirectory(op.Settings.Directory);
-                    item.X.Save(file);
+                    Saved(item).Save(file);
                     return true;
                 }
                 XElement saved = XElement.Load(file);
+                // the file contents and (for a content database) the site collections it held go back to the farm
+                foreach (XElement content in saved.Elements("content").ToList())
+                {
+                    string to = FarmStore.ContentPath(FarmStore.Get(content, "file"));
+                    System.IO.Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.WriteAllBytes(to, Convert.FromBase64String(content.Value));
+                    content.Remove();
+                }
+                List<XElement> sites = saved.Elements("site").ToList();
+                SPContentDatabase database = item.IBackupRestore as SPContentDatabase;
+                if (database != null)
+                {
+                    XElement webApp = item.X.Parent;
+                    database.Sites.Cast<SPSite>().Select(s => s.X).ToList().ForEach(s => s.Remove());
+                    sites.ForEach(s => s.Remove());
+                    webApp.Add(sites);
+                }
                 string newName = item.Information.Parameters["SPName"].InputValue;
                 if (!string.IsNullOrEmpty(newName)) saved.SetAttributeValue("name", newName);
                 item.X.ReplaceWith(saved);
@@ -204,6 +222,19 @@ namespace Microsoft.SharePoint.Administration.Backup
                 op.History.FailureMessage = e.Message;
                 return false;
             }
+        }
+
+        // what a backup of the component holds: its element, a content database's site collections with it, and the
+        // contents of the files they keep
+        static XElement Saved(SPBackupRestoreObject item)
+        {
+            XElement saved = new XElement(item.X);
+            SPContentDatabase database = item.IBackupRestore as SPContentDatabase;
+            if (database != null) saved.Add(database.Sites.Cast<SPSite>().Select(s => new XElement(s.X)));
+            foreach (string content in saved.DescendantsAndSelf().Select(x => FarmStore.Get(x, "file")).Where(f => f != "").Distinct().ToList())
+                if (File.Exists(FarmStore.ContentPath(content)))
+                    saved.Add(new XElement("content", new XAttribute("file", content), Convert.ToBase64String(File.ReadAllBytes(FarmStore.ContentPath(content)))));
+            return saved;
         }
 
         static SPBackupRestoreObject FarmTree()
