@@ -1,6 +1,6 @@
 // Stands in for the document server's shared services (Microsoft.Office.Server.dll): a shared services provider,
-// kept in farm.xml as <ssp name=".." searchapplication="guid" paused="true|false"><contentsource name=".."
-// paused="true|false"/></ssp>.
+// kept in farm.xml as <ssp id="guid" name=".." database=".." searchapplication="guid" paused="true|false"><contentsource
+// name=".." paused="true|false"/></ssp>.
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -27,12 +27,25 @@ namespace Microsoft.Office.Server
 
 namespace Microsoft.Office.Server.Administration
 {
-    public class SharedResourceProvider
+    // a component of the farm's backup tree, which makes it (with its database) from its <ssp> element
+    public class SharedResourceProvider : Microsoft.SharePoint.Administration.Backup.IBackupRestore
     {
         internal readonly XElement X;
 
         internal SharedResourceProvider(XElement x) { X = x; }
 
         public string Name { get { return FarmStore.Get(X, "name"); } }
+
+        public Guid Id { get { return FarmStore.Id(X); } }
+
+        public bool CanSelectForBackup { get { return true; } }
+
+        public bool CanSelectForRestore { get { return true; } }
+    }
+
+    // the database of a shared services provider: the <database> of a SQL instance that its <ssp database=".."> names
+    public class SharedDatabase : Microsoft.SharePoint.Administration.SPDatabase
+    {
+        internal SharedDatabase(XElement x) : base(x) { }
     }
 }

@@ -15,10 +15,8 @@ namespace Tests.DalreDex
         internal static string NewFarm(Action<XElement> edit)
         {
             string farm = FarmProgram.NewFarm(), file = Path.Combine(farm, "farm.xml");
-            XElement root = XElement.Load(file), server = root.Element("server"), instance = server.Element("dbinstance");
-            server.SetAttributeValue("name", Environment.MachineName);
-            instance.Remove();
-            root.AddFirst(new XElement("server", new XAttribute("name", "SPSQL01"), instance));
+            XElement root = XElement.Load(file);
+            root.Element("server").SetAttributeValue("name", Environment.MachineName);
             edit(root);
             root.Save(file);
             return farm;

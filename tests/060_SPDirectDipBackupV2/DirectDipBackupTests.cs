@@ -43,7 +43,7 @@ namespace Tests.SPDirectDipBackupV2
             Tests.CVAddSiteAdmin.FarmProgram.Run("AgentHost.exe", farm, out output, "dd-backup", Tests.CVAddSiteAdmin.FarmProgram.Bin, version);
             string text = File.ReadAllText(ini);
             Assert.Contains("[CvSPInfo" + version + "]", text);
-            Assert.Contains("CvSPSQLInstance=SPSRV01\\SHAREPOINT", text);
+            Assert.Contains("CvSPSQLInstance=SPSQL01\\SHAREPOINT", text);
             Assert.Matches("Initialize: 0 .*SQL Server", output);
         }
     }

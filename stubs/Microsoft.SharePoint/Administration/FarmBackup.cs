@@ -86,10 +86,13 @@ namespace Microsoft.SharePoint.Administration
 
     public partial class SPServiceInstanceCollection
     {
+        // the server whose instances these are (a server may hold no database instance)
+        internal XElement Server;
+
         // the instance of that kind on the server: a <T's name in lower case> element beside the database instances
         public T GetValue<T>() where T : SPServiceInstance
         {
-            XElement x = select().Select(i => i.Parent).Distinct().Elements(typeof(T).Name.ToLowerInvariant()).FirstOrDefault();
+            XElement x = (Server != null ? new[] { Server } : select().Select(i => i.Parent).Distinct()).Elements(typeof(T).Name.ToLowerInvariant()).FirstOrDefault();
             return x == null ? null : (T)Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { x }, null);
         }
     }

@@ -45,7 +45,7 @@ namespace Microsoft.SharePoint.Administration
 
         public SPServiceInstanceCollection ServiceInstances
         {
-            get { return new SPServiceInstanceCollection(() => X.Elements("dbinstance")); }
+            get { return new SPServiceInstanceCollection(() => X.Elements("dbinstance")) { Server = X }; }
         }
     }
 

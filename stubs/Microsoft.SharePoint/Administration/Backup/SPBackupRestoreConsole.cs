@@ -1,8 +1,8 @@
 // Stands in for the document server (Microsoft.SharePoint.dll): the farm backup and restore console. A backup or
 // restore operation walks the farm's tree of components (the farm, its configuration database, the web services
-// with their web applications and content databases, the search service); running it on one component writes that
-// component's element of farm.xml (a content database's with its site collections, and the contents of their files)
-// to <directory>/<id>.xml, or reads it back into the farm.
+// with their web applications and content databases, the shared services providers, the search service); running it
+// on one component writes that component's element of farm.xml (a content database's with its site collections, and
+// the contents of their files) to <directory>/<id>.xml, or reads it back into the farm.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -237,6 +237,13 @@ namespace Microsoft.SharePoint.Administration.Backup
             return saved;
         }
 
+        // a component of the shared-services assembly (Microsoft.Office.Server.Administration), made from its element
+        static IBackupRestore SharedServices(string type, XElement x)
+        {
+            Type t = Type.GetType("Microsoft.Office.Server.Administration." + type + ", Microsoft.Office.Server");
+            return t == null ? null : (IBackupRestore)Activator.CreateInstance(t, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { x }, null);
+        }
+
         static SPBackupRestoreObject FarmTree()
         {
             SPFarm farm = SPFarm.Local;
@@ -247,6 +254,14 @@ namespace Microsoft.SharePoint.Administration.Backup
                 children.Add(new SPBackupRestoreObject(null, service, service.Name == "" ? "Microsoft SharePoint Foundation Web Application" : service.Name,
                     service.WebApplications.Cast<SPWebApplication>().Select(w => new SPBackupRestoreObject(w.X, w, w.Name,
                         w.ContentDatabases.Cast<SPContentDatabase>().Select(d => new SPBackupRestoreObject(d.X, d, d.Name, new SPBackupRestoreObject[0]))))));
+            // the shared services providers, components of the shared-services assembly when it is there, each with its database
+            foreach (XElement ssp in FarmStore.Root.Elements("ssp"))
+            {
+                IBackupRestore provider = SharedServices("SharedResourceProvider", ssp);
+                if (provider == null) continue;
+                children.Add(new SPBackupRestoreObject(ssp, provider, FarmStore.Get(ssp, "name"), FarmStore.Root.Elements("server").Elements("dbinstance").Elements("database")
+                    .Where(d => FarmStore.Get(d, "name") == FarmStore.Get(ssp, "database")).Select(d => new SPBackupRestoreObject(d, SharedServices("SharedDatabase", d), FarmStore.Get(d, "name"), new SPBackupRestoreObject[0]))));
+            }
             if (FarmStore.Root.Elements("server").Elements("spsearchserviceinstance").Any())
                 children.Add(new SPBackupRestoreObject(null, new Microsoft.SharePoint.Search.Administration.SPSearchService(), "SPSearch4", new SPBackupRestoreObject[0]));
             return new SPBackupRestoreObject(FarmStore.Root, farm, "Farm", children);
