@@ -8,12 +8,14 @@ namespace Tests.SPV3Bridge
     public class SPV3BridgeTests
     {
         [Fact]
-        public void TopologyListsTheWebApplicationsAndTheirContentDatabases()
+        public void TopologyListsTheSharedServicesProviderAndTheWebApplications()
         {
             string farm = FarmProgram.NewFarm(), output;
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "bridge-topology", "v3", Path.Combine(farm, "topology.xml"), farm));
             string xml = File.ReadAllText(Path.Combine(farm, "topology.xml"));
             Assert.Contains("<SPVersion xmlns=\"\">102</SPVersion>", xml);
+            Assert.Contains("<Name>SharedServices1</Name>", xml);
+            Assert.Contains("initial catalog=sharedservices1_db", xml);
             Assert.Contains("WSS_Content_Intranet", xml);
             Assert.Contains("http://my.intranet/", xml);
         }

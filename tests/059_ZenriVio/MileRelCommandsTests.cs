@@ -37,5 +37,19 @@ namespace Tests.ZenriVio
             Assert.Equal("Staff handbook", (string)item.Element("field").Attribute("value"));
             Assert.Equal("Shared Documents", (string)item.Parent.Attribute("title"));
         }
+
+        // a library restored into another web: the library is made there with its documents and their contents
+        [Fact]
+        public void RestoreOutOfPlaceMakesTheLibraryInTheOtherWeb()
+        {
+            string farm = FarmProgram.NewFarm(), output, staging = Path.Combine(farm, "staging"), file = Path.Combine(farm, "docs.bak");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-backup", "http://intranet", "Shared Documents", staging, file));
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Replace", "http://intranet/hr"));
+            XElement hr = XDocument.Load(Path.Combine(farm, "farm.xml")).Descendants("web").Single(w => (string)w.Attribute("url") == "http://intranet/hr");
+            Assert.Equal("Shared Documents", (string)hr.Element("list").Attribute("title"));
+            Assert.Contains(hr.Descendants("item"), i => (string)i.Attribute("name") == "Handbook.txt");
+            Assert.Equal(File.ReadAllText(Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt")),
+                File.ReadAllText(Path.Combine(farm, "files", "intranet", "hr", "Shared Documents", "Handbook.txt")));
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using CVSPUtilsNamespace;
 using Tests.CVAddSiteAdmin;
 using Xunit;
@@ -42,6 +44,31 @@ namespace Tests.RenteRo
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2007", WebApp, share, media, "overwrite"));
             Assert.Contains("restored: " + WebApp, output);
             Assert.Contains("title=\"Intranet\"", File.ReadAllText(xml));
+        }
+
+        // the 2010 server reads the component's parameters, which hold no SPDescription here, and stages it as 2007 does
+        [Fact]
+        public void Backup2010StagesTheComponent()
+        {
+            string farm = FarmProgram.NewFarm(), output, media = Path.Combine(farm, "media");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2010", WebApp, Path.Combine(farm, "share"), media));
+            Assert.Contains("title=\"Intranet\"", File.ReadAllText(Path.Combine(media, "spbr0000", "7a2b3c4d-1111-4a2b-8c3d-000000000001.xml")));
+        }
+
+        // a content database's backup holds its site collections and their files; its restore puts them back
+        [Fact]
+        public void ContentDatabaseRestoreBringsBackItsSiteCollection()
+        {
+            string farm = FarmProgram.NewFarm(), output, media = Path.Combine(farm, "media"), share = Path.Combine(farm, "share"), db = WebApp + @"\WSS_Content_Intranet";
+            string xml = Path.Combine(farm, "farm.xml"), file = Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt"), text = File.ReadAllText(file);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2010", db, share, media));
+            XDocument doc = XDocument.Load(xml);
+            doc.Descendants("site").Single(s => (string)s.Attribute("url") == "http://intranet").Remove();
+            doc.Save(xml);
+            Directory.Delete(Path.Combine(farm, "files"), true);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2010", db, share, media, "overwrite"));
+            Assert.Single(XDocument.Load(xml).Descendants("site").Where(s => (string)s.Attribute("url") == "http://intranet"));
+            Assert.Equal(text, File.ReadAllText(file));
         }
 
         [Fact]
