@@ -497,10 +497,11 @@ namespace Microsoft.SharePoint.Deployment
             }
             if (type == SPDeploymentObjectType.ListItem)
             {
-                // the fields of the item, else of its current version
-                XElement current = body.Elements(Package.Manifest + "Versions").Elements().LastOrDefault(v => FarmStore.Get(v, "Version") == FarmStore.Get(body, "Version"));
+                // the fields of the item, else (as a package split into its versions holds them) of its current version
+                XElement fields = body.Element(Package.Manifest + "Fields") ?? body.Elements(Package.Manifest + "Versions").Elements()
+                    .Where(v => FarmStore.Get(v, "Version") == FarmStore.Get(body, "Version")).Elements(Package.Manifest + "Fields").LastOrDefault();
                 item.Elements("field").Remove();
-                item.Add((body.Element(Package.Manifest + "Fields") ?? (current == null ? body : current).Element(Package.Manifest + "Fields") ?? new XElement("none")).Elements().Select(f => new XElement("field", new XAttribute("name", FarmStore.Get(f, "Name")), new XAttribute("value", FarmStore.Get(f, "Value")))));
+                if (fields != null) item.Add(fields.Elements().Select(f => new XElement("field", new XAttribute("name", FarmStore.Get(f, "Name")), new XAttribute("value", FarmStore.Get(f, "Value")))));
                 if (FarmStore.Get(body, "Author") != "") item.SetAttributeValue("author", FarmStore.Get(body, "Author"));
                 return;
             }
