@@ -1,7 +1,8 @@
 // Stands in for the document server (Microsoft.SharePoint.dll): the farm backup and restore console. A backup or
 // restore operation walks the farm's tree of components (the farm, its configuration database, the web services
-// with their web applications and content databases, the search service); running it on one component writes that
-// component's element of farm.xml to <directory>/<id>.xml, or reads it back into the farm.
+// with their web applications and content databases, the shared services providers, the search service); running it
+// on one component writes that component's element of farm.xml (a content database's with its site collections, and
+// the contents of their files) to <directory>/<id>.xml, or reads it back into the farm.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,7 +86,8 @@ namespace Microsoft.SharePoint.Administration.Backup
             { "SPLocation", new SPBackupRestoreParameter { Name = "SPLocation" } }
         };
 
-        public SPBackupRestoreParameter this[string name] { get { return items[name]; } }
+        // null for a name the component does not hold
+        public SPBackupRestoreParameter this[string name] { get { SPBackupRestoreParameter p; return items.TryGetValue(name, out p) ? p : null; } }
     }
 
     public partial class SPBackupRestoreObject
@@ -188,10 +190,27 @@ namespace Microsoft.SharePoint.Administration.Backup
                 if (op.Settings.IsBackup)
                 {
                     System.IO.Directory.CreateDirectory(op.Settings.Directory);
-                    item.X.Save(file);
+                    Saved(item).Save(file);
                     return true;
                 }
                 XElement saved = XElement.Load(file);
+                // the file contents and (for a content database) the site collections it held go back to the farm
+                foreach (XElement content in saved.Elements("content").ToList())
+                {
+                    string to = FarmStore.ContentPath(FarmStore.Get(content, "file"));
+                    System.IO.Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.WriteAllBytes(to, Convert.FromBase64String(content.Value));
+                    content.Remove();
+                }
+                List<XElement> sites = saved.Elements("site").ToList();
+                SPContentDatabase database = item.IBackupRestore as SPContentDatabase;
+                if (database != null)
+                {
+                    XElement webApp = item.X.Parent;
+                    database.Sites.Cast<SPSite>().Select(s => s.X).ToList().ForEach(s => s.Remove());
+                    sites.ForEach(s => s.Remove());
+                    webApp.Add(sites);
+                }
                 string newName = item.Information.Parameters["SPName"].InputValue;
                 if (!string.IsNullOrEmpty(newName)) saved.SetAttributeValue("name", newName);
                 item.X.ReplaceWith(saved);
@@ -205,6 +224,26 @@ namespace Microsoft.SharePoint.Administration.Backup
             }
         }
 
+        // what a backup of the component holds: its element, a content database's site collections with it, and the
+        // contents of the files they keep
+        static XElement Saved(SPBackupRestoreObject item)
+        {
+            XElement saved = new XElement(item.X);
+            SPContentDatabase database = item.IBackupRestore as SPContentDatabase;
+            if (database != null) saved.Add(database.Sites.Cast<SPSite>().Select(s => new XElement(s.X)));
+            foreach (string content in saved.DescendantsAndSelf().Select(x => FarmStore.Get(x, "file")).Where(f => f != "").Distinct().ToList())
+                if (File.Exists(FarmStore.ContentPath(content)))
+                    saved.Add(new XElement("content", new XAttribute("file", content), Convert.ToBase64String(File.ReadAllBytes(FarmStore.ContentPath(content)))));
+            return saved;
+        }
+
+        // a component of the shared-services assembly (Microsoft.Office.Server.Administration), made from its element
+        static IBackupRestore SharedServices(string type, XElement x)
+        {
+            Type t = Type.GetType("Microsoft.Office.Server.Administration." + type + ", Microsoft.Office.Server");
+            return t == null ? null : (IBackupRestore)Activator.CreateInstance(t, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { x }, null);
+        }
+
         static SPBackupRestoreObject FarmTree()
         {
             SPFarm farm = SPFarm.Local;
@@ -215,6 +254,14 @@ namespace Microsoft.SharePoint.Administration.Backup
                 children.Add(new SPBackupRestoreObject(null, service, service.Name == "" ? "Microsoft SharePoint Foundation Web Application" : service.Name,
                     service.WebApplications.Cast<SPWebApplication>().Select(w => new SPBackupRestoreObject(w.X, w, w.Name,
                         w.ContentDatabases.Cast<SPContentDatabase>().Select(d => new SPBackupRestoreObject(d.X, d, d.Name, new SPBackupRestoreObject[0]))))));
+            // the shared services providers, components of the shared-services assembly when it is there, each with its database
+            foreach (XElement ssp in FarmStore.Root.Elements("ssp"))
+            {
+                IBackupRestore provider = SharedServices("SharedResourceProvider", ssp);
+                if (provider == null) continue;
+                children.Add(new SPBackupRestoreObject(ssp, provider, FarmStore.Get(ssp, "name"), FarmStore.Root.Elements("server").Elements("dbinstance").Elements("database")
+                    .Where(d => FarmStore.Get(d, "name") == FarmStore.Get(ssp, "database")).Select(d => new SPBackupRestoreObject(d, SharedServices("SharedDatabase", d), FarmStore.Get(d, "name"), new SPBackupRestoreObject[0]))));
+            }
             if (FarmStore.Root.Elements("server").Elements("spsearchserviceinstance").Any())
                 children.Add(new SPBackupRestoreObject(null, new Microsoft.SharePoint.Search.Administration.SPSearchService(), "SPSearch4", new SPBackupRestoreObject[0]));
             return new SPBackupRestoreObject(FarmStore.Root, farm, "Farm", children);
