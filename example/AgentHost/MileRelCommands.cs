@@ -110,6 +110,7 @@ namespace AgentHost
                     file.Write(spPath);
                     file.Write((int)info.type);
                     file.Write(info.spExportObjectMetadata ?? "");
+                    file.Write(info.isParent ? "" : info.version ?? "");
                     int type, size;
                     string name;
                     byte[] buffer;
@@ -151,6 +152,8 @@ namespace AgentHost
                     string spPath = file.ReadString();
                     server.SetProperty("ObjectType", file.ReadInt32());
                     server.SetProperty("ExportMetadata", file.ReadString());
+                    string version = file.ReadString();
+                    if (version != "") spPath += "\\" + version;
                     if (!server.PreRestore(spPath)) return Failed(server, "PreRestore");
                     if (!server.OpenForRestore(spPath)) return Failed(server, "OpenForRestore " + spPath);
                     int type;

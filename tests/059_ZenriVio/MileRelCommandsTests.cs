@@ -21,7 +21,7 @@ namespace Tests.ZenriVio
             Assert.DoesNotContain("spsrv01:2010", output);
         }
 
-        // a library exported through staging to a file, a document deleted, the file restored in place
+        // a library exported through staging to a file, its documents deleted, the file restored in place
         [Fact]
         public void BackupAndRestoreBringBackADeletedDocument()
         {
@@ -30,12 +30,12 @@ namespace Tests.ZenriVio
             Assert.Contains("backed up 4 objects", output);
             string xml = Path.Combine(farm, "farm.xml");
             XDocument doc = XDocument.Load(xml);
-            doc.Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt").Remove();
+            doc.Descendants("list").First().Elements("item").Remove();
             doc.Save(xml);
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Replace"));
-            XElement item = XDocument.Load(xml).Descendants("item").Single(i => (string)i.Attribute("name") == "Handbook.txt");
-            Assert.Equal("Staff handbook", (string)item.Element("field").Attribute("value"));
-            Assert.Equal("Shared Documents", (string)item.Parent.Attribute("title"));
+            XElement list = XDocument.Load(xml).Descendants("list").First();
+            Assert.Equal("Staff handbook", (string)list.Elements("item").Single(i => (string)i.Attribute("name") == "Handbook.txt").Element("field").Attribute("value"));
+            Assert.Equal("Project plan", (string)list.Elements("item").Single(i => (string)i.Attribute("name") == "Plan.txt").Element("field").Attribute("value"));
         }
 
         // a library restored into another web: the library is made there with its documents and their contents
