@@ -33,13 +33,9 @@ namespace AgentHost
             return null;
         }
 
-        private static string Arg(string[] args, int i) => args.Length > i && args[i] != "-" ? args[i] : "";
+        private static string Arg(string[] args, int i) => DocServerCommands.Arg(args, i);
 
-        private static int Fail(string what, int ret, string err)
-        {
-            Console.Error.WriteLine(what + " returned " + ret + (string.IsNullOrEmpty(err) ? "" : ": " + err));
-            return 1;
-        }
+        private static int Fail(string what, int ret, string err) => DocServerCommands.Fail(what, ret, err);
 
         private static uint Now => (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 

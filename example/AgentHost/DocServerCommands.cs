@@ -48,9 +48,9 @@ namespace AgentHost
             return backup.Initialize(ref err, agentDir, agentDir, "Instance001", "SP2K3DocServer", AppType, jobId, 0, true, false, long.MaxValue, "", "") == 0 ? backup : null;
         }
 
-        private static string Arg(string[] args, int i) => args.Length > i && args[i] != "-" ? args[i] : "";
+        internal static string Arg(string[] args, int i) => args.Length > i && args[i] != "-" ? args[i] : "";
 
-        private static int Fail(string what, int ret, string err)
+        internal static int Fail(string what, int ret, string err)
         {
             Console.Error.WriteLine(what + " returned " + ret + (string.IsNullOrEmpty(err) ? "" : ": " + err));
             return 1;
