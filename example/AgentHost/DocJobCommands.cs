@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using SPDocFactory;
 using SPDocInterface;
+using static AgentHost.DocServerCommands;
 
 namespace AgentHost
 {
@@ -16,26 +17,6 @@ namespace AgentHost
     public static class DocJobCommands
     {
         private const long JobId = 13;
-
-        private static string[] TakeVersion(string[] args, out string version)
-        {
-            version = args.Length > 0 && (args[0] == "2003" || args[0] == "2007" || args[0] == "2010") ? args[0] : "2003";
-            return args.Length > 0 && args[0] == version ? args.Skip(1).ToArray() : args;
-        }
-
-        private static DocServerFactory Load(int appType, string version)
-        {
-            DocServerFactory factory = DocServerFactory.Instance;
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            bool loaded = version == "2010" ? factory.Load2010Assembly(appType, bin) : version == "2007" ? factory.Load2007Assembly(appType, bin) : factory.Load2003Assembly(appType, bin);
-            if (loaded) return factory;
-            Console.Error.WriteLine("cannot load the " + version + " module for app type " + appType + " from " + bin);
-            return null;
-        }
-
-        private static string Arg(string[] args, int i) => DocServerCommands.Arg(args, i);
-
-        private static int Fail(string what, int ret, string err) => DocServerCommands.Fail(what, ret, err);
 
         private static uint Now => (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
@@ -76,13 +57,13 @@ namespace AgentHost
         /// </summary>
         public static int ArchiveScan(string[] args)
         {
-            args = TakeVersion(args, out string version);
+            args = TakeVersion(args);
             if (args.Length < 6)
             {
                 Console.Error.WriteLine("usage: AgentHost doc-archive-scan [2003|2007|2010] <rules, e.g. owner=CORP\\bob&type=txt|age=30> <vs url> <site url> <web url> <folder path|-> <staging dir>");
                 return 2;
             }
-            DocServerFactory factory = Load(89, version);
+            DocServerFactory factory = Load(89);
             if (factory == null) return 1;
             string staging = Directory.CreateDirectory(args[5]).FullName, err = "";
             ISPBackup backup = factory.BackupObject;
@@ -141,13 +122,13 @@ namespace AgentHost
         /// </summary>
         public static int LargeFile(string[] args)
         {
-            args = TakeVersion(args, out string version);
+            args = TakeVersion(args);
             if (args.Length < 7)
             {
                 Console.Error.WriteLine("usage: AgentHost doc-largefile [2003|2007|2010] <threshold bytes> <vs url> <site url> <web url> <folder path> <file name> <out file>");
                 return 2;
             }
-            DocServerFactory factory = Load(78, version);
+            DocServerFactory factory = Load(78);
             if (factory == null) return 1;
             string agentDir = Path.GetDirectoryName(Path.GetFullPath(args[6])), err = "";
             ISPBackup backup = factory.BackupObject;
@@ -207,13 +188,13 @@ namespace AgentHost
         /// </summary>
         public static int ArchiveStub(string[] args)
         {
-            args = TakeVersion(args, out string version);
+            args = TakeVersion(args);
             if (args.Length < 8)
             {
                 Console.Error.WriteLine("usage: AgentHost doc-archive-stub [2003|2007|2010] <stub db dir> <vs url> <site url> <web url> <folder path> <file name> <version|-> <afile id> [prune days]");
                 return 2;
             }
-            DocServerFactory factory = Load(89, version);
+            DocServerFactory factory = Load(89);
             if (factory == null) return 1;
             string db = Directory.CreateDirectory(args[0]).FullName, err = "";
             ISPBackup backup = factory.BackupObject;

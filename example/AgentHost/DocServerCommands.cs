@@ -18,21 +18,22 @@ namespace AgentHost
         private static string Version = "2003";
 
         // takes a leading 2003/2007/2010 off the arguments
-        private static string[] TakeVersion(string[] args)
+        internal static string[] TakeVersion(string[] args)
         {
             if (args.Length == 0 || (args[0] != "2003" && args[0] != "2007" && args[0] != "2010")) return args;
             Version = args[0];
             return args.Skip(1).ToArray();
         }
 
-        private static DocServerFactory Load()
+        // the module of the version taken off the arguments, for backup (78) or data migration (89)
+        internal static DocServerFactory Load(int appType = AppType)
         {
             DocServerFactory factory = DocServerFactory.Instance;
             string bin = AppDomain.CurrentDomain.BaseDirectory;
-            bool loaded = Version == "2010" ? factory.Load2010Assembly(AppType, bin) : Version == "2007" ? factory.Load2007Assembly(AppType, bin) : factory.Load2003Assembly(AppType, bin);
+            bool loaded = Version == "2010" ? factory.Load2010Assembly(appType, bin) : Version == "2007" ? factory.Load2007Assembly(appType, bin) : factory.Load2003Assembly(appType, bin);
             if (!loaded)
             {
-                Console.Error.WriteLine("cannot load the " + Version + " document-server module from " + bin);
+                Console.Error.WriteLine("cannot load the " + Version + " document-server module for app type " + appType + " from " + bin);
                 return null;
             }
             return factory;
