@@ -301,10 +301,9 @@ namespace Microsoft.SharePoint.Deployment
                 if (FarmStore.Get(item, "file") != "")
                 {
                     XElement file = FileElement(item, FarmStore.Get(item, "file"), current, url);
-                    file.Add(new XAttribute("ListItemIntId", FarmStore.Get(item, "id")));
                     file.Add(new XElement(Package.Manifest + "Versions", versions.Count == 0 ? new[] { new XElement(file) }
                         : versions.Select(v => v == versions.Last() ? new XElement(file) : FileElement(item, FarmStore.Get(v, "file"), FarmStore.Get(v, "label"), url))));
-                    file.Element(Package.Manifest + "Versions").Elements().Attributes("ListItemIntId").Remove();
+                    file.Add(new XAttribute("ListItemIntId", FarmStore.Get(item, "id")));
                     manifest.Add(SPObject(item, "SPFile", file));
                 }
                 manifest.Add(SPObject(item, "SPListItem", listItem));
