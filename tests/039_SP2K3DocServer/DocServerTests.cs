@@ -12,13 +12,8 @@ namespace Tests.SP2K3DocServerTests
     {
         const string Vs = "http://intranet/", Site = "http://intranet", Web = "http://intranet";
 
-        internal static string NewFarm()
-        {
-            string farm = FarmProgram.NewFarm();
-            // the agent's log folder, as the instance's registry names it
-            Directory.CreateDirectory(Path.Combine(farm, "C:", "Galaxy", "Log Files"));
-            return farm;
-        }
+        // a farm copy with the agent's log folder (FarmProgram makes it)
+        internal static string NewFarm() => FarmProgram.NewFarm();
 
         internal static int Run(string farm, out string output, params string[] args)
         {
