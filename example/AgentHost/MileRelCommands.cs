@@ -56,12 +56,19 @@ namespace AgentHost
         // the object the agent names by its web url and, below it, a list or folder url relative to the web
         private static string PathXml(string webUrl, string subPath)
         {
+            string webApp = WebApplicationOf(webUrl, out string site);
+            CVSPObject o = new CVSPObject(webUrl.TrimEnd('/') + (subPath == "" ? "" : "/" + subPath), subPath == "" ? webUrl : subPath, webApp, site, webUrl.TrimEnd('/'),
+                new CVSPPath(webApp, site, webUrl.TrimEnd('/'), subPath).GetSPPath(), subPath == "" ? CVSPObjectType.Web : CVSPObjectType.List);
+            return o.SerialzeToXml();
+        }
+
+        // the default-zone url of the web application that holds the web, and the url of its site collection
+        internal static string WebApplicationOf(string webUrl, out string siteUrl)
+        {
             using (Microsoft.SharePoint.SPSite site = new Microsoft.SharePoint.SPSite(webUrl))
             {
-                string webApp = site.WebApplication.GetResponseUri(Microsoft.SharePoint.Administration.SPUrlZone.Default).ToString().TrimEnd('/');
-                CVSPObject o = new CVSPObject(webUrl.TrimEnd('/') + (subPath == "" ? "" : "/" + subPath), subPath == "" ? webUrl : subPath, webApp, site.Url, webUrl.TrimEnd('/'),
-                    new CVSPPath(webApp, site.Url, webUrl.TrimEnd('/'), subPath).GetSPPath(), subPath == "" ? CVSPObjectType.Web : CVSPObjectType.List);
-                return o.SerialzeToXml();
+                siteUrl = site.Url;
+                return site.WebApplication.GetResponseUri(Microsoft.SharePoint.Administration.SPUrlZone.Default).ToString().TrimEnd('/');
             }
         }
 

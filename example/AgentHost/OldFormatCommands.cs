@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using CVSPUtilsNamespace;
 using MileRelInterfaceNamespace;
-using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
 using ZenriVio;
 
 namespace AgentHost
@@ -35,12 +33,7 @@ namespace AgentHost
             server.RestoreObjectSkipped += e => Console.WriteLine("skipped: " + CVSPPath.GetDecodedPath(e.SPPath));
             int failed = 0;
             server.RestoreObjectFailed += e => { failed++; Console.WriteLine("failed: " + CVSPPath.GetDecodedPath(e.SPPath) + ": " + e.ErrorReason); };
-            string webApp, site, web = args[3].TrimEnd('/');
-            using (SPSite s = new SPSite(web))
-            {
-                webApp = s.WebApplication.GetResponseUri(SPUrlZone.Default).ToString().TrimEnd('/');
-                site = s.Url;
-            }
+            string web = args[3].TrimEnd('/'), webApp = MileRelCommands.WebApplicationOf(web, out string site);
             string webPath = new CVSPPath(webApp, site, web, "", true).GetSPPath();
             if (!server.PreRestore(webPath) || !server.OpenForRestore(webPath)) return MileRelCommands.Failed(server, "OpenForRestore " + web);
             server.Close();
