@@ -153,12 +153,18 @@ namespace Microsoft.SharePoint
         // the url relative to its web
         public string Url { get { return new SPFolder(X.Parent).Url + "/" + Name; } }
 
-        // items carry their number in "id", so their guid is kept in "uniqueid"
+        // items carry their number in "id", so their guid is kept in "uniqueid"; where the farm holds none, an item's
+        // is made from its list's id (a recycled one's names it) and its number, so it stays the same from run to run
         public Guid UniqueId
         {
             get
             {
-                if (X.Attribute("uniqueid") == null) X.SetAttributeValue("uniqueid", Guid.NewGuid());
+                if (X.Attribute("uniqueid") == null)
+                {
+                    string list = X.Ancestors("list").Select(l => FarmStore.Id(l).ToString()).FirstOrDefault() ?? FarmStore.Get(X.Parent, "list");
+                    X.SetAttributeValue("uniqueid", X.Name != "item" ? Guid.NewGuid()
+                        : new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(list + "/" + FarmStore.Get(X, "id")))));
+                }
                 return new Guid((string)X.Attribute("uniqueid"));
             }
         }

@@ -219,9 +219,7 @@ namespace Microsoft.SharePoint.Deployment
         // items carry their number in "id", so their guid is kept in "uniqueid"
         static Guid UniqueId(XElement x)
         {
-            if (x.Name != "item") return FarmStore.Id(x);
-            if (x.Attribute("uniqueid") == null) x.SetAttributeValue("uniqueid", Guid.NewGuid());
-            return new Guid((string)x.Attribute("uniqueid"));
+            return x.Name != "item" ? FarmStore.Id(x) : new SPListItem(x).UniqueId;
         }
 
         static string UrlOf(XElement x)
@@ -292,7 +290,7 @@ namespace Microsoft.SharePoint.Deployment
                 XElement listItem = new XElement(Package.Manifest + "ListItem", new XAttribute("Id", UniqueId(item)), new XAttribute("IntId", FarmStore.Get(item, "id")),
                     new XAttribute("DocType", FarmStore.Get(item, "file") == "" ? "Item" : "File"), new XAttribute("Name", FarmStore.Get(item, "name")),
                     new XAttribute("Author", FarmStore.Get(item, "author")), new XAttribute("TimeLastModified", modified.ToString("s", CultureInfo.InvariantCulture)),
-                    new XAttribute("Version", current),
+                    new XAttribute("Version", current), FarmStore.Get(item, "file") == "" ? null : new XAttribute("DocId", UniqueId(item)),
                     new XElement(Package.Manifest + "Versions", (versions.Count == 0 ? new[] { item } : versions.ToArray()).Select(v => new XElement(Package.Manifest + "ListItem",
                         new XAttribute("Id", UniqueId(item)), new XAttribute("IntId", FarmStore.Get(item, "id")), new XAttribute("Version", v == item ? current : FarmStore.Get(v, "label")),
                         new XAttribute("Author", FarmStore.Get(v, "author") == "" ? FarmStore.Get(item, "author") : FarmStore.Get(v, "author")),
@@ -303,6 +301,8 @@ namespace Microsoft.SharePoint.Deployment
                     XElement file = FileElement(item, FarmStore.Get(item, "file"), current, url);
                     file.Add(new XElement(Package.Manifest + "Versions", versions.Count == 0 ? new[] { new XElement(file) }
                         : versions.Select(v => v == versions.Last() ? new XElement(file) : FileElement(item, FarmStore.Get(v, "file"), FarmStore.Get(v, "label"), url))));
+                    // the current content is named once, by the current version's entry in Versions
+                    file.Attribute("FileValue").Remove();
                     file.Add(new XAttribute("ListItemIntId", FarmStore.Get(item, "id")));
                     manifest.Add(SPObject(item, "SPFile", file));
                 }
@@ -510,7 +510,9 @@ namespace Microsoft.SharePoint.Deployment
             if (settings.UpdateVersions == SPUpdateVersions.Overwrite) item.Elements("version").Remove();
             foreach (XElement v in body.Elements(Package.Manifest + "Versions").Elements().Where(v => FarmStore.Get(v, "Version") != FarmStore.Get(body, "Version")))
                 item.Add(new XElement("version", new XAttribute("label", FarmStore.Get(v, "Version")), new XAttribute("file", Store(v, stored + "._v" + FarmStore.Get(v, "Version"))), new XAttribute("author", FarmStore.Get(v, "Author"))));
-            item.SetAttributeValue("file", Store(body, stored));
+            // the current content: the File's own, else its version's entry in Versions
+            item.SetAttributeValue("file", Store(FarmStore.Get(body, "FileValue") != "" ? body
+                : body.Elements(Package.Manifest + "Versions").Elements().Last(v => FarmStore.Get(v, "Version") == FarmStore.Get(body, "Version")), stored));
             item.Add(new XElement("version", new XAttribute("label", FarmStore.Get(body, "Version")), new XAttribute("file", stored), new XAttribute("author", FarmStore.Get(body, "Author"))));
             if (FarmStore.Get(body, "Author") != "") item.SetAttributeValue("author", FarmStore.Get(body, "Author"));
         }
