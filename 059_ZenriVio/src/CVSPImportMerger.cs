@@ -1417,7 +1417,7 @@ namespace ZenriVio
                 // The import version is the name of the folder holding the newest manifest. For
                 // example, "...\\3.0\\Manifest.xml" gives "3.0".
                 srcfile = srcfile.Substring(0, srcfile.IndexOf(MANIFEST_XML_FILE_NAME) - 1);
-                string[] srcVersionFile = srcfile.Split('\\');
+                string[] srcVersionFile = srcfile.Split(Path.DirectorySeparatorChar);
                 string srcVersion = srcVersionFile[srcVersionFile.Length - 1];
 
 
@@ -2586,7 +2586,7 @@ namespace ZenriVio
                 for (int pos = 0; pos < sortArray.Length; pos++)
                 {
                     int index = pos;
-                    string[] locate = sortArray[pos].Split('\\');
+                    string[] locate = sortArray[pos].Split(Path.DirectorySeparatorChar);
                     string itemStr = locate[locate.Length - 2];
                     tempMinVal = Convert.ToDecimal(itemStr, CultureInfo.InvariantCulture);
 
@@ -2594,7 +2594,7 @@ namespace ZenriVio
                     {
                         string returned = "";
 
-                        string[] loca = sortArray[innerScan].Split('\\');
+                        string[] loca = sortArray[innerScan].Split(Path.DirectorySeparatorChar);
                         string strReadVal = loca[loca.Length - 2];
                         readVal = Convert.ToDecimal(strReadVal, CultureInfo.InvariantCulture);
                         returnVal = CompareVersions(tempMinVal, readVal);
