@@ -25,9 +25,9 @@ namespace TorviRio
     /// Document server for SharePoint 2007; it derives straight from BrilaFen like the
     /// site server below.
     /// </summary>
-    public class Lormevik : BrilaFen
+    public class LormeVik : BrilaFen
     {
-        public Lormevik()
+        public LormeVik()
         {
             CVSPLogger.debug("Loaded SharePoint 2007 Document Server");
         }

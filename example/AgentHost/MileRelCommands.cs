@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CVSPUtilsNamespace;
 using DalriNia;
 using MileRelInterfaceNamespace;
@@ -19,6 +20,8 @@ namespace AgentHost
     /// The agent hands staging folders over as shares of this machine (\\host\share\...), and the export parser
     /// rebuilds paths in that form; under Mono a file call maps \\host\x to /host/x while an xml reader's uri drops
     /// the host, so the folder is given as \\host\..\full path, which both resolve to the same local folder.
+    /// A first argument 2007 to site-backup and site-restore takes 013's LormeVik instead, the server the agent
+    /// creates for a 2007 farm.
     /// </summary>
     public static class MileRelCommands
     {
@@ -35,9 +38,9 @@ namespace AgentHost
             return 1;
         }
 
-        internal static BrilaFen Create(string staging)
+        internal static BrilaFen Create(string staging, bool v2007 = false)
         {
-            BrilaFen server = new BrilaFen();
+            BrilaFen server = v2007 ? new TorviRio.LormeVik() : new BrilaFen();
             server.Initialize();
             server.SetScanProperties(CVSPBrowseLevel.None, false);
             if (staging != null)
@@ -97,11 +100,13 @@ namespace AgentHost
             return 0;
         }
 
-        // site-backup <web url> <list or folder url | -> <staging folder> <backup file>
+        // site-backup [2007] <web url> <list or folder url | -> <staging folder> <backup file>
         public static int SiteBackup(string[] args)
         {
-            if (Usage(args, 4, "site-backup <web url> <list or folder url | -> <staging folder> <backup file>")) return 2;
-            BrilaFen server = Create(args[2]);
+            bool v2007 = args.Length > 0 && args[0] == "2007";
+            if (v2007) args = args.Skip(1).ToArray();
+            if (Usage(args, 4, "site-backup [2007] <web url> <list or folder url | -> <staging folder> <backup file>")) return 2;
+            BrilaFen server = Create(args[2], v2007);
             string pathXml = PathXml(args[0], args[1] == "-" ? "" : args[1]);
             if (!server.PreBackup(pathXml)) return Failed(server, "PreBackup");
             if (!server.Backup(pathXml)) return Failed(server, "Backup");
@@ -142,11 +147,13 @@ namespace AgentHost
             return 0;
         }
 
-        // site-restore <backup file> <staging folder> <Replace|SkipExisting|Merge|...> [destination web url [folder url]]
+        // site-restore [2007] <backup file> <staging folder> <Replace|SkipExisting|Merge|...> [destination web url [folder url]]
         public static int SiteRestore(string[] args)
         {
-            if (Usage(args, 3, "site-restore <backup file> <staging folder> <restore option> [destination web url [list or folder url]]")) return 2;
-            BrilaFen server = Create(args[1]);
+            bool v2007 = args.Length > 0 && args[0] == "2007";
+            if (v2007) args = args.Skip(1).ToArray();
+            if (Usage(args, 3, "site-restore [2007] <backup file> <staging folder> <restore option> [destination web url [list or folder url]]")) return 2;
+            BrilaFen server = Create(args[1], v2007);
             server.SetProperty("RestoreOption", args[2]);
             // the agent hears of each object that failed through the server's event
             int objects = 0, failed = 0;

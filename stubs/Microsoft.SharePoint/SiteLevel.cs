@@ -53,13 +53,15 @@ namespace Microsoft.SharePoint
 
         public string LeafName { get { return FarmStore.Get(X, "leafname"); } }
 
-        // puts the item back into its folder (made again when gone)
+        // puts the item back into its folder (made again when gone); a file whose name is taken there stays in the bin
         public void Restore()
         {
             XElement site = X.Ancestors("site").First();
             XElement list = site.Descendants("list").FirstOrDefault(l => FarmStore.Id(l).ToString() == FarmStore.Get(X, "list"));
             if (list == null) throw new SPException("The list of " + LeafName + " no longer exists.");
             XElement folder = new SPFolderCollection(list).Add(FarmStore.Get(X, "folder")).X;
+            if (X.Elements("item").Any(i => FarmStore.Get(i, "file") != "") && folder.Elements("item").Any(i => string.Compare(FarmStore.Get(i, "name"), LeafName, true) == 0))
+                throw new SPException("A file with the name " + DirName + "/" + LeafName + " already exists.");
             folder.Add(X.Elements("item"));
             X.Remove();
             FarmStore.Save();
