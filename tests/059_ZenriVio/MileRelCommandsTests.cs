@@ -51,5 +51,49 @@ namespace Tests.ZenriVio
             Assert.Equal(File.ReadAllText(Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt")),
                 File.ReadAllText(Path.Combine(farm, "files", "intranet", "hr", "Shared Documents", "Handbook.txt")));
         }
+
+        // Handbook.txt gets a 3.0 that is backed up, then the library is put back as it was (2.0) and the backup merged
+        // into it: the newer side is current and both sides' versions are kept; returns the farm's Shared Documents list
+        static XElement MergeANewerVersion(string farm, params string[] version)
+        {
+            string output, staging = Path.Combine(farm, "staging"), file = Path.Combine(farm, "docs.bak"), xml = Path.Combine(farm, "farm.xml");
+            string docs = Path.Combine(farm, "files", "intranet", "Shared Documents"), handbook = Path.Combine(docs, "Handbook.txt");
+            string before = File.ReadAllText(xml), content = File.ReadAllText(handbook);
+            XDocument doc = XDocument.Load(xml);
+            XElement item = doc.Descendants("item").First(i => (string)i.Attribute("name") == "Handbook.txt");
+            item.Elements("version").Last().SetAttributeValue("file", "files/intranet/Shared Documents/_v/Handbook.txt.2.0");
+            item.Add(new XElement("version", new XAttribute("label", "3.0"), new XAttribute("file", "files/intranet/Shared Documents/Handbook.txt")));
+            doc.Save(xml);
+            File.Copy(handbook, Path.Combine(docs, "_v", "Handbook.txt.2.0"));
+            File.WriteAllText(handbook, "version three");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, new[] { "site-backup" }.Concat(version).Concat(new[] { "http://intranet", "Shared Documents", staging, file }).ToArray()));
+            File.WriteAllText(xml, before);
+            File.WriteAllText(handbook, content);
+            File.Delete(Path.Combine(docs, "_v", "Handbook.txt.2.0"));
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, new[] { "site-restore" }.Concat(version).Concat(new[] { file, staging, "Merge" }).ToArray()));
+            Assert.Equal("version three", File.ReadAllText(handbook));
+            XElement list = XDocument.Load(xml).Descendants("list").First();
+            item = list.Elements("item").Single(i => (string)i.Attribute("name") == "Handbook.txt");
+            Assert.Equal(new[] { "1.0", "2.0", "3.0" }, item.Elements("version").Select(v => (string)v.Attribute("label")));
+            Assert.Equal(content, File.ReadAllText(Path.Combine(farm, (string)item.Elements("version").ElementAt(1).Attribute("file"))));
+            Assert.Contains(list.Elements("item"), i => (string)i.Attribute("name") == "Plan.txt");
+            return list;
+        }
+
+        [Fact]
+        public void MergeKeepsTheVersionsOfBothSidesAndTheNewerCurrent()
+        {
+            MergeANewerVersion(FarmProgram.NewFarm());
+        }
+
+        // 2007: the destination's items go to the recycle bin before the import; what the import did not bring back
+        // (Plan.txt) comes back from the bin, the replaced Handbook.txt stays there
+        [Fact]
+        public void Merge2007RecyclesTheListAndRestoresWhatTheImportLeft()
+        {
+            XElement list = MergeANewerVersion(FarmProgram.NewFarm(), "2007");
+            Assert.Equal("2", (string)list.Elements("item").Single(i => (string)i.Attribute("name") == "Plan.txt").Attribute("id"));
+            Assert.Equal("Handbook.txt", (string)list.Ancestors("site").Descendants("recycled").Single().Attribute("leafname"));
+        }
     }
 }
