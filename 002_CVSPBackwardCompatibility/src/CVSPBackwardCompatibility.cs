@@ -141,9 +141,9 @@ namespace CVSPBackwardCompatibility
                     return -1;
                 }
 
-                if (spFolder.StartsWith("Lists/"))
+                if (spFolder.StartsWith("Lists/") || spFolder.StartsWith("Lists\\"))
                 {
-                    // Strips the 6-character "Lists/" prefix, so "Lists/Tasks/Sub" becomes
+                    // Strips the 6-character "Lists/" or "Lists\" prefix, so "Lists/Tasks/Sub" becomes
                     // "Tasks/Sub". Only a leading occurrence is removed.
                     spFolder = spFolder.Substring(6);
                 }
