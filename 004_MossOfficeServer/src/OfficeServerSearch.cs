@@ -551,7 +551,7 @@ namespace MossOfficeServer
 				else
 					searchService.IgnoreSSLWarnings = false;
 
-				SetPrivateFieldValue(searchService, "proxyBypassLocal", strProxyBypassLocal);
+				SetPrivateFieldValue(searchService, "proxyBypassLocal", strProxyBypassLocal.ToString().ToLower() == "true");
 
 				// Values outside these three names leave the current performance level unchanged.
 				switch(strPerformanceLevel.ToString().ToLower())
@@ -582,7 +582,7 @@ namespace MossOfficeServer
 				}
 				if (bConfigureProxyServer)
 				{
-					SetPrivateFieldValue(searchService, "proxyServer", strProxyServer);
+					SetPrivateFieldValue(searchService, "proxyServer", new Uri(strProxyServer.ToString()));
 				}
 
 				// A count of zero leaves the service's existing list as it is rather than clearing
