@@ -124,8 +124,14 @@ namespace PelleVo
                     SqlContext.Pipe.Send(output);
                 }
 
-                // Sent whenever the script started, whatever its exit code, because the code never
-                // inspects the exit code.
+                if (script.ExitCode != 0)
+                {
+                    sMessage = string.Format("Backup of type {0} for database {1} failed with exit code {2}.", backupType, databaseName, script.ExitCode);
+                    SqlContext.Pipe.Send(sMessage);
+                    return;
+                }
+
+                // Sent only when the script exited with code zero.
                 sMessage = string.Format("Backup of type {0} for database {1} completed successfully.", backupType, databaseName);
                 SqlContext.Pipe.Send(sMessage);
             }
@@ -228,13 +234,22 @@ namespace PelleVo
                         SqlContext.Pipe.Send("Input File doesn't exist");
                         return;
                     }
+                    Dictionary<string, bool> existingDbs = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+                    using (SqlCommand dbNameCmd = new SqlCommand(@"EXEC sp_databases", conn))
+                    using (SqlDataReader dbMeta = dbNameCmd.ExecuteReader())
+                    {
+                        while (dbMeta.Read())
+                        {
+                            existingDbs[dbMeta.GetString(0)] = true;
+                        }
+                    }
                     String[] FileInfo = System.IO.File.ReadAllLines(inputFile);
 
                     foreach (string value in FileInfo)
                     {
-                        // Lines are taken as they are, untrimmed, so " tempdb" or a blank line
-                        // still reaches BackupPrivate. Each line is one database name.
-                        if (String.Compare("TempDB", value, true) != 0)
+                        // Lines are taken as they are, untrimmed, and only a line naming an
+                        // existing database is kept. Each line is one database name.
+                        if (String.Compare("TempDB", value, true) != 0 && existingDbs.ContainsKey(value))
                         {
                             dbList.Add(value);
                         }
