@@ -711,9 +711,9 @@ namespace DalreDex
         /// </summary>
         public static void TimerStop()
         {
-            // This controls the service by the display name of the SharePoint 2010 timer service.
+            // This controls the service by the service name of the SharePoint timer service.
             // It does nothing unless the service is running.
-            System.ServiceProcess.ServiceController timer = new System.ServiceProcess.ServiceController("SharePoint 2010 Timer");
+            System.ServiceProcess.ServiceController timer = new System.ServiceProcess.ServiceController("SPTimerV4");
             if (timer.Status == System.ServiceProcess.ServiceControllerStatus.Running)
             {
                 timer.Stop();
@@ -725,7 +725,7 @@ namespace DalreDex
         /// </summary>
         public static void TimerStart()
         {
-            System.ServiceProcess.ServiceController timer = new System.ServiceProcess.ServiceController("SharePoint 2010 Timer");
+            System.ServiceProcess.ServiceController timer = new System.ServiceProcess.ServiceController("SPTimerV4");
             // This only starts a service that is fully stopped. A service still stopping is left
             // as it is.
             if (timer.Status == System.ServiceProcess.ServiceControllerStatus.Stopped)
