@@ -197,6 +197,7 @@ namespace DalreDex
                   if (nStatus < Convert.ToInt32(Status.CVRBSProvider))
                   {
                     bRet = false;
+                    break;
                   }
                   else
                   {
@@ -692,7 +693,7 @@ namespace DalreDex
             bool bRet = false;
             SPSecurity.RunWithElevatedPrivileges(delegate
            {
-               bRet = m_cvspsqlWrapper.ExecuteNonQuery(cmdText, sDatabaseName, sDatabaseServer);
+               bRet = m_cvspsqlWrapper.ExecuteNonQuery(cmdText, CVSPRBSConstants.c_PelvevelDBName, sDatabaseServer);
            });
 
             return bRet;
