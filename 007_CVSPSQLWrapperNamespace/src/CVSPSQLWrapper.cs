@@ -69,10 +69,13 @@ namespace CVSPSQLWrapperNamespace
             if (!String.IsNullOrEmpty(sUserId))
             {
                 //user-supplied db user and pass
-                m_sConnectionString = String.Format(CultureInfo.InvariantCulture,
-                    "Data Source={0};Initial Catalog={1};User Id={2};" +
-                        "Password={3};Integrated Security=false", 
-                        sDatabaseServer, sDatabaseName, sUserId, sPassword);
+                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+                builder.DataSource = sDatabaseServer ?? String.Empty;
+                builder.InitialCatalog = sDatabaseName ?? String.Empty;
+                builder.UserID = sUserId;
+                builder.Password = sPassword ?? String.Empty;
+                builder.IntegratedSecurity = false;
+                m_sConnectionString = builder.ConnectionString;
             }
             else
             {
@@ -123,7 +126,8 @@ namespace CVSPSQLWrapperNamespace
             // Initial Catalog, so the login's default database is used.
             this.GetConnectionString(sDatabaseServer, "");
 
-            this.OpenConnection();
+            if (!this.OpenConnection())
+                return "";
 
             string sVersion = "";
 
@@ -289,7 +293,10 @@ namespace CVSPSQLWrapperNamespace
 
                 }
                 //change the database
-                ChangeDataBaseName(sDatabaseName);
+                if (!ChangeDataBaseName(sDatabaseName))
+                {
+                    return null;
+                }
                 m_sqlCmd.Connection = m_pDBConnection;
                 m_sqlCmd.CommandText = sQuery;
                 // The reader is kept in m_sqlReader so that CloseReader can close it before the
@@ -301,11 +308,6 @@ namespace CVSPSQLWrapperNamespace
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name,
                     "Failed to change database name to {0}. Error {1}", ex.Message);
                 return null;
-            }
-            // This loop reads every row before the reader is returned, so the caller receives a
-            // reader already positioned past the last row.
-            while (m_sqlReader.Read())
-            {
             }
             return m_sqlReader;
         }
