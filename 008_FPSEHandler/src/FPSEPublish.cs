@@ -351,12 +351,16 @@ public  string ResponseStub;
                 ms.Write(encoder.GetBytes(results), 0, results.Length);
                 ms.Write(fileData, 0, fileData.Length);
 
-                SendRequest(
+                string response = SendRequest(
                     sharepointURL.GetLeftPart(UriPartial.Authority) +
                     webUrl +
                     "/_vti_bin/_vti_aut/author.dll",
                     ms.GetBuffer(), ms.Length
                     );
+                if (null == response)
+                {
+                    bRet = false;
+                }
                 ms.Close();
             }
             catch (Exception ex)
@@ -449,12 +453,16 @@ public  string ResponseStub;
                 MemoryStream ms = new MemoryStream();
                 ms.Write(encoder.GetBytes(results), 0, results.Length);
 
-                SendRequest(
+                string response = SendRequest(
                             sharepointURL.GetLeftPart(UriPartial.Authority) +
                             webUrl +
                             "/_vti_bin/_vti_aut/author.dll",
                             ms.GetBuffer(), ms.Length
                             );
+                if (null == response)
+                {
+                    bRet = false;
+                }
                 ms.Close();
             }
             catch (Exception ex)
@@ -1001,7 +1009,7 @@ public  string ResponseStub;
                         "\n Failed in UrlToWebUrl, WebUrl is Empty.\n");
                     return;
                 }
-                System.Web.HttpUtility.UrlDecode(webUrl);
+                webUrl = System.Web.HttpUtility.UrlDecode(webUrl);
 
                 // A webUrl of length 1 or less means the document lives in the root web, so only
                 // the leading slash is removed.
