@@ -55,10 +55,11 @@ namespace Tests.GALLANIXMossRecordRepository
         }
 
         [Fact]
-        public void NumberLimitsAreReadOnlyAfterRequired()
+        public void NumberLimitsAreReadBeforeAndAfterRequired()
         {
             Parse("<Field Min=\"1\" Type=\"Number\" Required=\"TRUE\" Name=\"N\" DisplayName=\"N\" Max=\"9\" Decimals=\"2\"><Default>5</Default></Field>", out bool required, out Field field);
-            Assert.False(field.numberColumn.isNumericMinSpecified);
+            Assert.True(field.numberColumn.isNumericMinSpecified);
+            Assert.Equal(1f, field.numberColumn.numericMin);
             Assert.True(field.numberColumn.isNumericMaxSpecified);
             Assert.Equal(9f, field.numberColumn.numericMax);
             Assert.Equal(2, field.currencyColumn.currencyDecimals);

@@ -555,11 +555,11 @@ namespace Pelvevel.MOSS.RecordsManagement
                         if (prop.Type == "Currency" || prop.Type == "Number")
                         {
                           
-                            // This scan starts at the attribute holding Required="TRUE" and runs
-                            // to the end of the collection, so only Min, Max, Decimals and LCID
-                            // that come after Required in document order are read. Because it
+                            // This scan resets the outer index i and runs over every attribute,
+                            // so Min, Max, Decimals and LCID are read wherever they appear. Because it
                             // advances the outer index i, the outer loop ends as soon as this
                             // block and the break below finish.
+                            i = 0;
                             while (i < xAC.Count)
                             {
                                 attrValueString = xAC[i].Value;
