@@ -1131,6 +1131,7 @@ namespace MonadCmdlets
                 runspace.Open();
 
                 //CCR
+                using (runspace)
                 using (Pipeline pipeline = runspace.CreatePipeline())
                 {
                     Command catchResult = new Command("Get-ClusteredMailboxServerStatus");
@@ -1298,6 +1299,7 @@ namespace MonadCmdlets
                                         
                     if ((sgListResults != null) && (sgListResults.Count > 0))
                     {
+                        runspace.Close();
                         return true;
                     }
                 }
@@ -1394,6 +1396,10 @@ namespace MonadCmdlets
             {
                 errExceptionMsg = ex.ToString();
             }
+            finally
+            {
+                runspace.Close();
+            }
             // Reaching this point means no name matched or an exception occurred. Both cases
             // return "".
             return "";
@@ -1423,6 +1429,7 @@ namespace MonadCmdlets
                 Runspace runspace = RunspaceFactory.CreateRunspace(runspaceConfiguration);
                 runspace.Open();
 
+                using (runspace)
                 using (Pipeline pipeline = runspace.CreatePipeline())
                 {
                     Command getStorageGroupCmd = new Command("Get-MailboxDatabaseCopyStatus");
@@ -1487,6 +1494,7 @@ namespace MonadCmdlets
             if (!IsExchange2010() && !IsExchange2013()) throw new System.InvalidOperationException("The method could not be called on this exchange version.");
             ICollection<PSObject> results = null;
             List<sDBCopyStatusEx> sgListSorted = new List<sDBCopyStatusEx>();
+            Runspace runspace = null;
             try
             {
                 RunspaceConfiguration runspaceConfiguration = RunspaceConfiguration.Create();
@@ -1495,7 +1503,7 @@ namespace MonadCmdlets
 
                 snapin = runspaceConfiguration.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out warning);
 
-                Runspace runspace = RunspaceFactory.CreateRunspace(runspaceConfiguration);
+                runspace = RunspaceFactory.CreateRunspace(runspaceConfiguration);
                 runspace.Open();
 
                 // The outer key is the database Name exactly as returned; the inner key is the
@@ -1600,6 +1608,11 @@ namespace MonadCmdlets
             {
                 errExceptionMsg = ex.ToString();
             }
+            finally
+            {
+                if (runspace != null)
+                    runspace.Dispose();
+            }
             return sgListSorted;
         }
 
@@ -1614,6 +1627,7 @@ namespace MonadCmdlets
             // Create command and parameter binding
             ICollection<PSObject> sgListResults = null;
             List<sDBCopyStatus> sgListSorted = new List<sDBCopyStatus>();
+            Runspace runspace = null;
             try
             {
                 RunspaceConfiguration runspaceConfiguration = RunspaceConfiguration.Create();
@@ -1622,7 +1636,7 @@ namespace MonadCmdlets
 
                 snapin = runspaceConfiguration.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out warning);
 
-                Runspace runspace = RunspaceFactory.CreateRunspace(runspaceConfiguration);
+                runspace = RunspaceFactory.CreateRunspace(runspaceConfiguration);
                 runspace.Open();
 
                 foreach (string DBName in DBNames)
@@ -1661,6 +1675,11 @@ namespace MonadCmdlets
             catch (Exception ex)
             {
                 errExceptionMsg = ex.ToString();
+            }
+            finally
+            {
+                if (runspace != null)
+                    runspace.Dispose();
             }
             return sgListSorted;
         }

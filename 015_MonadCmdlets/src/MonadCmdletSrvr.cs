@@ -1020,6 +1020,7 @@ namespace MonadCmdlets
                 Runspace rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
                 rsPshell.Open();
                 Pipeline pipeline = rsPshell.CreatePipeline();
+                using (rsPshell)
                 using (pipeline)
                 {
                     // Construct the Command object around the cmdlet that we want to run
@@ -1211,7 +1212,8 @@ namespace MonadCmdlets
                     if (returnResults != null && returnResults.Count > 0)
                     {
                         // This early return leaves the using block, which disposes the pipeline,
-                        // but skips rsPshell.Close below.
+                        // so the runspace is closed here because rsPshell.Close below is skipped.
+                        rsPshell.Close();
                         return true;
                     }
                 }
@@ -1317,6 +1319,10 @@ namespace MonadCmdlets
             {
                 errExceptionMsg = e.ToString();
             }
+            finally
+            {
+                rsPshell.Close();
+            }
             return "";
         }
         /// <summary>
@@ -1348,6 +1354,7 @@ namespace MonadCmdlets
                 rsPshell.Open();
 
                 Pipeline pipeline = rsPshell.CreatePipeline();
+                using (rsPshell)
                 using (pipeline)
                 {
                     // Construct the Command object around the cmdlet that we want to run
@@ -1430,6 +1437,7 @@ namespace MonadCmdlets
             Collection<System.Management.Automation.PSObject> returnResults = null;
             
             List<sDBCopyStatusEx> oReturnResult = new List<sDBCopyStatusEx>();
+            Runspace rsPshell = null;
             try
             {
                 // Create a runspace configuration and add the snapin to it.
@@ -1440,7 +1448,7 @@ namespace MonadCmdlets
                 rsConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out snapInException);
 
                 // This will create the RunSpace.
-                Runspace rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
+                rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
                 rsPshell.Open();
 
                 // Outer key: database name exactly as returned by Get-MailboxDatabase. Inner key:
@@ -1562,6 +1570,11 @@ namespace MonadCmdlets
             {
                 errExceptionMsg = e.ToString();
             }
+            finally
+            {
+                if (rsPshell != null)
+                    rsPshell.Dispose();
+            }
 
             return oReturnResult;
         }
@@ -1582,6 +1595,7 @@ namespace MonadCmdlets
 
             Collection<System.Management.Automation.PSObject> returnResults = null;
             List<sDBCopyStatus> oReturnResult = new List<sDBCopyStatus>();
+            Runspace rsPshell = null;
             try
             {
                 // Create a runspace configuration and add the snapin to it.
@@ -1590,7 +1604,7 @@ namespace MonadCmdlets
                 rsConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out snapInException);
 
                 // This will create the RunSpace.
-                Runspace rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
+                rsPshell = RunspaceFactory.CreateRunspace(rsConfig);
                 rsPshell.Open();
 
                 foreach (string DBName in DBNames)
@@ -1633,6 +1647,11 @@ namespace MonadCmdlets
             catch (Exception e)
             {
                 errExceptionMsg = e.ToString();
+            }
+            finally
+            {
+                if (rsPshell != null)
+                    rsPshell.Dispose();
             }
             return oReturnResult;
         }

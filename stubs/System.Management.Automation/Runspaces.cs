@@ -70,13 +70,15 @@ namespace System.Management.Automation.Runspaces
         public static Runspace CreateRunspace(RunspaceConfiguration configuration) { return new Runspace(); }
     }
 
-    public class Runspace
+    public class Runspace : IDisposable
     {
         internal Runspace() { }
 
         public void Open() { }
 
         public void Close() { }
+
+        public void Dispose() { Close(); }
 
         public Pipeline CreatePipeline() { return new Pipeline(); }
 
