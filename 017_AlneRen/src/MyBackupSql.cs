@@ -93,6 +93,9 @@ namespace AlneRen
                 if(boolkey == 0) //sql authentication
                 {
                     connection1.NonPooledConnection = true;
+                    connection1.LoginSecure = false;
+                    connection1.Login = sUserName;
+                    connection1.Password = sPasswd;
                     connection1.Connect();
                 }
                 else 
@@ -368,6 +371,8 @@ namespace AlneRen
                     ulong backupFinishUnix = ConvertSQLTimeToUnixTime(backupFinish, timeZone);
 
                     System.Console.WriteLine("UnixTime = " + backupFinishUnix + " UTC time = " + backupFinish.ToString());
+                    unixTime = (int)backupFinishUnix;
+                    strDisplayTime = backupFinish.ToString();
                 }
 
             }
@@ -400,6 +405,11 @@ namespace AlneRen
                     {
                         log.Shrink( 0, ShrinkMethod.TruncateOnly);
                     }
+                }
+                else
+                {
+                    bRetVal = false;
+                    strErrorString = ErrorString;
                 }
             }
             catch(Exception ex)
@@ -540,6 +550,11 @@ namespace AlneRen
                     RecoveryModel recoveryModel = m_Server.Databases[sDatabaseName].DatabaseOptions.RecoveryModel;
 
                     srecoveryModel = recoveryModel.ToString();
+                }
+                else
+                {
+                    errorString = ErrorString;
+                    return false;
                 }
               }
                catch( ConnectionFailureException ex )
@@ -723,10 +738,11 @@ namespace AlneRen
                             Console.WriteLine("[FileName = " + filename + "] [Creation time = " + info.CreationTime.ToString() + "] [Unix Creation Time = " + unixTime + "]");
                             
                             // This compares seconds since 1970 UTC on both sides. Any file created
-                            // after the last backup finished is reported on the console only.
+                            // after the last backup finished is reported on the console and true is returned.
                             if(unixTime > backupFinishUnixTime)
                             {
                                 Console.WriteLine("[FileName = " + filename + "] ]is newly added after backup time = " + backupFinishUnixTime + "]");
+                                return true;
                             }
                         }
                         else
@@ -738,7 +754,7 @@ namespace AlneRen
 
                 
 
-                // Every path returns false; the findings are reported only through console output.
+                // No file is newer than the last backup, so false is returned.
                 return false;
 
             }
@@ -824,6 +840,7 @@ namespace AlneRen
                     if(uTime > unixTime)
                     {
                         Console.WriteLine("[FileName = " + fName + "] [is newly added after backup time = " + unixTime + "]");
+                        return true;
                     }
 
                 }//for

@@ -20,7 +20,7 @@ namespace Tests.AlneRen
             Assert.Equal("NOTEXIST", state);
             Assert.True(sql.getLastBackupsetid(Unreachable, "db1", "msdb", out int setId, out ulong finish));
             Assert.Equal(0UL, finish);
-            Assert.True(sql.truncateDatabaseLog(Unreachable, "db1", out _));
+            Assert.False(sql.truncateDatabaseLog(Unreachable, "db1", out _));
             Assert.False(sql.isFileOrFileGroupAdded(Unreachable, "db1"));
             sql.getErrorString(out string error);
             Assert.Contains("Call connect first", error);
