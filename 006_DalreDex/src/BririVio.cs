@@ -200,13 +200,13 @@ namespace DalreDex
                 CVSPUtilsNamespace.CVSPLogger.debugLow(System.Reflection.MethodBase.GetCurrentMethod().Name, "Getting WebServer from {0}.", localFarm);
                 Microsoft.SharePoint.Administration.SPServerCollection servers = localFarm.Servers;
 
-                // Only web front end and application servers are added, and a name already in the
+                // Only web front end, application and single servers are added, and a name already in the
                 // table is skipped, so calling this repeatedly does not create duplicate rows.
                 if (servers != null && servers.Count > 0)
                 {
                     foreach (Microsoft.SharePoint.Administration.SPServer server in servers)
                     {
-                        if (server.Role == Microsoft.SharePoint.Administration.SPServerRole.WebFrontEnd || server.Role == Microsoft.SharePoint.Administration.SPServerRole.Application)
+                        if (server.Role == Microsoft.SharePoint.Administration.SPServerRole.WebFrontEnd || server.Role == Microsoft.SharePoint.Administration.SPServerRole.Application || server.Role == Microsoft.SharePoint.Administration.SPServerRole.SingleServer)
                         {
                             if (!CVSPRBSQuerries.CheckValues(sDatabaseServer, CVSPRBSConstants.c_WebServerTable, "Name", server.Name))
                             {

@@ -106,7 +106,7 @@ namespace CVSPWebPartInstallerNamespace
                     while (!Deployed)
                     {
                         Thread.Sleep(1000);
-                        Deployed = solutionX.Deployed;
+                        Deployed = SPFarm.Local.Solutions[solutionX.Id].Deployed;
 
                     }
                 }
@@ -178,10 +178,10 @@ namespace CVSPWebPartInstallerNamespace
                     if (solutionX.Deployed)
                         solutionX.Retract(System.DateTime.Now);
 
-                    // Deployed is re-read on the same object every second with no timeout, so the
-                    // tool waits here until retraction clears the flag, or forever if it never
-                    // does.
-                    while (solutionX.Deployed)
+                    // Deployed is re-read from the farm's solution collection every second with no
+                    // timeout, so the tool waits here until retraction clears the flag, or forever
+                    // if it never does.
+                    while (SPFarm.Local.Solutions[solutionX.Id].Deployed)
                     {
                         Thread.Sleep(1000);
                     }
@@ -235,9 +235,9 @@ namespace CVSPWebPartInstallerNamespace
             SPServerCollection SPservers = svc.Farm.Servers;
             foreach (SPServer server in SPservers)
             {
-                // Only the first web front end or application server is used. If none matches,
-                // sPath stays empty and the ADSI path has no host.
-                if (server.Role == SPServerRole.WebFrontEnd || server.Role == SPServerRole.Application)
+                // Only the first web front end, application or single server is used. If none
+                // matches, sPath stays empty and the ADSI path has no host.
+                if (server.Role == SPServerRole.WebFrontEnd || server.Role == SPServerRole.Application || server.Role == SPServerRole.SingleServer)
                 {
                     sPath = server.Name;
                     Console.WriteLine(server.Name);

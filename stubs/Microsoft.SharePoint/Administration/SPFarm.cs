@@ -65,6 +65,15 @@ namespace Microsoft.SharePoint.Administration
             }
         }
 
+        public SPSolution this[Guid id]
+        {
+            get
+            {
+                XElement s = Find(id);
+                return s == null ? null : new SPSolution(s);
+            }
+        }
+
         public SPSolution Add(string solutionFilePath)
         {
             string name = solutionFilePath.Substring(solutionFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1);
