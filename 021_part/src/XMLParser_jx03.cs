@@ -249,9 +249,8 @@ class CXmlHandler : CXmlUtil
                     }
                 }
             }
-            // When no element carries the attribute and value, it falls back to the first node
-            // matching the path, which may have different attributes.
-            return this.SelectSingleNode(sXPath);
+            // When no element carries the attribute and value, no node is returned.
+            return null;
         }
         catch (XmlException xmlException)
         {
