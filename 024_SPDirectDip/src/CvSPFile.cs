@@ -212,11 +212,8 @@ namespace SPDirectDip
                         phyfilename = phyfilename.Substring(0, (phyfilename.IndexOf('|')));
                     }
 
-                    StreamReader oStreamReader = new StreamReader(phyfilename);
-                    string s = oStreamReader.ReadToEnd();
-                    // The text is re-encoded as UTF-16, so the bytes need not match the file on
-                    // disk.
-                    content = System.Text.Encoding.Unicode.GetBytes(s);
+                    // The bytes are returned exactly as they are stored in the file on disk.
+                    content = File.ReadAllBytes(phyfilename);
 
                     return true;
                 }
