@@ -1411,11 +1411,14 @@ namespace SPDirectDip
                             m_sVariableFields.Add(newField.sColumnName);
                             // The SQL column name decides the data type. For DT_TEXT, DT_DATETIME,
                             // DT_INT, DT_SHORT, DT_BOOLEAN and DT_GUID, the switch below
-                            // overwrites any sType taken from a "Type" attribute read earlier. A
-                            // "Type" attribute that comes after ColName overwrites this switch's
+                            // overwrites any sType taken from a "Type" attribute read earlier,
+                            // except that lookup, user and calculated types already read are kept.
+                            // A "Type" attribute that comes after ColName overwrites this switch's
                             // result instead, so attribute order in the XML affects the final
                             // type.
                             newField.DataType = CvSPListItem.CheckAndReturnDataType(newField.sColumnName);
+                            if (newField.sType == "Lookup" || newField.sType == "LookupMulti" || newField.sType == "User" || newField.sType == "UserMulti" || newField.sType == "Calculated")
+                                break;
                             switch(newField.DataType)
                             {
                                 case CvSPDataType.DT_TEXT:
@@ -1913,7 +1916,7 @@ namespace SPDirectDip
                          case "Col2Name":
                             linkField.sCol2Name = aAttr.Value;//This is the column name where, currently, m_sColumname
                             //contains the link.
-                            m_sVariableFields.Add(linkField.sColumnName);
+                            m_sVariableFields.Add(linkField.sCol2Name);
                             // The data type of the second column is derived from its SQL column
                             // name, in the same way ColName is handled in the basic pass.
                             linkField.col2DataType = CvSPListItem.CheckAndReturnDataType(linkField.sCol2Name);
@@ -2739,7 +2742,7 @@ namespace SPDirectDip
                 if (sUserIds != "")
                 {
                     //Now get the loginnames
-                    sQuery = "select distinct tp_ID, tp_Login from [" + m_sContentDB + "].dbo.UserInfo where tp_ID in (" +
+                    sQuery = "select distinct tp_ID, tp_Login from [" + m_sContentDB + "].dbo.UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() + "' and tp_ID in (" +
                         sUserIds + ") ";
 
                     resQuery = null;
