@@ -848,7 +848,8 @@ namespace SPDirectDip
 
                 cvSPListItem.m_ParentList = m_ParentList;
                 // This is here to just to copy fields. SetFieldValue is done later
-                cvSPListItem.SetFields(m_Fields);
+                if (m_Fields != null)
+                    cvSPListItem.SetFields(m_Fields);
                 cvSPListItem.SetFieldValue(dataRow);
                 return cvSPListItem;
             }
@@ -942,7 +943,8 @@ namespace SPDirectDip
 
                 cvSPListItem.m_ParentList = m_ParentList;
                 // This is here to just to copy fields. SetFieldValue is done later
-                cvSPListItem.SetFields(m_Fields);
+                if (m_Fields != null)
+                    cvSPListItem.SetFields(m_Fields);
                 cvSPListItem.SetFieldValue(dataRow);
                 return cvSPListItem;
             }
@@ -1068,7 +1070,8 @@ namespace SPDirectDip
                     // The fields are shared, so each pass overwrites the previous version's values
                     // in the same objects. Once the loop ends, every version in m_Items, and this
                     // item itself, reports the field values of the last row.
-                    cvSPListItem.SetFields(m_Fields);
+                    if (m_Fields != null)
+                        cvSPListItem.SetFields(m_Fields);
                     cvSPListItem.SetFieldValue(dataRow);
                     m_Items.Add(cvSPListItem);
                 }
@@ -1577,10 +1580,9 @@ namespace SPDirectDip
 
                 if (sUserIdList != "")
                 {
-                    // This lookup is not limited to the site, unlike the other UserInfo queries.
-                    // The same tp_ID in several sites can return several rows, and the Hashtable
-                    // keeps the first login seen for each id.
-                    sQuery = "select distinct tp_ID, tp_Login from [" + m_sContentDB + "].dbo.UserInfo where tp_ID in (" + sUserIdList + ") ";
+                    // This lookup is limited to the site, like the other UserInfo queries.
+                    // The Hashtable keeps the first login seen for each id.
+                    sQuery = "select distinct tp_ID, tp_Login from [" + m_sContentDB + "].dbo.UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() + "' and tp_ID in (" + sUserIdList + ") ";
                     dataSet = null;
                     if (!spDBInstance.runQueryWithResults(sQuery, out dataSet))
                     {
