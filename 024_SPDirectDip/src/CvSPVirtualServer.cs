@@ -439,10 +439,10 @@ namespace SPDirectDip
 			}
 			catch (Exception Ex)
 			{
-				// Errors are stored but not rethrown. GetVirtualServers can still add an entry
+				// Errors are stored and rethrown, so GetVirtualServers skips the entry
 				// whose m_sUrl was never set.
 				m_sError = Ex.Message;
-				return;
+				throw;
 			}
 			finally
 			{
