@@ -171,7 +171,7 @@ namespace SPDirectDip
 
 		/// <summary>
 		/// Full constructor used by GetSubWeb. It assigns every column read from the Webs and Perms
-		/// row, but iDayLastAccessed and sCustomJSUrl are accepted and not stored.
+		/// row.
 		/// </summary>
 		public CvSPWeb(string sUrl, string sFullUrl, Guid gWebGuid, Guid gParentWebGuid, Guid gSiteGuid, string sContentDB, Int16 iTemplateVersion,
                        Guid gFirstUniqueAncestorWebId, int nAuthor, string sTitle, string sDescription, Guid gScopeId, string sDefTheme, 
@@ -196,7 +196,9 @@ namespace SPDirectDip
 		    m_sDefTheme = sDefTheme;
 		    m_sAlternateCSSUrl = sAlternateCSSUrl;
 		    m_sCustomizedCss = sCustomizedCss;
+		    m_sCustomJSUrl = sCustomJSUrl;
 		    m_sAlternateHeaderUrl = sAlternateHeaderUrl;
+		    m_iDayLastAccessed = iDayLastAccessed;
 		    m_nWebTemplate = nWebTemplate;
 		    m_nLanguage = nLanguage;
 		    m_nLocale = nLocale;
@@ -918,7 +920,7 @@ namespace SPDirectDip
 						  "' and RoleAssignment.SiteId = '" + m_gSiteGuid.ToString() +
 						  "' and ScopeId = '" + m_gScopeId.ToString() + "' and Roles.RoleId = RoleAssignment.RoleId and PrincipalId in ( select tp_ID from [" + m_sContentDB + "].dbo.UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() +
 						  "' and tp_ID in (select distinct PrincipalId from [" + m_sContentDB + "].dbo.RoleAssignment where SiteId = '" + m_gSiteGuid.ToString() +
-						  "' and tp_SiteAdmin = 1 and ScopeId = '" + m_gScopeId.ToString() + "') ";
+						  "' and tp_SiteAdmin = 1 and ScopeId = '" + m_gScopeId.ToString() + "')) ";
 
                 SPSQLConnection.CSingletonSPSQLConnection objQueryProcessor = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
                 if (objQueryProcessor.runQueryWithResults(sQueryStatement, out dsDataSet) == false)
@@ -1124,14 +1126,14 @@ namespace SPDirectDip
 		}
 
 		/// <summary>
-		/// A web inherits its permissions when its first unique ancestor is its own parent. Any
-		/// other ancestor means it has its own.
+		/// A web has its own permissions when its first unique ancestor is the web itself. Any
+		/// other ancestor means it inherits them.
 		/// </summary>
 		public bool HasUniquePermission()
 		{
-			if (m_gParentWebGuid.CompareTo(m_gFirstUniqueAncestorWebId) == 0)
-				return false;
-			return true;
+			if (m_gWebGuid.CompareTo(m_gFirstUniqueAncestorWebId) == 0)
+				return true;
+			return false;
 		}
 
 		/// <summary>
