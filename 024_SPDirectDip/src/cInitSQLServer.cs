@@ -93,6 +93,10 @@ namespace SPDirectDip
                         sError = oConn.getErrorString();
                         return false;
                     }
+                    else if (ds.Tables[0].Rows.Count == 0)
+                    {
+                        return false;
+                    }
                     else
                     {
                         iVersion = 12;
