@@ -708,7 +708,7 @@ internal partial class Module1
     [DllImport("???", EntryPoint = "?bstrAlloc@lmxhotfix@@YAPEA_WPEBDPEA_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe stlp_std.bh* ConstructWideString(stlp_std.bh* p0, char* p1, stlp_std.bk* p2);
 
-    [DllImport("msvcrt", EntryPoint = "MultiByteToWideChar", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
+    [DllImport("kernel32", EntryPoint = "MultiByteToWideChar", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int MultiByteToWideChar(uint p0, uint p1, sbyte* p2, int p3, char* p4, int p5);
 
     [DllImport("kernel32", EntryPoint = "DeleteFileA", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
