@@ -42,8 +42,8 @@ namespace SPV3BridgeServer
         }
 
         /// <summary>
-        /// These caches are filled by GetDatabases and are never cleared. Calling a topology method
-        /// twice on one instance lists each database and web application twice.
+        /// The database and web application caches are refilled by GetDatabases, which clears them
+        /// first, so each topology call lists every database and web application once.
         /// </summary>
         private List<SPDatabase> _liSPD = new List<SPDatabase>();
         private List<SPWebApplication> _liWAs = new List<SPWebApplication>();
@@ -105,7 +105,9 @@ namespace SPV3BridgeServer
             SPFarm local = SPFarm.Local;
 
             // Collects every database from the database service instances and every web
-            // application from the web services into the field caches. It appends on each call.
+            // application from the web services into the field caches, replacing earlier contents.
+            _liSPD.Clear();
+            _liWAs.Clear();
             foreach (SPService svc in local.Services)
             {
 
@@ -266,8 +268,8 @@ namespace SPV3BridgeServer
                         // signs stay inside the value.
                         int index = ++result;
                         string second = val.Substring(index);
-                        // The server key must come first in the input. The server branch assigns
-                        // rather than appends, so anything gathered before it is dropped.
+                        // The server key may appear anywhere in the input. The server branch
+                        // appends, so keys gathered before it are kept.
                         if (first == "server")
                         {
                             if (second == strServerName.ToLower())
@@ -280,7 +282,7 @@ namespace SPV3BridgeServer
                                 // Example: "Server=OLD;Database=X" with strServerName "NEW" gives
                                 // "server=NEW;database=x". The new server name keeps the casing it
                                 // was passed with.
-                                strNewConnectString = String.Format("{0}={1}", first, second);
+                                strNewConnectString = strNewConnectString + String.Format(strNewConnectString == "" ? "{0}={1}" : ";{0}={1}", first, second);
                             }
                         }
                         else
@@ -596,6 +598,7 @@ namespace SPV3BridgeServer
                                         }
                                         if (proceed)
                                         {
+                                            sspProjectSiteList.Clear();
                                             foreach (SPBackupRestoreObject ipbackoo in spbacko.Children)
                                             {
                                                 SharepointXmlEntities.ProjectServerSite pps = new SharepointXmlEntities.ProjectServerSite();
@@ -632,9 +635,9 @@ namespace SPV3BridgeServer
                                                     pps.ProjectServerReportingDatabase.ConnectionString = CheckAndEditConnectionString(pubdb.DatabaseConnectionString, pubdb.ServiceInstance.DisplayName);
                                                     pps.ProjectServerReportingDatabase.ID = pubdb.Id.ToString();
                                                     pps.SSPName = sspbro.Name;
-                                                    // sspProjectSiteList is a field and is never
-                                                    // cleared. A later SSP with Project sites gets every
-                                                    // site collected so far, and so does a later call.
+                                                    // sspProjectSiteList is a field that is cleared
+                                                    // for each SSP, so it holds only the Project
+                                                    // sites of this SSP.
                                                     sspProjectSiteList.Add(pps);
                                                 }
                                                 catch (Exception Exs)
@@ -798,6 +801,7 @@ namespace SPV3BridgeServer
                         // Sized by Sites.Count. Skipped sites leave null slots at the end.
                         spe.SiteCollection[j].Site = new SharepointXmlEntities.Site[wai.Sites.Count];
                         foreach (SPSite site in siteCollection)
+                        using (site)
                         {
                             try
                             {
@@ -851,6 +855,7 @@ namespace SPV3BridgeServer
                             spe.SiteExport[j] = new SharepointXmlEntities.SiteExport();
                             List<SharepointXmlEntities.Site> exportSitesList = new List<SharepointXmlEntities.Site>();
                             foreach (SPSite site in siteCollection)
+                            using (site)
                             {
                                 try
                                 {
@@ -876,6 +881,7 @@ namespace SPV3BridgeServer
                                     exportSite.WebApplicationID = wai.Id.ToString();
                                     exportSitesList.Add(exportSite);
                                     i++;
+                                    web.Dispose();
                                 }
                             }
                             spe.SiteExport[j].Site = exportSitesList.ToArray();
@@ -968,6 +974,7 @@ namespace SPV3BridgeServer
         [ComVisible(true)]
         public int GetTopology(string iniFile, string agentDir, ref String errExceptionMsg)
         {
+            StreamWriter sw = null;
             try
             {
                 bool useOfficeServerDll = false;
@@ -984,7 +991,7 @@ namespace SPV3BridgeServer
                 }
                 // Append mode is harmless here because any existing file was deleted just above.
                 // The file is UTF-8.
-                StreamWriter sw = new StreamWriter(iniFile, true, Encoding.UTF8);
+                sw = new StreamWriter(iniFile, true, Encoding.UTF8);
                 // Writes a leading blank line before the first section.
                 sw.WriteLine("");
                 SPBackupSettings backupSettings = SPBackupRestoreSettings.GetBackupSettings(agentDir, "full");
@@ -996,7 +1003,7 @@ namespace SPV3BridgeServer
                 if (backupRestoreObjects.Count == 0)
                 {
                     errExceptionMsg = "No backup items found";
-                    // This early return skips the Close call at the end, so the writer stays open.
+                    // The finally block closes the writer on this return.
                     return -1;
                 }
 
@@ -1206,6 +1213,7 @@ namespace SPV3BridgeServer
                     {
                         SPSiteCollection siteCollection = wai.Sites;
                         foreach (SPSite site in siteCollection)
+                        using (site)
                         {
                             flag++;
                             sw.WriteLine("[SiteCollection_{0}]", flag);
@@ -1275,6 +1283,10 @@ namespace SPV3BridgeServer
             {
                 errExceptionMsg = ex.ToString();
                 return -1;
+            }
+            finally
+            {
+                if (sw != null) sw.Close();
             }
             return 0;
         }
