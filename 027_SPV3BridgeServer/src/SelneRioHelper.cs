@@ -137,11 +137,12 @@ namespace SPV3BridgeServer
         private string GenerateExportLocation(string fileName)
         {
             string val = "";
-            // Only the last '.' counts. For example, "a.b\site.zip" gives "a.b\site", but
-            // "a.b\site" gives "a", because the '.' in the folder name is the last one.
+            // Only the last '.' in the file name counts. For example, "a.b\site.zip" gives
+            // "a.b\site", and "a.b\site" gives "" because the file name has no extension.
             int lastIndex = fileName.LastIndexOf('.');
+            int lastSep = fileName.LastIndexOfAny(new char[] { '\\', '/' });
             // no extension - error
-            if (lastIndex == -1) { return ""; }
+            if (lastIndex == -1 || lastIndex < lastSep) { return ""; }
 
             val = fileName.Substring(0, lastIndex);
             return val;
@@ -179,7 +180,7 @@ namespace SPV3BridgeServer
                         // Dependencies are excluded unless the registry says otherwise.
                         bool excludeDependencies = getSiteExportExcludeDependencies(true);
 
-                        ret = ExportSPObject(spSite, spWeb.ID, Microsoft.SharePoint.Deployment.SPDeploymentObjectType.Site, exportLocation, excludeDependencies, ref errExceptionMsg);
+                        ret = ExportSPObject(spSite, spWeb.ID, Microsoft.SharePoint.Deployment.SPDeploymentObjectType.Web, exportLocation, excludeDependencies, ref errExceptionMsg);
                     }
                 }
 
@@ -358,7 +359,7 @@ namespace SPV3BridgeServer
 
                 if (outOfPlace)
                 {
-                    parentWebUrl = siteUrl.Substring(0, siteUrl.LastIndexOf('/'));
+                    parentWebUrl = siteUrl.TrimEnd('/').Substring(0, siteUrl.TrimEnd('/').LastIndexOf('/'));
                 }
 
                 if (ret)
