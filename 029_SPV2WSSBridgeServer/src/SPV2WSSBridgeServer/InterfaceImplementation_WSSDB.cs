@@ -632,13 +632,17 @@ namespace SPV2WSSBridgeServer
 
                         string siteUrl = inSite.Url;
 
-                        // For a root site the path "/" becomes empty, so webappurl is not
-                        // recomputed on that line.
-                        if (Url.Length > 1)
+                        // For a root site the path "/" becomes empty, so the site URL itself is
+                        // the web application URL.
+                        if (Url.Length > 0)
                         {
-                            int index = siteUrl.IndexOf(Url);
+                            int index = siteUrl.LastIndexOf(Url);
                             if (index > 0)
                                 webappurl = siteUrl.Substring(0, index);
+                        }
+                        else
+                        {
+                            webappurl = siteUrl.TrimEnd('/') + "/";
                         }
 
                         strpath = "Site Collection";
