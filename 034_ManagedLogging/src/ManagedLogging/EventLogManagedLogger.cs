@@ -43,8 +43,9 @@ namespace ManagedLogging
             set
             {
                 _logSourceName = value;
-                // Assigning a name here enables LogEvent writes. Only the constructor copies the
-                // name into the EventLog's Source.
+                // Assigning a name here enables LogEvent writes, and the name becomes the
+                // EventLog's Source.
+                _eventLog.Source = value;
                 _eventLoggerInited = true;
             }
         }
@@ -63,6 +64,7 @@ namespace ManagedLogging
                 //Remember the values
                 _logSourceName = logSourceName;
                 _eventLog.Source = logSourceName;
+                _eventLoggerInited = true;
             }
 
             if ( _eventLoggerInited == true )
@@ -82,7 +84,7 @@ namespace ManagedLogging
         public void LogEvent(string eventString, EventLogEntryType logEntryType)
         {
 
-            // Entries are dropped silently until LogSourceName has been assigned.
+            // Entries are dropped silently until a source name has been assigned.
             if (_eventLoggerInited == true)
             {
                 _eventLog.WriteEntry(eventString,logEntryType);
