@@ -157,7 +157,14 @@ namespace ManagedLogging
         public FileShare AccessMode
         {
             get { return _accessMode; }
-            set { _accessMode = value; }
+            set
+            {
+                if ( value == FileShare.None && _accessMode != FileShare.None && _fInfo != null )
+                    _fileStream = new StreamWriter(new FileStream(_fInfo.FullName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite, 64, FileOptions.WriteThrough), Encoding.UTF8);
+                else if ( value != FileShare.None && _accessMode == FileShare.None && _fileStream != null )
+                    _fileStream.Close();
+                _accessMode = value;
+            }
         }
         #endregion
 
@@ -240,7 +247,7 @@ namespace ManagedLogging
                         MutexAccessRule myAccessRule = new MutexAccessRule(Environment.UserDomainName + "\\" + Environment.UserName, MutexRights.FullControl, AccessControlType.Allow);
                         msec.AddAccessRule(myAccessRule);
 
-                        _myMutex = new Mutex(false, _applicationName, out createNewMutex, msec);
+                        _myMutex = new Mutex(true, _applicationName, out createNewMutex, msec);
 
                         // false means another process created the mutex between the failed open
                         // and this create, so the getter reports the failure and throws.
@@ -348,7 +355,7 @@ namespace ManagedLogging
 
         /// <summary>
         /// Every setting comes from the arguments. _logLevelKey stays null, so ResetLogParameters
-        /// must only be called on instances built by the registry constructor.
+        /// keeps the given values.
         /// </summary>
         internal FileLogManagedLogger(string logFilePath, string applicationName, int logLevel, int maxLogFiles, int logFileSize)
         {    
@@ -516,9 +523,9 @@ namespace ManagedLogging
         /// </summary>
         internal void ReAdjustLogFiles()
         {
-            // Backup names come from ApplicationName, not LogFileName: "App" gives App_1.log,
+            // Backup names come from LogFileName without its ".log": "App" gives App_1.log,
             // App_2.log and so on.
-            string logFilePath = this._logFileDir + System.IO.Path.DirectorySeparatorChar + this._applicationName;
+            string logFilePath = this._logFileDir + System.IO.Path.DirectorySeparatorChar + this.LogFileName.Substring(0, this.LogFileName.Length - 4);
 
             int currentLogId = this.MaxLogFiles - 1;
 
@@ -734,7 +741,8 @@ namespace ManagedLogging
         public void ResetLogParameters()
         {
             // The values are re-read from the registry and take effect on the next write; the log
-            // directory and file are not reopened.
+            // directory and file are not reopened. Without a registry key the given values stay.
+            if ( _logLevelKey == null ) return;
             int logFileSize = this.helperGetLogFileSize();
             int maxLogFileNumbers = this.helperGetLogFileNumbers();
             int logLevel = this.helperGetLogLevel();
