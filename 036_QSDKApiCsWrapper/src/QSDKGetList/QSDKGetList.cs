@@ -37,7 +37,7 @@ namespace QSDKApiCsWrapper.QSDKGetList
 	    {
 		    get
 		    {
-			    string temp	= string.Copy(mQsdkErrorString);
+			    string temp	= string.Copy(mQsdkErrorString ?? "");
 			    mQsdkErrorString	= "";
 			    return temp;
 		    }

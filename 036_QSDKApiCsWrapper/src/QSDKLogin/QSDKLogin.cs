@@ -24,7 +24,7 @@ namespace QSDKApiCsWrapper.QSDKLogin
         /// Also clears on read, leaving an empty string. Throws if read before any error was
         /// stored, since the field starts null.
         /// </summary>
-        public string ErrorString { get { string ret = new string(mQsdkErrorString.ToCharArray()); mQsdkErrorString = ""; return ret; } }
+        public string ErrorString { get { string ret = new string((mQsdkErrorString ?? "").ToCharArray()); mQsdkErrorString = ""; return ret; } }
        
 
         public bool qLogin(ref QInitializeParameters initParams, ref QLoginParameters loginParams, bool loginFlag, [In][Out] ref String token)

@@ -36,7 +36,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
         {
             get
             {
-                string temp = string.Copy(mQsdkErrorString);
+                string temp = string.Copy(mQsdkErrorString ?? "");
                 mQsdkErrorString = "";
                 return temp;
             }
