@@ -34,7 +34,7 @@ namespace QSDKApiCsWrapper.QSDKSearchRestore
         {
             get
             {
-                string temp = string.Copy(mQsdkErrorString);
+                string temp = string.Copy(mQsdkErrorString ?? "");
                 mQsdkErrorString = "";
                 return temp;
             }
