@@ -39,7 +39,7 @@ namespace SPDirectDipBackupV3
         protected string m_sDateTime = "";
 
 		SPWeb m_SPQuickWeb = null;
-		protected string  m_sQLFUrl;
+		protected string  m_sQLFUrl = "";
 
         [DllImport("kernel32.dll", EntryPoint="GetPrivateProfileString")]
         private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
@@ -882,6 +882,8 @@ namespace SPDirectDipBackupV3
 			}
 			catch(Exception)
 			{
+				spWeb.Dispose();
+				spSite.Dispose();
 				return;
 			}
 
@@ -910,7 +912,8 @@ namespace SPDirectDipBackupV3
                     xmlDataString.Append(webPartData1);
                     nWebParts++;
                 }
-
+            spWeb.Dispose();
+            spSite.Dispose();
         }
 
 		/// <summary>
@@ -2269,13 +2272,13 @@ namespace SPDirectDipBackupV3
                         // DisplayName is "title:itemGUID", which keeps replies under the same
                         // topic distinct.
                         sEditor = string.Format("{0}:{1}", sEditor, m_OtherListItem.m_gGUID.ToString());
-                        xmlDataString.Append("<DisplayName>" + sEditor + "</DisplayName>");
+                        xmlDataString.Append("<DisplayName>" + SPEncode.HtmlEncode(sEditor) + "</DisplayName>");
                     }
                     else
                     {
                         sEditor = m_OtherListItem.GetField("Title").sValue;
                         if (sEditor.Length != 0)
-                            xmlDataString.Append("<DisplayName>" + sEditor + "</DisplayName>");
+                            xmlDataString.Append("<DisplayName>" + SPEncode.HtmlEncode(sEditor) + "</DisplayName>");
                         else
                             sEditor = "N/A";
                     }
@@ -2287,6 +2290,8 @@ namespace SPDirectDipBackupV3
                     m_sDiscussionBoardTopicTitle = "N/A";
                     sEditor = "N/A";
                 }
+                if (m_OtherListItem.GetAuthor() != null)
+                    sAuthor = m_OtherListItem.GetAuthor().m_sLogin;
                 xmlDataString.Append("<SPVersion>" + GetSPVersion().ToString() + "</SPVersion>");
                 refAtt = "Item";
                 xmlDataString.Append("<FileType>" + refAtt + "</FileType>");
@@ -2341,7 +2346,7 @@ namespace SPDirectDipBackupV3
                             xmlDataString.AppendFormat("<Field_{0}_Value>N/A</Field_{1}_Value>", nLoop, nLoop);
                         string sDescription = field.sDescription;
                         if (sDescription != null)
-                            xmlDataString.AppendFormat("<Field_{0}_Description>{1}</Field_{2}_Description>", nLoop, sDescription, nLoop);
+                            xmlDataString.AppendFormat("<Field_{0}_Description>{1}</Field_{2}_Description>", nLoop, SPEncode.HtmlEncode(sDescription), nLoop);
                         string sDef = field.sDefault;
                         if (sDef != null)
                             xmlDataString.AppendFormat("<Field_{0}_DefaultValue>{1}</Field_{2}_DefaultValue>", nLoop, sDef, nLoop);
@@ -2862,6 +2867,7 @@ namespace SPDirectDipBackupV3
 			{
 				SPSite spSite = new SPSite(sWebFullUrl);
 				m_SPQuickWeb = spSite.OpenWeb();
+				m_sQLFUrl = sWebFullUrl;
 			}
 			try
 			{
@@ -2965,7 +2971,7 @@ namespace SPDirectDipBackupV3
 					tTempReader.Close();
 				}
 			}
-			TextWriter tw = new StreamWriter(filename, false, System.Text.Encoding.UTF8);
+			TextWriter tw = new StreamWriter(filename, bAppendToFile, System.Text.Encoding.UTF8);
 			foreach (object vsName in allServers)
 			{
 				if (this.GetSPVersion() > 2 || !ht.ContainsKey(vsName.ToString()))
@@ -3471,7 +3477,6 @@ namespace SPDirectDipBackupV3
 											}
 										}
                                     }
-                                    else
                                     {
                                         // WikiField keeps its static name as its title so restore
                                         // can find the wiki body.
@@ -3491,7 +3496,7 @@ namespace SPDirectDipBackupV3
                                             fPropStr += string.Format("<Field_{0}_Type>{1}</Field_{2}_Type>", nLoop, xmlFieldType, nLoop);
                                             if (field.sValue != null && field.sValue != "")
                                             {
-                                                if (refAtt.ToUpper() == "DATETIME")
+                                                if (xmlFieldType.ToUpper() == "DATETIME")
                                                 {
                                                     xmlDataString.AppendFormat("<Field_{0}_Value>{1}</Field_{2}_Value>", nLoop, (Convert.ToDateTime(field.sValue)).ToLocalTime().ToString(), nLoop);
                                                 }
