@@ -40,6 +40,11 @@ namespace SP2K3DocServer
             {
                 this.m_pMutex = new Mutex(false, this.m_sMutexName);
                 flag2 = this.m_pMutex.WaitOne(0x927c0, false);
+                if (!flag2)
+                {
+                    this.m_pMutex.Close();
+                    this.m_pMutex = null;
+                }
             }
             catch (AbandonedMutexException exception)
             {
@@ -52,7 +57,7 @@ namespace SP2K3DocServer
         }
 
         /// <summary>
-        /// Disposing releases the mutex whenever a handle exists, even if the wait timed out.
+        /// Disposing releases the mutex whenever a handle is held; a timed-out wait keeps no handle.
         /// Callers always dispose after GetMutex, including when it returns false.
         /// </summary>
         protected virtual void Dispose(bool disposing)
