@@ -467,7 +467,10 @@ namespace SP2K3DocServer
                         this.RollBack();
                         return -1;
                     }
-                    this.Commit();
+                    if (!this.Commit())
+                    {
+                        return -1;
+                    }
                 }
                 catch (Exception exception2)
                 {
