@@ -238,8 +238,9 @@ namespace SP2K3DocServer.DataMigration
 
                 if (docLib.EnableVersioning)
                 {
-                    // For a versioned library this returns success without replacing the file, so
-                    // the caller goes on to record the item as stubbed anyway.
+                    // For a versioned library this returns success without replacing the file, and
+                    // turns off the record, so the caller leaves the item unrecorded.
+                    m_bPopulateSqlLiteDb = false;
                     return 0;
                 }
                 
@@ -1237,7 +1238,8 @@ namespace SP2K3DocServer.DataMigration
         /// Archives a single item. sVersion "" means the current file and otherwise the history
         /// version with that ID. If stubs are on and the item is the current file, it is replaced
         /// by a stub; in every other case it is deleted. The record is then written when stubs are
-        /// on. A missing file returns 0 and is skipped.
+        /// on, except for a current file that AddItemToSharePoint leaves in place. A missing file
+        /// returns 0 and is skipped.
         /// </summary>
         public int MigrateDocument(ref string errExceptionMsg, string sVirtualServerUrl, string sSiteUrl, string sWebUrl, string sFolderPathCombo, string sFileName, string sVersion,
                                    string sCommCellId, string sCommCellNumber, string sAGroupNumber, string sAFileId, string sOffset, string sStubFileContents)
@@ -1426,10 +1428,11 @@ namespace SP2K3DocServer.DataMigration
                 }
 
                 string sPrevVersion = sVersion;
+                SPFile spStubFile = spFile;
 
                 if (m_bCreateStubs && (spStrIsVersioned == "0"))
                 {
-                    if (AddItemToSharePoint(ref errExceptionMsg, m_spWeb, docLib, ref spFile, ref sPrevVersion, spStrListGuid, spStrWebUrl, spStrFolderUrl,
+                    if (AddItemToSharePoint(ref errExceptionMsg, m_spWeb, docLib, ref spStubFile, ref sPrevVersion, spStrListGuid, spStrWebUrl, spStrFolderUrl,
                                                  spStrFileUrl, spStrFileName, sPrevVersion, spStrIsVersioned, sStubFileContents,0) < 0)
                     {
                         EvEventLogger.Instance.DebugLvl(2, EvEventLogger.Instance.GetMethodName(MethodInfo.GetCurrentMethod().ReflectedType.FullName, MethodInfo.GetCurrentMethod().Name), errExceptionMsg);

@@ -233,6 +233,7 @@ namespace SP2K3DocServer.DataMigration
 
 				if (docLib.EnableVersioning)
 				{
+					m_bPopulateSqlLiteDb = false;
 					return 0;
 				}
 
@@ -1334,9 +1335,10 @@ namespace SP2K3DocServer.DataMigration
 
 
 				string strTargetVersion = sVersion;
+				Microsoft.SharePoint.SPFile spStubFile = spFile;
 				if (m_bCreateStubs && strIsVersioned == "0")
 				{
-					if (AddItemToSharePoint(ref errExceptionMsg, m_spWeb, docLib, ref spFile, ref strTargetVersion, strListGuid, strWebName, strFolderUrl, strOnlyFileUrl, sFileName1,
+					if (AddItemToSharePoint(ref errExceptionMsg, m_spWeb, docLib, ref spStubFile, ref strTargetVersion, strListGuid, strWebName, strFolderUrl, strOnlyFileUrl, sFileName1,
 						strTargetVersion, strIsVersioned, sStubFileContents, 0) < 0)
 					{
 						EvEventLogger.Instance.DebugLvl(2, EvEventLogger.Instance.GetMethodName(System.Reflection.MethodInfo.GetCurrentMethod().ReflectedType.FullName, System.Reflection.MethodInfo.GetCurrentMethod().Name), errExceptionMsg);
