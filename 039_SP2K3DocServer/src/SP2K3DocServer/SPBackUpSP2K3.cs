@@ -775,11 +775,11 @@ namespace SP2K3DocServer
                             {
                                 // The value is first read by internal name; if that throws, it is
                                 // read by title.
-                                metainfoStr = spLI[spF.InternalName].ToString();
+                                metainfoStr = Convert.ToString(spLI[spF.InternalName]);
                             }
                             catch
                             {
-                                metainfoStr = spLI[spF.Title].ToString();
+                                metainfoStr = Convert.ToString(spLI[spF.Title]);
                             }
 
                             if (metainfoStr.Length == 0)

@@ -696,16 +696,15 @@ namespace SP2K3DocServer
 
                                         try
                                         {
-                                            metaInfo = (item[field.InternalName]).ToString();
+                                            metaInfo = Convert.ToString(item[field.InternalName]);
                                         }
                                         catch
                                         {
-                                            metaInfo = (item[field.Title]).ToString();
+                                            metaInfo = Convert.ToString(item[field.Title]);
                                         }
 
-                                        // metaInfo is never null here. Both lookups call ToString,
-                                        // so a null value throws and ends the whole backup through
-                                        // the outer catch.
+                                        // metaInfo is never null here. Both lookups use
+                                        // Convert.ToString, so a null value reads as empty.
                                         if (metaInfo.Length != 0)
                                         {
                                             ArrayList alProps = new ArrayList(50);
