@@ -158,7 +158,8 @@ namespace SP2K3DocServer
 
 		/// <summary>
 		/// Copies each Permission element of the list's permission XML into numbered
-		/// PermissionObject elements. Attribute values are copied as they are, without HtmlEncode.
+		/// PermissionObject elements. Role names and user logins are HtmlEncoded; other attribute
+		/// values are copied as they are.
 		/// Returns -1 on any error, with errExceptionMsg left unset.
 		/// </summary>
 		private int GetListPermissions(ref string errExceptionMsg , ref string xmlDataString,  SPList list, int listType) 
@@ -214,13 +215,13 @@ namespace SP2K3DocServer
                         if (memberIsUser == "False")
 						{
 							tmpStr = "";
-							tmpStr = String.Format("<PermissionObject_{0}_RoleName>{1}</PermissionObject_{2}_RoleName>", c, r.GetAttribute("RoleName"), c);
+							tmpStr = String.Format("<PermissionObject_{0}_RoleName>{1}</PermissionObject_{2}_RoleName>", c, SPEncode.HtmlEncode(r.GetAttribute("RoleName")), c);
 							xmlDataString += tmpStr;
 						} 
 						else // UserLogin name
 						{
 							tmpStr = "";
-							tmpStr = String.Format("<PermissionObject_{0}_UserLogin>{1}</PermissionObject_{2}_UserLogin>", c, r.GetAttribute("UserLogin"), c);
+							tmpStr = String.Format("<PermissionObject_{0}_UserLogin>{1}</PermissionObject_{2}_UserLogin>", c, SPEncode.HtmlEncode(r.GetAttribute("UserLogin")), c);
 							xmlDataString += tmpStr;
 
 						}  
@@ -409,10 +410,10 @@ namespace SP2K3DocServer
 							xpxStr3 = spFIGrid.GridStartNumber.ToString();
 							if (xpxStr3.IndexOf("E") == -1)
 								tmpStr += String.Format("<Field_{0}_GridStartNumber>{1}</Field_{2}_GridStartNumber>", numFieldsAccessed, xpxStr3 , numFieldsAccessed);
-							tmpStr += String.Format("<Field_{0}_GridNAOptionText>{1}</Field_{2}_GridNAOptionText>", numFieldsAccessed, spFIGrid.GridNAOptionText, numFieldsAccessed);
-							tmpStr += String.Format("<Field_{0}_GridTextRangeLow>{1}</Field_{2}_GridTextRangeLow>", numFieldsAccessed, spFIGrid.GridTextRangeLow, numFieldsAccessed);
-							tmpStr += String.Format("<Field_{0}_GridTextRangeAverage>{1}</Field_{2}_GridTextRangeAverage>", numFieldsAccessed, spFIGrid.GridTextRangeAverage, numFieldsAccessed);
-							tmpStr += String.Format("<Field_{0}_GridTextRangeHigh>{1}</Field_{2}_GridTextRangeHigh>", numFieldsAccessed, spFIGrid.GridTextRangeHigh, numFieldsAccessed);
+							tmpStr += String.Format("<Field_{0}_GridNAOptionText>{1}</Field_{2}_GridNAOptionText>", numFieldsAccessed, SPEncode.HtmlEncode(spFIGrid.GridNAOptionText), numFieldsAccessed);
+							tmpStr += String.Format("<Field_{0}_GridTextRangeLow>{1}</Field_{2}_GridTextRangeLow>", numFieldsAccessed, SPEncode.HtmlEncode(spFIGrid.GridTextRangeLow), numFieldsAccessed);
+							tmpStr += String.Format("<Field_{0}_GridTextRangeAverage>{1}</Field_{2}_GridTextRangeAverage>", numFieldsAccessed, SPEncode.HtmlEncode(spFIGrid.GridTextRangeAverage), numFieldsAccessed);
+							tmpStr += String.Format("<Field_{0}_GridTextRangeHigh>{1}</Field_{2}_GridTextRangeHigh>", numFieldsAccessed, SPEncode.HtmlEncode(spFIGrid.GridTextRangeHigh), numFieldsAccessed);
 
 							StringCollection spFIGrid_choices = spFIGrid.Choices;
 

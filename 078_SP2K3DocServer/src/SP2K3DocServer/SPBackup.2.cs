@@ -240,12 +240,12 @@ namespace SP2K3DocServer
                         // including a missing attribute, takes the UserLogin branch.
                         if (isAUser == "False")
                         {
-                            aTag = String.Format("<PermissionObject_{0}_RoleName>{1}</PermissionObject_{2}_RoleName>", NumObjects, reader.GetAttribute("RoleName"), NumObjects);
+                            aTag = String.Format("<PermissionObject_{0}_RoleName>{1}</PermissionObject_{2}_RoleName>", NumObjects, SPEncode.HtmlEncode(reader.GetAttribute("RoleName")), NumObjects);
                             xmlDataString = xmlDataString + aTag;
                         }
                         else
                         {
-                            aTag = String.Format("<PermissionObject_{0}_UserLogin>{1}</PermissionObject_{2}_UserLogin>", NumObjects, reader.GetAttribute("UserLogin"), NumObjects);
+                            aTag = String.Format("<PermissionObject_{0}_UserLogin>{1}</PermissionObject_{2}_UserLogin>", NumObjects, SPEncode.HtmlEncode(reader.GetAttribute("UserLogin")), NumObjects);
                             xmlDataString = xmlDataString + aTag;
                         }
                     }
@@ -462,10 +462,10 @@ namespace SP2K3DocServer
                                 {
                                     xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridStartNumber>{1}</Field_{2}_GridStartNumber>", NumObjects, sValue, NumObjects);
                                 }
-                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridNAOptionText>{1}</Field_{2}_GridNAOptionText>", NumObjects, SPFieldGridProperties.GridNAOptionText, NumObjects);
-                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeLow>{1}</Field_{2}_GridTextRangeLow>", NumObjects, SPFieldGridProperties.GridTextRangeLow, NumObjects);
-                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeAverage>{1}</Field_{2}_GridTextRangeAverage>", NumObjects, SPFieldGridProperties.GridTextRangeAverage, NumObjects);
-                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeHigh>{1}</Field_{2}_GridTextRangeHigh>", NumObjects, SPFieldGridProperties.GridTextRangeHigh, NumObjects);
+                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridNAOptionText>{1}</Field_{2}_GridNAOptionText>", NumObjects, SPEncode.HtmlEncode(SPFieldGridProperties.GridNAOptionText), NumObjects);
+                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeLow>{1}</Field_{2}_GridTextRangeLow>", NumObjects, SPEncode.HtmlEncode(SPFieldGridProperties.GridTextRangeLow), NumObjects);
+                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeAverage>{1}</Field_{2}_GridTextRangeAverage>", NumObjects, SPEncode.HtmlEncode(SPFieldGridProperties.GridTextRangeAverage), NumObjects);
+                                xmlFieldString = xmlFieldString + String.Format("<Field_{0}_GridTextRangeHigh>{1}</Field_{2}_GridTextRangeHigh>", NumObjects, SPEncode.HtmlEncode(SPFieldGridProperties.GridTextRangeHigh), NumObjects);
 
                                 StringCollection ChoicesColl = SPFieldGridProperties.Choices;
                                 int numChoices = 0;
