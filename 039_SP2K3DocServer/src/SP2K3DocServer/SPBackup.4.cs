@@ -840,7 +840,7 @@ namespace SP2K3DocServer
                 try
                 {
                     tmpStr = m_spWeb.Author.Name;
-                    sb.AppendFormat("<DisplayName>{0}</DisplayName>", tmpStr);
+                    sb.AppendFormat("<DisplayName>{0}</DisplayName>", SPEncode.HtmlEncode(tmpStr));
                 }
                 catch (Exception)
                 {
@@ -1119,6 +1119,10 @@ namespace SP2K3DocServer
                 res = GetBackupFileVersionMetadata(ref errExceptionMsg,
                                                    ref itemAttributes,
                                                    ref sfileMetaData);
+                if (!res)
+                {
+                    return -1;
+                }
                 string str = sfileMetaData;
                 
                 //apply UTF-16 encoding and convert the content to bytes
@@ -1136,6 +1140,7 @@ namespace SP2K3DocServer
             catch (Exception ex)
             {
                 errExceptionMsg = ex.ToString();
+                return -1;
             }
             return 0;
         }

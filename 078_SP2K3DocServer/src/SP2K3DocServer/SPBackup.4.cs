@@ -681,7 +681,7 @@ namespace SP2K3DocServer
                 try
                 {
 					strNodeOpen = m_spWeb.Author.Name;
-					strMetadata.AppendFormat("<DisplayName>{0}</DisplayName>", strNodeOpen);
+					strMetadata.AppendFormat("<DisplayName>{0}</DisplayName>", SPEncode.HtmlEncode(strNodeOpen));
                 }
                 catch (Exception) { }
 
@@ -889,7 +889,10 @@ namespace SP2K3DocServer
                     return -1;
                 }
 
-                GetBackupFileVersionMetadata(ref errExceptionMsg, ref itemAttributes, ref metaData);
+                if (!GetBackupFileVersionMetadata(ref errExceptionMsg, ref itemAttributes, ref metaData))
+                {
+                    return -1;
+                }
 
                 string strFileVersion = metaData;
                 UnicodeEncoding uniEncoding = new UnicodeEncoding();
@@ -902,7 +905,7 @@ namespace SP2K3DocServer
             catch (Exception ex)
             {
                 errExceptionMsg = ex.ToString();
-
+                return -1;
             }
 
             return 0;
