@@ -285,9 +285,9 @@ namespace SP2K3DocServer
 
             // Outside the DM mode, a path containing "Forms" is taken as the library's forms
             // folder. Its .aspx view pages are left out and other files are listed by name only,
-            // with no version or rule filtering. The test is a plain substring match, so any
-            // folder whose path contains "Forms" takes this branch.
-            if (!m_bIsDM && folderPathRelWeb.Contains("Forms"))
+            // with no version or rule filtering. The test matches a whole path segment named
+            // "Forms", so any folder at or below such a segment takes this branch.
+            if (!m_bIsDM && Array.IndexOf(folderPathRelWeb.Split('/', '\\'), "Forms") >= 0)
             {
                 foreach (Microsoft.SharePoint.SPFile childFile in tgtFileCol)
                 {
@@ -435,8 +435,10 @@ namespace SP2K3DocServer
                                 outputDataArray.Add(filename1 + m_asciiSepFileNameVersionString + GetVersionString(childFile));
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            errExceptionMsg = e.ToString();
+                            return (-1);
                         }
                     }
                     else

@@ -693,9 +693,9 @@ namespace SP2K3DocServer
 
             SPFolder srcFolder = srcWeb.GetFolder(strDocLibOriginalUrl);
             SPFileCollection files = srcFolder.Files;
-            // Outside migration mode, a path containing "Forms" lists every file except those
-            // whose extension is aspx. No versions are listed for these files.
-            if (!m_bIsDM && strDocLibOriginalUrl.Contains("Forms"))// if no DM, this is the original condition - this whole if loop is to NOT migrate aspx from forms folder
+            // Outside migration mode, a path with a segment named "Forms" lists every file except
+            // those whose extension is aspx. No versions are listed for these files.
+            if (!m_bIsDM && Array.IndexOf(strDocLibOriginalUrl.Split('/', '\\'), "Forms") >= 0)// if no DM, this is the original condition - this whole if loop is to NOT migrate aspx from forms folder
             {
                 foreach (SPFile fileittemp in files)
                 {
@@ -898,9 +898,10 @@ namespace SP2K3DocServer
                                             ));
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
-                            continue;
+                            errExceptionMsg = e.ToString();
+                            return -1;
                         }
                     }
                     else //no versioning or previous versions don't need to be backed up
