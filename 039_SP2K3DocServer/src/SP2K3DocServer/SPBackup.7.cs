@@ -655,9 +655,8 @@ namespace SP2K3DocServer
                             }
                             if (bGetAreaListingFolder)
                             {
-                                // This area check uses m_spWeb, the web last opened by
-                                // GetTimeInfo, not the rootWeb being browsed here.
-                                if (CVArea.Instance.IsArea(m_spWeb, sVirtualServerUrl))
+                                // This area check uses rootWeb, the web being browsed here.
+                                if (CVArea.Instance.IsArea(rootWeb, sVirtualServerUrl))
                                 {
                                     if (!arrFolders.Contains("AreaListings"))
                                     {
@@ -820,13 +819,12 @@ namespace SP2K3DocServer
                 else
                 {
                     // In append mode, lines already in the file are loaded so that duplicates are
-                    // not written again. A duplicate line already in the file would make
-                    // Hashtable.Add throw.
+                    // not written again. A duplicate line already in the file is stored once.
                     using (StreamReader textReader = File.OpenText(filename))
                     {
                         while ((sCompare = textReader.ReadLine()) != null)
                         {
-                            table.Add(sCompare.Trim(), sCompare.Trim());
+                            table[sCompare.Trim()] = sCompare.Trim();
                         }
                         textReader.Close();
                     }

@@ -769,9 +769,8 @@ namespace SP2K3DocServer
                             {
                                 arrFolders.Add("WebMetaDataFiles");
                             }
-                            // The area check uses m_spWeb, the web cached by GetTimeInfo, not the
-                            // web opened in this method.
-                            if ((bGetAreaListingFolder && CVArea.Instance.IsArea(m_spWeb, sVirtualServerUrl)) && !arrFolders.Contains("AreaListings"))
+                            // The area check uses Web, the web opened in this method.
+                            if ((bGetAreaListingFolder && CVArea.Instance.IsArea(Web, sVirtualServerUrl)) && !arrFolders.Contains("AreaListings"))
                             {
                                 arrFolders.Add("AreaListings");
                             }
