@@ -363,7 +363,7 @@ namespace SP2K3DocServer
 				// catch block, which returns null.
 				System.Net.IPHostEntry ipentry = System.Net.Dns.GetHostByName(hostname);
 				System.Net.IPAddress[] ipaddrlist =ipentry.AddressList;
-				return string.Format("https://{0}:{1}", ipaddrlist[0].ToString(), port);
+				return string.Format("{0}://{1}:{2}", VirtualServer.Url.Scheme, ipaddrlist[0].ToString(), port);
 			}
 			catch(Exception ex)
 			{
@@ -1063,8 +1063,8 @@ namespace SP2K3DocServer
 					SPRoleCollection usersRole = user.Roles;
 					foreach(SPRole role in usersRole)
 					{
-						// Role names are written without encoding, unlike the user fields above.
-						xmlDataString.AppendFormat("<User_{0}_RoleType_{1}>{2}</User_{3}_RoleType_{4}>", userCount, nRoles, role.Name, userCount, nRoles );
+						// Role names are encoded in the same way as the user fields above.
+						xmlDataString.AppendFormat("<User_{0}_RoleType_{1}>{2}</User_{3}_RoleType_{4}>", userCount, nRoles, SPEncode.HtmlEncode(role.Name), userCount, nRoles );
 						++nRoles;
 					}
 

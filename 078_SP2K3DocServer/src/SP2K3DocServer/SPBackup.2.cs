@@ -47,7 +47,7 @@ namespace SP2K3DocServer
                     SPRoleCollection userRoleCollection = spUser.Roles;
                     foreach (SPRole spRole in userRoleCollection)
                     {
-                        xmlDataString.AppendFormat("<User_{0}_RoleType_{1}>{2}</User_{3}_RoleType_{4}>", cUsers, cUserRoleTypes, spRole.Name, cUsers, cUserRoleTypes);
+                        xmlDataString.AppendFormat("<User_{0}_RoleType_{1}>{2}</User_{3}_RoleType_{4}>", cUsers, cUserRoleTypes, SPEncode.HtmlEncode(spRole.Name), cUsers, cUserRoleTypes);
                         cUserRoleTypes++;
                     }
                     xmlDataString.AppendFormat("<Total_User_{0}_RoleTypes>{1}</Total_User_{2}_RoleTypes>", cUsers, cUserRoleTypes, cUsers);
