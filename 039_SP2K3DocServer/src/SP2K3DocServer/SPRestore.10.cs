@@ -481,6 +481,14 @@ namespace SP2K3DocServer
 			return 0;
 		}
 
+		private void RestoreVersioningState(SPList list, bool isMinorVersionState)
+		{
+			list.EnableVersioning = true;
+			if (isMinorVersionState)
+				SetMinorVersioningStatus(ref list);
+			list.Update();
+		}
+
 		protected virtual int RestoreAudienceList(ref string errExceptionMsg, ref Microsoft.SharePoint.SPListItem spListItem, ref System.Collections.Hashtable htCachedMetadata)
 		{
 			return 0;
@@ -1043,6 +1051,7 @@ namespace SP2K3DocServer
 			}
 
 			bool fToReEnableVersioning = false;
+			bool isMinorVersionState = false;
 
 			SPListItem item = null;
 
@@ -1167,7 +1176,7 @@ namespace SP2K3DocServer
 						return 0;
 					}
 
-					bool isMinorVersionState = false;
+					isMinorVersionState = false;
 
 					//To set the versioning status to what it was at the time of backup
 					if (item.ParentList.EnableVersioning) 
@@ -1236,6 +1245,11 @@ namespace SP2K3DocServer
 						ref item, 
 						ref htCachedMetaData))
 					{
+						if (fToReEnableVersioning)
+						{
+							try { RestoreVersioningState(item.ParentList, isMinorVersionState); }
+							catch(Exception) {}
+						}
 						return -1;
 					}
 					int modifiedbyID = modifiedby.ID;
@@ -1282,6 +1296,11 @@ namespace SP2K3DocServer
 					"Error restoring file {0} to folder {1} in Web {2}\n\n",
 					sFilename, sFolderPath, sWebURL);
 				errExceptionMsg = exceptionMessage + e.Message;
+				if (fToReEnableVersioning && null != item)
+				{
+					try { RestoreVersioningState(item.ParentList, isMinorVersionState); }
+					catch(Exception) {}
+				}
 				return -1;
 			}
 

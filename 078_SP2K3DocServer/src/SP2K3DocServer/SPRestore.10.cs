@@ -310,6 +310,7 @@ namespace SP2K3DocServer
                 }
 
                 bool Is2003or2007ListContainer = false;
+                bool bCanMinorVersion = false;
                 SPListItem item = null;
 
                 int wpExceptionOccurred = 0;
@@ -453,7 +454,7 @@ namespace SP2K3DocServer
                         {
                              return 0;
                          }
-                        bool bCanMinorVersion = false;
+                        bCanMinorVersion = false;
                         // Disable versioning temporarily to not screw shadows version numbering
                         if (item.ParentList.EnableVersioning == true)
                         {
@@ -523,6 +524,18 @@ namespace SP2K3DocServer
                         // Restore Audience list , restore for document library items
                         if (RestoreAudienceList(ref errExceptionMsg, ref item, ref htCachedMetaData) != 0)
                         {
+                            if (Is2003or2007ListContainer == true)
+                            {
+                                try
+                                {
+                                    SPList parentList = item.ParentList;
+                                    parentList.EnableVersioning = true;
+                                    if (bCanMinorVersion == true)
+                                        SetMinorVersioningStatus(ref parentList);
+                                    parentList.Update();
+                                }
+                                catch (System.Exception) { }
+                            }
                             return -1;
                         }
                         int userCreamodId = userModifiedBy.ID;
@@ -573,6 +586,18 @@ namespace SP2K3DocServer
                 {
                     string sError = string.Format("Error restoring file {0} to folder {1} in Web {2}\n\n", sFilename, sFolderPath, sWebURL);
                     errExceptionMsg = sError + ex.Message;
+                    if (Is2003or2007ListContainer == true && null != item)
+                    {
+                        try
+                        {
+                            SPList parentList = item.ParentList;
+                            parentList.EnableVersioning = true;
+                            if (bCanMinorVersion == true)
+                                SetMinorVersioningStatus(ref parentList);
+                            parentList.Update();
+                        }
+                        catch (System.Exception) { }
+                    }
                     return -1;
                 }
 

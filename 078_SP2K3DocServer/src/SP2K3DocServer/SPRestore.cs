@@ -834,8 +834,12 @@ namespace SP2K3DocServer
 				}
         	
 				// A non-zero return from the audience restore returns -1 before the privileges and
-				// authors are set, which also leaves versioning off.
+				// authors are set, after switching versioning back on.
 				if (RestoreAudienceList(ref errExceptionMsg, ref item, ref htCachedMetaData) != 0) {
+					if (bListVersioning) {
+						item.ParentList.EnableVersioning = true;
+						item.ParentList.Update();
+					}
 					return -1;
 				}
 
