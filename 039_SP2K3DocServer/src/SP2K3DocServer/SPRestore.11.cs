@@ -224,9 +224,9 @@ namespace SP2K3DocServer
 
                 string sqlConnectionName = "";
                 string databaseName = "WSS_Content";
-                string siteCollectionId = "", errorMessage = "";
-                string webCollectionId = "";
-                string listId = "";
+                string siteCollectionId = destFolder.ParentWeb.Site.ID.ToString(), errorMessage = "";
+                string webCollectionId = destFolder.ParentWeb.ID.ToString();
+                string listId = destFolder.ParentListId.ToString();
 
                 if(webRelPath.StartsWith("/")) // needed for data base call
                 {
