@@ -25,7 +25,6 @@ namespace SP2K3DocServer
                 const string sVal = "SW";
                 const string sXMLType = "SW";
                 var sKey = FPSEHandler.FPSEPublish.EncodeStringForFPRequest(SPEncode.HtmlDecode(key));
-                request.Append(sKey + ";");
                 // Turns literal backslash-r-backslash-n sequences in the stored value into real
                 // line breaks before encoding.
                 value = value.Replace("\\r\\n", "\r\n");
@@ -57,8 +56,8 @@ namespace SP2K3DocServer
                     case "TW":
                     case "DATETIME":
                         // Dates are converted to local time and written in round-trip "o" format;
-                        // a value that cannot be parsed throws and the whole field is skipped by
-                        // the empty catch.
+                        // a value that cannot be parsed throws and the whole field is skipped and
+                        // logged by the catch.
                         var time = Convert.ToDateTime(value).ToLocalTime();
                         value = time.ToString("o", format);
                         type = sXMLType;
@@ -69,15 +68,21 @@ namespace SP2K3DocServer
                         break;
                 }
 
-                // Each field is written as key;type|value; and the key part was already appended,
-                // so a failure after that point leaves a key with no type or value in the request.
+                // Each field is written as key;type|value; and the key is appended only once the
+                // type and value are ready, so a failure leaves no partial field in the request.
+                request.Append(sKey + ";");
                 request.Append(type);
                 request.Append("|");
                 request.Append(value);
                 request.Append(";");
             }
-            catch
+            catch (Exception ex)
             {
+                EvEventLogger.Instance.DebugLvl(1,
+                                                EvEventLogger.Instance.GetMethodName(
+                                                    MethodBase.GetCurrentMethod().ReflectedType.FullName,
+                                                    MethodBase.GetCurrentMethod().Name),
+                                                ex.ToString());
             }
         }
 
