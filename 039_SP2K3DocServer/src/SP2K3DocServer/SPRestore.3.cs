@@ -269,6 +269,7 @@ namespace SP2K3DocServer
 									// that SharePoint assigned
 									// to that Site Column
 									VerifyIfFieldExists(ref list, strFieldInternalName, strFieldShowTitle);
+									splookup = list.Fields[strFieldShowTitle];
 
 									// to be used in case of Mapping Existing Library
 									strFieldInternalName += ":";

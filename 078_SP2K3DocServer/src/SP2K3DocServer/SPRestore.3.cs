@@ -195,6 +195,7 @@ namespace SP2K3DocServer
                                     if (spType == SPFieldType.Invalid)
                                     {
                                         VerifyIfFieldExists(ref list, strIntName, strTitle);
+                                        metaField = list.Fields[strTitle];
                                         string strStoreKey;
                                         strStoreKey = strIntName;
                                         strStoreKey += ":";
