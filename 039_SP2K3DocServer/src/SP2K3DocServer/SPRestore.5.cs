@@ -530,9 +530,9 @@ namespace SP2K3DocServer
 
                             if (m_bDDRestoreWorkflowAssoc)
                             {
-                                // The buffer size is the file length minus the XML length. That
-                                // difference still includes the 4 header bytes.
-                                long lBufferSize = lStreamLength - unStringLength;
+                                // The buffer size is the file length minus the XML length and
+                                // the 4 header bytes.
+                                long lBufferSize = lStreamLength - unStringLength - 4;
                                 byte[] bAssoc = new byte[lBufferSize];
                                 stream.Read(bAssoc, 0, (int)lBufferSize);
                                 workflowAssociation = enc.GetString(bAssoc, 0, bAssoc.Length);

@@ -579,10 +579,9 @@ namespace SP2K3DocServer
                         if (m_bDDRestoreWorkflowAssoc)
                         {
                             // Everything after the XML block is the association text. Example: a
-                            // 1,004-byte file whose header says 600 leaves 1,004 - 600 = 404
-                            // bytes, which includes the 4 header bytes; Read simply returns fewer
-                            // bytes than requested once the stream ends.
-                            ulong ulDataLength = (ulong)streamLength - dwBackupBlkHdrLength;
+                            // 1,004-byte file whose header says 600 leaves 1,004 - 600 - 4 = 400
+                            // bytes, without the 4 header bytes.
+                            ulong ulDataLength = (ulong)streamLength - dwBackupBlkHdrLength - 4;
 
                             byte[] association = new byte[ulDataLength];
                             stream.Read(association, 0, (int)ulDataLength);
