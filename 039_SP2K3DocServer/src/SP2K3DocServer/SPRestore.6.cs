@@ -845,11 +845,14 @@ namespace SP2K3DocServer
 
 				#region Fix for Catalog Item is not getting restored from Backup
 				SPWeb web = m_otherList.ParentWeb;
+				SPList srcList = m_otherList;
 				// For galleries the list is opened again through a new SPSite and SPWeb, and that
 				// object is used for the catalog add.
 				SPSite site = new SPSite(web.Site.Url);
 
 				SPWeb newWeb = site.OpenWeb();
+				try
+				{
 				SPListCollection lc = newWeb.Lists;
 				lc.IncludeRootFolder = true;
 				m_otherList = lc[GetFolderNameOrTitleFromPath(sListName, (int)SPBACKMTA.Constants.SP_TYPE_LIST)];
@@ -875,6 +878,13 @@ namespace SP2K3DocServer
 				}
 
 				fileData = null;
+				}
+				finally
+				{
+					m_otherList = srcList;
+					newWeb.Dispose();
+					site.Dispose();
+				}
 			}
 			else
 			{

@@ -622,8 +622,11 @@ namespace SP2K3DocServer
 				// Galleries are opened again through the site's root web, so m_otherList is
 				// replaced by the root web's copy of the list before items are added.
 				SPWeb currentWeb = m_otherList.ParentWeb;
+				SPList srcList = m_otherList;
 				SPSite siteFromGallery = new SPSite(currentWeb.Site.Url);
 				SPWeb srcWebFromGallery = siteFromGallery.OpenWeb();
+				try
+				{
 				SPListCollection srcLcollFromGallery = srcWebFromGallery.Lists;
 				srcLcollFromGallery.IncludeRootFolder = true;
 				m_otherList = srcLcollFromGallery[GetFolderNameOrTitleFromPath(sListName, 101)];
@@ -642,6 +645,13 @@ namespace SP2K3DocServer
 					RestorePrivileges(m_listItem, xmlPrivileges);
 				}
 				fileData = null;
+				}
+				finally
+				{
+					m_otherList = srcList;
+					srcWebFromGallery.Dispose();
+					siteFromGallery.Dispose();
+				}
 			}
 			else
 			{
