@@ -76,6 +76,7 @@ namespace SP2K3DocServer
 			StringCollection scViewFields								= new StringCollection();
 			Hashtable htMetaData										= new Hashtable();
 			int iRetVal													= 0;
+			SPSite RemoteSite											= null;
 
 			try
 			{
@@ -130,12 +131,12 @@ namespace SP2K3DocServer
 					bool bIsStdTGal										= false;
 					SPWeb spTemplateWeb									= null;
 					// For the standard template gallery, the list is looked up through a newly
-					// opened root web of the same site. That web is closed once the list is found.
+					// opened root web of the same site. That web and its site are released when the restore ends.
 					if(IsStandardTemplateGallery(sTempString))
 					{
 						EvEventLogger.Instance.DebugLvl(1, EvEventLogger.Instance.GetMethodName(System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName, System.Reflection.MethodBase.GetCurrentMethod().Name),
 							spWeb.Site.Url.ToString());
-						SPSite RemoteSite								= new SPSite(@spWeb.Site.Url);
+						RemoteSite										= new SPSite(@spWeb.Site.Url);
 						spTemplateWeb									= RemoteSite.OpenWeb();
 						bIsStdTGal										= true;						
 					}
@@ -154,10 +155,6 @@ namespace SP2K3DocServer
 					catch
 					{
 						 m_viewList								        = spTemplateWeb.Lists[GetFolderNameOrTitleFromPath(folderName, (int)enumSPE25Constants.enumSPDocFolderName)];
-					}
-					if(bIsStdTGal == true)
-					{
-						spTemplateWeb.Close();
 					}
 				}
 				catch(Exception exSP)
@@ -688,6 +685,12 @@ namespace SP2K3DocServer
 				// Closes the file on every path that reached the main try, including the early
 				// returns.
 				fs.Close();
+
+				// Releases the site opened for the standard template gallery, and the web opened from it.
+				if(RemoteSite != null)
+				{
+					RemoteSite.Dispose();
+				}
 			}
 			return iRetVal;
 		}
