@@ -740,7 +740,7 @@ namespace SP2K3DocServer
             }
             else
             {	// SubArea - Is the Parent URL valid Area in this portal Site?
-                Microsoft.SharePoint.SPSite spSite = new Microsoft.SharePoint.SPSite(sParentURL);
+                using (Microsoft.SharePoint.SPSite spSite = new Microsoft.SharePoint.SPSite(sParentURL))
                 using (Microsoft.SharePoint.SPWeb spWeb = spSite.OpenWeb())
                 {
                     if (!CVArea.Instance.IsArea(spWeb, sVirtualServerUrl))
