@@ -32,6 +32,8 @@ namespace SP2K3DocServer
 		private int RestoreVersion(ref string errExceptionMsg, ref SPWeb srcWeb, SPFolder destFolder, string sFolderpath,
 			string sFilename, bool fileExists, byte[] data, System.Collections.Hashtable htCachedMetaData, ref SPFile newSPFile, bool isDMModeAndParentTopicArea)
 		{
+			SPList versioningOffList = null;
+			bool versioningOffMinor = false;
 			try
 			{
 				int unmanagedMetatDataLength = 0;
@@ -468,6 +470,8 @@ namespace SP2K3DocServer
 						// switch it back on and restore the minor-versioning state.
 						newSPFile.Item.ParentList.EnableVersioning = false;
 						newSPFile.Item.ParentList.Update();
+						versioningOffList = newSPFile.Item.ParentList;
+						versioningOffMinor = bIsMinorVersioningEnabled;
 					}
 
 					//Write metadata for file.
@@ -609,6 +613,17 @@ namespace SP2K3DocServer
 			catch (Exception e)
 			{
 				errExceptionMsg = e.ToString();
+				if (null != versioningOffList)
+				{
+					try
+					{
+						versioningOffList.EnableVersioning = true;
+						if (versioningOffMinor)
+							SetMinorVersioningStatus(ref versioningOffList);
+						versioningOffList.Update();
+					}
+					catch {}
+				}
 				return CommonUtils.ERR_GENERAL;
 			}
 			return 0;
@@ -812,8 +827,8 @@ namespace SP2K3DocServer
 						{
 							// When an area is detected, the objects opened above are closed before
 							// the area's own site is opened.
-							spWeb.Close();
-							spSite.Close();
+							if (null != spWeb) spWeb.Close();
+							if (null != spSite) spSite.Close();
 							spSite = new SPSite(sNewWebUrl);
 							spWeb = spSite.AllWebs[sWebUrlTemp2];
 							createWebReturnStatus = true;
@@ -833,8 +848,8 @@ namespace SP2K3DocServer
 							string newWebUrl = String.Format("{0}/{1}", sNewWebUrl, GetWebNameFromUrl(ref errExceptionMsg, sFolderPath));
 							err = RestoreWeb(ref errExceptionMsg, filepath, sVirtualServerUrl, sNewWebUrl, newWebUrl);
 						}
-						spWeb.Close();
-						spSite.Close();
+						if (null != spWeb) spWeb.Close();
+						if (null != spSite) spSite.Close();
 						return err;
 					}
 

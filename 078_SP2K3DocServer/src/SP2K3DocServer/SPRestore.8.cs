@@ -32,6 +32,8 @@ namespace SP2K3DocServer
         *****************************************************************************/
         int RestoreVersion(ref string errExceptionMsg, ref SPWeb srcWeb, SPFolder destFolder, string sFolderpath, string sFilename, bool fileExists, byte[] data, Hashtable htCachedMetaData, ref SPFile newSPFile, bool isDMModeAndParentTopicArea)
         {
+            SPList versioningOffList = null;
+            bool versioningOffMinor = false;
             try
             {
                 int offsetLen = 0;
@@ -486,6 +488,8 @@ namespace SP2K3DocServer
                         versioningDisabled = true;
                         fileObj.Item.ParentList.EnableVersioning = false;
                         fileObj.Item.ParentList.Update();
+                        versioningOffList = fileObj.Item.ParentList;
+                        versioningOffMinor = minorVersioningSatus;
                     }
 
                     //Use the temp variable to be passed to the ref methods for Submit By, Created and Modified By
@@ -645,6 +649,17 @@ namespace SP2K3DocServer
             catch (System.Exception exp)
             {
                 errExceptionMsg = exp.ToString();
+                if (null != versioningOffList)
+                {
+                    try
+                    {
+                        versioningOffList.EnableVersioning = true;
+                        if (versioningOffMinor)
+                            SetMinorVersioningStatus(ref versioningOffList);
+                        versioningOffList.Update();
+                    }
+                    catch {}
+                }
                 return -1;
             }
             return 0;

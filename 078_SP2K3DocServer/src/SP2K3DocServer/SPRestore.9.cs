@@ -145,8 +145,10 @@ namespace SP2K3DocServer
                         string subWebName = "";
                         if (IsWebAnArea(ref newWebUrl, ref subWebName))
                         {
-                            spWeb.Close();
-                            spSite.Close();
+                            if (spWeb != null)
+                                spWeb.Close();
+                            if (spSite != null)
+                                spSite.Close();
                             spSite = new SPSite(newWebUrl);
                             spWeb = spSite.AllWebs[subWebName];
                             bOpenedWeb = true;
