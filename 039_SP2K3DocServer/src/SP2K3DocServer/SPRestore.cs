@@ -89,6 +89,7 @@ namespace SP2K3DocServer {
         bool bAlreadyExist = false;
         SPFile repFile = null;
         SPFolder repFolder = null;
+        bool bCheckedOut = false;
 
         try
         {
@@ -163,6 +164,7 @@ namespace SP2K3DocServer {
           catch
           {
             repFile.CheckOut();
+            bCheckedOut = true;
             repFile.SaveBinary(fileData);
           }
         }
@@ -230,6 +232,8 @@ namespace SP2K3DocServer {
         }
         m_listItem = lItem;
         lItem.Update();
+        if (bCheckedOut)
+          repFile.CheckIn("");
       }
       catch (Exception ex)
       {

@@ -77,6 +77,7 @@ namespace SP2K3DocServer
                 }
 
                 bool fileExists = false;
+                bool bCheckedOut = false;
                 Microsoft.SharePoint.SPFile spFile = null;
                 Microsoft.SharePoint.SPFolder spSubFolder = null;
                 try {
@@ -132,6 +133,7 @@ namespace SP2K3DocServer
                     }
                     catch {
                         spFile.CheckOut();
+                        bCheckedOut = true;
                         spFile.SaveBinary(fileData);
                     }
                 }
@@ -205,6 +207,8 @@ namespace SP2K3DocServer
                 // All field values are saved together in one Update. m_listItem is set first so
                 // callers can use the item.
                 spListItem.Update();
+                if (bCheckedOut)
+                    spFile.CheckIn("");
 		        
                 return 0;
             }
