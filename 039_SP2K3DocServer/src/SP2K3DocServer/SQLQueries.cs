@@ -820,7 +820,7 @@ namespace SP2K3DocServer
             }
             else if (columnType.ToLower().StartsWith("binary") || columnType.ToLower().StartsWith("varbinary") || columnType.ToLower().StartsWith("tcontenttypeid") || columnType.ToLower().StartsWith("image"))
             {
-                colValue = "0x" + ToHexString(SQLQueries.ConvertBase64ToBinary(columnValue));
+                colValue = columnValue == null ? "NULL" : "0x" + ToHexString(SQLQueries.ConvertBase64ToBinary(columnValue));
             }
             else if (columnType.ToLower().StartsWith("nvarchar") || columnType.ToLower().StartsWith("ntext"))
             {
@@ -869,7 +869,7 @@ namespace SP2K3DocServer
 
         public static string base64Tobinary = "DECLARE @ID uniqueidentifier\n" +
                                                 "declare @str varchar({0})\n" +
-                                                "SET @ID = '{1}'\n" +
-                                                "select cast(N'' as xml).value('xs:base64Binary(xs:hexBinary(sql:variable(\"@str\")))', 'varbinary({2})')";
+                                                "SET @str = '{1}'\n" +
+                                                "select cast(N'' as xml).value('xs:base64Binary(sql:variable(\"@str\"))', 'varbinary({2})')";
     }
 }
