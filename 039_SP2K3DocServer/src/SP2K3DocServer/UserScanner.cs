@@ -59,10 +59,10 @@ namespace SP2K3DocServer
                 }
                 finally
                 {
-                    // The web is disposed even if a scan throws, though the SPSite itself is never
-                    // disposed here.
+                    // The web and its SPSite are disposed even if a scan throws.
                     if (oWeb != null)
                         oWeb.Dispose();
+                    Site.Dispose();
                 }
             }
 

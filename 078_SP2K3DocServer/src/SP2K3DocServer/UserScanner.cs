@@ -196,9 +196,9 @@ namespace SP2K3DocServer
             {
                 SPSite site = vsSites[i];
 
-                // Each root web is disposed in the finally block, so a throw from one of the three
-                // readers does not leave that web open; such an exception still escapes to the
-                // caller.
+                // Each root web and its site are disposed in the finally block, so a throw from one
+                // of the three readers does not leave them open; such an exception still escapes to
+                // the caller.
                 SPWeb rootWeb = site.OpenWeb();
 
                 try
@@ -213,6 +213,7 @@ namespace SP2K3DocServer
                 {
                     if (rootWeb != null)
                         rootWeb.Dispose();
+                    site.Dispose();
                 }
             }
 
