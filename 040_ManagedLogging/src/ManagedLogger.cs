@@ -451,9 +451,9 @@ namespace ManagedLogging
 		public string LogSourceName
 		{
 			get { return _logSourceName; }
-			// Assigning through this property is what enables LogEvent. The constructor stores the
-			// name in the field directly and leaves writes off.
-			set { _logSourceName = value; _eventLoggerInited = true; }
+			// Assigning through this property, or a name given to the constructor, enables
+			// LogEvent.
+			set { _logSourceName = value; _eventLog.Source = value; _eventLoggerInited = true; }
 		}
 		bool _eventLoggerInited;
 		/// <summary>Event Log Constructor
@@ -465,6 +465,7 @@ namespace ManagedLogging
 			{
 				this._logSourceName = logSourceName;
 				_eventLog.Source = logSourceName;
+				_eventLoggerInited = true;
 			}
 			if (_eventLoggerInited && !EventLog.SourceExists(this._logSourceName))
 			{
@@ -713,7 +714,7 @@ namespace ManagedLogging
 					{
 						securitySettings = new MutexSecurity();
 						securitySettings.AddAccessRule(new MutexAccessRule(System.Environment.UserDomainName + '\\' + System.Environment.UserName, MutexRights.FullControl, AccessControlType.Allow));
-						_myMutex = new Mutex(false, this._applicationName, out inceptionMutex, securitySettings);
+						_myMutex = new Mutex(true, this._applicationName, out inceptionMutex, securitySettings);
 						// createdNew is false when another process created the mutex after the
 						// failed open. Logging is then refused with an exception that is also
 						// written to the event log.
@@ -900,7 +901,7 @@ namespace ManagedLogging
 							// Without sharing, the stream held open across calls is closed first
 							// so this process's own handle does not block the renames. In shared
 							// mode the previous call already closed it.
-							if (_accessMode == FileShare.None)
+							if (_accessMode == FileShare.None && this._fileStream != null)
 							{
 								this._fileStream.Close();
 							}
@@ -916,7 +917,7 @@ namespace ManagedLogging
 						{
 							// In shared mode the file is reopened for every line and closed again
 							// below, so other processes can append between writes.
-							if (_accessMode != FileShare.None)
+							if (_accessMode != FileShare.None || this._fileStream == null || this._fileStream.BaseStream == null || !this._fileStream.BaseStream.CanWrite)
 							{
 								this._fileStream = new StreamWriter(new FileStream(_fInfo.ToString(), FileMode.Append, FileAccess.Write, System.IO.FileShare.ReadWrite, 64, System.IO.FileOptions.WriteThrough), System.Text.Encoding.UTF8);
 							}
@@ -961,7 +962,7 @@ namespace ManagedLogging
 
 		internal void ReAdjustLogFiles()
 		{
-			String fileName = _logFileDir + Path.DirectorySeparatorChar + _applicationName;
+			String fileName = _logFileDir + Path.DirectorySeparatorChar + LogFileName.Substring(0, LogFileName.Length - 4);
 			// Backups are shifted up by one from the highest index down, so each move lands on a
 			// slot already vacated. With MaxLogFiles = 3, app_2 goes to app_3, then app_1 goes to
 			// app_2, then app.log goes to app_1. With the default of 1 the loop does nothing and
@@ -1160,7 +1161,11 @@ namespace ManagedLogging
 		public void ResetLogParameters()
 		{
 			// Reads through _logLevelKey, which only the registry constructor opens; on a logger
-			// built from an explicit path it is null.
+			// built from an explicit path it is null and the given values are kept.
+			if (_logLevelKey == null)
+			{
+				return;
+			}
 			int logFileSize = helperGetLogFileSize();
 			int maxLogFiles = helperGetLogFileNumbers();
 			int newLogLevel = helperGetLogLevel();
