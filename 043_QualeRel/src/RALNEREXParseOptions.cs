@@ -34,9 +34,9 @@ namespace QualeRel
                         }
                     }
                 }
-                // A token that is not an option is stored under an empty name. Dictionary.Add
-                // throws on a repeated name.
-                m_options.Add(name.ToLower(), value);
+                // A token that is not an option is stored under an empty name. A repeated
+                // name keeps the last value.
+                m_options[name.ToLower()] = value;
             }
             return true;
         }
