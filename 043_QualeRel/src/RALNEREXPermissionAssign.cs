@@ -165,8 +165,8 @@ namespace QualeRel
             {
                 using (RegistryKey subkey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\PelveVel Systems", true))
                 {
-                    RegistrySecurity rSecurity = new RegistrySecurity();
-                    // A new RegistrySecurity holding just this one rule is written to the key.
+                    RegistrySecurity rSecurity = subkey.GetAccessControl();
+                    // This rule is added to the key's current access list, which is written back.
                     // ContainerInherit carries the rule down to subkeys. If the key is missing,
                     // subkey is null and the resulting exception makes the method return false.
                     rSecurity.AddAccessRule(new RegistryAccessRule(username, RegistryRights.QueryValues | RegistryRights.SetValue | RegistryRights.CreateSubKey | RegistryRights.EnumerateSubKeys | RegistryRights.Notify | RegistryRights.ReadPermissions, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
@@ -303,6 +303,7 @@ namespace QualeRel
                                 // in that database.
                                 String queryString = "USE [" + contentDB.Name.Replace("]", "]]") + "] DECLARE @MyVar int IF IS_ROLEMEMBER ('db_owner') = 1 SET @MyVar = 1   else SET @MyVar = 0 \n SELECT @MyVar;";
 
+                                using (connection)
                                 using (SqlCommand cmd = new SqlCommand(queryString, connection))
                                 {
                                     result = (int)cmd.ExecuteScalar();
@@ -494,6 +495,7 @@ namespace QualeRel
                             SPSiteCollection allSites = webApp.Sites;
 
                             foreach (SPSite site in allSites)
+                            using (site)
                             {
                                 SPWeb web = site.RootWeb;
                                 // EnsureUser resolves the login and adds it to the site if needed.
@@ -515,8 +517,8 @@ namespace QualeRel
                                     // Unsafe updates are allowed only around the writes that add
                                     // the user and mark it as site admin, then switched off again.
                                     web.AllowUnsafeUpdates = true;
-                                    web.AllUsers.Add(username, "", "", "");
-                                    s_user = web.SiteUsers[username];
+                                    web.AllUsers.Add(s_user.LoginName, "", "", "");
+                                    s_user = web.SiteUsers[s_user.LoginName];
                                     s_user.IsSiteAdmin = true;
                                     s_user.Update();
                                     web.AllowUnsafeUpdates = false;
@@ -618,6 +620,7 @@ namespace QualeRel
                                         else
                                             queryString = "DECLARE @sn NVARCHAR(128) EXEC master.dbo.xp_regread 'HKEY_LOCAL_MACHINE','SYSTEM\\CurrentControlSet\\services\\SQLAgent$" + db.Instance.Replace("'", "''") + "','ObjectName',@sn OUTPUT \n SELECT @sn;";
 
+                                        using (connection)
                                         using (SqlCommand cmd = new SqlCommand(queryString, connection))
                                         {
                                             userName = (string)cmd.ExecuteScalar();
@@ -755,8 +758,10 @@ namespace QualeRel
                     foreach (SPWebApplication mywebapp in mywebservice.WebApplications)
                     {
                         foreach (SPSite mysite in mywebapp.Sites)
+                        using (mysite)
                         {
                             foreach (SPWeb myWeb in mysite.AllWebs)
+                            using (myWeb)
                             {
                                 SPGroupCollection mygroups = myWeb.Groups;
                                 foreach (SPGroup mygroup in mygroups)
