@@ -307,7 +307,8 @@ namespace QualeRel
 
         /// <summary>
         /// Walks the folder's access rules, explicit and inherited, in the order they are stored.
-        /// The first rule that names the user, or a group the user belongs to, decides the result.
+        /// The first Deny rule, or Allow rule granting read and write (the rights that
+        /// AssignFolderAccess grants), that names the user or a group the user belongs to decides the result.
         /// Because of this, an earlier Allow rule wins over a later Deny rule. If no rule matches,
         /// the result is false.
         /// </summary>
@@ -326,7 +327,7 @@ namespace QualeRel
                             bRet = false;
                             break;
                         }
-                        else if (rule.AccessControlType == AccessControlType.Allow)
+                        else if (rule.AccessControlType == AccessControlType.Allow && (rule.FileSystemRights & (FileSystemRights.Read | FileSystemRights.Write)) == (FileSystemRights.Read | FileSystemRights.Write))
                         {
                             bRet = true;
                             break;
@@ -342,7 +343,7 @@ namespace QualeRel
                             bRet = false;
                             break;
                         }
-                        else if (rule.AccessControlType == AccessControlType.Allow)
+                        else if (rule.AccessControlType == AccessControlType.Allow && (rule.FileSystemRights & (FileSystemRights.Read | FileSystemRights.Write)) == (FileSystemRights.Read | FileSystemRights.Write))
                         {
                             bRet = true;
                             break;
