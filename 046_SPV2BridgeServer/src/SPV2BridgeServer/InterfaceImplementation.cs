@@ -155,9 +155,8 @@ namespace SPV2BridgeServer
             while (retries > 0)
             {
                 sAdmin.AcquireBackupPermission(AdminOperation, out releaseStatus, out lpOwnerSignature, out lpOwnerUTCTime);
-                // The signature is stored on every attempt, even a refused one, so
-                // ReleaseIndexServer later works from whatever value the last attempt returned.
-                m_ownerSignature = lpOwnerSignature;
+                // The signature is stored only when the attempt is granted, so
+                // ReleaseIndexServer never works from the signature of another owner.
                 if (releaseStatus != 0)
                 {
                     Thread.Sleep(3000);
@@ -169,6 +168,7 @@ namespace SPV2BridgeServer
                 }
                 else
                 {
+                    m_ownerSignature = lpOwnerSignature;
                     break;
                 }
                 --retries;
@@ -1070,8 +1070,8 @@ namespace SPV2BridgeServer
                 newPortalSite.Status = TopologyStatus.Provisioned;
                 newPortalSite.Commit(true);
 
-                // The master portal is assigned when setAsMasterPortal is 0, not 1.
-                if (setAsMasterPortal == 0)
+                // The master portal is assigned when setAsMasterPortal is 1.
+                if (setAsMasterPortal == 1)
                 {
                     m_defaultTopologyManager.GlobalProperties.MasterPortalSite = newPortalSite;
                 }
@@ -1144,9 +1144,9 @@ namespace SPV2BridgeServer
                     string strConstructedSiteUrl = string.Format("http://{0}/{1}",
                         _virtualServer.HostName, siteName);
                     string strApp = strConstructedSiteUrl + ";" + strSiteUrl;
-                    // A message box is shown for every site compared, so this method needs an
-                    // interactive desktop session.
-                    MessageBox.Show(strApp, "OK", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    // Every site compared is written to the console, so no desktop session is
+                    // needed.
+                    System.Console.WriteLine(strApp);
                     if (strConstructedSiteUrl == strSiteUrl)
                     {
                         foundSite = 1;
@@ -1162,7 +1162,7 @@ namespace SPV2BridgeServer
 
                     if (null != strServerUrl)
                     {
-                        MessageBox.Show(strServerUrl, "Server Url", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        System.Console.WriteLine("Server Url: " + strServerUrl);
                         SPSite _siteProxy
                             = spVsSites.Add(strServerUrl, @"DOMAIN\User", "Email_Address");
                     }
@@ -1473,16 +1473,20 @@ namespace SPV2BridgeServer
                         siteUrl = absoluteUrl;
 
                         // The server part is taken as everything before the relative path inside
-                        // the absolute URL. If no part is found, serverName keeps the value from
-                        // the previous line, or "" for the first line.
-                        if (serverRelUrl.Length > 1)
+                        // the absolute URL. For a root site the path is empty, so the absolute
+                        // URL itself is the server part.
+                        if (serverRelUrl.Length > 0)
                         {
-                            idx = absoluteUrl.IndexOf(serverRelUrl);
+                            idx = absoluteUrl.LastIndexOf(serverRelUrl);
 
                             if (idx > 0)
                             {
                                 serverName = absoluteUrl.Substring(0, idx);
                             }
+                        }
+                        else
+                        {
+                            serverName = absoluteUrl.TrimEnd('/') + "/";
                         }
 
                         // Output line format: "Site Collection\<server>|<url>|<id>| | \Place
