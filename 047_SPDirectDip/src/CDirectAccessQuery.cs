@@ -165,7 +165,7 @@ namespace SPDirectDip
             // Only rows with Type = 1 and a non-empty DoclibRowId are returned.
             sQuery = "select " + sFolderAsListItemSelectFields 
                 + " from Docs where SiteId = @i_SiteGuid and ListId = @i_ListGuid and ID = @i_FolderGuid and DoclibRowId <> '' and Type = 1";
-            sParamDeclarations = "@i_SiteGuid uniqueidentifier,@i_FolderGuid uniqueidentifier";
+            sParamDeclarations = "@i_SiteGuid uniqueidentifier,@i_ListGuid uniqueidentifier,@i_FolderGuid uniqueidentifier";
         }
 
 
