@@ -1052,8 +1052,7 @@ namespace SPDirectDip
                 }
 
                 // The cache field is assigned before the user-data query. If that query fails,
-                // this call returns null, but the partly filled item stays cached and is returned
-                // by the next call.
+                // the cache is cleared and this call returns null.
                 m_FolderAsListItem = new CvSPListItem(
                     m_gSiteGuid,
                     m_gWebGuid,
@@ -1100,6 +1099,7 @@ namespace SPDirectDip
                     if (!instance.runQueryWithResults(sSQLStatement, out dSet))
                     {
                         m_sError = instance.getErrorString();
+                        m_FolderAsListItem = null;
                         return null;
                     }
 
@@ -1108,6 +1108,7 @@ namespace SPDirectDip
                     if (dSet.Tables[0].Rows.Count != 1)
                     {
                         m_sError = "Invalid no of rows returned by query [" + sSQLStatement + "].";
+                        m_FolderAsListItem = null;
                         return null;
                     }
                     
@@ -1155,6 +1156,7 @@ namespace SPDirectDip
             catch (Exception e)
             {
                 m_sError = e.Message;
+                m_FolderAsListItem = null;
                 return null;
             }
             finally

@@ -308,7 +308,7 @@ namespace SPDirectDip
 
                 SqlCommand sqlCommand = CreateStatementCommand(sQuery, "@i_ListGuid uniqueidentifier, @i_DirName nvarchar(4000), @i_Id uniqueidentifier");
                 AddParameter(sqlCommand, "@i_ListGuid", SqlDbType.UniqueIdentifier, new Guid(m_s_gListGuid));
-                AddParameter(sqlCommand, "@i_DirName", SqlDbType.NVarChar, m_sDirName);
+                AddParameter(sqlCommand, "@i_DirName", SqlDbType.NVarChar, m_sDirName + "/" + m_sLeafName);
                 AddParameter(sqlCommand, "@i_Id", SqlDbType.UniqueIdentifier, gID);
 
                 CSingletonSPSQLConnection objCSPSQLConnection = CSingletonSPSQLConnection.GetInstance();
@@ -381,9 +381,9 @@ namespace SPDirectDip
                         sFileSize = item.m_s_nSize;
                     }
 
-                    // This overload passes tp_RowOrdinal as the first argument, where the
-                    // name-based and folder lookups pass tp_Version.
-                    item.SetAllUserData((int)ds.Tables[0].Rows[0]["tp_RowOrdinal"], ds.Tables[0].Rows[0]["tp_Author"].ToString(), ds.Tables[0].Rows[0]["tp_Editor"].ToString(), ds.Tables[0].Rows[0]["tp_Modified"].ToString(), ds.Tables[0].Rows[0]["tp_Created"].ToString(),
+                    // This overload passes tp_Version as the first argument, as the
+                    // name-based and folder lookups do.
+                    item.SetAllUserData((int)ds.Tables[0].Rows[0]["tp_Version"], ds.Tables[0].Rows[0]["tp_Author"].ToString(), ds.Tables[0].Rows[0]["tp_Editor"].ToString(), ds.Tables[0].Rows[0]["tp_Modified"].ToString(), ds.Tables[0].Rows[0]["tp_Created"].ToString(),
                         ds.Tables[0].Rows[0]["tp_Ordering"].ToString(), (bool)ds.Tables[0].Rows[0]["tp_HasAttachment"], (int)ds.Tables[0].Rows[0]["tp_ModerationStatus"], (bool)ds.Tables[0].Rows[0]["tp_IsCurrent"], ds.Tables[0].Rows[0]["tp_ItemOrder"].ToString(), ds.Tables[0].Rows[0]["tp_InstanceID"].ToString(),
                         new Guid(ds.Tables[0].Rows[0]["tp_GUID"].ToString()), sFileSize.ToString());
 
@@ -716,12 +716,14 @@ namespace SPDirectDip
                     if (false == objCSPSQLConnection.runCommand(userDataCommand, ref ds))
                     {
                         m_sError = objCSPSQLConnection.getErrorString();
+                        m_FolderAsListItem = null;
                         return null;
                     }
 
                     if (ds.Tables[0].Rows.Count != 1)
                     {
                         m_sError = "Invalid no of rows returned by query [" + strStatement + "].";
+                        m_FolderAsListItem = null;
                         return null;
                     }
 
@@ -744,6 +746,7 @@ namespace SPDirectDip
             catch (Exception e)
             {
                 m_sError = e.Message;
+                m_FolderAsListItem = null;
                 return null;
             }
             finally
