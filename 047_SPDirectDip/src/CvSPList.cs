@@ -832,10 +832,13 @@ namespace SPDirectDip
                             newField.sColumnName = attribute.Value;
                             // The type comes from the storage column as well as the Type
                             // attribute. Attributes are read in document order, so whichever of
-                            // Type and ColName comes later decides sType. For example, a field
+                            // Type and ColName comes later decides sType, except that lookup, user
+                            // and calculated types already read are kept. For example, a field
                             // with Type="Choice" on a varchar column stays Choice only if Type has
                             // already been read when ColName is handled.
                             newField.DataType = CvSPListItem.CheckAndReturnDataType(newField.sColumnName);
+                            if (newField.sType == "Lookup" || newField.sType == "LookupMulti" || newField.sType == "User" || newField.sType == "UserMulti" || newField.sType == "Calculated")
+                                break;
                            
                             switch( newField.DataType )
                             {
@@ -1631,7 +1634,7 @@ namespace SPDirectDip
                 if (sUserIds != "")
                 {
                     // The IDs are ints joined with commas, so they form the IN list directly.
-                    sQuery = "use [" + m_sContentDB + "] select distinct tp_ID, tp_Login from UserInfo where tp_ID in (" + sUserIds + ") ";
+                    sQuery = "use [" + m_sContentDB + "] select distinct tp_ID, tp_Login from UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString() + "' and tp_ID in (" + sUserIds + ") ";
 
                     ds = null;
                     if (!Connection.runQueryWithResults(sQuery, out ds))
