@@ -225,7 +225,10 @@ namespace SPDirectDip
                         // Each copy gets its own field list, but the CvSPField objects are shared
                         // with this item. SetFieldValue on one copy therefore changes values seen
                         // by all of them.
-                        Item.SetFields(m_Fields);
+                        if (m_Fields != null)
+                        {
+                            Item.SetFields(m_Fields);
+                        }
                         Items.Add(Item);
                     }
                     return Items;
@@ -289,7 +292,10 @@ namespace SPDirectDip
                         m_s_dtCreated, m_sOrdering, m_bHasAttachment, m_nModerationStatus, false, m_s_fItemOrder, m_s_nInstanceID, 
                         m_gItemGuid, Row["Size"].ToString());
                     Item.m_ParentList = m_ParentList;
-                    Item.SetFields(m_Fields);
+                    if (m_Fields != null)
+                    {
+                        Item.SetFields(m_Fields);
+                    }
                     return Item;
                 }
             }
@@ -741,7 +747,8 @@ namespace SPDirectDip
                     if (sUsers != "")
                     {
                         sQuery = "use [" + EscapeSqlName(m_sContentDB) + "] "
-                        + "select distinct tp_ID, tp_Login from UserInfo where tp_ID in (" + sUsers + ") ";
+                        + "select distinct tp_ID, tp_Login from UserInfo where tp_SiteId = '" + m_gSiteGuid.ToString()
+                        + "' and tp_ID in (" + sUsers + ") ";
 
                         Results = null;
                         if (!SQLConnection.runQueryWithResults(sQuery, out Results))
@@ -850,9 +857,9 @@ namespace SPDirectDip
             try
             {
                 String sQuery = "use [" + EscapeSqlName(m_sContentDB) + "] ";
-                // Current items read Docs and other versions read DocVersions at m_nVersion. Only
-                // Type = 0 rows are considered, and exactly one row must come back.
-                if (m_bIsCurrent)
+                // Current items and attachments read Docs and other versions read DocVersions at
+                // m_nVersion. Only Type = 0 rows are considered, and exactly one row must come back.
+                if (m_bIsCurrent || m_bIsAttachment)
                 {
                     sQuery += "SELECT MetaInfoSize, MetaInfo from Docs where Id = '" + m_gItemGuid.ToString() +
                     "' and Type = 0 ";
