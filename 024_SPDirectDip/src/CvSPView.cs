@@ -215,11 +215,11 @@ namespace SPDirectDip
 								switch (xmlAttrAggregations.Name)
 								{
 									case "Value":
-										// Only "Off" and "ON" are compared case-sensitively. Any
+										// Only "Off", "On" and "ON" are compared case-sensitively. Any
 										// other value leaves m_bAggregationStatus unchanged.
 										if (xmlAttrAggregations.Value == "Off")
 											m_bAggregationStatus = false;
-										else if (xmlAttrAggregations.Value == "ON")
+										else if (xmlAttrAggregations.Value == "On" || xmlAttrAggregations.Value == "ON")
 											m_bAggregationStatus = true;
 
 										break;

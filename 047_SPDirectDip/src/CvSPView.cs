@@ -211,7 +211,7 @@ namespace SPDirectDip
                                             {
                                                 this.m_bAggregationStatus = false;
                                             }
-                                            if (attr.Value == "ON")
+                                            if (attr.Value == "On" || attr.Value == "ON")
                                             {
                                                 this.m_bAggregationStatus = true;
                                             }
