@@ -179,7 +179,9 @@ namespace SPDirectDip
 			m_sDescription = sDescription;
 			m_sDefTheme = sDefTheme;
 			m_sAlternateCSSUrl = sAlternateCSSUrl;
+			m_sCustomJSUrl = sCustomJSUrl;
 			m_sAlternateHeaderUrl = sAlternateHeaderUrl;
+			m_iDayLastAccessed = iDayLastAccessed;
 			m_nWebTemplate = nWebTemplate;
 			m_nLanguage = nLanguage;
 			m_nLocale = nLocale;
@@ -1051,9 +1053,9 @@ namespace SPDirectDip
 		#region Other Methods
 		public bool HasUniquePermission()
 		{
-			// A web whose parent is also its first unique ancestor takes its permissions from the
-			// parent. Any other ancestor id means permissions are held separately.
-			if(this.m_gParentWebGuid.CompareTo(this.m_gFirstUniqueAncestorWebId) == 0)
+			// A web whose first unique ancestor is another web takes its permissions from that
+			// ancestor. Only its own id as ancestor means permissions are held separately.
+			if(this.m_gWebGuid.CompareTo(this.m_gFirstUniqueAncestorWebId) != 0)
 			{
 				return false;
 			}
