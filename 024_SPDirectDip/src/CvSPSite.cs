@@ -460,7 +460,8 @@ namespace SPDirectDip
                     string sUrl = oRow["FullUrl"].ToString();
 
                     Int32 nPos = this.m_sFullUrl.IndexOf("//") + 2;
-                    string sFullUrl = this.m_sFullUrl.Substring(0, this.m_sFullUrl.IndexOf('/', nPos) + 1) + sUrl;
+                    Int32 nPosOfSlash = this.m_sFullUrl.IndexOf('/', nPos);
+                    string sFullUrl = (nPosOfSlash == -1 ? this.m_sFullUrl + "/" : this.m_sFullUrl.Substring(0, nPosOfSlash + 1)) + sUrl;
 
                     Guid gParentWebGuid = Guid.Empty;
                     if (oRow["ParentWebId"].ToString() != "")

@@ -118,8 +118,8 @@ namespace SPDirectDip
                     return false;
                 }
 
-                this.m_sRedirectUrl = theResultDS.Tables[0].Rows[0][0 + 2].ToString();
-                this.m_bHostHeaderIsSiteName = Convert.ToBoolean(theResultDS.Tables[0].Rows[0][1 + 2].ToString());
+                this.m_sRedirectUrl = theResultDS.Tables[0].Rows[0][0].ToString();
+                this.m_bHostHeaderIsSiteName = Convert.ToBoolean(theResultDS.Tables[0].Rows[0][1].ToString());
                 return true;
             }
             catch (Exception e)
@@ -197,8 +197,8 @@ namespace SPDirectDip
 
                 // Calculate the full Url of the web
                 int iPosOfUrl = m_sFullUrl.IndexOf("//") + 2;
-                iPosOfUrl += m_sFullUrl.Substring( iPosOfUrl ).IndexOf('/');
-                string sWebFullUrl = m_sFullUrl.Substring(0, iPosOfUrl) + szPortalUrl;
+                int iPosOfSlash = m_sFullUrl.IndexOf('/', iPosOfUrl);
+                string sWebFullUrl = (iPosOfSlash == -1 ? m_sFullUrl : m_sFullUrl.Substring(0, iPosOfSlash)) + szPortalUrl;
 
                 this.m_PortalWeb = new CvSPWeb( szPortalUrl, sWebFullUrl, System.Guid.Empty );
                 this.m_PortalWeb.m_sTitle = theResultDS.Tables[0].Rows[0]["PortalName"].ToString();
@@ -418,7 +418,8 @@ namespace SPDirectDip
                     string szUrl = dr["FullUrl"].ToString();
 
                     int iPosOfUrl = this.m_sFullUrl.IndexOf("//") + 2;
-                    string sFullUrl = this.m_sFullUrl.Substring(0, this.m_sFullUrl.IndexOf('/', iPosOfUrl) + 1) + szUrl;
+                    int iPosOfSlash = this.m_sFullUrl.IndexOf('/', iPosOfUrl);
+                    string sFullUrl = (iPosOfSlash == -1 ? this.m_sFullUrl + "/" : this.m_sFullUrl.Substring(0, iPosOfSlash + 1)) + szUrl;
 
                     Guid gParentWebId = System.Guid.Empty;
                     if (dr["ParentWebId"].ToString() != "")
@@ -612,12 +613,8 @@ namespace SPDirectDip
                         sStatement = sStatement.Substring(0, sStatement.IndexOf('|') );
                     }
 
-                    // read it from disk
-                    StreamReader swLoadXml = new StreamReader(sStatement);
-                    string szXml = swLoadXml.ReadToEnd();
-                    // The file is read as text and returned as UTF-16 bytes, so the result is not
-                    // the file's raw bytes and its length can differ from m_s_nSize.
-                    content = System.Text.Encoding.Unicode.GetBytes(szXml);
+                    // read it from disk; the bytes are returned exactly as stored in the file.
+                    content = File.ReadAllBytes(sStatement);
 
                     return true;
                 }
