@@ -199,6 +199,8 @@ namespace RenteRo
                     backupSettings.IndividualItem = SPFarm.Local.TypeName; ;
                     //Open up the tree dumps
                     Guid backupID = SPBackupRestoreConsole.CreateBackupRestore(backupSettings);               
+                    try
+                    {
                     //format formatter
 
                     GetFromatter(out objFormatter);
@@ -215,6 +217,11 @@ namespace RenteRo
                     // The file name is fixed, so each rebuild overwrites the previous dump in the
                     // temporary folder rather than adding a new file.
                     objFormatter.SaveXML(cvspSPDBBrowser_fileName);// alway stamp on the same fram. No appending, always overwritten in scanning.
+                    }
+                    finally
+                    {
+                        SPBackupRestoreConsole.Remove(backupID);
+                    }
                     //Cache it
                     scanDBHandle.m_xmlDocument = objFormatter.GetXMLDocument();
                     // This handle becomes the cache for later scans, and xmlScanedResults reads
