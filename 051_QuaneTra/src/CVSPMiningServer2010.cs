@@ -207,7 +207,7 @@ namespace QuaneTra
                 // effect on the next scan.
                 GetOfflineMiningCredentialsforBrowse();
                 m_scanner.Set_OfflineMining_Cred(m_OfflineMiningCred);
-                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Offline Browse Credentials {0} {1} {2} {3}",
+                CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Offline Browse Credentials {0} {1} {2}",
                         m_OfflineMiningCred.sDatabaseName,
                         m_OfflineMiningCred.sServerName,
                         m_OfflineMiningCred.sUserName);
