@@ -117,6 +117,7 @@ namespace QuaneTra
 
             objUrl = CVSPUtils.TrimRedundantSlash(objUrl);
             string sitecollection = fullpath.GetSiteCollection();
+            SPWeb spWebtemp = null;
             try
             {
                 m_unattachedcontentdatabase = SPContentDatabase.CreateUnattachedContentDatabase(m_BrowseCred.sServerName, m_BrowseCred.sDatabaseName, m_BrowseCred.sUserName, m_BrowseCred.spassword);
@@ -140,7 +141,6 @@ namespace QuaneTra
                 //Eg: If url is /person/admin, remove slash from /person/admin
                 spWeb = spSite.AllWebs[weburl];
                 exportObjectInfo.parentWebUrl = spWeb.ServerRelativeUrl;
-                SPWeb spWebtemp = null;
                 SPSecurity.RunWithElevatedPrivileges(delegate()
                 {
                     spWebtemp = spSite.AllWebs[weburl];
@@ -185,9 +185,9 @@ namespace QuaneTra
                     }
                     catch(FileNotFoundException)
                     {
-                        // This fallback looks the list up by title or name through the Lists
-                        // indexer. It is not elevated, and it throws if no list has that name.
-                        spList = spWebtemp.Lists[folderObjUrl];
+                        // This fallback looks the list up by title through the Lists
+                        // collection. It is not elevated, and it yields null if no list has that name.
+                        spList = spWebtemp.Lists.TryGetList(folderObjUrl);
                     }
                     // The EndsWith check stops a parent list, which GetList can return, from being
                     // taken for a deeper folder or item path.
@@ -274,7 +274,7 @@ namespace QuaneTra
                     // The file check runs even after a list item has matched. If it matches, it
                     // overwrites id and objType with the file's, but leaves exportObjectInfo as
                     // the item set it.
-                    if (spFile != null && spFile.Url.EndsWith(folderObjUrl))
+                    if (spFile != null && spFile.Exists && spFile.Url.EndsWith(folderObjUrl))
                     {
                         id = spFile.UniqueId;
                         objType = SPDeploymentObjectType.File;
@@ -300,6 +300,10 @@ namespace QuaneTra
                 AddArguments(ex.Message);
                 SetlastcdMessageId((int)cdGeneralMessageIDs.QSR_MSG_EXPORTOSSERVERCONNECTEXCEPTION);
                 return false;
+            }
+            finally
+            {
+                if (spWebtemp != null) spWebtemp.Dispose();
             }
         }
 

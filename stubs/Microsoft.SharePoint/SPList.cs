@@ -207,6 +207,12 @@ namespace Microsoft.SharePoint
 
         public SPList GetList(Guid id, bool fetchMetadata) { return this[id]; }
 
+        public SPList TryGetList(string title)
+        {
+            XElement l = Find("title", title);
+            return l == null ? null : SPList.Wrap(l);
+        }
+
         public Guid Add(string title, string description, SPListTemplateType templateType)
         {
             XElement l = new XElement("list", new XAttribute("id", Guid.NewGuid()), new XAttribute("title", title),
