@@ -82,11 +82,11 @@ namespace QuaneTra
                     CVSPObject obj = new CVSPObject();
                     obj.sSiteCollectionUrl = objSPSiteCol.Url;
                     obj.sRelativePath = objSPSiteCol.ServerRelativeUrl;
-                    // Every result shares the same sContentPath object, which is changed on each
-                    // pass. After the loop, all entries hold the last site collection's path.
-                    spObject.sContentPath.SetSiteCollection(obj.sRelativePath);
-                    obj.sContentPath = spObject.sContentPath;
+                    // Every result gets its own sContentPath object, set to its site collection's path.
+                    obj.sContentPath = new RALNEREXPath(spObject.sWebAppUrl, "", "", "", false);
+                    obj.sContentPath.SetSiteCollection(obj.sRelativePath);
                     scanHandle.m_resultSet.Add(obj);
+                    objSPSiteCol.Dispose();
                 }
 
                 // An empty database is reported as a failure with the error ID, not as an empty
@@ -145,10 +145,16 @@ namespace QuaneTra
                             m_spSite = newSPSite;
                             break;
                         }
+                        newSPSite.Dispose();
                     }
                 };
 
                 SPSecurity.RunWithElevatedPrivileges(block);
+                if (m_spSite == null)
+                {
+                    SetLastError("Site collection not found");
+                    return false;
+                }
 
             }
             catch (Exception e)
@@ -208,16 +214,22 @@ namespace QuaneTra
                                 if (m_currentObject.sContentPath.GetWeb() != "/")
                                     newSPWebWebUrl = newSPWebWebUrl.TrimEnd(new char[] { '/' }) + m_currentObject.sContentPath.GetWeb();
                             }
-                            // When no web matches, m_spWeb stays null and the method still returns
-                            // true.
+                            // When no web matches, m_spWeb stays null and the method returns
+                            // false.
                             if (newSPWebWebUrl == newSPWeb.ServerRelativeUrl)
                             {
                                 m_spWeb = newSPWeb;
                                 break;
                             }
+                            newSPWeb.Dispose();
                         }
                     };
                     SPSecurity.RunWithElevatedPrivileges(block);
+                    if (m_spWeb == null)
+                    {
+                        SetLastError("Web not found");
+                        return false;
+                    }
                 }
                 catch (Exception e)
                 {
