@@ -427,9 +427,8 @@ namespace QuaneTra
                     // undeleted.
                     CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                                 "Deleting Snapshot of DB {0}", snapshotInfo.snapshotDB.Name);
-                    // Only the SQL snapshot is deleted; the cache entries stay in the dictionary,
-                    // so a later GetDatabaseSnapshot for the same database would return a snapshot
-                    // that no longer exists.
+                    // Only the SQL snapshot is deleted here; the cache entries are cleared after
+                    // the loop, so a later GetDatabaseSnapshot creates a new snapshot.
                     snapshotInfo.snapshot.Delete();
                 }
             }
@@ -438,6 +437,7 @@ namespace QuaneTra
                 CVSPLogger.Debug(System.Reflection.MethodBase.GetCurrentMethod().Name,
                            "Exception - {0}", exp.ToString());
             }
+            m_snapshots.Clear();
         }
 
         //
