@@ -318,9 +318,9 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
                 }
                 else
                 {
-                    // Pooled path: builds a separate ServerConnection and does not call Connect on
-                    // it here.
-                    serverConnection = new ServerConnection(sInstanceName);
+                    // Pooled path: uses the server's own ConnectionContext without the non-pooled
+                    // flag and does not call Connect on it here.
+                    serverConnection.NonPooledConnection = false;
                     serverConnection.LoginSecure = true;
                     if (m_sFileName != null)
                     {
@@ -396,6 +396,11 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 				// Create a new SQLServer connection using the given information
 				//
 
+				// The login settings are applied before the connection is opened.
+				serverConnection.LoginSecure = false;
+				serverConnection.Login = sUserName;
+				serverConnection.Password = sPasswd;
+
                 if (0==m_uPoolkey)
                 {
                     serverConnection.NonPooledConnection = true;
@@ -409,13 +414,8 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
                 }
                 else
                 {
-                    serverConnection = new ServerConnection(m_Server.InstanceName);
+                    serverConnection.NonPooledConnection = false;
                 }
-				// These login settings are applied after the non-pooled Connect call above has
-				// already run.
-				serverConnection.LoginSecure = false;
-				serverConnection.Login = sUserName;
-				serverConnection.Password = sPasswd;
 
 				//
 				// Set the Connected Flag as true.
@@ -554,6 +554,10 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 					wic = wIdentity.Impersonate();
 				}
 				
+				// An earlier open connection carries another identity, so close it first.
+				if(m_Server.ConnectionContext.IsOpen)
+					m_Server.ConnectionContext.Disconnect();
+
 				if(!Connect(sInstance, out sErrorMessage))
 				{	
 					// A non-zero handle means impersonation started. Every exit path must undo it
