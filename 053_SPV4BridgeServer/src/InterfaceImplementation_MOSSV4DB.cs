@@ -200,12 +200,14 @@ namespace SPV4BridgeServer
 
 
         /// <summary>
-        /// Fills _liSPD and _liWAs from the local farm. The lists are appended to and never
-        /// cleared, so calling this twice on one instance lists every item twice.
+        /// Fills _liSPD and _liWAs from the local farm. The lists are cleared first, so calling
+        /// this twice on one instance lists every item once.
         /// </summary>
         private void GetDatabases()
         {
             SPFarm Farm = SPFarm.Local;
+            _liSPD.Clear();
+            _liWAs.Clear();
             foreach (SPService farmService in Farm.Services)
             {
 
@@ -363,17 +365,16 @@ namespace SPV4BridgeServer
                             else
                             {
                                strKey2 = strServerName;
-                               // Assignment, not append: anything collected before the server key
-                               // is dropped, so "a=1;server=x;b=2" with server name Y gives
-                               // "server=Y;b=2".
-                               strRetConnectionString = String.Format("{0}={1}", strKey1, strKey2);
+                               // The server pair is placed ahead of anything collected before it,
+                               // so "a=1;server=x;b=2" with server name Y gives
+                               // "server=Y;a=1;b=2".
+                               strRetConnectionString = String.Format("{0}={1}", strKey1, strKey2) + strRetConnectionString;
                             }
                         }
                         else
                         {
-                            // Every key after the first is written with a leading ';', so the
-                            // rebuilt string starts with ';' when no server key appears before the
-                            // other keys.
+                            // Every other key is written with a leading ';', so the rebuilt
+                            // string starts with ';' when no server key is present.
                             strRetConnectionString += String.Format(";{0}={1}", strKey1, strKey2);
                         }
                     }
@@ -551,6 +552,7 @@ namespace SPV4BridgeServer
                                                 }
                                                 if (bIsProjectServer)
                                                 {
+                                                    saProjectSiteList.Clear();
                                                     foreach (SPBackupRestoreObject psChild in child.Children)
                                                     {
                                                         if (((Object)psChild.IBackupRestore).ToString().Contains("ProjectSite"))
@@ -605,9 +607,9 @@ namespace SPV4BridgeServer
                                                                                          (database.DatabaseConnectionString, database.ServiceInstance.DisplayName),
                                                                     ID = database.Id.ToString()
                                                                 };
-                                                                // saProjectSiteList is never cleared, so a second
-                                                                // Project Server application would also receive the
-                                                                // sites of the first one.
+                                                                // saProjectSiteList is cleared for each Project
+                                                                // Server application, so it holds only its own
+                                                                // sites.
                                                                 saProjectSiteList.Add(psInfo);
                                                             }
                                                             catch (Exception exp)
@@ -952,6 +954,10 @@ namespace SPV4BridgeServer
                                 catch
                                 {
                                 }
+                                finally
+                                {
+                                    site.Dispose();
+                                }
                             }
 
                             nSCIndex++;
@@ -1015,6 +1021,7 @@ namespace SPV4BridgeServer
                                                 volatileSite.WebApplicationID = webApplication.Id.ToString();
                                                 siteList.Add(volatileSite);
                                                 nSites++;
+                                                web.Dispose();
                                             }
                                         }
                                     }
@@ -1096,6 +1103,7 @@ namespace SPV4BridgeServer
         [ComVisible(true)]
         public int GetTopology(string iniFile, string agentDir, ref string errExceptionMsg)
         {
+            StreamWriter w = null;
             try
             {
                 bool bIsOffice = false;
@@ -1114,7 +1122,7 @@ namespace SPV4BridgeServer
                 }
 
                 // Append mode does not matter here, because the file was deleted just before.
-                StreamWriter w = new StreamWriter(iniFile, true, System.Text.Encoding.UTF8);
+                w = new StreamWriter(iniFile, true, System.Text.Encoding.UTF8);
                 // Leading blank line written before the first section header.
                 w.WriteLine("");
 
@@ -1129,7 +1137,7 @@ namespace SPV4BridgeServer
                 if (collection.Count == 0)
                 {
                     errExceptionMsg = "No backup items found";
-                    // This return leaves the writer open, which keeps the file locked.
+                    // The finally block closes the writer on this return.
                     return -1;
                 }
 
@@ -1380,6 +1388,7 @@ namespace SPV4BridgeServer
                             w.WriteLine("virtualserver_url={0}", webApplication.GetResponseUri(SPUrlZone.Default));
                             w.WriteLine("WebApplication_Name={0}", webApplication.Name);
                             w.WriteLine("WebApplication_ID={0}", webApplication.Id.ToString());
+                            site.Dispose();
 
                         }
                     }
@@ -1439,6 +1448,10 @@ namespace SPV4BridgeServer
             {
                 errExceptionMsg = exp.ToString();
                 return -1;
+            }
+            finally
+            {
+                if (w != null) w.Close();
             }
 
 
@@ -2715,9 +2728,15 @@ namespace SPV4BridgeServer
                     }
 
                 }
-                catch
+                catch (Exception e)
                 {
-
+                    // An in-place restore has no new-location parts, so the lookups above throw
+                    // there and are ignored.
+                    if (Method == "New")
+                    {
+                        errExceptionMsg = e.Message + e.StackTrace;
+                        return false;
+                    }
                 }
 
                 // SetActive fails when another backup or restore is running; Remove is then
