@@ -158,7 +158,7 @@ namespace SPV4BridgeServer
 
             // find last . 
             int dotLocation = fileName.LastIndexOf('.');
-            if (dotLocation == -1)
+            if (dotLocation == -1 || dotLocation < fileName.LastIndexOfAny(new char[] { '\\', '/' }))
             {
                 return "";
             }
@@ -198,7 +198,7 @@ namespace SPV4BridgeServer
 
                         // Export runs only on the web whose URL was checked above. Dependencies
                         // are excluded unless the registry says otherwise.
-                        exportRet = ExportSPObject(s1, w1.ID, SPDeploymentObjectType.Site, exportLocation, excludeDependencies, ref errExceptionMsg);
+                        exportRet = ExportSPObject(s1, w1.ID, SPDeploymentObjectType.Web, exportLocation, excludeDependencies, ref errExceptionMsg);
                     }
                 }
 
@@ -387,7 +387,7 @@ namespace SPV4BridgeServer
 
                 if (outOfPlace)
                 {
-                    importLocation = siteUrl.Substring(0, siteUrl.LastIndexOf('/'));
+                    importLocation = siteUrl.TrimEnd('/').Substring(0, siteUrl.TrimEnd('/').LastIndexOf('/'));
                 }
 
                 // import site
