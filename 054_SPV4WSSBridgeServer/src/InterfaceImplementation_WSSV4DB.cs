@@ -81,8 +81,8 @@ namespace SPV4WSSBridgeServer
         private System.Text.StringBuilder m_cmdString = new System.Text.StringBuilder();
 
         /// <summary>
-        /// Filled by GetDatabases. Nothing here clears these lists, so calling GetDatabases twice
-        /// on one instance adds duplicate entries.
+        /// Filled by GetDatabases, which clears them first, so calling GetDatabases twice on one
+        /// instance adds no duplicate entries.
         /// </summary>
         List<SPDatabase> _liSPD = new List<SPDatabase>();
         List<SPWebApplication> _liWAs = new List<SPWebApplication>();
@@ -206,6 +206,8 @@ namespace SPV4WSSBridgeServer
         private void GetDatabases()
         {
             SPFarm objFarm = SPFarm.Local;
+            _liSPD.Clear();
+            _liWAs.Clear();
             foreach (SPService srv in objFarm.Services)
             {
                 if (srv is SPDatabaseService)
@@ -342,9 +344,8 @@ namespace SPV4WSSBridgeServer
                         String strKeyName = strBlock.Substring(0, k);
                         k++;
                         String strKeyValue = strBlock.Substring(k);
-                        // This assigns rather than appends, so any key/value pairs seen before
-                        // "server" are dropped. The output is therefore complete only when
-                        // "server" comes first.
+                        // The server pair is placed ahead of any key/value pairs seen before
+                        // "server", so none of them is dropped.
                         if (strKeyName == "server")
                         {
                             if (strKeyValue == strServerName.ToLower())
@@ -354,7 +355,7 @@ namespace SPV4WSSBridgeServer
                                 return strConnectionString;
                             }
                             strKeyValue = strServerName;
-                            outConnectionString = String.Format("{0}={1}", strKeyName, strKeyValue);
+                            outConnectionString = String.Format("{0}={1}", strKeyName, strKeyValue) + outConnectionString;
                         }
                         else
                         {
@@ -504,11 +505,12 @@ namespace SPV4WSSBridgeServer
                                                 {
                                                 }
 
-                                                // Sites are added to saProjectSiteList, a member
-                                                // list, so every Project Server application gets the
-                                                // sites collected so far, not only its own.
+                                                // saProjectSiteList, a member list, is cleared for
+                                                // each Project Server application, so it gets only
+                                                // its own sites.
                                                 if (_proJectSADLLAvail)
                                                 {
+                                                    saProjectSiteList.Clear();
                                                     foreach (SPBackupRestoreObject objLevel4 in objLevel3.Children)
                                                     {
                                                         if (objLevel4.IBackupRestore.ToString().Contains("ProjectSite"))
@@ -837,6 +839,7 @@ namespace SPV4WSSBridgeServer
                             sharePointEntities.SiteCollection[iSiteCollection].Site = new Site[webApp.Sites.Count];
 
                             foreach (SPSite site in siteCollection)
+                            using (site)
                             {
                                 try
                                 {
@@ -940,6 +943,7 @@ namespace SPV4WSSBridgeServer
                                                 s.WebApplicationID = spWA.Id.ToString();
                                                 siteList.Add(s);
                                                 nSites++;
+                                                spWeb.Dispose();
                                             }
                                         }
                                     });
@@ -1036,6 +1040,7 @@ namespace SPV4WSSBridgeServer
 
         public int GetTopology(String iniFile, String agentDir, ref String errExceptionMsg)
         {
+            System.IO.StreamWriter iniFileWriter = null;
             try
             {
                 if (System.IO.File.Exists(iniFile))
@@ -1043,8 +1048,8 @@ namespace SPV4WSSBridgeServer
                     System.IO.File.Delete(iniFile);
                 }
                 // Opened in append mode, which behaves like a new file only because of the delete
-                // above. The writer is not closed on the error paths.
-                System.IO.StreamWriter iniFileWriter = new System.IO.StreamWriter(iniFile, true, System.Text.Encoding.UTF8);
+                // above. The finally block closes the writer on the error paths.
+                iniFileWriter = new System.IO.StreamWriter(iniFile, true, System.Text.Encoding.UTF8);
                 // A leading blank line is written before the first section.
                 iniFileWriter.WriteLine("");
 
@@ -1167,6 +1172,7 @@ namespace SPV4WSSBridgeServer
                         SPSiteCollection siteCollection = webApp.Sites;
 
                         foreach (SPSite site in siteCollection)
+                        using (site)
                         {
                             ++nSiteCollections;
                             iniFileWriter.WriteLine("[SiteCollection_{0}]", nSiteCollections);
@@ -1194,6 +1200,10 @@ namespace SPV4WSSBridgeServer
             {
                 errExceptionMsg = e.ToString();
                 return -1;
+            }
+            finally
+            {
+                if (iniFileWriter != null) iniFileWriter.Close();
             }
             return 0;
         }
@@ -2321,8 +2331,15 @@ namespace SPV4WSSBridgeServer
                         SetParameterValue(ref spObj, "SPName", itemName);
                     }
                 }
-                catch
+                catch (Exception e)
                 {
+                    // An in-place restore has no new-location parts, so the lookups above throw
+                    // there and are ignored.
+                    if (restoreMethod == "New")
+                    {
+                        errExceptionMsg = e.Message + e.StackTrace;
+                        return false;
+                    }
                 }
 
 
