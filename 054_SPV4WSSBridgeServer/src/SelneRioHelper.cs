@@ -141,7 +141,7 @@ namespace SPV4WSSBridgeServer
 
         /// <summary>
         /// Strips the last extension to get a working folder beside the backup file, e.g.
-        /// "D:\bk\site1.zip" gives "D:\bk\site1". With no dot at all the result is empty, and the
+        /// "D:\bk\site1.zip" gives "D:\bk\site1". With no dot in the file name the result is empty, and the
         /// export, zip and cleanup steps then receive an empty path.
         /// </summary>
         private string GenerateExportLocation(string fileName)
@@ -149,7 +149,7 @@ namespace SPV4WSSBridgeServer
             string location = "";
 
             int lastIndex = fileName.LastIndexOf('.');
-            if (lastIndex == -1) return "";
+            if (lastIndex == -1 || lastIndex < fileName.LastIndexOfAny(new char[] { '\\', '/' })) return "";
 
             location = fileName.Substring(0, lastIndex);
 
@@ -184,7 +184,7 @@ namespace SPV4WSSBridgeServer
 
                         siteExportRet = ExportSPObject(spSite, 
                                                        spWeb.ID,
-                                                       SPDeploymentObjectType.Site, 
+                                                       SPDeploymentObjectType.Web, 
                                                        exportLocation, 
                                                        excludeDependencies,
                                                        ref errExceptionMsg);
@@ -360,7 +360,7 @@ namespace SPV4WSSBridgeServer
                 //if the site is being created out of place, the siteUrl is unchanged,
                 //but we need to create the new site
                 if (outOfPlace)
-                    siteImportLocation = siteUrl.Substring(0, siteUrl.LastIndexOf('/'));
+                    siteImportLocation = siteUrl.TrimEnd('/').Substring(0, siteUrl.TrimEnd('/').LastIndexOf('/'));
 
                 // Working files are removed whether or not the import succeeded.
                 if (siteImportRet) siteImportRet = ImportSPObject(siteUrl, siteImportLocation, importLocation, retainIdentity, ref errExceptionMsg);
