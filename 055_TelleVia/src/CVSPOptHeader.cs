@@ -7,9 +7,9 @@ namespace TelleVia
     using System.Security;
 
     /// <summary>
-    /// Size 0x94 is 160 decimal; the int field covers four bytes, the layout reserves the rest.
+    /// Size 0x94 is 148 decimal; the int field covers four bytes, the layout reserves the rest.
     /// </summary>
-    [NativeCppClass, MiscellaneousBits(0x41), DebugInfoInPDB, UnsafeValueType, StructLayout(LayoutKind.Sequential, Size=160)]
+    [NativeCppClass, MiscellaneousBits(0x41), DebugInfoInPDB, UnsafeValueType, StructLayout(LayoutKind.Sequential, Size=148)]
     internal struct CVSPOptHeader
     {
         // Fields
