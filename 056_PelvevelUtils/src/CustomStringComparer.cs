@@ -30,15 +30,27 @@ namespace Pelvevel.Utils
 
         public int GetHashCode(string obj)
         {
-            // The hash comes from the default string hash, not from stringComparison. An
-            // ignore-case comparison can then give different hashes for equal strings, such as "A"
-            // and "a", so hashed collections may not match them.
+            // The hash comes from the string comparer matching stringComparison, so strings
+            // that compare equal, such as "A" and "a" under an ignore-case comparison, hash the same.
             int hashCode = 0;
 
             if (obj != null)
-                hashCode = obj.GetHashCode();
+                hashCode = ComparerFor(this.stringComparison).GetHashCode(obj);
 
             return hashCode;
+        }
+
+        private static StringComparer ComparerFor(StringComparison comparison)
+        {
+            switch (comparison)
+            {
+                case StringComparison.CurrentCulture: return StringComparer.CurrentCulture;
+                case StringComparison.CurrentCultureIgnoreCase: return StringComparer.CurrentCultureIgnoreCase;
+                case StringComparison.InvariantCulture: return StringComparer.InvariantCulture;
+                case StringComparison.InvariantCultureIgnoreCase: return StringComparer.InvariantCultureIgnoreCase;
+                case StringComparison.OrdinalIgnoreCase: return StringComparer.OrdinalIgnoreCase;
+                default: return StringComparer.Ordinal;
+            }
         }
 
     }
