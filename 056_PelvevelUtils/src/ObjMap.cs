@@ -212,12 +212,15 @@ namespace Pelvevel.Utils
         {
             // This returns null, not an empty collection, when nothing is stored, so callers must
             // check for null.
-            if (map == null || map.Count < 1)
-                return null;
+            lock (map)
+            {
+                if (map == null || map.Count < 1)
+                    return null;
 
-            // This is the live key view, read without the lock. Enumerating it while another
-            // thread or the sweep changes the map can throw.
-            return map.Keys;
+                // This is a copy of the keys taken under the lock, so later changes to the map
+                // do not affect it.
+                return map.Keys.ToList();
+            }
         }
         
     }
