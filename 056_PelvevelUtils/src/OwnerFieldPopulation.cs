@@ -123,12 +123,13 @@ namespace Pelvevel.Utils
                     // When "CN=" appears, the owner is the text after the last "CN=" up to the
                     // next '/'. For example, "CN=John/O=Org" gives "John". The search ignores
                     // case, while the Contains check above does not.
-                    int indexOfCN = input.LastIndexOf(searchString, StringComparison.InvariantCultureIgnoreCase);
+                    String cnSource = result.Contains(searchString) ? result : input;
+                    int indexOfCN = cnSource.LastIndexOf(searchString, StringComparison.InvariantCultureIgnoreCase);
 
                     // A "CN=" at the very end is ignored, so the Substring never starts past the
                     // end of the string.
-                    if (indexOfCN > -1 && indexOfCN < input.Length - 3)
-                        result = input.Substring(indexOfCN + 3).Split(new String[] { "/" }, StringSplitOptions.RemoveEmptyEntries)[0];
+                    if (indexOfCN > -1 && indexOfCN < cnSource.Length - 3)
+                        result = cnSource.Substring(indexOfCN + 3).Split(new String[] { "/" }, StringSplitOptions.RemoveEmptyEntries)[0];
                 }
             }
 
