@@ -22,9 +22,9 @@ namespace Pelvevel.Utils
 				string appfolder = "Galaxy";
 			
 				string productidentifier =  productfolder+ strBackslash +vendorfolder+ strBackslash +appfolder+ strBackslash+_instanceName+strBackslash+_sectionName;
-				// CreateSubKey opens the key under HKLM and creates it if it is missing, so this
-				// needs write access. Without that access it throws, and the method returns "".
-				rkCommCellInfo = Registry.LocalMachine.CreateSubKey(productidentifier);
+				// OpenSubKey opens the key under HKLM read-only and returns null if it is missing,
+				// so no write access is needed. If it throws, the method returns "".
+				rkCommCellInfo = Registry.LocalMachine.OpenSubKey(productidentifier);
 
 				if (rkCommCellInfo != null)
 				{
