@@ -283,8 +283,8 @@ namespace CVSPUtilsNamespace
             string sRelativePath = "";
             int index = 0;
 
-            if (m_spPath.StartsWith(sParentSPPath))
-                index = sParentSPPath.Length + 1;   //skip the end backslash too.
+            if (m_spPath == sParentSPPath || m_spPath.StartsWith(sParentSPPath + "\\"))
+                index = Math.Min(sParentSPPath.Length + 1, m_spPath.Length);   //skip the end backslash too.
 
             sRelativePath = m_spPath.Substring(index);
 
