@@ -34,7 +34,7 @@ namespace CVSPUtilsNamespace
 
         public string GetDecodedSPPath()
         {
-            return m_spDecodedPath;
+            return DecodePathComponent(m_spPath);
         }
 
         public string GetWebApp()
@@ -175,7 +175,7 @@ namespace CVSPUtilsNamespace
             if (String.IsNullOrEmpty(m_subPath))
                 return false;
 
-            return !m_subPath.Contains('\\');
+            return !m_subPath.Contains('\\') && !m_subPath.Contains('/');
         }
 
         /// <summary>
@@ -235,8 +235,10 @@ namespace CVSPUtilsNamespace
             string parentSPPathStr = parentSPPath.GetSPPath();
             int index = 0;
 
-            if (m_spPath.StartsWith(parentSPPathStr))
+            if (m_spPath.StartsWith(parentSPPathStr + "\\"))
                 index = parentSPPathStr.Length + 1; //Take care of the backslash too.
+            else if (m_spPath == parentSPPathStr)
+                index = m_spPath.Length;
 
             return m_spPath.Substring(index);
         }
