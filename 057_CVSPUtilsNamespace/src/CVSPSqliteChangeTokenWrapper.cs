@@ -141,6 +141,7 @@ namespace CVSPUtilsNamespace
         {
             bool bRet = true;
             SQLiteConnection productConnection = null;
+            string sCopiedDbName = null;
             try
             {
                 string sCloneDbName = String.Format("{0}\\{1}_{2}", sDBLocation, kItemChangedTokensTable, cloneJobId);
@@ -154,6 +155,7 @@ namespace CVSPUtilsNamespace
                     {
                         CVSPLogger.debug("Cloning Database {0} to {1}", sCloneDbName, sDbName);
                         System.IO.File.Copy(sCloneDbName, sDbName);
+                        sCopiedDbName = sDbName;
 
                         // open up the clone database
                         string connectionString = String.Format("Data Source={0};Version={1};New={2};Compress=True", sDbName, kSQLiteVersoin, "false");
@@ -188,6 +190,17 @@ namespace CVSPUtilsNamespace
                 if (productConnection != null)
                 {
                     productConnection.Close();
+                }
+                if (!bRet && sCopiedDbName != null)
+                {
+                    try
+                    {
+                        System.IO.File.Delete(sCopiedDbName);
+                    }
+                    catch (Exception d)
+                    {
+                        CVSPLogger.error("Exception removing cloned database {0}", d.ToString());
+                    }
                 }
             }
             return bRet;
@@ -264,6 +277,10 @@ namespace CVSPUtilsNamespace
                         }
                     }
                     sqlDataReader.Close();
+                }
+                else
+                {
+                    bRet = false;
                 }
             }
             catch (SQLiteException e)
