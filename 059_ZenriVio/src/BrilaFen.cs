@@ -1595,7 +1595,7 @@ namespace ZenriVio
                         // validation runs against the containing list or folder. Example:
                         // ".../Lists/Tasks/12" becomes ".../Lists/Tasks".
                         if (decimal.TryParse(spObjectId, out id))
-                            spDstObjectUrl = spDstObjectUrl.Substring(0, spDstObjectUrl.IndexOf(spObjectId) - 1);
+                            spDstObjectUrl = spDstObjectUrl.Substring(0, spDstObjectUrl.LastIndexOf(spObjectId) - 1);
 
                         ValidateObjectForRstOption(spWeb, spDstObjectUrl, spObjPath.GetWeb(),
                                                    CVSPRestoreOptionType.Merge);
@@ -1651,7 +1651,7 @@ namespace ZenriVio
                         // Same ID stripping as in the merge path. Both the item URL and its parent
                         // URL end up selected, so prefix matching below covers the parent.
                         if (decimal.TryParse(spobjectId, out id))
-                            spDstObjectUrl = spDstObjectUrl.Substring(0, spDstObjectUrl.IndexOf(spobjectId) - 1);
+                            spDstObjectUrl = spDstObjectUrl.Substring(0, spDstObjectUrl.LastIndexOf(spobjectId) - 1);
                         if(!(spdstSelectedRestoreItems.Contains(spDstObjectUrl)))
                          spdstSelectedRestoreItems.Add(spDstObjectUrl);
                     }
