@@ -30,6 +30,8 @@ namespace ZenriVio
         {
             this.m_fileList = files;
             this.m_fileListIndex = 0;
+            if (this.m_fileStream != null)
+                this.m_fileStream.Close();
             this.m_fileStream = null;
             return (true);
         }
@@ -43,7 +45,9 @@ namespace ZenriVio
         {
             this.m_fileList = null;
             this.m_fileListIndex = 0;
-            // The stream reference is dropped without being closed here.
+            // Close any open file stream before dropping the reference.
+            if (this.m_fileStream != null)
+                this.m_fileStream.Close();
             this.m_fileStream = null;
             this.m_fileName = null;
             this.m_fileBufferType = CVSPBufferType.UNKNOWN;
