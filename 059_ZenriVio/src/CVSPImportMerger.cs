@@ -1386,9 +1386,12 @@ namespace ZenriVio
                 }
                 else if (m_spMergeItems.Count == 1)
                 {
-                    // With exactly one entry the map is indexed by url directly. A url that is not
-                    // the key throws KeyNotFoundException, which the catch turns into a false
-                    // return.
+                    // With exactly one entry, a url that is not the key is ignored.
+                    if (!m_spMergeItems.ContainsKey(url))
+                    {
+                        bIgnoreItem = true;
+                        return true;
+                    }
                     if (String.Compare(m_spMergeItems[url], m_currentItemId, true) == 0) bIsMergeItemFound = true;
                     else
                     {
@@ -2372,7 +2375,7 @@ namespace ZenriVio
                     }
                 }
 
-                if (spFileNode != null)
+                if (spFileNode != null && spFileVersionNode != null && spFileVersionNode.ParentNode == null)
                 {
                     foreach (XmlNode objectDataNode in spFileNode.ChildNodes)
                     {
@@ -2438,17 +2441,17 @@ namespace ZenriVio
                 {
                     if (objectDataNode.Name != "File")
                         continue;
+                    bool bIsFileVersionsNodeFound = false;
                     foreach (XmlNode objectNode in objectDataNode.ChildNodes)
                     {
                         if (objectNode.Name != "Versions")
                             continue;
+                        bIsFileVersionsNodeFound = true;
                         spFileVersionNode = objectNode;
                         break;
                     }
-                    // This flag is only set by the ListItem scan. A File without Versions still
-                    // gets a synthesised node when the ListItem had one, so the found file
-                    // Versions node can be replaced.
-                    if (!bIsVersionsNodeFound)
+                    // A File without its own Versions element gets a synthesised node.
+                    if (!bIsFileVersionsNodeFound)
                     {
                         string dummy = string.Format("<Versions>{0}</Versions>", objectDataNode.OuterXml);
                         XmlTextReader dx = new XmlTextReader(new StringReader(dummy));
@@ -2718,8 +2721,8 @@ namespace ZenriVio
 
         /// <summary>
         /// Builds the reconciled Attachments list from the newest import manifest. An import entry
-        /// whose name is absent from the destination is kept. When the destination time is later
-        /// than the import's, the import entry is used and the destination's saved file is deleted.
+        /// whose name is absent from the destination is kept. When the import time is later
+        /// than the destination's, the import entry is used and the destination's saved file is deleted.
         /// All destination files still left afterwards are appended.
         /// </summary>
         private void MergeAttachmentsNode(string spItemManifestFile,string path)
@@ -2767,7 +2770,7 @@ namespace ZenriVio
                                                     DateTime dReadTimeLastModified;
                                                     if (m_itemAttachments.TryGetValue(strAttachmentName, out dReadTimeLastModified))
                                                     {
-                                                        if (dReadTimeLastModified > dTimeLastModified)
+                                                        if (dReadTimeLastModified < dTimeLastModified)
                                                         {
                                                             spAttachmentsNode += versionNode.OuterXml;
                                                             string spAttachmentFile = path + String.Format("\\{0}\\{1}\\", CV_ITEM_TEMP, m_currentItemId) +
