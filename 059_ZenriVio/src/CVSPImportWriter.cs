@@ -109,11 +109,12 @@ namespace ZenriVio
 
         public bool Close()
         {
+            bool result = true;
             CloseCurrentComponent();
             if (m_isOldDataFormat == false)
             {
                 if (null != m_currentItemManifestWriter)
-                    UpdateManifestXML();
+                    result = UpdateManifestXML();
             }
             if (null != m_currentItemManifestWriter)
             {
@@ -123,7 +124,7 @@ namespace ZenriVio
             m_currentItemName = "";
             m_currentItemDir = "";
             m_currentItemFileValueMap.Clear();
-            return true;
+            return result;
         }
 
         public bool Write(int bufferSize, byte[] buffer)
@@ -476,7 +477,8 @@ namespace ZenriVio
 
             foreach (XmlNode childNode in xmlNode.ChildNodes)
             {
-                UpdateManifestXMLNodeFileValues(childNode, fileValueMap);
+                if (!UpdateManifestXMLNodeFileValues(childNode, fileValueMap))
+                    return false;
             }
 
             return true;
