@@ -442,16 +442,19 @@ namespace ZenriVio
 
                     // The third argument, true, overwrites any staged file already at spSrc from
                     // an earlier run.
-                    spSites.Backup(destPathStr, spSrc, true);
-
-                    CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Successful site backup - ID [{0}], Relative Url [{1}]", site.ID, destPathStr);
-
-                    // This unlock is reached only when Backup returns normally. If Backup throws,
-                    // the method goes straight to the catch blocks and the site stays
-                    // write-locked.
-                    if (bForceLockReleaseItem && !issnapenabled)
+                    try
                     {
-                        site.WriteLocked = false;
+                        spSites.Backup(destPathStr, spSrc, true);
+
+                        CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Successful site backup - ID [{0}], Relative Url [{1}]", site.ID, destPathStr);
+                    }
+                    finally
+                    {
+                        // This unlock runs whether Backup returns normally or throws.
+                        if (bForceLockReleaseItem && !issnapenabled)
+                        {
+                            site.WriteLocked = false;
+                        }
                     }
 
                     if (m_bUnattachedContentDBEnabled)
@@ -956,7 +959,7 @@ namespace ZenriVio
                 // A credentials user name from the options replaces the backed-up owner login. If
                 // it is empty, the owner from the backup is used.
                 userLoginName = String.IsNullOrEmpty(owneremail) ? siteProp.m_ownerLogin : owneremail;
-                userEmail = String.IsNullOrEmpty(newsitecollectionname) ? siteProp.m_ownerEmail : newsitecollectionname;
+                userEmail = siteProp.m_ownerEmail;
                 m_sHostHeaderWebApplication = siteProp.m_shostheaderWebApp;
                 m_bHostHeaderSiteCollection = siteProp.m_isHostHeader;
 
