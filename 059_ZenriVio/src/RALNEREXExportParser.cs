@@ -432,14 +432,17 @@ namespace ZenriVio
                 {
                     srcReader.MoveToContent();
                     XmlNode dstRootNode = dstDoc.CreateNode(XmlNodeType.Element, "SPObjects", "urn:deployment-manifest-schema");
+                    bool advancedPastNode = false;
 
-                while (srcReader.Read())
+                while (advancedPastNode || srcReader.Read())
                 {
+                    advancedPastNode = false;
                     if (srcReader.NodeType == XmlNodeType.Element)
                     {
                         if (srcReader.HasAttributes)
                         {
                             XmlNode srcNode = srcDoc.ReadNode(srcReader);
+                            advancedPastNode = true;
                             string url = "";
                             string objectTypeString = "";
                             CVSPObjectType objectType = CVSPObjectType.SP_INVALID;
@@ -654,6 +657,8 @@ namespace ZenriVio
                 shortFolderPath = shortFolderPath.Replace("\\\\","\\");
                 folderPath = "\\\\" + shortFolderPath;
                 string dstManifest = folderPath + "\\" + MANIFEST_XML_FILE_NAME;
+                if (!IsPathInsideFolder(path, dstManifest))
+                    throw new System.Exception(String.Format("Object {0} is outside the export folder", url));
                 Directory.CreateDirectory(folderPath);
                 if (!WriteSPObjectXML(dstManifest, spObjectXmlNode))
                 {
