@@ -980,8 +980,9 @@ namespace SPDirectDipBackupV2
         /// </summary>
         private void BackupWebParts(ref StringBuilder xmlDataString, ref int nWebParts)
         {
-            SPSite parent = new SPSite(this.m_CvSPSite.m_gSiteGuid);
-            SPWeb childWeb = parent.OpenWeb(m_CvSPWeb.m_gWebGuid);
+            using (SPSite parent = new SPSite(this.m_CvSPSite.m_gSiteGuid))
+            using (SPWeb childWeb = parent.OpenWeb(m_CvSPWeb.m_gWebGuid))
+            {
 
             SPWebPartCollection spWebPartCollection = null;
             try
@@ -1012,6 +1013,7 @@ namespace SPDirectDipBackupV2
                 xmlDataString.Append(webPartGuid);
                 xmlDataString.Append(webPartXml);
                 nWebParts++;
+            }
             }
         }
 
@@ -2298,7 +2300,6 @@ namespace SPDirectDipBackupV2
                 int totalAttachments = 0;
                 
                 // Allowable single/non-populated values should be "N/A"
-                string strAuthor = "N/A";
                 string strItemTitle = "N/A";
                 string strCreatedBy = "N/A";
 		string strModifiedBy = "N/A";
@@ -2326,14 +2327,14 @@ namespace SPDirectDipBackupV2
                             strItemTitle = m_OtherListItem.GetField("Title").sValue;
                         }
                         strItemTitle = string.Format("{0}:{1}", strItemTitle, m_OtherListItem.m_gGUID.ToString());
-                        xmlDataString.Append("<DisplayName>" + strItemTitle + "</DisplayName>");
+                        xmlDataString.Append("<DisplayName>" + SPEncode.HtmlEncode(strItemTitle) + "</DisplayName>");
                     }
                     else
                     {
                         strItemTitle = m_OtherListItem.GetField("Title").sValue;
                         if (strItemTitle.Length > 0)
                         {
-                            xmlDataString.Append("<DisplayName>" + strItemTitle + "</DisplayName>");
+                            xmlDataString.Append("<DisplayName>" + SPEncode.HtmlEncode(strItemTitle) + "</DisplayName>");
                         }
                         else
                         {
@@ -2447,7 +2448,7 @@ namespace SPDirectDipBackupV2
                         listItemValue = spField.sDescription;
                         if (listItemValue != null)
                         {
-                            xmlDataString.AppendFormat("<Field_{0}_Description>{1}</Field_{2}_Description>", totalFields, listItemValue, totalFields);
+                            xmlDataString.AppendFormat("<Field_{0}_Description>{1}</Field_{2}_Description>", totalFields, SPEncode.HtmlEncode(listItemValue), totalFields);
                         }
                         
                         listItemValue = spField.sDefault;
@@ -2604,10 +2605,10 @@ namespace SPDirectDipBackupV2
                 // need to write DocVersion/UIVersion...m_sLeafName...m_s_nSize as stream info here...
                 if (m_OtherListItem.m_ParentList.IsEnabledVersioning())
                     itemAttributes = string.Format("{0}{1}{2}{3}{4}{5}{6}", 
-                        m_OtherListItem.m_s_nDoclibRowId, delimiterChar, strAuthor, delimiterChar, strItemTitle, delimiterChar, fileData.Length + fileMetaData.Length);
+                        m_OtherListItem.m_s_nDoclibRowId, delimiterChar, strCreatedBy, delimiterChar, strItemTitle, delimiterChar, fileData.Length + fileMetaData.Length);
                 else
                     itemAttributes = string.Format("-1!{0}{1}{2}{3}{4}{5}{6}",
-                        m_OtherListItem.m_s_nDoclibRowId, delimiterChar, strAuthor, delimiterChar, strItemTitle, delimiterChar, fileData.Length + fileMetaData.Length);
+                        m_OtherListItem.m_s_nDoclibRowId, delimiterChar, strCreatedBy, delimiterChar, strItemTitle, delimiterChar, fileData.Length + fileMetaData.Length);
 
                 bytes = null;
                 delimiterChar = null;
@@ -2772,9 +2773,8 @@ namespace SPDirectDipBackupV2
 
         /// <summary>
         /// Writes the browsable virtual servers to filename in UTF-8. In append mode the existing
-        /// lines are read first. The file is then rewritten, not extended, so on SharePoint version
-        /// 2 or below it ends up holding only servers that were not already listed. Above version
-        /// 2, every server is written.
+        /// lines are read first and kept, and on SharePoint version 2 or below only servers that
+        /// were not already listed are added. Above version 2, every server is written.
         /// </summary>
         public int GetVirtualServers(ref string errExceptionMsg, ref string filename, bool bAppendToFile, 
             string sFocusClientName, string sBinDir, string sInstance, bool bUpdateRecallMenu, 
@@ -2807,7 +2807,7 @@ namespace SPDirectDipBackupV2
                     Tmpfile.Close();
                 }
             }
-            StreamWriter Opfile = new StreamWriter(filename, false, System.Text.Encoding.UTF8);
+            StreamWriter Opfile = new StreamWriter(filename, bAppendToFile, System.Text.Encoding.UTF8);
             foreach (object virtualSvr in virtualSvrs)
             {
                 // Duplicate lines in the old file make Hashtable.Add throw.
@@ -3147,8 +3147,9 @@ namespace SPDirectDipBackupV2
         {
             if (m_bIsWeb == true)
             {
-                SPSite spsite = new SPSite(m_CvSPSite.m_gSiteGuid);
-                SPWeb web = spsite.OpenWeb(this.m_CvSPWeb.m_gWebGuid);
+                using (SPSite spsite = new SPSite(m_CvSPSite.m_gSiteGuid))
+                using (SPWeb web = spsite.OpenWeb(this.m_CvSPWeb.m_gWebGuid))
+                {
                 // An area that has a parent is written as an Area record that includes the
                 // parent's URL. An area without a parent, and any other web, is written as a
                 // normal web.
@@ -3165,6 +3166,7 @@ namespace SPDirectDipBackupV2
 
                         retCode = BackupArea(web, data,
                             sParentURL, ref errExceptionMsg, ref folderData);
+                        m_bIsWeb = false;
                         return true;
                     }
                     else
@@ -3179,6 +3181,7 @@ namespace SPDirectDipBackupV2
                     retCode = BackupWeb(ref errExceptionMsg, ref folderData);
                     m_bIsWeb = false;
                     return true;
+                }
                 }
 
             }
@@ -3733,7 +3736,6 @@ namespace SPDirectDipBackupV2
                                         }
                                     }
                                 }
-                                else
                                 {
                                     string sFieldName = spFieldCur.sName;
                                     // The WikiField column is titled by its static name, so it can
