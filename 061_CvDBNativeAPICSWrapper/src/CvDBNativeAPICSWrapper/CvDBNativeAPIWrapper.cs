@@ -73,7 +73,7 @@ namespace CvDBNativeAPICSWrapper
 
                 LoadDllAndInitDelegates();
 
-                Initiated = true;
+                Initiated = DecryptPassword != null && EncryptPassword != null;
             }
             catch (Exception ex)
             {
