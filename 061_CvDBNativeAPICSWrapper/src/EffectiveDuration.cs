@@ -31,6 +31,11 @@ public class EffectiveDuration : IBinarySerialize
 
     public void Accumulate(SqlDateTime startTime, SqlDateTime endTime)
     {
+        if (startTime.IsNull || endTime.IsNull)
+        {
+            return;
+        }
+
         Slot s = new Slot(startTime.Value, endTime.Value);
 
         int index = 0;
