@@ -177,6 +177,7 @@ public class StoredProcedures
 
                 System.Xml.XmlDocument oXmlDoc = new System.Xml.XmlDocument();
                 XmlNode xnResult = oXmlDoc.ReadNode(oXmlReader);
+                oXmlReader.Close();
 
                 string path = "";
                 readNodeChilds(xnResult, path, taskId, subTaskId, oConn);
