@@ -17,7 +17,7 @@ public class UserDefinedFunctions
         }
         catch (TimeZoneNotFoundException)
         {
-            retVal = TimeZoneInfo.ConvertTime(UTCDateTime, TimeZoneInfo.Local);
+            retVal = TimeZoneInfo.ConvertTimeFromUtc(UTCDateTime, TimeZoneInfo.Local);
             return retVal;
         }
     }
@@ -45,7 +45,7 @@ public class UserDefinedFunctions
         }
         catch (TimeZoneNotFoundException)
         {
-            retVal = TimeZoneInfo.ConvertTime(LocalDateTime, TimeZoneInfo.Local);
+            retVal = TimeZoneInfo.ConvertTimeToUtc(LocalDateTime);
             return retVal;
         }
     }
