@@ -71,7 +71,7 @@ namespace CVSearchAndDBWrapper
                 return false;
             }
 
-            // doSearch returns false once paging reaches its end even when every page succeeded,
+            // doSearch returns true once paging reaches its end when every page succeeded,
             // so this check depends on how doSearch reports the end of paging.
             if (!doSearch()) {
                 Logger.instance().DebugLvl(TimedPerfName, (int)LogLevel.SEVERE, (ulong)m_Params.JobID,"Unable to perform search.");
@@ -264,7 +264,7 @@ namespace CVSearchAndDBWrapper
                 }
                 else {
                     m_failed = false;
-                    return false;
+                    return true;
                 }
             }
             return true;
