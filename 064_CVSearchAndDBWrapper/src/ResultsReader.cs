@@ -99,6 +99,14 @@ namespace CVSearchAndDBWrapper
                                 }
                             }
                         }
+                        // Some files gave no page, so no page was flagged last; tell listeners the
+                        // results have ended.
+                        if (currResultPageCount < totalPageCount)
+                        {
+                            totalPageCount = currResultPageCount;
+                            currentResultPage = null;
+                            OnResultPageFetch(currentResultPage, true);
+                        }
                     }
                     // This is true when the folder exists and every file was handled, even if it
                     // holds no XML files. It stays false only when the folder is missing or the
