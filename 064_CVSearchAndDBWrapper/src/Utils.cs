@@ -113,6 +113,10 @@ namespace CVSearchAndDBWrapper
                 DM2WebDB.dmFastServer   fastServer = new DM2WebDB.dmFastServer();
                 fastServersDT = fastServer.GetFastServers();
             }
+            if (fastServersDT == null)
+            {
+                return CIServerList;
+            }
 
             foreach (System.Data.DataRow    row in fastServersDT.Rows)
             {
@@ -188,9 +192,8 @@ namespace CVSearchAndDBWrapper
         public static int getDestinationClientID()
         {
             int     DestinationClientID = 0;
-            // ToString is called on the setting directly, so a null setting throws here instead of
-            // reaching the check below.
-            string  destinationClientName = (new DM2WebDB.dmSetting()).GetSetting("CommClientName").ToString();
+            // A null setting becomes an empty string here, so the check below returns 0 for it.
+            string  destinationClientName = Convert.ToString((new DM2WebDB.dmSetting()).GetSetting("CommClientName"));
             if ( destinationClientName != null && destinationClientName != string.Empty )
             {
                 string  webServerHostName   = DM2WebLib.dmConf.getWebServerHostName(destinationClientName);
