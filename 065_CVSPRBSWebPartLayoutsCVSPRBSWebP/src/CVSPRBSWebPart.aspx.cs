@@ -104,8 +104,8 @@ namespace CVSPRBSWebPart.Layouts.CVSPRBSWebPart
             string url = base.Request.Url.AbsoluteUri;
             if (Restartrequired)
             {
-                // With endResponse true, the current response ends here.
-                Page.Response.Redirect(url, true);
+                // The page renders with the current table first, then the browser reloads it.
+                Page.Response.AddHeader("Refresh", "0; url=" + url);
             }
         }
 
