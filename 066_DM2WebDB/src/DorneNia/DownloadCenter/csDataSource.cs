@@ -31,8 +31,8 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                 DataTable aTable = null;
                 try
                 {
-                    // A failed query stores 10063 and the exception text, but aTable stays null so
-                    // the else branch below then overwrites them with 1002 "not found".
+                    // A failed query stores 10063 and the exception text; aTable stays null and
+                    // the not-found branch below leaves that error in place.
                     aTable = doSelectCommand(cmd);
                 }
                 catch (Exception ex)
@@ -60,7 +60,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     pkgRepo.virtualPath = ((aTable.Rows[0][((PackageRepositoryColumns.VirtualPath).ToString())]) != DBNull.Value) ? Convert.ToString(aTable.Rows[0][((PackageRepositoryColumns.VirtualPath).ToString())]) : string.Empty;
                     pkgRepo.serverType = ((aTable.Rows[0][((PackageRepositoryColumns.RepositoryType).ToString())]) != DBNull.Value) ? Convert.ToInt32(aTable.Rows[0][((PackageRepositoryColumns.RepositoryType).ToString())]) : 0;
                 }
-                else
+                else if (pkgRepo.errorDetail.errorCode != 10063)
                 {
                     pkgRepo.errorDetail.errorCode = 1002;
                     pkgRepo.errorDetail.errorMessage = string.Format("Repository not found for package repository id: [{0}]", id);
