@@ -88,10 +88,10 @@ namespace DM2WebDB.DorneNia
 		}
 
         /// <summary>
-        /// Runs a raw select with up to 5 attempts and no delay between them. Each retry raises the
-        /// command timeout as timeout * attempt * 10. Starting from 120 seconds this gives 1200
-        /// after the first failure, 24000 after the second, 720000 after the third and 28800000
-        /// after the fourth. That still fits in an int. The fifth failure is logged and rethrown.
+        /// Runs a raw select with up to 5 attempts and no delay between them. Each retry sets the
+        /// command timeout to 120 * attempt * 10 seconds. This gives 1200 after the first failure,
+        /// 2400 after the second, 3600 after the third and 4800 after the fourth. The fifth failure
+        /// is logged and rethrown.
         /// </summary>
         internal static DataTable doSelect(string sel)
         {
@@ -130,7 +130,7 @@ namespace DM2WebDB.DorneNia
                         nRetries++;
                         if (nRetries < 5)
                         {
-                            iSqlTimeout = iSqlTimeout * nRetries * 10;
+                            iSqlTimeout = 120 * nRetries * 10;
                             m_evLog.DebugLvl("csBase::doSelect", (int)EvDebugLvl.L3, "Retrying the sql command for [{0}] time.", nRetries);
                             m_evLog.DebugLvl("csBase::doSelect", (int)EvDebugLvl.L1, "CommandTime increased to [{0}]sec.", iSqlTimeout);
                             // The SQL text and the first exception are logged once per call, not
@@ -197,9 +197,9 @@ namespace DM2WebDB.DorneNia
                         if (nRetries < 5)
                         {
                             m_evLog.DebugLvl("csBase::doCommand", (int)EvDebugLvl.L3, "Retrying the sql command for [{0}] time.", nRetries);
-                            // Same growth as doSelect: 120, then 1200, 24000, 720000, 28800000
+                            // Same growth as doSelect: 120, then 1200, 2400, 3600, 4800
                             // seconds.
-                            iSqlTimeout = iSqlTimeout * nRetries * 10;
+                            iSqlTimeout = 120 * nRetries * 10;
                             m_evLog.DebugLvl("csBase::doCommand", (int)EvDebugLvl.L1, "CommandTime increased to [{0}]sec.", iSqlTimeout);
 
                             if (!logSQLOnFailure)
@@ -302,7 +302,7 @@ namespace DM2WebDB.DorneNia
                         nRetries++;
                         if (nRetries < 5)
                         {
-                            iSqlTimeout = iSqlTimeout * nRetries * 10;
+                            iSqlTimeout = 120 * nRetries * 10;
                             m_evLog.Error("csBase::doSelectCommand", "Exception [{0}]. Error message ...\n\t{1}", ex.GetType(), ex.Message);
                             m_evLog.DebugLvl("csBase::doSelectCommand", (int)EvDebugLvl.L2, "Retrying the sql command for [{0}] time.", nRetries);
                             m_evLog.DebugLvl("csBase::doSelectCommand", (int)EvDebugLvl.L1, "CommandTime increased to [{0}]sec.", iSqlTimeout);

@@ -27,9 +27,9 @@ namespace DM2WebDB.SQL2005
             dmWebLib.EvDebugDM2Wrapper dbgUtil = LogUtil.getLogger();
             int retryCount = 0;
 
-            // Starting command timeout in seconds. After each failed attempt it is multiplied by
-            // the attempt number times ten: 120, then 1200, 24000, 720000 and 28,800,000 before
-            // the fifth and last try.
+            // Starting command timeout in seconds. After each failed attempt it is set to 120 times
+            // the attempt number times ten: 120, then 1200, 2400, 3600 and 4800 before the fifth
+            // and last try.
             int commandTimeoutSeconds = 120; // default is 30, we"ll increase it for SELECT queries
 
             // The query text is only formatted and logged when SQL-verbose logging is on, so large
@@ -88,7 +88,7 @@ namespace DM2WebDB.SQL2005
                         {
                             dbgUtil.DebugLvl("sqlBase::doSelect", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "Error message : [{0}]", dbException.Message);
 
-                            commandTimeoutSeconds = commandTimeoutSeconds * retryCount * 10;
+                            commandTimeoutSeconds = 120 * retryCount * 10;
 
                             dbgUtil.DebugLvl("sqlBase::doSelect", (long)dmWebLib.dmDebugConstants.eDebugLvls.eVerbose, "Retrying the sql command for [{0}] time.", retryCount);
                             dbgUtil.DebugLvl("sqlBase::doSelect", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "CommandTime increased to [{0}]sec.", commandTimeoutSeconds);
@@ -205,9 +205,8 @@ namespace DM2WebDB.SQL2005
                             {
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "Error message : [{0}]", dbException.Message);
 
-                                // Same sequence as doSelect: 120, 1200, 24000, 720000, 28,800,000
-                                // seconds.
-                                commandTimeoutSeconds = commandTimeoutSeconds * retryCount * 10;
+                                // Same sequence as doSelect: 120, 1200, 2400, 3600, 4800 seconds.
+                                commandTimeoutSeconds = 120 * retryCount * 10;
 
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eVerbose, "Retrying the sql command for [{0}] time.", retryCount);
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "CommandTime increased to [{0}]sec.", commandTimeoutSeconds);
@@ -346,9 +345,9 @@ namespace DM2WebDB.SQL2005
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "Error message : [{0}]", dbException.Message);
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eVerbose, "Retrying the sql command for [{0}] time.", retryCount);
 
-                                // Same growth as the other select paths: 120, 1200, 24000, 720000,
-                                // 28,800,000 seconds.
-                                commandTimeoutSeconds = commandTimeoutSeconds * retryCount * 10;
+                                // Same growth as the other select paths: 120, 1200, 2400, 3600,
+                                // 4800 seconds.
+                                commandTimeoutSeconds = 120 * retryCount * 10;
 
                                 dbgUtil.DebugLvl("sqlBase::doSelectCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "CommandTime increased to [{0}]sec.", commandTimeoutSeconds);
 
@@ -428,9 +427,9 @@ namespace DM2WebDB.SQL2005
                         dbgUtil.DebugLvl("sqlBase::doCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "Error message : [{0}]", dbException.Message);
                         dbgUtil.DebugLvl("sqlBase::doCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eVerbose, "Retrying the sql command for [{0}] time.", retryCount);
 
-                        // From the 1200-second floor this gives 12000, 240000, 7,200,000 and
-                        // 288,000,000 seconds. That stays within int range for the four retries.
-                        cmdTimeout = cmdTimeout * retryCount * 10;
+                        // With the 1200-second floor the four retries get 1200, 2400, 3600 and
+                        // 4800 seconds.
+                        cmdTimeout = 120 * retryCount * 10;
 
                         dbgUtil.DebugLvl("sqlBase::doCommand", (long)dmWebLib.dmDebugConstants.eDebugLvls.eWarn, "CommandTime increased to [{0}]sec.", cmdTimeout);                                 
                         if (!isQueryLogged)
