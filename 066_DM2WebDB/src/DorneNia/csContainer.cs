@@ -37,8 +37,8 @@ namespace DM2WebDB.DorneNia
             int containerID = 0;
             // The GUID check makes a repeat migration a no-op. When a type-9501 container with the
             // same name already belongs to this user, the new name gets a suffix of the count plus
-            // one. For example, two existing "Set" rows give "Set_3". Bit 8 is always OR-ed into
-            // the attribute.
+            // one, raised until that name is free. For example, two existing "Set" rows give
+            // "Set_3". Bit 8 is always OR-ed into the attribute.
             string sql = string.Join(" " + Environment.NewLine,
                                     "IF NOT EXISTS (SELECT TOP 1 ContainerId FROM DM2Container WHERE containerGUID = @containerGuid)",
                                     "BEGIN",
@@ -52,6 +52,7 @@ namespace DM2WebDB.DorneNia
                                     "DECLARE @cnt INTEGER",
                                     "SELECT @cnt = COUNT(*) FROM DM2Container WHERE containerName = @containerName AND containerType = 9501 AND userId = @userId",
                                     "SET @cnt = @cnt + 1",
+                                    "WHILE EXISTS (SELECT TOP 1 ContainerId FROM DM2Container WHERE containerName = (@containerName + '_' + CAST(@cnt AS VARCHAR(5))) AND containerType = 9501 AND userId = @userId) SET @cnt = @cnt + 1",
                                     "INSERT INTO DM2Container(containerGuid, containerName, containerType, userId, attribute, comment, origCommCellId)",
                                     "VALUES (@containerGuid, (@containerName + '_' + CAST(@cnt AS VARCHAR(5))), @containerType, @userId, (@attribute| 8), @comment, 0)",
                                     "END",
