@@ -63,15 +63,36 @@ namespace DM2WebDB.DorneNia
                 {
                     if (strJobIds.Length > 0)
                         strJobIds = "(" + strJobIds + ")";
-                    SqlCommand cmd = new SqlCommand(sqlToUse);
-                    cmd.CommandType = CommandType.StoredProcedure;
                     // The list travels as a fixed-length char of 2048 characters, so it is padded
-                    // with spaces and a longer list is cut off at 2048 characters.
-                    SqlParameter param1 = new SqlParameter("@i_JobIds", SqlDbType.Char, 2048);
-                    param1.Value = strJobIds;
-                    cmd.Parameters.Add(param1);
+                    // with spaces and a longer list is sent in several calls of at most 2048 characters.
+                    DataTable dtMain = null;
+                    string[] ids = strJobIds.Substring(1, strJobIds.Length - 2).Split(',');
+                    int idx = 0;
+                    while (idx < ids.Length)
+                    {
+                        string batch = "";
+                        while (idx < ids.Length && (batch.Length == 0 || batch.Length + ids[idx].Length + 3 <= 2048))
+                        {
+                            batch += (batch.Length > 0 ? "," : "") + ids[idx];
+                            idx++;
+                        }
+                        SqlCommand cmd = new SqlCommand(sqlToUse);
+                        cmd.CommandType = CommandType.StoredProcedure;
+                        SqlParameter param1 = new SqlParameter("@i_JobIds", SqlDbType.Char, 2048);
+                        param1.Value = "(" + batch + ")";
+                        cmd.Parameters.Add(param1);
 
-                    DataTable dtMain = csBase.doSelectCommand(cmd);
+                        DataTable dtPart = csBase.doSelectCommand(cmd);
+                        if (dtPart == null)
+                        {
+                            dtMain = null;
+                            break;
+                        }
+                        if (dtMain == null)
+                            dtMain = dtPart;
+                        else
+                            dtMain.Merge(dtPart);
+                    }
                     if (dtMain != null)
                     {
                         for (int lCtrl = 0; lCtrl < dtRestoreJob.Rows.Count; lCtrl++)
