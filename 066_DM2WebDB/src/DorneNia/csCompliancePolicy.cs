@@ -135,7 +135,7 @@ namespace DM2WebDB.DorneNia
 				cmd.Parameters.AddWithValue("@i_userId", 0);
 				cmd.Parameters.AddWithValue("@i_sequenceNumber", string.Empty);
 				cmd.Parameters.AddWithValue("@xmlText", compDirectorRequestXML);
-				// An empty result set falls through and counts as success with resp left null.
+				// An empty result set returns false with resp left null.
 				dt = doSelectCommand(cmd);
 
 				if (dt != null && dt.Rows != null && dt.Rows.Count > 0)
@@ -184,6 +184,7 @@ namespace DM2WebDB.DorneNia
 				else
 				{
 					debug.DebugLvl(lCtx, 1, "Received no response. [{0}]", string.Empty);
+					return false;
 				}
 			}
 			catch (Exception e)
@@ -417,8 +418,9 @@ namespace DM2WebDB.DorneNia
                 }
                 else
                 {
-                    // An empty result still returns true, with resp left null.
+                    // An empty result returns false, with resp left null.
                     evDebug.DebugLvl(lCtx, 1, "Received no response. [{0}]", string.Empty);
+                    status = false;
                 }
             }
             catch (Exception ex)

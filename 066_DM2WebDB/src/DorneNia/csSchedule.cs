@@ -414,9 +414,10 @@ namespace DM2WebDB.DorneNia
                     }
                     else
                     {
-                        // No rows from the procedure is only logged; the method still returns true
+                        // No rows from the procedure is logged and the method returns false
                         // with resp left null.
                         DebugLog.DebugLvl(LogSource, (int)TraceLevel.Error, "Received no response. [{0}]", string.Empty);
+                        return false;
                     }
 
 
