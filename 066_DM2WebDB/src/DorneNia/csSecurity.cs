@@ -698,7 +698,7 @@ namespace DM2WebDB.DorneNia
         {
             EvDebugDM2Wrapper logger = LogUtil.getLogger();
 
-            bool sucess = true;
+            bool sucess = false;
 
             try
             {
@@ -1214,8 +1214,10 @@ namespace DM2WebDB.DorneNia
                     return false;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogUtil.getLogger().logException("csSecurity::CreateSession", e);
+                return false;
             }
             return true;
         }
