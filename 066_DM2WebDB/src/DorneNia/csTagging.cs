@@ -224,7 +224,7 @@ namespace DM2WebDB.DorneNia
             string isEnabled = string.Empty;
             string SP_name = "";
             // If the procedure name cannot be resolved, a fixed message text is returned. The
-            // other failures below return an empty string instead.
+            // same text is returned when the call throws.
             if (false == GetSPToExecute("DM2PerformTagOperation", "99999999999999999999", ref SP_name))
                 return "Unexpected error while performing save tag operation.";
             DataTable dt = new DataTable();
@@ -241,14 +241,15 @@ namespace DM2WebDB.DorneNia
                 if (dt != null && dt.Rows != null && dt.Rows.Count > 0)
                 {
                     // The returned text is the first cell of the first row. It is empty when no
-                    // rows come back or the call throws.
+                    // rows come back.
                     isEnabled = dt.Rows.Count > 0 ? dt.Rows[0][0].ToString() : string.Empty;
                 }
 
             }
             catch (Exception e)
             {
-                logger.DebugLvl("csTagging::SaveTag", 1, "Unexpected error occurred: [{0}]", e.ToString());
+                logger.Error("csTagging::SaveTag", "Unexpected error occurred: [{0}]", e.ToString());
+                isEnabled = "Unexpected error while performing save tag operation.";
 
             }
             return isEnabled;
