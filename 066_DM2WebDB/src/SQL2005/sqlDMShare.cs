@@ -23,9 +23,9 @@ namespace DM2WebDB.SQL2005
         /// </summary>
         internal sqlDMShare(dbBase v)
         {
-            // Copies by the column names of dmDownload.Columns, while Insert names its parameters
-            // from dmShare.Columns.
-            string[] names = Enum.GetNames(typeof(dmDownload.Columns));
+            // Copies by the column names of dmShare.Columns, from which Insert also names its
+            // parameters.
+            string[] names = Enum.GetNames(typeof(dmShare.Columns));
             foreach(string colName in names)
             {
                 if(v[colName] != null)
