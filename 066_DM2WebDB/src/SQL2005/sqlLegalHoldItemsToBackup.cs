@@ -553,6 +553,7 @@ namespace DM2WebDB.SQL2005
                 catch (Exception e)
                 {
                     logger.logException("sqlLegalHoldItemsToBackup::Delete(1)", e);
+                    retVal = false;
                 }
             }
             else
