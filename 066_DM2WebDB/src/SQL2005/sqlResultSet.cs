@@ -935,11 +935,9 @@ namespace DM2WebDB.SQL2005
                                         string documentId = Convert.ToString(tempval);
                                         string key = getItemKey(ccn, aFileId, aOffSet, documentId);
                                         item = itemMap.ContainsKey(key) ? itemMap[key] : null;
-                                        // The metadata row is looked up again by aFileId, offset
-                                        // and commcell only, with documentId left out. When
-                                        // several rows share those three values, every matching
-                                        // item is filled from the first of them.
-                                        DataRow[] metaData = metaTable.Select(string.Format("aFileId = {0} AND aFileOffSet = {1} AND CommCellNumber = {2}",aFileId, aOffSet, ccn));
+                                        // The metadata is read from the current row itself, so
+                                        // each item is filled from the row that matched its key.
+                                        DataRow[] metaData = new DataRow[] { row };
                                         DataRow metaRow = null;
                                         if (metaData != null && metaData.Length>0) {
                                             metaRow = metaData[0];
