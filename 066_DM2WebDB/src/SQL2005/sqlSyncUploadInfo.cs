@@ -66,6 +66,7 @@ namespace DM2WebDB.SQL2005
 
                     logger.DebugLvl("sqlSyncUploadInfo::GetCacheInfoPath", 5, "Output: cachePath[{0}], flag[{1}], fileSize[{2}], chunkOffset[{3}]",
                         cachePath, flag, fileSize, chunkOffset);
+                    retCode = true;
                 }
             }
             catch (System.Exception ex)
@@ -112,7 +113,7 @@ namespace DM2WebDB.SQL2005
 
                     if (taskTable.Rows[0]["CHUNKOFFSET"] != DBNull.Value)
                     {
-                        chunkOffset = (int)taskTable.Rows[0]["CHUNKOFFSET"];
+                        chunkOffset = Convert.ToInt32(taskTable.Rows[0]["CHUNKOFFSET"]);
                     }
                 }
             }
@@ -206,6 +207,7 @@ namespace DM2WebDB.SQL2005
                 cmd.Parameters.AddWithValue("@i_requestId", requestId);
 
                 DataTable taskTable = doSelectCommand(cmd);
+                retCode = true;
             }
             catch (System.Exception ex)
             {
