@@ -40,9 +40,13 @@ namespace DM2WebDB.WebReports.DBLayer
             {
                 if(firstArg)
                     spCallDetails.Append(", ");
+                if(arg == null)
+                {
+                    spCallDetails.Append("NULL");
+                }
                 // Matches the type name case-insensitively, so only System.String gets here;
                 // quotes are doubled so the value stays inside the N'...' literal.
-                if(string.Compare(arg.GetType().Name, "string", true) == 0)
+                else if(string.Compare(arg.GetType().Name, "string", true) == 0)
                 {
                     spCallDetails.AppendFormat("N'{0}'", arg.ToString().Replace("'", "''"));
                 }
