@@ -244,8 +244,7 @@ namespace DM2WebDB
         /// <returns></returns>
         public static string[] getContainerListAsStrings(string userGuid)
         {
-            // Null, not an empty array, means the user has no containers. GetItems relies on that
-            // difference.
+            // Null, not an empty array, means the user has no containers.
             string[] containers = null;
 
             DM2ContentIndexingDataContract.GetContainersResp retVal = getContainers(userGuid);
@@ -554,10 +553,12 @@ namespace DM2WebDB
                 Expression<Func<ResultItemView, bool>> inclideFilter = TaggedItemsIncludeTest(includeCriterias, dataContext);
                 Expression<Func<ResultItemView, bool>> excludeFilter = TaggedItemsExcludeTest(exludeCriterias, dataContext);
 
-                // PredicateBuilder.And gets the result of the include test and the exclude test,
-                // and either of those can be null when all their values split to nothing.
-                andFilter = andFilter.And(inclideFilter);
-                andFilter = andFilter.And(excludeFilter);
+                // Either test result can be null when all its values split to nothing, and is
+                // then left out.
+                if (inclideFilter != null)
+                    andFilter = andFilter.And(inclideFilter);
+                if (excludeFilter != null)
+                    andFilter = andFilter.And(excludeFilter);
 
                 if (whereFilter == null)
                 {
@@ -571,7 +572,9 @@ namespace DM2WebDB
                 {
                     whereFilter = PredicateBuilder.True<ResultItemView>();
                 }
-                whereFilter = whereFilter.And(TaggedItemsExcludeTest(exludeCriterias, dataContext));
+                Expression<Func<ResultItemView, bool>> excludeOnlyFilter = TaggedItemsExcludeTest(exludeCriterias, dataContext);
+                if (excludeOnlyFilter != null)
+                    whereFilter = whereFilter.And(excludeOnlyFilter);
             }
             else if (includeCriterias.Count > 0)
             {
@@ -579,7 +582,9 @@ namespace DM2WebDB
                 {
                     whereFilter = PredicateBuilder.True<ResultItemView>();
                 }
-                whereFilter = whereFilter.And(TaggedItemsIncludeTest(includeCriterias, dataContext));
+                Expression<Func<ResultItemView, bool>> includeOnlyFilter = TaggedItemsIncludeTest(includeCriterias, dataContext);
+                if (includeOnlyFilter != null)
+                    whereFilter = whereFilter.And(includeOnlyFilter);
             }
         }
 
@@ -825,12 +830,10 @@ namespace DM2WebDB
                     if (containersRequested)
                         selectedContainers = userContainers != null ? selectedContainers.Intersect(userContainers, StringComparer.OrdinalIgnoreCase).ToArray() : new string[0];
                     else
-                        selectedContainers = userContainers;
+                        selectedContainers = userContainers ?? new string[0];
 
-                    // An empty list still adds the filter when containers were asked for, so the
-                    // query returns no rows. When none were asked for and the user has no
-                    // containers, no container filter is added at all.
-                    if (selectedContainers != null && (selectedContainers.Length > 0 || containersRequested))
+                    // An empty list still adds the filter, so the query returns no rows.
+                    if (selectedContainers != null)
                     {
                         Expression<Func<ResultItemView, bool>> containersFilter = PredicateBuilder.True<ResultItemView>();
                         // The array is captured by the expression and sent to SQL as an IN list.
@@ -843,8 +846,7 @@ namespace DM2WebDB
                         whereFilter = whereFilter.And(containersFilter);
                     }
 
-                    // Where(null) throws, so a request with no filters and no user containers ends
-                    // in the catch block.
+                    // whereFilter always holds at least the container filter here.
                     results = dataContext.ResultItemViews.Where(whereFilter);
                     if (orderByOption == DM2ContentIndexingMsg.ItemViewFilterOption.ITEMMODIFIEDTIME)
                     {
