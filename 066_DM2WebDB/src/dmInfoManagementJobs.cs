@@ -79,8 +79,10 @@ namespace DM2WebDB
                     dr[dmRestoreJob.Columns.DestinationComputer.ToString()] = hostName;
                     dr[dmRestoreJob.Columns.Status.ToString()] = dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.status.ToString()];
                     dr[dmRestoreJob.Columns.Progress.ToString()] = dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.percentcomplete.ToString()];
-                    // pendingReason goes into the Errors column, which is typed Int32.
-                    dr[dmRestoreJob.Columns.Errors.ToString()] = dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.pendingReason.ToString()];
+                    // pendingReason goes into the Errors column, which is typed Int32; a non-numeric
+                    // reason leaves the column empty.
+                    int pendingReasonValue;
+                    dr[dmRestoreJob.Columns.Errors.ToString()] = int.TryParse(Convert.ToString(dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.pendingReason.ToString()]), out pendingReasonValue) ? (object)pendingReasonValue : DBNull.Value;
                     dr[dmRestoreJob.Columns.StartTime.ToString()] = dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.jobStartTime.ToString()];
                     dr[dmRestoreJob.Columns.EndTime.ToString()] = dataSourceRow[dmInfoManagementJobs.InfoMgmtJobStatus_Columns.jobEndTime.ToString()];
 

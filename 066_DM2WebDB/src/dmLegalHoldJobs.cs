@@ -70,8 +70,10 @@ namespace DM2WebDB
                     newRow[dmRestoreJob.Columns.DestinationComputer.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.name.ToString()];
                     newRow[dmRestoreJob.Columns.Status.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.status.ToString()];
                     newRow[dmRestoreJob.Columns.Progress.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.percentcomplete.ToString()];
-                    // The Errors column is filled from pendingReason.
-                    newRow[dmRestoreJob.Columns.Errors.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.pendingReason.ToString()];
+                    // The Errors column is filled from pendingReason; a non-numeric reason leaves it
+                    // empty.
+                    int pendingReasonValue;
+                    newRow[dmRestoreJob.Columns.Errors.ToString()] = int.TryParse(Convert.ToString(currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.pendingReason.ToString()]), out pendingReasonValue) ? (object)pendingReasonValue : DBNull.Value;
                     newRow[dmRestoreJob.Columns.StartTime.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.jobStartTime.ToString()];
                     newRow[dmRestoreJob.Columns.EndTime.ToString()] = currentRow[dmLegalHoldJobs.getLegalHoldBackupJobStatus_Columns.jobEndTime.ToString()];
 				

@@ -108,7 +108,9 @@ namespace DM2WebDB.DorneNia
                                     dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.DestinationComputer.ToString()] = dr[0][csRestoreJob.Columns.destClientName.ToString()];
                                     dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.Status.ToString()] = dr[0][csRestoreJob.Columns.status.ToString()];
                                     dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.Progress.ToString()] = dr[0][csRestoreJob.Columns.percentcomplete.ToString()];
-                                    dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.Errors.ToString()] = dr[0][csRestoreJob.Columns.pendingReason.ToString()];
+                                    // Errors is an Int32 column; a non-numeric pending reason leaves it empty.
+                                    int pendingReasonValue;
+                                    dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.Errors.ToString()] = int.TryParse(Convert.ToString(dr[0][csRestoreJob.Columns.pendingReason.ToString()]), out pendingReasonValue) ? (object)pendingReasonValue : DBNull.Value;
                                     dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.StartTime.ToString()] = dr[0][csRestoreJob.Columns.jobStartTime.ToString()];
                                     dtRestoreJob.Rows[lCtrl][dmRestoreJob.Columns.EndTime.ToString()] = dr[0][csRestoreJob.Columns.jobEndTime.ToString()];
                                 }
