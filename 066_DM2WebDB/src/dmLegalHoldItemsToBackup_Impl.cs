@@ -130,6 +130,7 @@ namespace DM2WebDB
                 // already-seeded user and no duplicate user is created.
                 int prevDataType = Convert.ToInt32(dt.Rows[0][dmLegalHoldItemsToBackup.GetLegalHoldXMLData_Columns.DataType.ToString()]);
                 string prevUserGUID = Convert.ToString(dt.Rows[0][dmLegalHoldItemsToBackup.GetLegalHoldXMLData_Columns.UserGUID.ToString()]);
+                bool p_assignedUserAdded = false;
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
@@ -146,7 +147,9 @@ namespace DM2WebDB
                             // row. The tags on this same row still count for the new user.
                             if (prevUserGUID != currentUserGUID)
                             {
-                                p_assignedUserInfoList.Add(p_assignedUserInfo);
+                                if (!p_assignedUserAdded)
+                                    p_assignedUserInfoList.Add(p_assignedUserInfo);
+                                p_assignedUserAdded = false;
                                 p_assignedUserInfo = new DM2ContentIndexingMsg.AssignedUser();
                                 p_assignedUserInfo.assignID = Convert.ToInt32(dt.Rows[i][dmLegalHoldItemsToBackup.GetLegalHoldXMLData_Columns.AssignId.ToString()]);
                                 p_assignedUserInfo.userInformation = new DM2ContentIndexingMsg.UserInfo();
@@ -220,6 +223,7 @@ namespace DM2WebDB
                         if (currentDataType == 2)
                         {
                             p_assignedUserInfoList.Add(p_assignedUserInfo);
+                            p_assignedUserAdded = true;
                         }
                     }
 
