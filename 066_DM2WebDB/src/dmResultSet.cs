@@ -61,7 +61,7 @@ namespace DM2WebDB
         //for Compliance Policy
         internal DataTable SelectNonRestoredItemsByContainerId(String containerId, bool isCmpliancePolicy)
         {
-            return new SQL2005.sqlResultSet(this).SelectNonRestoredItemsByContainerId(containerId, false);
+            return new SQL2005.sqlResultSet(this).SelectNonRestoredItemsByContainerId(containerId, isCmpliancePolicy);
         }
 
         internal DataTable SelectNonRestoredItemsByResultSetItemsList(String resultSetItemList, string containerID)
