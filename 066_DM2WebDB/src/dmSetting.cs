@@ -207,10 +207,14 @@ namespace DM2WebDB
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        // Rows with a null or empty name are skipped. Add throws on a duplicate
-                        // name, including IS_UPGRADE if the table also holds a row for it.
+                        // Rows with a null or empty name are skipped, as is an IS_UPGRADE row when
+                        // the flag is already set. Add throws on any other duplicate name.
                         name = (dr[dmSetting.Columns.SettingName.ToString()] != DBNull.Value) ? dr[dmSetting.Columns.SettingName.ToString()].ToString() : "";
                         if (string.IsNullOrEmpty(name))
+                        {
+                            continue;
+                        }
+                        if (name == IS_UPGRADE && dictSetting.ContainsKey(IS_UPGRADE))
                         {
                             continue;
                         }
