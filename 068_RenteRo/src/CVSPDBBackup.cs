@@ -758,13 +758,12 @@ namespace RenteRo
                 nTotalSpace = UInt64.MaxValue;
             }
 
-            // The required size is compared with the total disk size, not the free space, so a
-            // disk that is big enough but nearly full still passes.
-            if (m_nItemSize > nTotalSpace)
+            // The required size is compared with the free space on the staging disk.
+            if (m_nItemSize > nFreeSpace)
             {
                 CVSPLogger.Error(MethodBase.GetCurrentMethod().Name, 
                     "{0} MB of space is needed but staging directory {1} has only {2} MB free.",
-                        m_nItemSize/1024/1024, m_sStagingLocation, nTotalSpace/1024/1024);
+                        m_nItemSize/1024/1024, m_sStagingLocation, nFreeSpace/1024/1024);
                 bHasSpace = false;
             }
 
