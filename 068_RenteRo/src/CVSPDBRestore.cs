@@ -388,12 +388,12 @@ namespace RenteRo
         {
             try
             {
-                // The loop stops while iCounter is above zero, so child index 0 is never looked
-                // at. For four children, indices 3, 2 and 1 are checked.
+                // The loop walks every child from the last index down to zero. For four children,
+                // indices 3, 2, 1 and 0 are checked.
                 int iCounter = m_spBackupRestoreObjectFarm.Children.Count - 1;
  
                 Microsoft.SharePoint.Administration.Backup.SPBackupRestoreObject spBackupRestoreFarmChildObject;
-                while (iCounter > 0)
+                while (iCounter >= 0)
                 {
                     spBackupRestoreFarmChildObject = m_spBackupRestoreObjectFarm.Children[iCounter--];
                     if (!CVSPUtils.IsContentOrConfigDb(spBackupRestoreFarmChildObject.IBackupRestore))
