@@ -303,7 +303,7 @@ namespace RenteRo
         protected virtual void PopulateAttributeList(SPBackupRestoreObject spBackupRestore, int nDepth)
         {
 
-            String sObjDescription = spBackupRestore.Information.GetParameter("SPDescription");
+            String sObjDescription = spBackupRestore.Information.GetParameter("SPDescription") ?? string.Empty;
             String sObjectType = spBackupRestore.IBackupRestore.GetType().Name;
 
             // A new table is made for each object so attributes from the previous object do not
