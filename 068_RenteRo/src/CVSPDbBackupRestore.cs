@@ -46,6 +46,7 @@ namespace RenteRo
         protected SPBackupRestoreObject m_spBackupRestoreObjectFarm;
         protected SPBackupRestoreSettings m_spBackupRestoreSettings;
         protected string m_sBackupRestoreErrorMsg = "";
+        protected string m_sConsoleFailureMessage = "";
         protected string m_sBackupRestoreFolder = "";
         protected string m_sItemPathInFarm = "";
         protected string m_sNetworkShare = "";
@@ -138,6 +139,7 @@ namespace RenteRo
         {
             CVSPUtilsNamespace.CVSPLogger.Trace(MethodBase.GetCurrentMethod().Name, "Running operation for item {0}", sItemPath);
             ClearLastBackupRestoreError();
+            m_sConsoleFailureMessage = "";
             try
             {
                 bool bChildFound = false;
@@ -171,7 +173,10 @@ namespace RenteRo
                 if (m_delegatePreBackupRestore != null)
                 {
                     if (!m_delegatePreBackupRestore())
+                    {
+                        SPBackupRestoreConsole.Remove(m_GuidBackupRestore);
                         return false;
+                    }
                 }
 
                 m_spBackupRestoreSettings.IndividualItem = sItemPath;
@@ -184,6 +189,7 @@ namespace RenteRo
                     CVSPUtilsNamespace.CVSPLogger.Error(
                         MethodBase.GetCurrentMethod().Name,
                         "Another backup or restore operation is already underway. Please try later");
+                    SPBackupRestoreConsole.Remove(m_GuidBackupRestore);
                     return false;
                 }
 
@@ -193,11 +199,12 @@ namespace RenteRo
                                                         m_spBackupRestoreItem)) // not enabling async, since it causes contention in DRPg draranor
                 {
                     GetErrorMessageFromSPXML(true);
+                    SPBackupRestoreConsole.Remove(m_GuidBackupRestore);
                     return false;
                 }
-                // The console entry is removed only on success. On failure or exception the
-                // registration for this id is left in place, and the failure message read later in
-                // GetErrorMessageFromSPXML depends on it still being there.
+                // The console entry is removed on success and on failure; on a failed run it is
+                // removed only after GetErrorMessageFromSPXML has read the failure message from it
+                // and kept it for the children backed up or restored with this item.
                 SPBackupRestoreConsole.Remove(m_GuidBackupRestore);
                 m_bJobSucceededForParent = true;
             }
@@ -210,6 +217,7 @@ namespace RenteRo
                 m_lastbackuprestoreerror.MessageID = 452985044;
                 m_lastbackuprestoreerror.AddArguments(GetOperationtype());
                 m_lastbackuprestoreerror.AddArguments(Ex.Message);
+                SPBackupRestoreConsole.Remove(m_GuidBackupRestore);
                 return false;
             }
             return true;
@@ -230,8 +238,11 @@ namespace RenteRo
                         m_cvSPDBErrorParser.GetErrorFromXML(out m_sBackupRestoreErrorMsg);
                 }
 
-                //  get the response from Sp API
-                sResult = SPBackupRestoreConsole.Get(m_GuidBackupRestore).FailureMessage;
+                //  get the response from Sp API; children read the message kept from their parent's
+                //  run, whose console entry has been removed by then
+                if (bParentItem == true)
+                    m_sConsoleFailureMessage = SPBackupRestoreConsole.Get(m_GuidBackupRestore).FailureMessage;
+                sResult = m_sConsoleFailureMessage;
                 // A length of 1 or less covers both the single-space placeholder set above and an
                 // empty result from the parser, so the console's own failure message is used only
                 // when the parsed log gave nothing longer.
