@@ -190,15 +190,15 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// Builds an AMO connection string from an instance name, three ways. "MSSQLSERVER" (any
-        /// case) is the default instance on this machine. A name with a backslash is used as given.
+        /// Builds an AMO connection string from an instance name, three ways. "MSSQLSERVER" or this
+        /// machine's host name (any case) is the default instance on this machine. A name with a backslash is used as given.
         /// Any other name is a named instance on this machine.
         /// </summary>
         private string formatConnectionString(string serverName)
         {
             string connString = "";
 
-            if (serverName.ToUpper().CompareTo("MSSQLSERVER") == 0)
+            if (serverName.ToUpper().CompareTo("MSSQLSERVER") == 0 || serverName.ToUpper().CompareTo(System.Net.Dns.GetHostName().ToUpper()) == 0)
             {
                 connString = @"Data Source=localhost";
             }
@@ -862,7 +862,7 @@ namespace LorroRix
                                         gstObjectsInfo.oAnalysisBackupFileInfo[i].oMeasureGroupInfo[j].oPartitionInfo[k].sConnectionString = xDataSouce.ConnectionString;
                                         gstObjectsInfo.oAnalysisBackupFileInfo[i].oMeasureGroupInfo[j].oPartitionInfo[k].sOriginalFolder = partitions[k].StorageLocation;
                                         gstObjectsInfo.oAnalysisBackupFileInfo[i].oMeasureGroupInfo[j].oPartitionInfo[k].isRemotePartition = 1; 
-                                        gstObjectsInfo.oAnalysisBackupFileInfo[i].oMeasureGroupInfo[j].oPartitionInfo[k].sRemoteBackupFile = m_sRemoteBackupLocation + sDatabaseName + "-" + partitions[k].Name + m_njobId + ".abf";
+                                        gstObjectsInfo.oAnalysisBackupFileInfo[i].oMeasureGroupInfo[j].oPartitionInfo[k].sRemoteBackupFile = m_sRemoteBackupLocation + "\\" + sDatabaseName + "-" + partitions[k].Name + "-" + m_njobId + ".abf";
                                         
                                         // Partitions without a storage location are reported with
                                         // size 0.
@@ -1160,6 +1160,10 @@ namespace LorroRix
                     // Argument order is file, allow overwrite, back up remote partitions, remote
                     // locations, compression.
                     BackupInfo backupInfo = new BackupInfo(m_backupFilePath, m_nbkpOptionAllowOverwrite, m_nbkpOptionbackupRemotePartitions, backupLocations, m_nbkpOptionAllowCompression);
+                    if (m_nEncryptBackupFile)
+                    {
+                        backupInfo.Password = m_sFileEncryptPassword;
+                    }
                                   
                     database.Backup(backupInfo);
 
@@ -1250,7 +1254,7 @@ namespace LorroRix
                     // entries.
                     int nFolders = restoreInfoInput.nSize;
 
-                    RestoreLocation[] restoreLocations = new RestoreLocation[nFolders];
+                    RestoreLocation[] restoreLocations = new RestoreLocation[nFolders + 1];
                     RestoreLocation stctRestoreLocation = new RestoreLocation(); 
                     int storageCount=0;
                     for (int index = 0; index < restoreInfoInput.nSize; index++)
@@ -1295,7 +1299,7 @@ namespace LorroRix
                     // remote entry.
                     restoreLocations[storageCount] = stctRestoreLocation;
 
-                    restoreInfo.AllowOverwrite = true;
+                    restoreInfo.AllowOverwrite = m_rstOptionAllowOverwrite;
                     
                     restoreInfo.DatabaseName = sDatabaseName;
                     restoreInfo.File = m_restoreFilePath;
@@ -1304,8 +1308,10 @@ namespace LorroRix
 
                     restoreInfo.Security = RestoreSecurity.IgnoreSecurity;
 
-                    // AllowOverwrite is true, so an existing database with this name is replaced.
-                    RestoreInfo restoreInformation = new RestoreInfo(m_restoreFilePath, sDatabaseName, true, restoreLocations);
+                    // When AllowOverwrite is set, an existing database with this name is replaced.
+                    RestoreInfo restoreInformation = new RestoreInfo(m_restoreFilePath, sDatabaseName, m_rstOptionAllowOverwrite, restoreLocations);
+                    restoreInformation.Password = restoreInfo.Password;
+                    restoreInformation.Security = restoreInfo.Security;
                     m_server.Restore(restoreInformation);
                     return true;
                 }

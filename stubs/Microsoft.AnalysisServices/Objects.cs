@@ -95,6 +95,7 @@ namespace Microsoft.AnalysisServices
         public bool BackupRemotePartitions;
         public BackupLocation[] Locations;
         public bool ApplyCompression;
+        public string Password;
 
         public BackupInfo(string file, bool allowOverwrite, bool backupRemotePartitions, BackupLocation[] locations, bool applyCompression)
         {
