@@ -63,11 +63,12 @@ namespace QuaneTra
                     ZenriVio.CVSPObject serverObject = new ZenriVio.CVSPObject();
                     serverObject.sSiteCollectionUrl = spSite.Url;
                     serverObject.sRelativePath = spSite.ServerRelativeUrl;
-                    // The same content path instance is updated and shared by every result object,
-                    // so after the loop all of them hold the last site collection's path.
-                    spObject.sContentPath.SetSiteCollection(serverObject.sRelativePath);
-                    serverObject.sContentPath = spObject.sContentPath;
+                    // Each result object gets its own content path instance holding its site
+                    // collection's path.
+                    serverObject.sContentPath = new CVSPUtilsNamespace.CVSPPath(spObject.sWebAppUrl, "", "", "", false);
+                    serverObject.sContentPath.SetSiteCollection(serverObject.sRelativePath);
                     scanHandle.m_resultSet.Add(serverObject);
+                    spSite.Dispose();
                 }
                 // An empty database is reported as a failure with its own message ID rather than
                 // as an empty successful scan.
@@ -109,14 +110,20 @@ namespace QuaneTra
                             continue;
                         // Matches on the server-relative site-collection path stored in the
                         // current object's content path; the url parameter is not consulted. If no
-                        // site matches, m_spSite stays null and the method still returns true.
+                        // site matches, m_spSite stays null and the method returns false.
                         if (m_currentObject.sContentPath.GetSiteCollection() == spSite.ServerRelativeUrl)
                         {
                             m_spSite = spSite;
                             return;
                         }
+                        spSite.Dispose();
                     }
                 });
+                if (m_spSite == null)
+                {
+                    SetLastError("Site collection not found");
+                    return false;
+                }
                 return true;
             }
             catch (Exception e)
@@ -175,15 +182,21 @@ namespace QuaneTra
                         }
 
                         // An exact, case-sensitive string comparison against the server-relative
-                        // URL. A web that is not found leaves m_spWeb null while the method
-                        // returns true.
+                        // URL. A web that is not found leaves m_spWeb null and the method
+                        // returns false.
                         if (relativePath == temp.ServerRelativeUrl)
                         {
                             m_spWeb = temp;
                             return;
                         }
+                        temp.Dispose();
                     }
                 });
+                if (m_spWeb == null)
+                {
+                    SetLastError("Web not found");
+                    return false;
+                }
                 return true;
             }
             catch (Exception e)
