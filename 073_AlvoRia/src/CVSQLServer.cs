@@ -304,8 +304,8 @@ namespace AlvoRia
 
 				if (userName.Length > 0)
 				{
-					m_smoSQLServer.ConnectionContext.ConnectAsUserName = userName;
-					m_smoSQLServer.ConnectionContext.ConnectAsUserPassword = password;
+					m_smoSQLServer.ConnectionContext.Login = userName;
+					m_smoSQLServer.ConnectionContext.Password = password;
 				}
 				
 				// Connect to the requested instance of SQL Server.
