@@ -28,8 +28,8 @@ namespace DM2WebLib
       {
         try
         {
-          FileStream fs = File.Create(m_zipFileName);
-          ZipOutputStream z = new ZipOutputStream(fs);
+          using (FileStream fs = File.Create(m_zipFileName))
+          using (ZipOutputStream z = new ZipOutputStream(fs))
           if (z != null)
           {
             byte[] buffer = new byte[4096];
