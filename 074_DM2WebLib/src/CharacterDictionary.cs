@@ -81,8 +81,8 @@ namespace DM2WebLib
         ENCODEMAP = new Dictionary<int, string>();
         foreach (int c in UNICODECHARACTERCODES)
         {
-          // Entry is "&#" plus the decimal code with no closing semicolon, e.g. '!' gives "&#33".
-          ENCODEMAP.Add(c, "&#" + c.ToString());
+          // Entry is "&#" plus the decimal code and a closing semicolon, e.g. '!' gives "&#33;".
+          ENCODEMAP.Add(c, String.Format(ENTITYREFERENCEFORMAT, c.ToString()));
         }
       }
       string ret;
