@@ -684,29 +684,33 @@ namespace DM2WebLib.Query_XML_Classes
                     /* #### Tags and TagUsers - BEGIN #### */
 
                     case "tags":
-                        // Each attribute overwrites TagOperator. An element with a val attribute
-                        // but no intraoperator attribute therefore resets the operator to
-                        // containsAll.
+                        // TagOperator is reset to containsAll for an element with attributes. An
+                        // element with a val attribute but no intraoperator attribute therefore
+                        // resets the operator to containsAll.
                         if (xmlr.HasAttributes)
                         {
+                            cfields.TagOperator = IntraFieldRelationOperator.containsAll;
                             while (xmlr.MoveToNextAttribute())
                             {
                                 IntraFieldRelationOperator intraOp = IntraFieldRelationOperator.containsAll;
 
                                 TagAttributeRetriever(xmlr.Name, xmlr.Value, ";", cfields.InsertTag, out intraOp);
-                                cfields.TagOperator = intraOp;
+                                if (xmlr.Name == "intraoperator")
+                                    cfields.TagOperator = intraOp;
                             }
                         }
                         break;
                     case "tagusers":
                         if (xmlr.HasAttributes)
                         {
+                            cfields.TagUserPairOperator = IntraFieldRelationOperator.containsAll;
                             while (xmlr.MoveToNextAttribute())
                             {
                                 IntraFieldRelationOperator intraOp1 = IntraFieldRelationOperator.containsAll;
 
                                 TagAttributeRetriever(xmlr.Name, xmlr.Value, ";", cfields.InsertTagUserPair, out intraOp1);
-                                cfields.TagUserPairOperator = intraOp1;
+                                if (xmlr.Name == "intraoperator")
+                                    cfields.TagUserPairOperator = intraOp1;
                             }
                         }
                         break;
