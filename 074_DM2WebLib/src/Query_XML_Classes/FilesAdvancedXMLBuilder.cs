@@ -58,12 +58,12 @@ namespace DM2WebLib.Query_XML_Classes
                 xmlw.WriteAttributeString("folderPath", "");
             }
 
-            // The null test is on FileNames, but the value written comes from FileName, and the
-            // operator is always written as "1" rather than taken from the object.
-            if (filesAdvanced.FileNames != null)
+            // The operator is written only together with a real file name, and is taken from
+            // the object.
+            if (!string.IsNullOrEmpty(filesAdvanced.FileName))
             {
                 xmlw.WriteAttributeString("fileName", filesAdvanced.FileName);
-                xmlw.WriteAttributeString("fileNameIntraOper", "1");
+                xmlw.WriteAttributeString("fileNameIntraOper", ((int)filesAdvanced.FileNameIntraOperator).ToString());
             }
             else
             {
