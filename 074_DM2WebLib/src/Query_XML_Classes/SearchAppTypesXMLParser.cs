@@ -72,8 +72,22 @@ namespace DM2WebLib.Query_XML_Classes
                             }
                             break;
                         }
-                    // No case reads the "sharepoint" attribute that the builder writes, so
-                    // SharePoint is not set by parsing.
+                    case "sharepoint":
+                        {
+                            if (xmlr.Value.Equals("1", StringComparison.OrdinalIgnoreCase))
+                            {
+                                searchAppTypes.SharePoint = true;
+                            }
+                            else if (xmlr.Value.Equals("0", StringComparison.OrdinalIgnoreCase))
+                            {
+                                searchAppTypes.SharePoint = false;
+                            }
+                            else
+                            {
+                                return false;
+                            }
+                            break;
+                        }
                     case "lotus":
                         {
                             if (xmlr.Value.Equals("1", StringComparison.OrdinalIgnoreCase))
