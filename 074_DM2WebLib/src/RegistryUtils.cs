@@ -19,7 +19,7 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// CreateSubKey creates the path under HKLM if it is missing, which needs write access. Any
+        /// OpenSubKey opens the path under HKLM read-only and does not create it. Any
         /// failure is swallowed and gives an empty string.
         /// </summary>
         public static string readRegistry(string _instanceName, string _sectionName, string _regKey) 
@@ -30,7 +30,7 @@ namespace DM2WebLib
             {
 
                 string path = SoftwareKey + "\\" + cvKey + "\\" + galaxyKey + "\\" + _instanceName + "\\" + _sectionName;
-                key = Registry.LocalMachine.CreateSubKey(path);
+                key = Registry.LocalMachine.OpenSubKey(path);
                 if (key != null)
                 {
                     // A missing value converts to an empty string.
