@@ -167,7 +167,7 @@ namespace DM2WebLib.Result_XML_Classes
 
                 int pos = 0;
                 
-                if (_filePath.ToCharArray()[0] == '/')
+                if (_filePath.Length > 0 && _filePath.ToCharArray()[0] == '/')
                 {
                     pos = _filePath.LastIndexOf('/');                    
                     _folderPath = _filePath.Substring(0, pos == -1 ? 0 : pos);
