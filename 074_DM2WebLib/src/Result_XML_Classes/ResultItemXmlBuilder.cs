@@ -109,7 +109,7 @@ namespace DM2WebLib.Result_XML_Classes
 
 			xmlw.WriteEndAttribute();
 
-			xmlw.WriteAttributeString("rank", objResultItem.Rank.ToString());
+			xmlw.WriteAttributeString("rank", objResultItem.Rank.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             if (!string.IsNullOrEmpty(objResultItem.ViewSourceURL))
             {

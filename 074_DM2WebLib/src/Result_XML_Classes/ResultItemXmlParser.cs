@@ -235,7 +235,7 @@ namespace DM2WebLib.Result_XML_Classes
 						if(xmlr.Value.Length > 0)
 						{
 							double rank;
-							if(double.TryParse(xmlr.Value, out rank))
+							if(double.TryParse(xmlr.Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out rank))
 							{
 								objResultItem.Rank = rank;
 							}
