@@ -133,13 +133,14 @@ namespace DM2WebLib.Security
             // Switching the user invalidates every lazily computed value for the previous user.
             // Each cached string is reset to null so the next getter recomputes it, and the group
             // lists are emptied rather than replaced, so existing references to them stay valid.
-            // _guidMembersCommaDelimitedString and _userSIDHistory are not reset here, so they
-            // keep the previous user's values until recomputed.
+            // _userSIDHistory is not reset here, so it keeps the previous user's value until
+            // recomputed.
             set
             {
                 _searchUserName = value;
                 _aDUserGUID = null;
                 _guidCommaDelimitedString = null;
+                _guidMembersCommaDelimitedString = null;
                 _guidArrayList = null;
                 _adUserDisplayName = null;
                 _sidCommaDelimitedString = null;
@@ -197,7 +198,7 @@ namespace DM2WebLib.Security
                     }
                     else
                     {
-                        _guidArrayList = GetUserandGroupGUIDS(_currentLoginFQUserName, ref _guidCommaDelimitedString);
+                        _guidArrayList = GetUserandGroupGUIDS(_currentLoginFQUserName?.Substring(_currentLoginFQUserName.LastIndexOf('\\') + 1), ref _guidCommaDelimitedString);
                     }
                     return _guidCommaDelimitedString;
                 }
@@ -223,7 +224,7 @@ namespace DM2WebLib.Security
                     }
                     else
                     {
-                        GetUserandMemberGUIDS(_currentLoginFQUserName, ref _guidMembersCommaDelimitedString);
+                        GetUserandMemberGUIDS(_currentLoginFQUserName?.Substring(_currentLoginFQUserName.LastIndexOf('\\') + 1), ref _guidMembersCommaDelimitedString);
                     }
                     return _guidMembersCommaDelimitedString;
                 }
@@ -703,6 +704,7 @@ namespace DM2WebLib.Security
 
                 }
             }
+            results.Dispose();
         }
 
         /// <summary>
@@ -893,7 +895,7 @@ namespace DM2WebLib.Security
             debug.DebugLvl(strMethodName, 2, "Firing the LDAP query [{0}]", search.Filter);
 
             search.PropertiesToLoad.Add(DISTINGUISHEDNAME);
-            SearchResultCollection results = search.FindAll();
+            using (SearchResultCollection results = search.FindAll())
             if (results != null)
             {
                 // FindAll does not return null when nothing matches. An empty collection makes
@@ -1061,9 +1063,9 @@ namespace DM2WebLib.Security
 
         /// <summary>
         /// Loads one object's basic attributes by sAMAccountName, using a cache key of "&lt;domain
-        /// of signed-in user&gt;\&lt;name&gt;". The key requires _currentLoginFQUserName to contain
-        /// a backslash; otherwise Substring throws here and the exception is only logged, leaving
-        /// objectInfo empty. Any failure is logged and swallowed, so callers see an empty or
+        /// of signed-in user&gt;\&lt;name&gt;". When _currentLoginFQUserName has no backslash, the
+        /// default naming context stands in for the domain part of the key. Any failure is logged
+        /// and swallowed, so callers see an empty or
         /// partial dictionary rather than an exception.
         /// </summary>
         void GetObjectADInfo(DirectorySearcher search, string userSamAccountName, ref Dictionary<string, string> objectInfo)
@@ -1072,7 +1074,8 @@ namespace DM2WebLib.Security
             string cacheKey = "";
             try
             {
-                string d = _currentLoginFQUserName.Substring(0, _currentLoginFQUserName.LastIndexOf('\\'));
+                int slash = _currentLoginFQUserName.LastIndexOf('\\');
+                string d = slash >= 0 ? _currentLoginFQUserName.Substring(0, slash) : _defaultNamingContext;
                 cacheKey = d + '\\' + userSamAccountName;
 
                 object objectCacheValue = CacheImpl.Get(cacheKey, CacheImpl.CacheEntity.LDAPInfo);
@@ -1348,7 +1351,7 @@ namespace DM2WebLib.Security
                 debug.DebugLvl(strMethodName, 3, "Firing the LDAP query [{0}]", search.Filter);
                 UMDataConversionWrapper dataConversion = new UMDataConversionWrapper();
 
-                SearchResultCollection results = search.FindAll();
+                using (SearchResultCollection results = search.FindAll())
                 if (results != null)
                 {
                     ResultPropertyValueCollection searchResult;
@@ -1857,6 +1860,7 @@ namespace DM2WebLib.Security
                         }
                     }
                 }
+                results.Dispose();
             }
             semicolonDelimitedSIDs = sidStringBuilder.ToString();
             // ArrayList.ToString prints only the type name, not its contents.
@@ -1941,6 +1945,7 @@ namespace DM2WebLib.Security
                         }
                     }
                 }
+                results.Dispose();
             }
             semicolonDelimitedGUIDs = sidStringBuilder.ToString();
 
@@ -2171,7 +2176,7 @@ namespace DM2WebLib.Security
                 throw new ApplicationException("Root search object not initiated, please authenticate using proper user name, password and domain name");
             }
 
-            return GetUserandGroupSIDS(_currentLoginFQUserName, ref semicolonDelimitedSIDs);
+            return GetUserandGroupSIDS(_currentLoginFQUserName.Substring(_currentLoginFQUserName.LastIndexOf('\\') + 1), ref semicolonDelimitedSIDs);
 
         }
 
@@ -2204,7 +2209,7 @@ namespace DM2WebLib.Security
             search.Filter = String.Format("(|({1}={0})({2}={0})({3}={0}))", "*" + ReplaceSpecialCharacters(user) + "*", SAMACCOUNTNAME, DISPLAYNAME, PROXYADDRESSES);
             debug.DebugLvl(strMethodName, 2, "Firing the LDAP query [{0}]", search.Filter);
 
-            SearchResultCollection results = search.FindAll();
+            using (SearchResultCollection results = search.FindAll())
 
             if (results != null)
             {
@@ -2384,7 +2389,7 @@ namespace DM2WebLib.Security
                 search.PropertiesToLoad.Clear();
                 search.PropertiesToLoad.AddRange(propertiesToLoad.ToArray());
 
-                SearchResultCollection results = search.FindAll();
+                using (SearchResultCollection results = search.FindAll())
 
                 foreach (SearchResult child in results)
                 {
