@@ -168,7 +168,7 @@ namespace DM2WebLib.Security
                         if (tries < 5)
                         {
                             // this is the try that failed. adjust command timeout for next.
-                            CommandTime = CommandTime * tries * 10;
+                            CommandTime = CommandTime + tries * 10;
                             
                             debug.DebugLvl("Authenticator::doSafeSelect", 3, "Retrying the sql command for [{0}] time.", tries);
                             debug.DebugLvl("Authenticator::doSafeSelect", 1, "CommandTime increased to [{0}]sec.", CommandTime);
