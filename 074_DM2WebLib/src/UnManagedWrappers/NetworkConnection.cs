@@ -102,6 +102,7 @@ namespace DM2WebLib.UnManagedWrappers
                 // FirstOrDefault on a struct array returns a default entry when nothing matches,
                 // so message is null rather than the lookup throwing.
                 var err = ERROR_LIST.FirstOrDefault(item => item.num == result);
+                GC.SuppressFinalize(this);
                 throw new Win32Exception(result, string.Format("Unable to connect to {0}. {1}", networkName, (err.message != null ? err.message : "Error code:" + result)));
             }
         }
