@@ -23,8 +23,15 @@ namespace DM2WebLib.UnManagedWrappers
                     );
 
       
+        [DllImport(@"advapi32.dll", EntryPoint = "ConvertSidToStringSid",
+           SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+        private static extern bool ConvertSidToStringSidPtr(byte[] sid, out IntPtr pStringSid);
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LocalFree(IntPtr hMem);
+
         /// <summary>
-        /// Returns true only when the last Win32 error is zero; otherwise it throws with the system
+        /// Returns true only when the native conversion succeeds; otherwise it throws with the system
         /// message, so a false result is never returned.
         /// </summary>
         public bool ManagedConvertSIDToStringSID(byte[] sid, ref string stringSid)
@@ -40,13 +47,19 @@ namespace DM2WebLib.UnManagedWrappers
              ptrSID   =  (IntPtr)gch;
 
             // Call the function	 
-            ConvertSidToStringSid(sid, ref stringSid);
+            IntPtr pStringSid;
+            bool succeeded = ConvertSidToStringSidPtr(sid, out pStringSid);
+            if (succeeded)
+            {
+                stringSid = Marshal.PtrToStringAuto(pStringSid);
+                LocalFree(pStringSid);
+            }
             gch.Free();
             // Process results	 
             int win32Error = Marshal.GetLastWin32Error();
             // Read after the native call, because SetLastError on the import keeps this value from
             // the ConvertSidToStringSid call.
-            if (win32Error == 0)
+            if (succeeded)
             {
                 return true;
             }
