@@ -808,7 +808,7 @@ namespace DM2WebLib
             }
             else if (arg.StartsWith("\"") && arg.EndsWith("\""))
             {
-                if (arg.Length == 2)
+                if (arg.Length <= 2)
                     return "";
                 else
                     return "\"" + arg.Substring(1, arg.Length - 2).Trim() + "\"";
