@@ -188,18 +188,31 @@ namespace DM2WebLib.Utils
     }
 
     /// <summary>
-    /// Hash is ordinal and case-sensitive, so it matches Equals only for ordinal comparisons.
+    /// Hash uses the same comparison as Equals.
     /// </summary>
     public int GetHashCode(string obj)
     {
       int nHash = 0;
       if (obj != null)
       {
-        nHash = obj.GetHashCode();
+        nHash = GetComparer().GetHashCode(obj);
       }
 
 
       return nHash;
+    }
+
+    private StringComparer GetComparer()
+    {
+      switch (stringComparison)
+      {
+        case StringComparison.CurrentCulture: return StringComparer.CurrentCulture;
+        case StringComparison.CurrentCultureIgnoreCase: return StringComparer.CurrentCultureIgnoreCase;
+        case StringComparison.InvariantCulture: return StringComparer.InvariantCulture;
+        case StringComparison.InvariantCultureIgnoreCase: return StringComparer.InvariantCultureIgnoreCase;
+        case StringComparison.OrdinalIgnoreCase: return StringComparer.OrdinalIgnoreCase;
+        default: return StringComparer.Ordinal;
+      }
     }
   }
 }
