@@ -448,7 +448,7 @@ namespace SelreTix
             try
             {
                 setVtPolicyId__EvAlertEx( m_pEvAlert, id );
-                setVtPolicyIdStr__EvAlertEx( m_pEvAlert, ( uint ) id );
+                setVtPolicyIdStr__EvAlertEx( m_pEvAlert, _nativeStringCharPtr );
             }
             catch (Exception ex)
             {

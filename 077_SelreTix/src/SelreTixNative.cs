@@ -259,7 +259,7 @@ unsafe partial class EvAlertManaged
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void setVtPolicyId__EvAlertEx(EvAlertEx* p0, int p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern void setVtPolicyIdStr__EvAlertEx(EvAlertEx* p0, uint p1);
+    internal static extern void setVtPolicyIdStr__EvAlertEx(EvAlertEx* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void setWhoId__EvAlertEx(EvAlertEx* p0, int p1);
 }
