@@ -1085,7 +1085,7 @@ namespace MOSS2007
                                 // Document alerts are matched by file URL against the current
                                 // m_spFile. With any other alertType value no filter applies and
                                 // every alert is taken.
-                                if (sp2k7Alert.AlertType != SPAlertType.Item || alert.Item.File.Url != m_spFile.Url)
+                                if (sp2k7Alert.AlertType != SPAlertType.Item || alert.Item.File == null || alert.Item.File.Url != m_spFile.Url)
                                 {
                                     continue;
                                 }
