@@ -23,6 +23,7 @@ namespace Microsoft.SharePoint
     public struct SPContentTypeId
     {
         readonly string id;
+        public static readonly SPContentTypeId Empty = new SPContentTypeId("");
         public SPContentTypeId(string id) { this.id = id; }
         public override string ToString() { return id ?? ""; }
     }

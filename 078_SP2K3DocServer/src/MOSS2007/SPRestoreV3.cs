@@ -1691,7 +1691,7 @@ namespace MOSS2007
                                 string sDocTemplate = "101";
                                 if (htCachedMetaData["AreaDocumentLibrary"] != null)
                                 {
-                                    docLibGuid = srcWeb.Lists.Add(folderNameToCheck, sDescription, SPListTemplateType.Meetings);
+                                    docLibGuid = srcWeb.Lists.Add(folderNameToCheck, sDescription, SPListTemplateType.DocumentLibrary);
                                 }
                                 else if (htCachedMetaData["WikiPageLibrary"] != null)
                                 {
@@ -2336,7 +2336,7 @@ namespace MOSS2007
                         contentTypeIDList.Add(contentType.Id);
                     }
                 }
-                SPContentTypeId defaultcontenttypeid = contentTypeIDList[contentTypeIDList.Count - 1];
+                SPContentTypeId defaultcontenttypeid = contentTypeIDList.Count > 0 ? contentTypeIDList[contentTypeIDList.Count - 1] : SPContentTypeId.Empty;
                 //Delete all the existing content types
                 try
                 {
@@ -2683,7 +2683,7 @@ namespace MOSS2007
                 if (workflowAssociation.Length == 0
                     || workflowAssociation.StartsWith(Constants.eDefaultValue)
                     || m_bDDRestoreWorkflowAssoc == false)
-                    return 0;
+                    return 1;
 
                 String listId = list.ID.ToString(); //listID
                 String server = list.ParentWeb.Site.ContentDatabase.Server;
