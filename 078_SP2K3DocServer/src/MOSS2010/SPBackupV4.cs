@@ -120,9 +120,9 @@ namespace MOSS2010
             try
             {
 
-                // Version 14.*.*.* is matched by wildcard; if the assembly fails to load, both
+                // The assembly is loaded by partial name; if it fails to load, both
                 // navigation settings and column defaults are skipped.
-                Assembly afile4 = Assembly.Load("Microsoft.Office.DocumentManagement, Version=14.*.*.*, Culture=neutral, PublicKeyToken=71e9bce111e9429c");
+                Assembly afile4 = Assembly.LoadWithPartialName("Microsoft.Office.DocumentManagement");
                 object[] njgh = new object[] { list };
                 object mdret = null;
                 try
