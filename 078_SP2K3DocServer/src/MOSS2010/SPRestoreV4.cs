@@ -31,7 +31,7 @@ namespace MOSS2010
 
                 // The fields are looked up by fixed ids and matched against the list by static
                 // name, so a field that is already present is not added a second time.
-                SPField spField = (SPField)list.ParentWeb.Fields[new Guid(strUsersMyRatingId)];
+                SPField spField = (SPField)list.ParentWeb.AvailableFields[new Guid(strUsersMyRatingId)];
                 if (spField != null && list.Fields.ContainsField(spField.StaticName) == false)
                 {
                     // The first field is added to the default view; the second is added to content
@@ -42,7 +42,7 @@ namespace MOSS2010
                 {
                 }
 
-                spField = (SPField)list.ParentWeb.Fields[new Guid(strGroupRatingId)];
+                spField = (SPField)list.ParentWeb.AvailableFields[new Guid(strGroupRatingId)];
                 if (spField != null && list.Fields.ContainsField(spField.StaticName) == false)
                 {
                     list.Fields.AddFieldAsXml(spField.SchemaXml, false, Microsoft.SharePoint.SPAddFieldOptions.AddToAllContentTypes);
@@ -213,10 +213,10 @@ namespace MOSS2010
                             // new MetadataDefaults(list)
                             object[] objParams = new object[] {list};
 
-                        // The assembly is bound by name with a version 14 pattern and a fixed
+                        // The assembly is bound by name and a fixed
                         // public key token. A load failure skips all column defaults, because the
                         // outer catch swallows it.
-                        Assembly auxAsm = Assembly.Load("Microsoft.Office.DocumentManagement, Version=14.*.*.*, Culture=neutral, PublicKeyToken=71e9bce111e9429c");
+                        Assembly auxAsm = Assembly.LoadWithPartialName("Microsoft.Office.DocumentManagement, Culture=neutral, PublicKeyToken=71e9bce111e9429c");
                         Type auxType = auxAsm.GetType("Microsoft.Office.DocumentManagement.MetadataDefaults", true, true);
                             object hMetadataDefaults = Activator.CreateInstance(auxType, objParams);
 
@@ -306,7 +306,7 @@ namespace MOSS2010
                 // new MetadataDefaults(list)
                 object[] objParams = {spListItem.ParentList};
 
-            Assembly auxAsm = Assembly.Load("Microsoft.Office.DocumentManagement, Version=14.*.*.*, Culture=neutral, PublicKeyToken=71e9bce111e9429c");
+            Assembly auxAsm = Assembly.LoadWithPartialName("Microsoft.Office.DocumentManagement, Culture=neutral, PublicKeyToken=71e9bce111e9429c");
             Type auxType = auxAsm.GetType("Microsoft.Office.DocumentManagement.MetadataDefaults", true, true);
                 object hMetadataDefaults = Activator.CreateInstance(auxType, objParams);
 
