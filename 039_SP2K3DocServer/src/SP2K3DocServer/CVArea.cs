@@ -60,12 +60,13 @@ namespace SP2K3DocServer
             {
                 return false;
             }
-            // The server is marked visited even when LoadAreas fails, so a failed first load is
-            // not retried later.
+            // The server is marked visited only when LoadAreas succeeds, so a failed first load is
+            // retried later.
             if (!this.m_pVisitedServers.ContainsKey(key))
             {
                 this.LoadAreas(key);
-                this.m_pVisitedServers.Add(key, key);
+                if (string.IsNullOrEmpty(this.sLastError))
+                    this.m_pVisitedServers.Add(key, key);
             }
             // The lookup uses web.Url exactly as given, while the keys are built from the server
             // URL plus the area's WebUrl, so both must agree on trailing slashes and case.
@@ -235,6 +236,10 @@ namespace SP2K3DocServer
         public string GetAbsoluteAreaUrl(Guid guidArea)
         {
             AreaData areaData = this.GetAreaData(guidArea);
+            if (areaData == null)
+            {
+                return null;
+            }
             string webUrl = this.m_sVirtualServer + areaData.WebUrl;
             if (this.m_sVirtualServer.EndsWith("/") && areaData.WebUrl.StartsWith("/"))
             {

@@ -83,9 +83,10 @@ namespace SP2K3DocServer
             {
                 // load the Area's on this server.. 
                 LoadAreas(sQualifiedVS);
-                // The server is marked visited even when LoadAreas failed early, so a failed load
-                // is not retried and IsArea keeps returning false for that server.
-                m_pVisitedServers.Add(sQualifiedVS, sQualifiedVS);
+                // The server is marked visited only when LoadAreas succeeded, so a failed load
+                // is retried.
+                if (sLastError == null || sLastError.Length == 0)
+                    m_pVisitedServers.Add(sQualifiedVS, sQualifiedVS);
             }
             
             // Keys are added as the server URL joined to each area's WebUrl, so web.Url has to
@@ -251,6 +252,8 @@ namespace SP2K3DocServer
 		public string GetAbsoluteAreaUrl(System.Guid guidArea)
 		{
 			AreaData data = this.GetAreaData(guidArea);
+			if (data == null)
+				return null;
 			string sAbsoluteUrl = m_sVirtualServer + data.WebUrl;
 			if(m_sVirtualServer.EndsWith("/") && data.WebUrl.StartsWith("/"))
 			{

@@ -78,7 +78,8 @@ namespace SP2K3DocServer
 			if ( ! m_pVisitedServers.ContainsKey(sMyVS) )
 			{
 				LoadAreas(sMyVS) ;
-				m_pVisitedServers.Add(sMyVS, sMyVS) ;
+				if (sLastError == null || sLastError.Length == 0)
+					m_pVisitedServers.Add(sMyVS, sMyVS) ;
 			}
 
 			// The lookup uses web.Url exactly as given, so it only hits when it matches the
@@ -248,6 +249,8 @@ namespace SP2K3DocServer
 		public string GetAbsoluteAreaUrl(Guid guidArea)
 		{
 			AreaData	data	= GetAreaData(guidArea) ;
+			if (data == null)
+				return null ;
 			string sAbsoluteURL = m_sVirtualServer + data.WebUrl ;
 			if (m_sVirtualServer.EndsWith("/") && data.WebUrl.StartsWith("/") )
 			{
