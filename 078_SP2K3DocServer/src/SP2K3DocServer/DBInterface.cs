@@ -395,8 +395,12 @@ namespace SP2K3DocServer
 						return -1;
 					}
 
-					// The result of Commit is not checked, so a failed commit still returns 0.
-					Commit();
+					// A failed commit returns -1.
+					if (!Commit())
+					{
+						errExceptionMsg = "Commit failed";
+						return -1;
+					}
 				}
 				catch (Exception exc)
 				{
