@@ -19,6 +19,7 @@ namespace Tests.FPSEHandler
         private readonly List<string> requests = new List<string>();
         private readonly string root;
         private readonly FPSEPublish publish = new FPSEPublish();
+        private string webReply = Reply;
 
         public FPSEPublishTests()
         {
@@ -40,7 +41,7 @@ namespace Tests.FPSEHandler
             string body = new StreamReader(context.Request.InputStream).ReadToEnd();
             string path = context.Request.Url.AbsolutePath;
             lock (requests) requests.Add(path + " " + body);
-            string reply = Reply;
+            string reply = webReply;
             if (path.EndsWith(".asmx"))
             {
                 context.Response.ContentType = "text/xml; charset=utf-8";
@@ -69,6 +70,15 @@ namespace Tests.FPSEHandler
             Assert.Equal("/sites/a", webUrl);
             Assert.Equal("Docs%2fa%5c%3bb.doc", fileUrl);
             Assert.Equal("/_vti_bin/shtml.dll/_vti_rpc method=url+to+web+url&url=%2fsites%2fa%2fDocs%2fa%5c%3bb.doc&flags=0", Last);
+        }
+
+        [Fact]
+        public void UrlToWebUrlStripsADecodedWebUrl()
+        {
+            webReply = Reply.Replace("/sites/a", "/sites/my%20site");
+            publish.UrlToWebUrl(root + "/sites/my%20site/Docs/x.doc", out string webUrl, out string fileUrl);
+            Assert.Equal("/sites/my site", webUrl);
+            Assert.Equal("Docs%2fx.doc", fileUrl);
         }
 
         [Fact]
