@@ -40,6 +40,21 @@ namespace Tests.CVSPWebPartInstaller
             Assert.Empty(Farm(farm).Elements("featuredefinition"));
         }
 
+        // a single-server farm: its one server has neither the front-end nor the application role; the installer
+        // prints the host it puts into the application pool's IIS path (the IIS stand-in itself ignores the host)
+        [Fact]
+        public void InstallOnASingleServerFarmTakesItsServerAsThePoolsHost()
+        {
+            string farm = FarmProgram.NewFarm(), output, xml = Path.Combine(farm, "farm.xml");
+            XDocument doc = XDocument.Load(xml);
+            doc.Root.Elements("server").Single(x => (string)x.Attribute("name") == "SPSRV01").SetAttributeValue("role", "SingleServer");
+            doc.Save(xml);
+            string wsp = Path.Combine(farm, "CVWebParts.wsp");
+            File.WriteAllText(wsp, "package");
+            FarmProgram.Run(Installer, farm, out output, "-path", wsp);
+            Assert.Contains("SPSRV01", output);
+        }
+
         [Fact]
         public void MissingArgumentOrPackageChangesNothingAndUnknownSolutionOnlyClearsTheFeatures()
         {
