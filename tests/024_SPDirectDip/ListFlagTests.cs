@@ -29,5 +29,13 @@ namespace Tests.SPDirectDipV3
             Assert.True(List(0x400).IsEnabledModeration());
             Assert.Equal(CvDefaultItemOpen.Browser, List(0x10000000).IsDefaultItemOpenClientApplication());
         }
+
+        [Fact]
+        public void WebInheritingThroughItsParentHasNoUniquePermissions()
+        {
+            Guid top = Guid.NewGuid(), parent = Guid.NewGuid(), web = Guid.NewGuid();
+            Assert.False(new CvSPWeb("a/b", "http://intranet/a/b", web, parent, Guid.NewGuid(), "WSS_Content") { m_gFirstUniqueAncestorWebId = top }.HasUniquePermission());
+            Assert.True(new CvSPWeb("a/b", "http://intranet/a/b", web, parent, Guid.NewGuid(), "WSS_Content") { m_gFirstUniqueAncestorWebId = web }.HasUniquePermission());
+        }
     }
 }
