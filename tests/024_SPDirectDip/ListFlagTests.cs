@@ -37,5 +37,17 @@ namespace Tests.SPDirectDipV3
             Assert.False(new CvSPWeb("a/b", "http://intranet/a/b", web, parent, Guid.NewGuid(), "WSS_Content") { m_gFirstUniqueAncestorWebId = top }.HasUniquePermission());
             Assert.True(new CvSPWeb("a/b", "http://intranet/a/b", web, parent, Guid.NewGuid(), "WSS_Content") { m_gFirstUniqueAncestorWebId = web }.HasUniquePermission());
         }
+
+        [Fact]
+        public void SetupPathFileIsReadAsItsBytes()
+        {
+            byte[] stored = { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF, 0xC3 };
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "setup:" + Guid.NewGuid() + ".png");
+            System.IO.File.WriteAllBytes(path, stored);
+            byte[] content = null;
+            Assert.True(new CvSPFile { m_sSetupPath = path }.GetFileContent(ref content));
+            Assert.Equal(stored, content);
+            System.IO.File.Delete(path);
+        }
     }
 }
