@@ -46,5 +46,14 @@ namespace Tests.SPDirectDipBackupV2
             Assert.Contains("CvSPSQLInstance=SPSQL01\\SHAREPOINT", text);
             Assert.Matches("Initialize: 0 .*SQL Server", output);
         }
+
+        // the 2003 reader (047) that the module backs up lists with: a lookup field's Type comes before its ColName
+        [Fact]
+        public void LookupFieldOnAnIntColumnStaysALookup()
+        {
+            var list = new global::SPDirectDip.CvSPList("http://intranet/Orders", "Orders", "Orders", Guid.NewGuid(), "WSS_Content")
+                { m_sFields = "<Field Type=\"Lookup\" Name=\"Customer\" List=\"{7d6b1a53-8a5c-4f57-9b44-2c7a1c6e0b11}\" ShowField=\"Title\" ColName=\"int1\" />" };
+            Assert.IsType<global::SPDirectDip.CvSPFieldLookup>(Assert.Single(list.GetListFields()));
+        }
     }
 }
