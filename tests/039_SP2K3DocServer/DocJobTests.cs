@@ -62,5 +62,16 @@ namespace Tests.SP2K3DocServerTests
             // the stub's record in the agent's stub database
             Assert.Contains("/Shared%20Documents/Handbook.txt", File.ReadAllText(Path.Combine(db, "SPDAStubDatabase.db")));
         }
+
+        [Fact]
+        public void ArchiveStubInAVersionedLibraryKeepsTheDocumentUnrecorded()
+        {
+            string farm = NewFarm(), output, db = Path.Combine(farm, "stubdb"), xml = Path.Combine(farm, "farm.xml");
+            File.WriteAllText(xml, File.ReadAllText(xml).Replace("title=\"Shared Documents\"", "title=\"Shared Documents\" enableversioning=\"true\""));
+            Assert.Equal(0, Run(farm, out output, "doc-archive-stub", db, Vs, Site, Web, "Shared Documents", "Handbook.txt", "-", "1001", "30"));
+            // 2003 leaves a versioned library's document in place, so it is no stub and gets no record
+            Assert.StartsWith("Staff handbook", File.ReadAllText(Path.Combine(farm, "files", "intranet", "Shared Documents", "Handbook.txt")));
+            Assert.DoesNotContain("Handbook.txt", File.ReadAllText(Path.Combine(db, "SPDAStubDatabase.db")));
+        }
     }
 }
