@@ -29,6 +29,31 @@ namespace Tests.ManagedLoggingTests
             Assert.DoesNotContain("too detailed", text);
         }
 
+        // a logger set up from an explicit path has no registry key for a later default logger to re-read
+        [Fact]
+        public void DefaultLoggerCanBeMadeAfterTheExplicitPathInitialize()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "managedlogger-" + Path.GetRandomFileName());
+            var setup = new AppDomainSetup { ApplicationBase = Tests.CVAddSiteAdmin.FarmProgram.Bin };
+            AppDomain domain = AppDomain.CreateDomain("logging", null, setup);
+            try
+            {
+                domain.SetData("dir", dir);
+                domain.DoCallBack(InitializeThenNewDefault);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+            Assert.Contains("after the explicit Initialize", File.ReadAllText(Path.Combine(dir, "Unit.log")));
+        }
+
+        private static void InitializeThenNewDefault()
+        {
+            new ManagedLogger(true).Initialize((string)AppDomain.CurrentDomain.GetData("dir"), "Unit.log", "host1", "11", 2, 3, 5, true);
+            new ManagedLogger().LogFunction(1, "Backup", 42, "after the explicit Initialize");
+        }
+
         private static void WriteTwoLines()
         {
             var logger = new ManagedLogger(true);

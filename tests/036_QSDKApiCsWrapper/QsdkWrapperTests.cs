@@ -16,5 +16,11 @@ namespace Tests.QSDKApiCsWrapper
             Assert.Contains("DllNotFoundException", session.ErrorString);
             Assert.Equal("", session.ErrorString);
         }
+
+        [Fact]
+        public void ErrorStringIsEmptyBeforeAnyError()
+        {
+            Assert.Equal("", new global::QSDKApiCsWrapper.QSDKOperations.QSDKOperations().ErrorString);
+        }
     }
 }

@@ -25,6 +25,15 @@ namespace Tests.SPV2Bridge
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-prepare", "http://portal"));
         }
 
+        // AgentHost passes 1, asking for the restored portal to be the master portal
+        [Fact]
+        public void RestoredPortalBecomesTheMasterPortalWhenAskedFor()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-restore", "http://portal", "http://intranet", "SQL1", "Portal_SITE", "SQL1", "Portal_PROF", "SQL1", "Portal_SERV"));
+            Assert.Contains("masterportal=", File.ReadAllText(Path.Combine(farm, "farm.xml")));
+        }
+
         [Fact]
         public void TopologyLockIsRefusedWhileHeldUnlessForced()
         {
