@@ -22,6 +22,14 @@ namespace Tests.QualeRel
             Assert.DoesNotContain("Permission Check", output);
         }
 
+        [Fact]
+        public void AnOptionGivenTwiceStillRunsTheCheck()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            Assert.Equal(0, FarmProgram.Run("RALNEREXCompatibility.exe", farm, out output, "-vm", "Instance001", "-check", "-check"));
+            Assert.Matches(new Regex(@"Farm Admin\s+No"), output);
+        }
+
         static XElement FarmAdministrators(string farm)
         {
             return XDocument.Load(Path.Combine(farm, "farm.xml")).Descendants("group").Single(g => (string)g.Attribute("name") == "Farm Administrators");
