@@ -53,6 +53,7 @@ namespace Tests.PelvevelUtils
 
         [Theory]
         [InlineData("CN=John Doe/O=Org||x", null, null, "false", "john doe")]
+        [InlineData("CN=John Doe/O=Org||CN=Ann Lee/O=Org", null, null, "false", "john doe")]
         [InlineData(null, "\\MB\\JDoe|1", null, "true", "jdoe")]
         [InlineData(null, null, "`cmail~Sa~SOwner~Sx", "true", "owner")]
         [InlineData(null, "\\MailBox\\BobCVX12rest", null, "true", "bob")]
