@@ -27,6 +27,14 @@ namespace Tests.CVSPUtilsTests
             CVSPPath path = new CVSPPath(new CVSPPath("http://portal", "http://portal", "http://portal/hr", "Lists/Tasks").GetSPPath());
             Assert.Equal(("/", "/hr", "Lists/Tasks"), (path.GetSiteCollection(), path.GetWeb(), path.GetSubPath()));
         }
+
+        [Fact]
+        public void RelativePathAgainstItselfIsEmptyAndAgainstAPrefixSiblingWhole()
+        {
+            CVSPPath web = new CVSPPath("http://portal", "/sites/hr", "/sites/hr/team", "");
+            Assert.Equal("", web.GetRelativeSPPath(web));
+            Assert.Equal(web.GetSPPath(), web.GetRelativeSPPath(new CVSPPath("http://portal", "/sites/hr", "/sites/hr/te", "")));
+        }
     }
 
     public class ChangeTokenStoreTests
