@@ -50,6 +50,23 @@ namespace Tests.ZenriVio
             Assert.Null(objects["/Docs/b.txt"].owner);
         }
 
+        // objects written one after another with nothing between them, as an export may write them
+        [Fact]
+        public void ObjectsWithoutWhitespaceBetweenThemAreAllRead()
+        {
+            string package = Package(), manifest = package.Substring(package.IndexOf("\\..") + 3).Replace('\\', '/') + "/Manifest.xml";
+            File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("\n", ""));
+            RALNEREXExportParser parser = new RALNEREXExportParser();
+            Assert.True(parser.ParseExport("/", package), parser.LastError);
+            List<string> names = new List<string>();
+            string name;
+            CVSPObjectInfo info = new CVSPObjectInfo();
+            while (parser.GetNextObject(out name, ref info))
+                names.Add(name);
+            Assert.Contains("/Docs/a.txt", names);
+            Assert.Contains("/Docs/b.txt", names);
+        }
+
         [Fact]
         public void ADataFileNoObjectNamesFailsTheVerification()
         {
