@@ -86,6 +86,23 @@ namespace Tests.ZenriVio
             MergeANewerVersion(FarmProgram.NewFarm());
         }
 
+        // the destination holds only Handbook.txt, at 1.0: Merge brings its 2.0 from the backup and leaves Plan.txt out
+        [Fact]
+        public void MergeIntoALibraryHoldingOneDocumentMergesThatOne()
+        {
+            string farm = FarmProgram.NewFarm(), output, staging = Path.Combine(farm, "staging"), file = Path.Combine(farm, "docs.bak"), xml = Path.Combine(farm, "farm.xml");
+            string docs = Path.Combine(farm, "files", "intranet", "Shared Documents");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-backup", "http://intranet", "Shared Documents", staging, file));
+            XDocument doc = XDocument.Load(xml);
+            doc.Descendants("item").First(i => (string)i.Attribute("name") == "Plan.txt").Remove();
+            doc.Descendants("version").First(v => (string)v.Attribute("label") == "2.0").Remove();
+            doc.Save(xml);
+            File.Copy(Path.Combine(docs, "_v", "Handbook.txt.1.0"), Path.Combine(docs, "Handbook.txt"), true);
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Merge"));
+            XElement item = XDocument.Load(xml).Descendants("list").First().Elements("item").Single();
+            Assert.Equal(new[] { "1.0", "2.0" }, item.Elements("version").Select(v => (string)v.Attribute("label")));
+        }
+
         // 2007: the destination's items go to the recycle bin before the import; what the import did not bring back
         // (Plan.txt) comes back from the bin, the replaced Handbook.txt stays there
         [Fact]
