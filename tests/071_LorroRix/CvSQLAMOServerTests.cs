@@ -27,6 +27,15 @@ namespace Tests.LorroRix
             Assert.Equal("", setXml);
         }
 
+        // getInstances reports the default instance by this machine's name
+        [Fact]
+        public void TheReportedDefaultInstanceNameReachesTheDefaultInstance()
+        {
+            CvSQLAMOServer amo = new CvSQLAMOServer();
+            Assert.False(amo.Connect(System.Net.Dns.GetHostName().ToUpper(), out string error));
+            Assert.Contains("localhost:2383", error);
+        }
+
         [Fact]
         public void ConnectNeedsAUserNameAndNamedInstancesUseTheRedirector()
         {
