@@ -59,6 +59,17 @@ namespace Tests.CvDBNativeAPICSWrapper
             Assert.Equal(40, copy.Terminate().Value);
         }
 
+        // a row whose interval is still open (no end time) is left out
+        [Fact]
+        public void EffectiveDurationSkipsAnOpenInterval()
+        {
+            DateTime t = new DateTime(2020, 1, 1);
+            EffectiveDuration d = new EffectiveDuration(); d.Init();
+            d.Accumulate(t, t.AddSeconds(10));
+            d.Accumulate(t.AddSeconds(20), SqlDateTime.Null);
+            Assert.Equal(10, d.Terminate().Value);
+        }
+
         [Fact]
         public void CsvWriterQuotesWhenAskedOrNeeded()
         {
