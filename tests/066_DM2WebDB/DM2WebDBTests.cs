@@ -20,4 +20,14 @@ namespace Tests.DM2WebDB
             Assert.Equal(expected, global::DM2WebDB.dmClient.getTableAsString(table, "@t", "T"));
         }
     }
+
+    public class ReportProcedureTests
+    {
+        [Fact]
+        public void NullArgumentEndsInTheFailureResultNotAnException()
+        {
+            // No console database here, so the call fails and gives the documented null.
+            Assert.Null(global::DM2WebDB.WebReports.DBLayer.DorneNia.GetResultsetFromStoredProc("sp_report", "a", null));
+        }
+    }
 }
