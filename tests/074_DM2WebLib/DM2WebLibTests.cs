@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using DM2ContentIndexingMsg;
 using Xunit;
+using DM2WebLib.Query_XML_Classes;
+using DM2WebLib.Result_XML_Classes;
 
 namespace Tests.DM2WebLib
 {
@@ -76,6 +78,35 @@ namespace Tests.DM2WebLib
             Assert.Equal(CVSearchType.FILE, req.advSearchGrp.galaxyFilter[0].applicationType);
             Assert.Equal("fs01", req.advSearchGrp.galaxyFilter[0].clients[0].clientName);
             Assert.Equal("ignore_case", req.searchProcessingInfo.queryParams[0].param);
+        }
+    }
+
+    public class QueryResultXmlTests
+    {
+        [Fact]
+        public void SharePointSelectionSurvivesRoundTrip()
+        {
+            string xml = new SearchAppTypes { FileSystem = true, SharePoint = true }.BuildQueryXML();
+            SearchAppTypes parsed = new SearchAppTypes();
+            Assert.True(parsed.ParseXML(xml));
+            Assert.True(parsed.SharePoint);
+        }
+
+        [Fact]
+        public void TagOperatorBeforeValIsKept()
+        {
+            CommonFields cf = new CommonFields();
+            Assert.True(cf.ParseXML("<cFieldsAllUsers keyWords=\"x\"><tags intraoperator=\"1\" val=\"a;b;\" /></cFieldsAllUsers>"));
+            Assert.Equal(IntraFieldRelationOperator.containsAny, cf.TagOperator);
+            Assert.Equal(2, cf.TagList.Count);
+        }
+
+        [Fact]
+        public void ResultItemTakesAnEmptyPath()
+        {
+            ResultItem item = new ResultItem();
+            item.FilePath = "";
+            Assert.Equal("", item.FileName);
         }
     }
 
