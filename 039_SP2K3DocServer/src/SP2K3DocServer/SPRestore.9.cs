@@ -615,13 +615,7 @@ namespace SP2K3DocServer
 				errExceptionMsg = e.ToString();
 				if (null != versioningOffList)
 				{
-					try
-					{
-						versioningOffList.EnableVersioning = true;
-						if (versioningOffMinor)
-							SetMinorVersioningStatus(ref versioningOffList);
-						versioningOffList.Update();
-					}
+					try { RestoreVersioningState(versioningOffList, versioningOffMinor); }
 					catch {}
 				}
 				return CommonUtils.ERR_GENERAL;

@@ -526,14 +526,7 @@ namespace SP2K3DocServer
                         {
                             if (Is2003or2007ListContainer == true)
                             {
-                                try
-                                {
-                                    SPList parentList = item.ParentList;
-                                    parentList.EnableVersioning = true;
-                                    if (bCanMinorVersion == true)
-                                        SetMinorVersioningStatus(ref parentList);
-                                    parentList.Update();
-                                }
+                                try { RestoreVersioningState(item.ParentList, bCanMinorVersion); }
                                 catch (System.Exception) { }
                             }
                             return -1;
@@ -588,14 +581,7 @@ namespace SP2K3DocServer
                     errExceptionMsg = sError + ex.Message;
                     if (Is2003or2007ListContainer == true && null != item)
                     {
-                        try
-                        {
-                            SPList parentList = item.ParentList;
-                            parentList.EnableVersioning = true;
-                            if (bCanMinorVersion == true)
-                                SetMinorVersioningStatus(ref parentList);
-                            parentList.Update();
-                        }
+                        try { RestoreVersioningState(item.ParentList, bCanMinorVersion); }
                         catch (System.Exception) { }
                     }
                     return -1;
@@ -663,6 +649,14 @@ namespace SP2K3DocServer
                     return -1;
             }
             return 0;
+        }
+
+        private void RestoreVersioningState(SPList list, bool isMinorVersionState)
+        {
+            list.EnableVersioning = true;
+            if (isMinorVersionState)
+                SetMinorVersioningStatus(ref list);
+            list.Update();
         }
 
 

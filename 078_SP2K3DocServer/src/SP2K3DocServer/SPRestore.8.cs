@@ -651,13 +651,7 @@ namespace SP2K3DocServer
                 errExceptionMsg = exp.ToString();
                 if (null != versioningOffList)
                 {
-                    try
-                    {
-                        versioningOffList.EnableVersioning = true;
-                        if (versioningOffMinor)
-                            SetMinorVersioningStatus(ref versioningOffList);
-                        versioningOffList.Update();
-                    }
+                    try { RestoreVersioningState(versioningOffList, versioningOffMinor); }
                     catch {}
                 }
                 return -1;
