@@ -10,20 +10,7 @@ namespace Tests.ManagedLoggingTests
         [Fact]
         public void WritesJobTaggedLinesAtOrBelowTheConfiguredLevel()
         {
-            // The logger is process-wide, so it runs in a domain of its own and leaves the other tests' logger alone.
-            string dir = Path.Combine(Path.GetTempPath(), "managedlogger-" + Path.GetRandomFileName());
-            var setup = new AppDomainSetup { ApplicationBase = Tests.CVAddSiteAdmin.FarmProgram.Bin };
-            AppDomain domain = AppDomain.CreateDomain("logging", null, setup);
-            try
-            {
-                domain.SetData("dir", dir);
-                domain.DoCallBack(WriteTwoLines);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-            string text = File.ReadAllText(Path.Combine(dir, "Unit.log"));
+            string text = LogWrittenInADomainOfItsOwn(WriteTwoLines);
             Assert.Contains("copied 7 items", text);
             Assert.Contains("42", text);
             Assert.DoesNotContain("too detailed", text);
@@ -33,19 +20,25 @@ namespace Tests.ManagedLoggingTests
         [Fact]
         public void DefaultLoggerCanBeMadeAfterTheExplicitPathInitialize()
         {
+            Assert.Contains("after the explicit Initialize", LogWrittenInADomainOfItsOwn(InitializeThenNewDefault));
+        }
+
+        // The logger is process-wide, so it runs in a domain of its own and leaves the other tests' logger alone.
+        private static string LogWrittenInADomainOfItsOwn(CrossAppDomainDelegate write)
+        {
             string dir = Path.Combine(Path.GetTempPath(), "managedlogger-" + Path.GetRandomFileName());
             var setup = new AppDomainSetup { ApplicationBase = Tests.CVAddSiteAdmin.FarmProgram.Bin };
             AppDomain domain = AppDomain.CreateDomain("logging", null, setup);
             try
             {
                 domain.SetData("dir", dir);
-                domain.DoCallBack(InitializeThenNewDefault);
+                domain.DoCallBack(write);
             }
             finally
             {
                 AppDomain.Unload(domain);
             }
-            Assert.Contains("after the explicit Initialize", File.ReadAllText(Path.Combine(dir, "Unit.log")));
+            return File.ReadAllText(Path.Combine(dir, "Unit.log"));
         }
 
         private static void InitializeThenNewDefault()
