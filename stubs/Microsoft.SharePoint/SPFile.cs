@@ -415,9 +415,12 @@ namespace Microsoft.SharePoint
     {
         internal readonly XElement X;
 
-        internal SPFileVersion(XElement x) { X = x; }
+        private readonly XElement file;
 
-        public SPFile File { get { return new SPFile(X.Parent); } }
+        // a version keeps its file once deleted, as the server's version object does
+        internal SPFileVersion(XElement x) { X = x; file = x.Parent; }
+
+        public SPFile File { get { return new SPFile(file); } }
 
         public int ID
         {

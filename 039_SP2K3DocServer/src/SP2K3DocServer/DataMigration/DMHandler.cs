@@ -180,8 +180,8 @@ namespace SP2K3DocServer.DataMigration
 
         /// <summary>
         /// Deletes the whole file when strIsVersioned is "0"; otherwise it deletes only the history
-        /// version whose ID is strVersion. It returns -1 only when the file cannot be found. A
-        /// failed delete is logged and still returns 0, with the exception text left in
+        /// version whose ID is strVersion. It returns -1 when the file cannot be found or the
+        /// delete fails; a failed delete is logged, with the exception text left in
         /// errExceptionMsg.
         /// </summary>
         public virtual int DeleteItemFromSharePoint(ref string errExceptionMsg, SPWeb web, ref SPFileVersionCollection spFileVersionCollection, string strListGuid, string strWebUrl,
@@ -203,18 +203,16 @@ namespace SP2K3DocServer.DataMigration
                 }
                 else
                 {
-                    // strVersion must be the numeric version ID that
-                    // GetVersionString(SPFileVersion) returns; a non-numeric value throws and
-                    // falls into the catch below, which returns 0.
-                    spFileVersionCollection.DeleteByID(Convert.ToInt32(strVersion));
+                    // strVersion is what GetVersionString(SPFileVersion) returns: the version
+                    // ID here, the version label in the 2007/2010 engine.
+                    spFileVersionCollection.DeleteByID(GetSPFileVersion(ref spFileVersionCollection, strVersion).ID);
                 }
             }
             catch (System.Exception e)
             {
                 errExceptionMsg = e.ToString();
                 EvEventLogger.Instance.DebugLvl(2, "DeleteItemFromSharePoint", "Coudl not delete file {0}", spFile.Title);
-                // stubbing continues, there can be stub files that we do not have permissions to delete
-                return 0;
+                return -1;
             }
 
             return 0;
@@ -224,8 +222,7 @@ namespace SP2K3DocServer.DataMigration
         /// Replaces the file with a small stub and sets its Stub and Archived fields. It returns 0
         /// at once, with nothing written, when the library has versioning enabled. On success
         /// sPrevVersion gets the stub's UIVersion minus one. The strMigrateData argument, which the
-        /// caller passes as the stub contents, is overwritten with a fixed message before it is
-        /// used.
+        /// caller passes as the stub contents, is replaced by a fixed message only when empty.
         /// </summary>
         public virtual int AddItemToSharePoint(ref string errExceptionMsg, SPWeb web, SPDocumentLibrary docLib, ref SPFile spFile, ref string sPrevVersion, string strListGuid, string strWebUrl, 
                                                string strFolderUrl, string strFileUrl, string strDecodedFileName,
@@ -233,7 +230,8 @@ namespace SP2K3DocServer.DataMigration
         {
             try
             {               
-                strMigrateData = "The file has been archived";
+                if (string.IsNullOrEmpty(strMigrateData))
+                    strMigrateData = "The file has been archived";
                 Guid guidListId = new Guid(strListGuid);
 
                 if (docLib.EnableVersioning)

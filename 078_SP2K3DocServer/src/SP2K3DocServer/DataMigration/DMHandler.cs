@@ -189,8 +189,8 @@ namespace SP2K3DocServer.DataMigration
 		
 		/// <summary>
 		/// Deletes the whole file when it is unversioned, otherwise only the version with the given
-		/// label. After a successful lookup it always returns 0, even when the delete throws; in
-		/// that case the error text is left in errExceptionMsg.
+		/// label. If the delete throws, it returns -1 and the error text is left in
+		/// errExceptionMsg.
 		/// </summary>
 		public virtual int DeleteItemFromSharePoint(ref string errExceptionMsg, Microsoft.SharePoint.SPWeb web, ref Microsoft.SharePoint.SPFileVersionCollection spFileVersionCollection, string strListGuid, string strWebUrl, string strFileUrl, string strFileName, string strVersion, string strIsVersioned)
 		{
@@ -216,7 +216,7 @@ namespace SP2K3DocServer.DataMigration
 			{
 				errExceptionMsg = exc.ToString();
 				EvEventLogger.Instance.DebugLvl(2, "DeleteItemFromSharePoint", "Coudl not delete file {0}", spFile.Title);
-				return 0;
+				return -1;
 			}
 			return 0;
 		}
@@ -228,7 +228,8 @@ namespace SP2K3DocServer.DataMigration
 		{
 			try
 			{
-				strMigrateData = "The file has been archived";
+				if (string.IsNullOrEmpty(strMigrateData))
+					strMigrateData = "The file has been archived";
 				Guid theGuid = new Guid(strListGuid);
 
 				if (docLib.EnableVersioning)
