@@ -442,10 +442,10 @@ namespace SP2K3DocServer.DataMigration
                 EvEventLogger.Instance.DebugLvl(4, "Setting the stubContent as {0}", strMigrateData);
                 saveremoteStorageflags = ManagedUtils.Utils.WrapGetEBSArchiveFlag();
                 // The archive flag is read, extended and written back before the upload info is
-                // set, so the value saved in saveremoteStorageflags is the one written again after
+                // set; the original value kept in saveremoteStorageflags is written again after
                 // the stub is added.
-                saveremoteStorageflags |= 32;
-                ManagedUtils.Utils.WrapSetEBSArchiveFlag(saveremoteStorageflags);
+                int archiveFlags = saveremoteStorageflags | 32;
+                ManagedUtils.Utils.WrapSetEBSArchiveFlag(archiveFlags);
                 if (ManagedUtils.Utils.WrapSetUploadedFileInfo(strMigrateData, nFileSize) != 0)
                 {
                     EvEventLogger.Instance.DebugLvl(1, methodname, "Failed to set stub contents for EBS provider {0}", strMigrateData);
@@ -455,8 +455,8 @@ namespace SP2K3DocServer.DataMigration
                 // used for the add include both bits.
                 if (docLib.BaseTemplate == SPListTemplateType.PictureLibrary)
                 {
-                    saveremoteStorageflags |= 16;
-                    ManagedUtils.Utils.WrapSetEBSArchiveFlag(saveremoteStorageflags);
+                    archiveFlags |= 16;
+                    ManagedUtils.Utils.WrapSetEBSArchiveFlag(archiveFlags);
                 }
 
                 // From the migration utility the stub is written as a zero-filled buffer of the
@@ -718,6 +718,19 @@ namespace SP2K3DocServer.DataMigration
                             spListItem = spFile.Item;
                         }
                     }
+                }
+                if (spListItem == null)
+                {
+                    errExceptionMsg = String.Format("migration fields were not updated, version '{0}' is not the current version", strVersion);
+                    if (isCheckoutrequired == true)
+                    {
+                        spFile.CheckIn(comment,Microsoft.SharePoint.SPCheckinType.OverwriteCheckIn);
+                    }
+                    if (isPublishRequired == true)
+                    {
+                        spFile.Publish(comment);
+                    }
+                    return (int)DocMigrationRetCodes.DMRET_ERROR;
                 }
                 Microsoft.SharePoint.SPField archivedField, stubField;
                 try
