@@ -867,6 +867,7 @@ namespace SP2K3DocServer
             catch (Exception ex)
             {
                 errExceptionMsg = ex.ToString();
+                return false;
             }
 
             return (true);
