@@ -570,14 +570,14 @@ namespace SP2K3DocServer
                 System.Text.StringBuilder strMeta = new System.Text.StringBuilder();
                 System.Text.StringBuilder vMetaData = new System.Text.StringBuilder();
 
-                string MetaInfo = "<FileMetaData><Name>" + areaListingData.Title + "</Name><Author>" +
+                string MetaInfo = "<FileMetaData><Name>" + SPEncode.HtmlEncode(areaListingData.Title) + "</Name><Author>" +
                     SPEncode.HtmlEncode(userLogin) + "</Author><ModifiedBy>" + SPEncode.HtmlEncode(modifiedUser) + "</ModifiedBy>" +
                     "<Size>NOT_AVAILABLE</Size><Url>" + SPEncode.HtmlEncode(areaListingData.url) +
                     "</Url><ServerRelativeUrl>NOT_AVAILABLE</ServerRelativeUrl>" +
                     "<Version>NOT_AVAILABLE</Version><TimeCreated>" +
                     areaListingData.CreationDate.ToUniversalTime().ToString() + "</TimeCreated>" +
                     "<TimeLastModified>" + areaListingData.LastModified.ToUniversalTime().ToString() +
-                    "</TimeLastModified><UserEmail>" + areaListingData.PersonEmail +
+                    "</TimeLastModified><UserEmail>" + SPEncode.HtmlEncode(areaListingData.PersonEmail) +
                     "</UserEmail>";
 
                 strMeta.Append(MetaInfo);
@@ -609,7 +609,7 @@ namespace SP2K3DocServer
                 try
                 {
                     strTarget = areaListingData.Title;
-                    vMetaData.AppendFormat("<Title>{0}</Title>", strTarget);
+                    vMetaData.AppendFormat("<Title>{0}</Title>", SPEncode.HtmlEncode(strTarget));
                 }
                 catch (Exception)
                 {
@@ -753,7 +753,7 @@ namespace SP2K3DocServer
                 try
                 {
                     strTarget = areaListingData.PersonEmail;
-                    vMetaData.AppendFormat("<PersonEmail>{0}</PersonEmail>", strTarget);
+                    vMetaData.AppendFormat("<PersonEmail>{0}</PersonEmail>", SPEncode.HtmlEncode(strTarget));
                 }
                 catch (Exception)
                 {
@@ -769,7 +769,7 @@ namespace SP2K3DocServer
                 try
                 {
                     strTarget = areaListingData.PersonPreferredName;
-                    vMetaData.AppendFormat("<PersonPreferredName>{0}</PersonPreferredName>", strTarget);
+                    vMetaData.AppendFormat("<PersonPreferredName>{0}</PersonPreferredName>", SPEncode.HtmlEncode(strTarget));
                 }
                 catch (Exception)
                 {

@@ -80,7 +80,7 @@ namespace SP2K3DocServer
                 sbFileData = new StringBuilder();
 
                 //*** File Information ***
-                xmlDataString = "<FileMetaData><Name>" + alData.Title + "</Name><Author>"
+                xmlDataString = "<FileMetaData><Name>" + SPEncode.HtmlEncode(alData.Title) + "</Name><Author>"
                                          + SPEncode.HtmlEncode(author)
                                          + "</Author><ModifiedBy>"
                                          + SPEncode.HtmlEncode(modifiedBy)
@@ -92,7 +92,7 @@ namespace SP2K3DocServer
                                          + "</TimeCreated><TimeLastModified>"
                                          + alData.LastModified.ToUniversalTime().ToString()
                                          + "</TimeLastModified><UserEmail>"
-                                         + alData.PersonEmail + "</UserEmail>";
+                                         + SPEncode.HtmlEncode(alData.PersonEmail) + "</UserEmail>";
 
                 sbFileMetaData.Append(xmlDataString);
                 //*** End File Information ***
@@ -125,7 +125,7 @@ namespace SP2K3DocServer
                 try
                 {
                     xmlDataString = alData.Title;
-                    sbFileData.AppendFormat("<Title>{0}</Title>", xmlDataString);
+                    sbFileData.AppendFormat("<Title>{0}</Title>", SPEncode.HtmlEncode(xmlDataString));
                 }
                 catch (Exception)
                 { }
@@ -270,7 +270,7 @@ namespace SP2K3DocServer
                 try
                 {
                     xmlDataString = alData.PersonEmail;
-                    sbFileData.AppendFormat("<PersonEmail>{0}</PersonEmail>", xmlDataString);
+                    sbFileData.AppendFormat("<PersonEmail>{0}</PersonEmail>", SPEncode.HtmlEncode(xmlDataString));
                 }
                 catch (Exception)
                 { }
@@ -286,7 +286,7 @@ namespace SP2K3DocServer
                 try
                 {
                     xmlDataString = alData.PersonPreferredName;
-                    sbFileData.AppendFormat("<PersonPreferredName>{0}</PersonPreferredName>", xmlDataString);
+                    sbFileData.AppendFormat("<PersonPreferredName>{0}</PersonPreferredName>", SPEncode.HtmlEncode(xmlDataString));
                 }
                 catch (Exception)
                 { }
