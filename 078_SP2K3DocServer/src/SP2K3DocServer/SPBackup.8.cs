@@ -198,8 +198,8 @@ namespace SP2K3DocServer
                                         throw new ArgumentException("Export path contains invalid characters.");
                                     }
 
-                                    // A separate SPSite/SPWeb is opened for the export. Only
-                                    // webSelected is disposed; the SPSite is left open.
+                                    // A separate SPSite/SPWeb is opened for the export. Both
+                                    // are disposed once the export is done.
                                     SP.SPSite site = new SP.SPSite(m_spWeb.Site.Url);
 
                                     SP.SPWeb webSelected = site.OpenWeb();
@@ -253,6 +253,7 @@ namespace SP2K3DocServer
                                         {
                                             webSelected.Dispose();
                                         }
+                                        site.Dispose();
                                     }
 
                                     Process zipProcess = new Process();
