@@ -943,7 +943,7 @@ namespace SP2K3DocServer
 						else if ( alertType == 1001 )
 						{
 							// Document Alerts
-							if ( Alert.AlertType != SPAlertType.Item || Alert.Item.File.Url != m_spFile.Url )
+							if ( Alert.AlertType != SPAlertType.Item || Alert.Item.File == null || Alert.Item.File.Url != m_spFile.Url )
 							{
 								// The Alert is not a Doc Alert or associated with the document we are backing up.
 								continue;

@@ -943,7 +943,7 @@ namespace SP2K3DocServer
                         else if (alertType == 1001)
                         {
                             if (alert.AlertType != SPAlertType.Item) continue;
-                            if (j.Item.File.Url != m_spFile.Url) continue;
+                            if (j.Item.File == null || j.Item.File.Url != m_spFile.Url) continue;
                         }
 
                         if (alertType == 1000)
