@@ -562,8 +562,8 @@ namespace SP2K3DocServer
                       databaseName,
                       id,
                       siteId,
-                      dirName,
-                      leafName,
+                      dirName.Replace("'", "''"),
+                      leafName.Replace("'", "''"),
                       level,
                       uiVersion,
                       version);
@@ -586,8 +586,8 @@ namespace SP2K3DocServer
                     level = (string)attributeMap["Level"];
                     query = String.Format(SP2K3DocServer.SQLQueries.deleteAllDocsQuery,
                       databaseName,
-                      dirName,
-                      leafName,
+                      dirName.Replace("'", "''"),
+                      leafName.Replace("'", "''"),
                       siteId,
                       listId,
                       uiVersion,
@@ -655,8 +655,8 @@ namespace SP2K3DocServer
                     string level = (string)attributeMap["Level"];
                     string query = String.Format(SP2K3DocServer.SQLQueries.deleteAllDocsQuery,
                                                     databaseName,
-                                                    dirName,
-                                                    leafName,
+                                                    dirName.Replace("'", "''"),
+                                                    leafName.Replace("'", "''"),
                                                     siteId,
                                                     listId,
                                                     uiVersion,
@@ -678,6 +678,7 @@ namespace SP2K3DocServer
                     string level = (string)attributeMap["Level"];
                     string query = String.Format(SP2K3DocServer.SQLQueries.deleteAllDocStreamsQuery, databaseName,
                                                                                                       id,
+                                                                                                      (string)attributeMap["SiteId"],
                                                                                                       level);
                     val = g_SPSqlConncetion.runQueryWithResults(query, out result);
                     if (!val)
@@ -705,8 +706,8 @@ namespace SP2K3DocServer
             CSingletonSPSQLConnection g_SPSqlConncetion = CSingletonSPSQLConnection.GetInstance();
             string queryString = String.Format(SP2K3DocServer.SQLQueries.getUIVersionIDQuery,
                                                databaseName,
-                                               dirName,
-                                               leafName,
+                                               dirName.Replace("'", "''"),
+                                               leafName.Replace("'", "''"),
                                                webId,
                                                siteId,
                                                listId);
@@ -751,8 +752,8 @@ namespace SP2K3DocServer
             CSingletonSPSQLConnection g_SPSqlConncetion = CSingletonSPSQLConnection.GetInstance();
             string queryString = String.Format(SP2K3DocServer.SQLQueries.UIVersionIDQuery,
                                                databaseName,
-                                               dirName,
-                                               leafName,
+                                               dirName.Replace("'", "''"),
+                                               leafName.Replace("'", "''"),
                                                Id,
                                                webId,
                                                siteId,
@@ -967,6 +968,7 @@ namespace SP2K3DocServer
                     }
                     else
                     {
+                        dt = System.DateTime.Now.ToLocalTime();
                         ManagedLogging.EvEventLogger.Instance.DebugLvl(
                             ManagedLogging.EvEventLogger.TRACE_LEVEL_3,
                             ManagedLogging.EvEventLogger.Instance.GetMethodName(System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName, System.Reflection.MethodBase.GetCurrentMethod().Name),

@@ -105,7 +105,7 @@ namespace SP2K3DocServer
                     string sUiVersion = (string)attributeMap["UIVersionString"];
                     string sId = (string)attributeMap["Id"];
                     string sLevel = (string)attributeMap["Level"];
-                    strQueryToExecute = String.Format(SQLQueries.deleteAllDocsQuery, databaseName, sDirName, sLeafName, sSiteId, sListId, sUiVersion, sId, sLevel);
+                    strQueryToExecute = String.Format(SQLQueries.deleteAllDocsQuery, databaseName, sDirName.Replace("'", "''"), sLeafName.Replace("'", "''"), sSiteId, sListId, sUiVersion, sId, sLevel);
                 }
                 else if (tableName.ToLower() == ("alldocstreams"))
                 {
@@ -140,7 +140,7 @@ namespace SP2K3DocServer
                     string sLevel = (string)attributeMap["tp_Level"];
                     string sUIVersion = (string)attributeMap["tp_UIVersion"];
                     string sCalculatedVersion = (string)attributeMap["tp_CalculatedVersion"];
-                    strQueryToExecute = string.Format(SQLQueries.deleteAllUserDataJunctionsQuery, databaseName, sId, sSiteId, sDirName, sLeafName, sLevel, sUIVersion, sCalculatedVersion);
+                    strQueryToExecute = string.Format(SQLQueries.deleteAllUserDataJunctionsQuery, databaseName, sId, sSiteId, sDirName.Replace("'", "''"), sLeafName.Replace("'", "''"), sLevel, sUIVersion, sCalculatedVersion);
                 }
 
                 bStatus = msSQLConnection.runQueryWithResults(strQueryToExecute, out ds);
@@ -177,7 +177,7 @@ namespace SP2K3DocServer
                     string sUiVersion = (string)attributeMap["UIVersionString"];
                     string sId = (string)attributeMap["Id"];
                     string sLevel = (string)attributeMap["Level"];
-                    String strQueryToExecute = String.Format(SQLQueries.deleteAllDocsQuery, databaseName, sDirName, sLeafName, sSiteId, sListId, sUiVersion, sId, sLevel);
+                    String strQueryToExecute = String.Format(SQLQueries.deleteAllDocsQuery, databaseName, sDirName.Replace("'", "''"), sLeafName.Replace("'", "''"), sSiteId, sListId, sUiVersion, sId, sLevel);
 
                     bStatus = msSQLConnection.runQueryWithResults(strQueryToExecute, out ds);
                     if (!bStatus)
@@ -189,8 +189,9 @@ namespace SP2K3DocServer
                 else if (tableName.ToLower() == ("alldocstreams"))
                 {
                     string sId = (string)attributeMap["Id"];
+                    string sSiteId = (string)attributeMap["SiteId"];
                     string sLevel = (string)attributeMap["Level"];
-                    String strQueryToExecute = string.Format(SQLQueries.deleteAllDocStreamsQuery, databaseName, sId, sLevel);
+                    String strQueryToExecute = string.Format(SQLQueries.deleteAllDocStreamsQuery, databaseName, sId, sSiteId, sLevel);
 
                     bStatus = msSQLConnection.runQueryWithResults(strQueryToExecute, out ds);
                     if (!bStatus)
@@ -214,7 +215,7 @@ namespace SP2K3DocServer
             SPSQLConnection.CSingletonSPSQLConnection msSQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
 
             DataSet ds;
-            String strQueryToExecute = string.Format(SQLQueries.getUIVersionIDQuery, databaseName, dirName, leafName, webId, siteId, listId);
+            String strQueryToExecute = string.Format(SQLQueries.getUIVersionIDQuery, databaseName, dirName.Replace("'", "''"), leafName.Replace("'", "''"), webId, siteId, listId);
             bool bStatus = msSQLConnection.runQueryWithResults(strQueryToExecute, out ds);
             if (!bStatus)
             {
@@ -238,7 +239,7 @@ namespace SP2K3DocServer
         {
             SPSQLConnection.CSingletonSPSQLConnection msSQLConnection = SPSQLConnection.CSingletonSPSQLConnection.GetInstance();
             DataSet ds;
-            String strQueryToExecute = string.Format(SQLQueries.UIVersionIDQuery, databaseName, dirName, leafName, Id, webId, siteId, listId);
+            String strQueryToExecute = string.Format(SQLQueries.UIVersionIDQuery, databaseName, dirName.Replace("'", "''"), leafName.Replace("'", "''"), Id, webId, siteId, listId);
             bool bStatus = msSQLConnection.runQueryWithResults(strQueryToExecute, out ds);
             if (!bStatus)
             {
@@ -363,6 +364,7 @@ namespace SP2K3DocServer
                     }
                     else
                     {
+                        dt = DateTime.Now.ToLocalTime();
                         EvEventLogger.Instance.DebugLvl(3, EvEventLogger.Instance.GetMethodName(MethodBase.GetCurrentMethod().ReflectedType.FullName, MethodBase.GetCurrentMethod().Name), "Failed to parse input dateTime {0}", sInDateTime);
                     }
                 }
