@@ -1159,8 +1159,7 @@ namespace SP2K3DocServer {
           valueFPRPCType = String.Format("Field_{0}_FPRPC_Type", idx);
           string sFPRPCType = (string)htCachedMetaData[valueFPRPCType];
           // A field with an FPRPC type goes to htFields, and one with only a SharePoint type goes
-          // to htSPFieldMaps. Hashtable.Add throws on a duplicate title, and that exception fails
-          // the whole method with -1.
+          // to htSPFieldMaps. A repeated title keeps the last field's entry.
           if(sFPRPCType != null)
           {
             string tempValue = sFPRPCType  + data_value + fieldVal;
@@ -1168,7 +1167,7 @@ namespace SP2K3DocServer {
             if ((string)htCachedMetaData["DirectAccessBackup"] == "True" && sFieldTitle.ToLower() == "wikifield")
               continue;
 
-            htFields.Add(sFieldTitle, tempValue);
+            htFields[sFieldTitle] = tempValue;
           }
           else
           {
@@ -1187,7 +1186,7 @@ namespace SP2K3DocServer {
             if (sFieldType != null)
             {
               string tempValue = sFieldType + data_value + fieldVal;
-              htSPFieldMaps.Add(sFieldTitle, tempValue);
+              htSPFieldMaps[sFieldTitle] = tempValue;
             }
           }
         }

@@ -4382,7 +4382,7 @@ namespace MOSS2007
 
 							if(sValueel1 != null)
 							{
-                                properties.Add(strName, sValue);
+                                properties[strName] = sValue;
 							}
 							else
 							{
@@ -4395,7 +4395,7 @@ namespace MOSS2007
 								}
 								if(sValueel1 != null)
 								{
-                    				fields.Add(strName, sValue);
+                    				fields[strName] = sValue;
 								}
 							}
 						}

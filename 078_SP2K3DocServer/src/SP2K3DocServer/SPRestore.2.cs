@@ -241,7 +241,7 @@ namespace SP2K3DocServer
                                 if (!(((string)htCachedMetaData["DirectAccessBackup"] == "True") &&
                                    (value.ToLower() == "wikifield")))
                                 {
-                                    htFPMetaInfo.Add(value, fieldValueMapString);
+                                    htFPMetaInfo[value] = fieldValueMapString;
                                 }
                             }
                             else
@@ -258,7 +258,7 @@ namespace SP2K3DocServer
                                 if (type != null)
                                 {
                                     string fieldValueMapString = string.Format("{0}{1}{2}", type, strChar, metaData);
-                                    htFileFieldTypes.Add(value, fieldValueMapString);
+                                    htFileFieldTypes[value] = fieldValueMapString;
                                 }
                             }
                         }
