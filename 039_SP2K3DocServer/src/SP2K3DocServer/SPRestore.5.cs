@@ -74,7 +74,7 @@ namespace SP2K3DocServer
                             if (htCachedMetaData["AreaDocumentLibrary"] != null)
                             {
                                 srcWeb.Lists.Add(GetFolderNameOrTitleFromPath(docLibName, (int)METADATA_PATH_TYPE.FOLDER_NAME),
-                                       "PelveVel Created", Microsoft.SharePoint.SPListTemplateType.Meetings);
+                                       "PelveVel Created", Microsoft.SharePoint.SPListTemplateType.DocumentLibrary);
                             }
                             else if (htCachedMetaData["AreaDocumentLibrary150"] != null)
                             {
@@ -600,12 +600,11 @@ namespace SP2K3DocServer
                                     //get the list type
                                     if (getListTemplateType(ref errExceptionMsg, strType) < 0)
                                         return -1;
+                                    bool bIsStaticTemplateList = false;
+                                    Microsoft.SharePoint.SPWeb tempWeb = null;
+                                    Microsoft.SharePoint.SPSite tempSite = null;
                                     try
                                     {
-                                        bool bIsStaticTemplateList = false;
-                                        Microsoft.SharePoint.SPWeb tempWeb = null;
-                                        Microsoft.SharePoint.SPSite tempSite = null;
-
                                         // Standard template galleries are looked up through a
                                         // freshly opened site and web. Those objects are disposed
                                         // only after createList, and only when they were opened
@@ -640,17 +639,20 @@ namespace SP2K3DocServer
                                             htCachedMetaData.Clear();
                                             return -1;
                                         }
+                                    }
+                                    catch (System.Exception)
+                                    {
+                                        m_bOtherListExists = false;
+                                        // will reach here if some list has been deleted by user intentionaly after the backup but before restore task.
+                                    }
+                                    finally
+                                    {
                                         if (bIsStaticTemplateList)
                                         {
                                             //dispose tempweb
                                             tempWeb.Close();
                                             tempSite.Dispose();
                                         }
-                                    }
-                                    catch (System.Exception)
-                                    {
-                                        m_bOtherListExists = false;
-                                        // will reach here if some list has been deleted by user intentionaly after the backup but before restore task.
                                     }
                                     break;
                                 }

@@ -94,7 +94,7 @@ namespace SP2K3DocServer
                             // is used only when none is present.
                             if (htCachedMetaData["AreaDocumentLibrary"] != null)
                             {
-                                srcWeb.Lists.Add(GetFolderNameOrTitleFromPath(docLibName, 100), "PelveVel Created", SPListTemplateType.Meetings);
+                                srcWeb.Lists.Add(GetFolderNameOrTitleFromPath(docLibName, 100), "PelveVel Created", SPListTemplateType.DocumentLibrary);
                             }
                             else if (htCachedMetaData["AreaDocumentLibrary150"] != null)
                             {
@@ -646,11 +646,11 @@ namespace SP2K3DocServer
                                     return -1;
                                 }
 
+                                bool isWeb = false;
+                                SPWeb targetWeb = null;
+                                SPSite site = null;
                                 try
                                 {
-                                    bool isWeb = false;
-                                    SPWeb targetWeb;
-                                    SPSite site;
                                     // Standard template galleries live at the site root, so the
                                     // lookup uses a separately opened root web instead of the
                                     // current one.
@@ -683,16 +683,23 @@ namespace SP2K3DocServer
                                         return -1;
                                     }
 
-                                    if (isWeb)
-                                    {
-                                        targetWeb.Close();
-                                    }
                                 }
                                 catch (System.Exception)
                                 {
                                     // A failure here is swallowed and the method still returns 0,
                                     // leaving the list flagged as absent for later calls.
                                     m_bOtherListExists = false;
+                                }
+                                finally
+                                {
+                                    if (isWeb)
+                                    {
+                                        targetWeb.Close();
+                                    }
+                                    if (site != null)
+                                    {
+                                        site.Dispose();
+                                    }
                                 }
                                 htCachedMetaData.Clear();
 
