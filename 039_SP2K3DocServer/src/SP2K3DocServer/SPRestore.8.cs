@@ -164,7 +164,7 @@ namespace SP2K3DocServer
             {
                 sEmail = "";
             }
-            // Language, WebTemplate, Configuration, Url and ParentSiteUrl are all required. If any
+            // Language, WebTemplate, Configuration and Url are all required. If any
             // one is missing, the cache is cleared and the method fails. Convert.ToUInt32 throws
             // on a Language value that is not a number, and the outer catch turns that into a
             // failure.
@@ -223,9 +223,8 @@ namespace SP2K3DocServer
             sSourceParentUrl = (string)htCachedMetaData["ParentSiteUrl"];
             if (sSourceParentUrl == null)
             {
-                htCachedMetaData.Clear();
-                errExceptionMsg = string.Format("Error getting property \'ParentSiteUrl\' for Web '{0}'.", sWebUrl);
-                 return -1;
+                // An older backup has no ParentSiteUrl: the restore is taken to be within the site.
+                sSourceParentUrl = sParentSiteUrl;
             }
             // For an in-place restore, the parent worked out from the URLs replaces the one saved
             // in the backup. This can change the bIsOwner test below.

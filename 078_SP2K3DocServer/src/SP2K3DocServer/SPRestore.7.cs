@@ -297,14 +297,11 @@ namespace SP2K3DocServer
 				// within site and hence % to be used as the home site. Many error checkings are done
 				// downstream to ensure the ParentSiteUrl matches with the 'within site' assumption.
 				sParentPath	= "";
-				// ParentSiteUrl is required here; a backup without it fails rather than falling
-				// back, whatever the note above says.
+				// A backup without ParentSiteUrl falls back to the site URL, as the note above says.
 				sParentPath = (string)htCachedMetaData["ParentSiteUrl"];
 				if(sParentPath == null)
 				{
-					htCachedMetaData.Clear();
-					errExceptionMsg = String.Format("Error getting property 'ParentSiteUrl' for Web '{0}'.", sWebUrl);
-					return -1;
+					sParentPath = sSiteURL;
 				}
 
 				// For an in-place restore the computed site URL overrides the stored parent, which
