@@ -1154,16 +1154,31 @@ namespace SP2K3DocServer
             string versionID =  GetVersionString(m_spVersion);
                 
                 string versionFilename = m_spVersion.File.Url;
+            System.Web.Configuration.AuthenticationMode authMode = System.Web.Configuration.AuthenticationMode.None;
+            bool bFoundUserOnWeb = false;
+            bool bFoundUserOnWebApp = false;
+            bool bRollbackCheckoutOption = false;
+            string authModeErr = "";
+            if (!GetAuthenticationMode(ref authMode, ref bRollbackCheckoutOption, ref bFoundUserOnWeb, ref bFoundUserOnWebApp, ref authModeErr))
+            {
+                ManagedLogging.EvEventLogger.Instance.Debug(3, ManagedLogging.EvEventLogger.Instance.GetMethodName(MethodBase.GetCurrentMethod().ReflectedType.FullName, MethodBase.GetCurrentMethod().Name), "Failed to retrieve Authentication Mode: {0}", authModeErr);
+            }
             FPSEHandler.FPSEPublish fpsePub = new FPSEHandler.FPSEPublish();
+            fpsePub.Initialize(m_iAppTypeId, m_sAppName, m_sInstance, m_sBaseDirectory, m_nJobId, m_iDebugLevel, m_sUserName, m_sPassword, Convert.ToInt32(authMode), bRollbackCheckoutOption, bFoundUserOnWeb, bFoundUserOnWebApp);
                 string fileName = m_spVersion.File.ParentFolder.ParentWeb.Url +
                                   "/" + versionFilename;
             try
             {
                 
                 // The version is requested with a "V" prefix, so a versionID of "512" is sent as
-                // "V512". Any exception here returns false before any XML is built.
-                fpsePub.GetDocVersionMetaData(fileName,
-                                              string.Format("V{0}", versionID));
+                // "V512". A failed fetch or any exception here returns false before any XML is built.
+                if (!fpsePub.GetDocVersionMetaData(fileName,
+                                              string.Format("V{0}", versionID)))
+                {
+                    errExceptionMsg = string.Format("Error getting meta-data for version '{0}' of file '{1}'.\n\n",
+                                                    versionID, fileName);
+                    return false;
+                }
             }
             catch (Exception ex)
             {

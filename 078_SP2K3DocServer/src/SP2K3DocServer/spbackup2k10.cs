@@ -43,7 +43,28 @@ namespace SP2K3DocServer
         {
             string szVersionHistoryID = GetVersionString(m_spVersion);
 
+            System.Web.Configuration.AuthenticationMode oAuthMode = System.Web.Configuration.AuthenticationMode.None;
+            bool bNtlmImpersonation = false;
+            bool bDigestImpersonation = false;
+            bool bUseSignServer = false;
+            string szAuthModeErr = "";
+            if (!GetAuthenticationMode(ref oAuthMode, ref bUseSignServer, ref bNtlmImpersonation, ref bDigestImpersonation, ref szAuthModeErr))
+            {
+                ManagedLogging.EvEventLogger.Instance.Debug(3,
+                   ManagedLogging.EvEventLogger.Instance.GetMethodName(
+                       MethodBase.GetCurrentMethod().ReflectedType.FullName,
+                       MethodBase.GetCurrentMethod().Name),
+                    "Failed to retrieve Authentication Mode: {0}", szAuthModeErr);
+            }
+
             FPSEHandler.FPSEPublish spf = new FPSEHandler.FPSEPublish();
+            spf.Initialize(m_iAppTypeId,
+                m_sAppName,
+                m_sInstance,
+                m_sBaseDirectory,
+                m_nJobId,
+                m_iDebugLevel, m_sUserName, m_sPassword, Convert.ToInt32(oAuthMode),
+                bUseSignServer, bNtlmImpersonation, bDigestImpersonation);
 
             string szDavUrlForFile = m_spVersion.File.ParentFolder.ParentWeb.Url + "/" + m_spVersion.File.Url;
 
@@ -51,7 +72,12 @@ namespace SP2K3DocServer
             {
                 // The fetch runs before anything is built. A failure here returns false with no
                 // metadata and no item attributes.
-                spf.GetDocVersionMetaData(szDavUrlForFile, String.Format("V{0}", szVersionHistoryID));
+                if (!spf.GetDocVersionMetaData(szDavUrlForFile, String.Format("V{0}", szVersionHistoryID)))
+                {
+                    errExceptionMsg = String.Format("Error getting meta-data for version " +
+                        "'{0}' of file '{1}'.\n\n", szVersionHistoryID, szDavUrlForFile);
+                    return false;
+                }
             }
             catch (Exception e)
             {
