@@ -19,5 +19,13 @@ namespace Tests.SP2k7DocServerTests
             Assert.Equal(File.ReadAllBytes(Path.Combine(farm, "files", "intranet", "Shared Documents", "Plan.txt")),
                 Content(Path.Combine(staging, "Shared Documents", "Plan.txt")));
         }
+
+        [Fact]
+        public void ArchiveStubOfAnOlderVersionDeletesThatVersion()
+        {
+            string farm = NewFarm(), output, db = Path.Combine(farm, "stubdb");
+            Assert.Equal(0, Run(farm, out output, "doc-archive-stub", "2007", db, "http://intranet/", "http://intranet", "http://intranet", "Shared Documents", "Handbook.txt", "1.0", "1001"));
+            Assert.DoesNotContain("Handbook.txt.1.0", File.ReadAllText(Path.Combine(farm, "farm.xml")));
+        }
     }
 }
