@@ -70,6 +70,18 @@ namespace Tests.SP2K3DocServerTests
         }
 
         [Fact]
+        public void OutOfPlaceRestoreOfAWebWhoseRoleNameHoldsAnAmpersand()
+        {
+            string farm = NewFarm(), output, web = Path.Combine(farm, "web.bin"), xml = Path.Combine(farm, "farm.xml");
+            File.WriteAllText(xml, File.ReadAllText(xml).Replace("title=\"Intranet\">", "title=\"Intranet\"><role name=\"Editors &amp; Reviewers\" mask=\"3\"><member login=\"CORP\\bob\" /></role>"));
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "-", "-", web));
+            // the users' role names go into the web's backup XML, which the restore parses
+            Assert.Equal(0, Run(farm, out output, "doc-restore", web, Vs, "http://intranet/sites/projects", "http://intranet/sites/projects", "-", "-", "outofplace"));
+            string restored = File.ReadAllText(xml);
+            Assert.Contains("<role name=\"Editors &amp; Reviewers\"", restored.Substring(restored.IndexOf("url=\"http://intranet/sites/projects/intranet\"")));
+        }
+
+        [Fact]
         public void UserScanListsTheGroupsAndUsersOfTheSites()
         {
             string farm = NewFarm(), output;
