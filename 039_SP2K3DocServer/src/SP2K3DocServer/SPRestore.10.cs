@@ -813,8 +813,7 @@ namespace SP2K3DocServer
 				return -1;
 			}
 
-			// sCheckedOutBy is never read from metadata, so it stays empty and the original author
-			// falls back to the modifier or the current user.
+			// sCheckedOutBy holds the creator, kept as Author in the metadata.
 			string sCheckedOutBy		= "";
 			string sModifiedBy			= "";
 			string sTimeCreated			= "";
@@ -825,6 +824,7 @@ namespace SP2K3DocServer
 			DateTime createDateTime = DateTime.UtcNow;
 			DateTime modifyDateTime = DateTime.UtcNow;
 			
+			sCheckedOutBy = (string)htCachedMetaData["Author"];
 			if(sCheckedOutBy == "NOT_AVAILABLE")
 			{
 				sCheckedOutBy = null;
@@ -935,7 +935,7 @@ namespace SP2K3DocServer
 							
 							SPRole roleDefinition = srcWeb.Roles["Contributor"];
 
-							roleDefinition.AddUser(sModifiedBy, sEmail, sName, "");
+							roleDefinition.AddUser(sCheckedOutBy, sEmail, sName, "");
 
 							// a whole other stab at it
 							createdby = srcWeb.AllUsers[sCheckedOutBy];

@@ -283,7 +283,7 @@ namespace SP2K3DocServer
             try
             {
                 string query = SQLQueries.deleteDocumentQuery;
-                query = String.Format(query, databaseName, dirName, leafName, siteId, listId, UIVersionString);
+                query = String.Format(query, databaseName, dirName.Replace("'", "''"), leafName.Replace("'", "''"), siteId, listId, UIVersionString);
                 System.IO.FileStream file = new System.IO.FileStream(DELETEDOCQUERYFILE, System.IO.FileMode.Append);
                 byte[] encodeInfo = new System.Text.UTF8Encoding(true).GetBytes(query);
                 file.Write(encodeInfo, 0, encodeInfo.Length);

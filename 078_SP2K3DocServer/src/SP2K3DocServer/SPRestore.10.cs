@@ -153,6 +153,7 @@ namespace SP2K3DocServer
             DateTime dttimeCreated = DateTime.UtcNow;
             DateTime dttimeModified = DateTime.UtcNow;
 
+            sCreatedBy = (string)htCachedMetaData["Author"];
             if(sCreatedBy == "NOT_AVAILABLE")
                 sCreatedBy = null;
             else
@@ -877,7 +878,7 @@ namespace SP2K3DocServer
         {
             try
             {
-                string deleteQuery = string.Format(SQLQueries.deleteDocumentQuery, databaseName, dirName, leafName, siteId, listId, UIVersionString);
+                string deleteQuery = string.Format(SQLQueries.deleteDocumentQuery, databaseName, dirName.Replace("'", "''"), leafName.Replace("'", "''"), siteId, listId, UIVersionString);
                 // write the query to the delete query file.
                 FileStream file1 = new FileStream(SPRestore.DELETEDOCQUERYFILE, FileMode.Append);
                 byte[] queryStringBytes = new System.Text.UTF8Encoding(true).GetBytes(deleteQuery);
