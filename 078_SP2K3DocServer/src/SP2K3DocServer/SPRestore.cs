@@ -522,7 +522,8 @@ namespace SP2K3DocServer
                                             string sItemName){
 	        int nReturnCode = 0;
 
-	        Microsoft.SharePoint.SPListItem item;
+	        Microsoft.SharePoint.SPListItem item = null;
+	        bool bListVersioning = false;
 	        try {
 			    bool	bNewItem = false;
 			    ItemStatus listItemStatus;
@@ -825,7 +826,6 @@ namespace SP2K3DocServer
 
 			    m_listItem = item;
 
-				bool bListVersioning = false;
 				// Versioning must be off while Author, Editor and the dates are written. It is
 				// turned back on only after the moderation info is restored, so the moderation
 				// update also runs without versioning.
@@ -955,8 +955,8 @@ namespace SP2K3DocServer
 
 	            
 
-				// This is reached only if nothing above threw. An exception leaves the catch at
-				// the end with versioning still off on the list.
+				// This is reached only if nothing above threw. On an exception the catch at the
+				// end turns versioning back on.
 				if (bListVersioning) {
 					// Restore the List versioning setting
 					item.ParentList.EnableVersioning = true;
@@ -972,6 +972,10 @@ namespace SP2K3DocServer
 		    }
 		    catch (Exception e) {
 			    errExceptionMsg = e.ToString();
+			    if (bListVersioning) {
+				    try { RestoreVersioningState(item.ParentList, false); }
+				    catch {}
+			    }
 			    return -1;
 		    }
 		    return nReturnCode;
