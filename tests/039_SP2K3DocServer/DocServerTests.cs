@@ -55,6 +55,10 @@ namespace Tests.SP2K3DocServerTests
             Assert.Equal(0, Run(farm, out output, "doc-restore", list, Vs, Site, "http://intranet/it", "Shared Documents", "-"));
             Assert.Equal(0, Run(farm, out output, "doc-restore", doc, Vs, Site, "http://intranet/it", "Shared Documents", "Handbook.txt"));
             Assert.StartsWith("Staff handbook", File.ReadAllText(Path.Combine(farm, "files", "intranet", "it", "Shared Documents", "Handbook.txt")));
+            // CORP\bob created it, not the account that runs the restore
+            string xml = File.ReadAllText(Path.Combine(farm, "farm.xml"));
+            string item = xml.Substring(xml.IndexOf("file=\"files/intranet/it/Shared Documents/Handbook.txt\""));
+            Assert.Contains("author=\"CORP\\bob\"", item.Substring(0, item.IndexOf('>')));
         }
 
         [Fact]
