@@ -27,6 +27,23 @@ namespace Tests.SP2k7DocServerTests
         [Theory]
         [InlineData("2007")]
         [InlineData("2010")]
+        public void RestoreWritesTheFieldsOfADocumentWithTwoFieldsOfOneTitle(string version)
+        {
+            string farm = NewFarm(), output, doc = Path.Combine(farm, "doc.bin"), xml = Path.Combine(farm, "farm.xml");
+            // two columns titled Department, and the metadata written through the object model (the SharePointDM key)
+            File.WriteAllText(xml, File.ReadAllText(xml)
+                .Replace("type=\"DocumentLibrary\">", "type=\"DocumentLibrary\"><field name=\"Department\" type=\"Text\" /><field name=\"Dept2\" title=\"Department\" type=\"Text\" />")
+                .Replace("<field name=\"Title\" value=\"Staff handbook\" />", "<field name=\"Title\" value=\"Staff handbook\" /><field name=\"Department\" value=\"HR\" /><field name=\"Dept2\" value=\"HR\" />"));
+            Directory.CreateDirectory(Path.Combine(farm, "registry", "LocalMachine", "software", "pelvevel systems", "galaxy", "instance001", "sharepointdm"));
+            Assert.Equal(0, Run(farm, out output, "doc-backup", version, Vs, Site, Web, "Shared Documents", "Handbook.txt", doc));
+            File.WriteAllText(xml, File.ReadAllText(xml).Replace("value=\"HR\"", "value=\"Sales\""));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", version, doc, Vs, Site, Web, "Shared Documents", "Handbook.txt"));
+            Assert.Contains("<field name=\"Department\" value=\"HR\" />", File.ReadAllText(xml));
+        }
+
+        [Theory]
+        [InlineData("2007")]
+        [InlineData("2010")]
         public void UserScanListsTheGroupsAndUsers(string version)
         {
             string farm = NewFarm(), output;
