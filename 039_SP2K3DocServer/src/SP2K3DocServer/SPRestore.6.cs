@@ -850,9 +850,10 @@ namespace SP2K3DocServer
 				// object is used for the catalog add.
 				SPSite site = new SPSite(web.Site.Url);
 
-				SPWeb newWeb = site.OpenWeb();
+				SPWeb newWeb = null;
 				try
 				{
+				newWeb = site.OpenWeb();
 				SPListCollection lc = newWeb.Lists;
 				lc.IncludeRootFolder = true;
 				m_otherList = lc[GetFolderNameOrTitleFromPath(sListName, (int)SPBACKMTA.Constants.SP_TYPE_LIST)];
@@ -882,7 +883,8 @@ namespace SP2K3DocServer
 				finally
 				{
 					m_otherList = srcList;
-					newWeb.Dispose();
+					if (newWeb != null)
+						newWeb.Dispose();
 					site.Dispose();
 				}
 			}

@@ -503,8 +503,12 @@ namespace MOSS2007
             if (IsSupportedGallery(m_otherList.BaseTemplate))
             {
                 SPWeb rootWeb = m_otherList.ParentWeb;
+                SPList srcList = m_otherList;
                 SPSite site1 = new SPSite(rootWeb.Site.Url);
-                SPWeb temp = site1.OpenWeb();
+                SPWeb temp = null;
+                try
+                {
+                temp = site1.OpenWeb();
 
                 SPListCollection lstColl = temp.Lists;
                 lstColl.IncludeRootFolder = true;
@@ -536,7 +540,14 @@ namespace MOSS2007
                     RestorePrivileges(m_listItem, xmlPrivileges);
                 }
                 fileData = null;
-
+                }
+                finally
+                {
+                    m_otherList = srcList;
+                    if (temp != null)
+                        temp.Dispose();
+                    site1.Dispose();
+                }
             }
             else
             {

@@ -624,9 +624,10 @@ namespace SP2K3DocServer
 				SPWeb currentWeb = m_otherList.ParentWeb;
 				SPList srcList = m_otherList;
 				SPSite siteFromGallery = new SPSite(currentWeb.Site.Url);
-				SPWeb srcWebFromGallery = siteFromGallery.OpenWeb();
+				SPWeb srcWebFromGallery = null;
 				try
 				{
+				srcWebFromGallery = siteFromGallery.OpenWeb();
 				SPListCollection srcLcollFromGallery = srcWebFromGallery.Lists;
 				srcLcollFromGallery.IncludeRootFolder = true;
 				m_otherList = srcLcollFromGallery[GetFolderNameOrTitleFromPath(sListName, 101)];
@@ -649,7 +650,8 @@ namespace SP2K3DocServer
 				finally
 				{
 					m_otherList = srcList;
-					srcWebFromGallery.Dispose();
+					if (srcWebFromGallery != null)
+						srcWebFromGallery.Dispose();
 					siteFromGallery.Dispose();
 				}
 			}
