@@ -50,9 +50,10 @@ namespace SP2K3DocServer
                 Site = sC[i];
 
                 // OpenWeb returns the root web of each site only, so subwebs are not scanned.
-                SPWeb oWeb = Site.OpenWeb();
+                SPWeb oWeb = null;
                 try
                 {
+                    oWeb = Site.OpenWeb();
                     GetRolesFromWeb(oWeb);
                     GetGroupsFromWeb(oWeb);
                     GetUsersFromWeb(oWeb);

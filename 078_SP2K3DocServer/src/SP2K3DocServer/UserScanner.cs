@@ -199,10 +199,12 @@ namespace SP2K3DocServer
                 // Each root web and its site are disposed in the finally block, so a throw from one
                 // of the three readers does not leave them open; such an exception still escapes to
                 // the caller.
-                SPWeb rootWeb = site.OpenWeb();
+                SPWeb rootWeb = null;
 
                 try
                 {
+                    rootWeb = site.OpenWeb();
+
                     GetRolesFromWeb(rootWeb);
 
                     GetGroupsFromWeb(rootWeb);
