@@ -73,6 +73,36 @@ namespace Tests.SP2K3DocServerTests
             Assert.Contains("login=\"CORP\\alice\"", projects.Substring(0, projects.IndexOf("</site>")));
         }
 
+        // rewrites the metadata of a staged file (its length, then the UTF-16 XML, then the rest)
+        static void EditMetadata(string staged, Func<string, string> edit)
+        {
+            byte[] data = File.ReadAllBytes(staged);
+            int xmlLength = BitConverter.ToInt32(data, 0);
+            byte[] xml = Encoding.Unicode.GetBytes(edit(Encoding.Unicode.GetString(data, 4, xmlLength)));
+            File.WriteAllBytes(staged, BitConverter.GetBytes(xml.Length).Concat(xml).Concat(data.Skip(4 + xmlLength)).ToArray());
+        }
+
+        [Fact]
+        public void RestoreOfAnAreaDocumentLibraryCreatesADocumentLibrary()
+        {
+            string farm = NewFarm(), output, list = Path.Combine(farm, "list.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "Shared Documents", "-", list));
+            // a library backed up from a portal area carries the area document library marker
+            EditMetadata(list, xml => xml.Replace("</FolderMetaData>", "<AreaDocumentLibrary>yes</AreaDocumentLibrary></FolderMetaData>"));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", list, Vs, Site, "http://intranet/it", "Shared Documents", "-"));
+            Assert.Contains("title=\"Shared Documents\" type=\"DocumentLibrary\" description=\"PelveVel Created\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
+        }
+
+        [Fact]
+        public void RestoreOfAnOlderWebBackupWithoutParentSiteUrlAddsTheWeb()
+        {
+            string farm = NewFarm(), output, web = Path.Combine(farm, "web.bin");
+            Assert.Equal(0, Run(farm, out output, "doc-backup", Vs, Site, Web, "-", "-", web));
+            EditMetadata(web, xml => xml.Replace("<ParentSiteUrl>http://intranet</ParentSiteUrl>", ""));
+            Assert.Equal(0, Run(farm, out output, "doc-restore", web, Vs, "http://intranet/sites/projects", "http://intranet/sites/projects", "-", "-", "outofplace"));
+            Assert.Contains("url=\"http://intranet/sites/projects/intranet\" title=\"Intranet\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
+        }
+
         [Fact]
         public void OutOfPlaceRestoreOfAWebWhoseRoleNameHoldsAnAmpersand()
         {
