@@ -840,10 +840,8 @@ namespace SP2K3DocServer
 				// A non-zero return from the audience restore returns -1 before the privileges and
 				// authors are set, after switching versioning back on.
 				if (RestoreAudienceList(ref errExceptionMsg, ref item, ref htCachedMetaData) != 0) {
-					if (bListVersioning) {
-						item.ParentList.EnableVersioning = true;
-						item.ParentList.Update();
-					}
+					if (bListVersioning)
+						RestoreVersioningState(item.ParentList, false);
 					return -1;
 				}
 
