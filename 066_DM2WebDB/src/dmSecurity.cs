@@ -293,7 +293,6 @@ namespace DM2WebDB
             return new DorneNia.csSecurity(this).GetCommCellNumber();
         }
 
-        //Bug#  9435,10094
         // ========================================================================
         //
         //  Given a provider name, find the data row corresponding to it
