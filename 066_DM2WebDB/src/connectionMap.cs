@@ -44,7 +44,7 @@ namespace DM2WebDB
 							// If we have the Key, then the value corresponding to it
 							// would be another Dictionary. Get the Dictionary
 							var dicVals = DBList[dbName.ToString()];
-							Dictionary<string, string> connMap = (Dictionary<string, string>)dicVals;
+							Dictionary<string, string> connMap = dicVals;
 							if ((connMap != null) && (connMap.Count > 0))
 							{
 								// See if the entry also contains the Identifier as its sub key

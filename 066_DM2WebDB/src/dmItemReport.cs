@@ -66,8 +66,8 @@ namespace DM2WebDB
             this[Columns.operationInfo.ToString()] = opInfo;
 
             //set aFileID and aFileOffset
-            this[Columns.aFileID.ToString()] = (long)aFileID;
-            this[Columns.aFileOffset.ToString()] = (long)aFileOffset;
+            this[Columns.aFileID.ToString()] = aFileID;
+            this[Columns.aFileOffset.ToString()] = aFileOffset;
 
             //set itemInfo
             opInfo = XMLHelper.encode(itemInfo);
@@ -76,7 +76,7 @@ namespace DM2WebDB
             this[Columns.itemInfo.ToString()] = opInfo;
 
             //set errCode
-            this[Columns.errCode.ToString()] = (int)errCode;
+            this[Columns.errCode.ToString()] = errCode;
 
             sqlItemReport db = new sqlItemReport(this);
             // Inserts with all the fields set above; calling again on the same object overwrites

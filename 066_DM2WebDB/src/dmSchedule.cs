@@ -157,7 +157,7 @@ namespace DM2WebDB
 
                             if (success)
                             {
-                                if (new sqlResultSet(this).BulkUpdateRestoreJobID(userGuid, (int)retUid, txtWriter.DataFilePath, null))
+                                if (new sqlResultSet(this).BulkUpdateRestoreJobID(userGuid, retUid, txtWriter.DataFilePath, null))
                                 {
                                     Logger.DebugLvl("dmSchedule::SubmitRestoreToScheduler(2)", 2, "succesfully inserted [{0}] out of [{1}] items.", itemInTable, rstRequest.paths.Count);
                                     itemInTable = 0;

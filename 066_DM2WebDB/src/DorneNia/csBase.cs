@@ -487,7 +487,7 @@ namespace DM2WebDB.DorneNia
                 restoreOptions.searchOption = new SearchRstOption();
                 SearchRstOption searchOption = restoreOptions.searchOption;
                 searchOption.powerSearchId = (ulong)powerRestoreReq.searchId;
-                association.backupsetId = (int)powerRestoreReq.backupSetId;
+                association.backupsetId = powerRestoreReq.backupSetId;
                 association.applicationId = powerRestoreReq.appType;
                 association.clientId = (int)powerRestoreReq.destClientId;
 
@@ -541,7 +541,7 @@ namespace DM2WebDB.DorneNia
 
             if (operationType == TaskOperationType.eCVOP_RESTORE)
             {
-                association.backupsetId = (int)powerRestoreReq.backupSetId;
+                association.backupsetId = powerRestoreReq.backupSetId;
                 association.applicationId = powerRestoreReq.appType;
                 association.clientId = (int)powerRestoreReq.srcClientId;
                 association.instanceId = powerRestoreReq.restoreReq.instanceId;
@@ -576,7 +576,7 @@ namespace DM2WebDB.DorneNia
                 restoreOptions.browseOption = new BrowseOption();
                 BrowseOption browseOption = restoreOptions.browseOption;
                 browseOption.backupset = new BackupSetEntity();
-                browseOption.backupset.backupsetId = (int)powerRestoreReq.backupSetId;
+                browseOption.backupset.backupsetId = powerRestoreReq.backupSetId;
                 browseOption.backupset.clientId = (int)powerRestoreReq.srcClientId;
                 browseOption.noImage = powerRestoreReq.restoreReq.restoreDeletedFiles;
 
@@ -584,8 +584,8 @@ namespace DM2WebDB.DorneNia
                 CVTimeRange timeRange = browseOption.timeRange;
                 // The times are narrowed to int. Values outside the int range do not throw in an
                 // unchecked context; they wrap.
-                timeRange.fromTime = (int)powerRestoreReq.restoreReq.fromTime;
-                timeRange.toTime = (int)powerRestoreReq.restoreReq.toTime;
+                timeRange.fromTime = powerRestoreReq.restoreReq.fromTime;
+                timeRange.toTime = powerRestoreReq.restoreReq.toTime;
 
                 restoreOptions.destination = new RestoreDestination();
                 RestoreDestination destination = restoreOptions.destination;

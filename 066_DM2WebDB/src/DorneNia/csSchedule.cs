@@ -64,7 +64,7 @@ namespace DM2WebDB.DorneNia
 
                     // Each call sends only the items from index up to totalItems, tagged with the
                     // current search id.
-                    R1 = doSelectCommandWithXmlTextInput(cmd, rstRequest.ToXml((uint)searchId, index, totalItems), "@xmlText");
+                    R1 = doSelectCommandWithXmlTextInput(cmd, rstRequest.ToXml(searchId, index, totalItems), "@xmlText");
 
                     // Only the first call of a new search reads the id back; later batches reuse
                     // it so all paths land under one search.
