@@ -48,7 +48,7 @@ namespace DM2WebDB
 			// Force sync is on only when RESTORE_OFFSET_SYNC_OPTION equals 3, and the setting
 			// defaults to 0.
 			int restoreOffset = dmSetting.GetSettingIntValue(EDMSetting.RESTORE_OFFSET_SYNC_OPTION.ToString(), 0);
-			return forceSync = (restoreOffset == 3);
+			return forceSync = (restoreOffset == (int)EDMRestoreOffsetSyncOption.SYNC_FORCE_ALL);
 		}
 
 		public DataTable GetInvalidArchiveFileIds(string input)

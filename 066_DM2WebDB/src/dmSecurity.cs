@@ -495,11 +495,11 @@ namespace DM2WebDB
                 // mode returns error 10204 without querying.
                 if (siteMode == 4)
                 {
-                    siteModeId = 13;
+                    siteModeId = (int)UsersCapability.EV_BROWSE;
                 }
                 else if (siteMode == 2)
                 {
-                    siteModeId = 25;
+                    siteModeId = (int)UsersCapability.FAST_COMPLIANCE_SEARCH_CAPABILITY;
                 }
                 else
                 {

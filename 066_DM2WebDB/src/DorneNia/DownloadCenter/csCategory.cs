@@ -70,7 +70,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     }
                     catch
                     {
-                        category.errorDetail.errorCode = 10063;
+                        category.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                     }
                     if ((aTable != null) && (aTable.Rows.Count > 0))
                     {

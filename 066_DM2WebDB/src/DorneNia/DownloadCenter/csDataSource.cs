@@ -38,7 +38,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                 catch (Exception ex)
                 {
                     pkgRepo.errorDetail = new GenericResp();
-                    pkgRepo.errorDetail.errorCode = 10063;
+                    pkgRepo.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                     pkgRepo.errorDetail.errorMessage = ex.ToString();
                 }
                 if (aTable != null && aTable.Rows.Count > 0)
@@ -60,7 +60,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     pkgRepo.virtualPath = ((aTable.Rows[0][((PackageRepositoryColumns.VirtualPath).ToString())]) != DBNull.Value) ? Convert.ToString(aTable.Rows[0][((PackageRepositoryColumns.VirtualPath).ToString())]) : string.Empty;
                     pkgRepo.serverType = ((aTable.Rows[0][((PackageRepositoryColumns.RepositoryType).ToString())]) != DBNull.Value) ? Convert.ToInt32(aTable.Rows[0][((PackageRepositoryColumns.RepositoryType).ToString())]) : 0;
                 }
-                else if (pkgRepo.errorDetail.errorCode != 10063)
+                else if (pkgRepo.errorDetail.errorCode != (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED)
                 {
                     pkgRepo.errorDetail.errorCode = 1002;
                     pkgRepo.errorDetail.errorMessage = string.Format("Repository not found for package repository id: [{0}]", id);
@@ -120,7 +120,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                         }
                         else
                         {
-                            result = getErrorResponse(null, 10063, "Stored Procedure returned empty response", true, "csDataSource::getDownloadCenterLookupData");
+                            result = getErrorResponse(null, (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED, "Stored Procedure returned empty response", true, "csDataSource::getDownloadCenterLookupData");
                         }
                     }
                 }
@@ -128,7 +128,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                 {
                     // The inner catch handles query and XML failures with 10063; the outer catch
                     // is reached only when building the command fails, for example a null request.
-                    result = getErrorResponse(null, 10063, exp.ToString()); //Note: No need for logging here as csBase.doSelectCommand will take care of it anyway
+                    result = getErrorResponse(null, (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED, exp.ToString()); //Note: No need for logging here as csBase.doSelectCommand will take care of it anyway
                 }
             }
             catch (Exception exp)

@@ -71,7 +71,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
             }
             catch (Exception exp)
             {
-                package.errorDetail.errorCode = 10063;
+                package.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                 package.errorDetail.errorMessage = exp.ToString();
                 log.logException("csPackage.SavePackage", exp);
             }
@@ -104,7 +104,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     // After a query failure the error is not logged here, because the database
                     // layer is expected to have logged it.
                     allowLogging = false;
-                    retVal.errorDetail.errorCode = 10063;
+                    retVal.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                 }
                 if ((aTable != null) && (aTable.Rows.Count > 0))
                 {
@@ -112,7 +112,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     retVal.errorDetail.errorCode = ((aTable.Columns.Contains("ReturnCode")) && (aTable.Rows[0]["ReturnCode"] != DBNull.Value) ? Convert.ToInt32(aTable.Rows[0]["ReturnCode"]) : 0);
                     // A non-positive returned id is treated as failure even when ReturnCode was 0.
                     if (retVal.packageId <= 0)
-                        retVal.errorDetail.errorCode = 10063;
+                        retVal.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                     retVal.errorDetail.errorMessage = ((aTable.Columns.Contains("ReturnMessage")) && (aTable.Rows[0]["ReturnMessage"] != DBNull.Value) ? Convert.ToString(aTable.Rows[0]["ReturnMessage"]) : string.Empty);
                     retVal.createdTime = ((aTable.Columns.Contains("CreateTime")) && (aTable.Rows[0]["CreateTime"] != DBNull.Value) ? Convert.ToInt64(aTable.Rows[0]["CreateTime"]) : 0);
                     retVal.modifiedTime = ((aTable.Columns.Contains("ModifiedTime")) && (aTable.Rows[0]["ModifiedTime"] != DBNull.Value) ? Convert.ToInt64(aTable.Rows[0]["ModifiedTime"]) : 0);

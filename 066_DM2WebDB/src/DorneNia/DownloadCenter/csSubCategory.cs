@@ -61,7 +61,7 @@ namespace DM2WebDB.DorneNia.DownloadCenter
                     }
                     catch
                     {
-                        subCategory.errorDetail.errorCode = 10063;
+                        subCategory.errorDetail.errorCode = (int)ErrorCodeConstants.GEN_OPERATION_CODE.GEN_ERROR_DORNENIA_FAILED;
                     }
                     if ((aTable != null) && (aTable.Rows.Count > 0))
                     {
