@@ -33,13 +33,13 @@ namespace DM2WebDB.SRMWebReports.DBLayer
             // The SQL text runs as plain Text of the form "exec spName @p0, @p1, ...". spName is
             // pasted in as it is, and only the arguments are passed as parameters.
             charBuffer.AppendFormat("exec {0} ", spName);
-            bool shouldTerminate = false;
+            bool needsComma = false;
             int paramIndex = 0;
             // Arguments are bound by position, so their order must match the procedure's declared
             // parameters. For example, two arguments give "exec X @p0, @p1".
             foreach (Object arg in args)
             {
-                if (shouldTerminate)
+                if (needsComma)
                 {
                     // A comma goes before every parameter except the first.
                     charBuffer.Append(", ");
@@ -50,7 +50,7 @@ namespace DM2WebDB.SRMWebReports.DBLayer
                 // Null arguments are sent as DBNull, since a parameter whose value is null is not
                 // sent at all.
                 cmd.Parameters.AddWithValue(paramName, arg ?? DBNull.Value);
-                shouldTerminate = true;
+                needsComma = true;
             }
             DataTable Result = null;
             string CommandText = charBuffer.ToString();

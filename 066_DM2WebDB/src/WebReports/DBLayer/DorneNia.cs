@@ -33,12 +33,12 @@ namespace DM2WebDB.WebReports.DBLayer
 
             StringBuilder spCallDetails = new StringBuilder(1024);
             spCallDetails.AppendFormat("exec {0} ", spName);
-            // Despite its name, this is false only before the first argument; it is set after each
+            // This is false only before the first argument; it is set after each
             // one so commas go between arguments.
-            bool firstArg = false;
+            bool needsComma = false;
             foreach(object arg in args)
             {
-                if(firstArg)
+                if(needsComma)
                     spCallDetails.Append(", ");
                 if(arg == null)
                 {
@@ -63,7 +63,7 @@ namespace DM2WebDB.WebReports.DBLayer
                     // name, not its number.
                     spCallDetails.AppendFormat("N'{0}'", arg.ToString().Replace("'", "''"));
                 }
-                firstArg = true;
+                needsComma = true;
             }
             DataTable ret = null;
             string spExecFlatText = spCallDetails.ToString();
