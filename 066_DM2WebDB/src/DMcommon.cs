@@ -146,14 +146,12 @@ public class dmObjectServer : dbBase, dmInterface.IdmObjectServer
     
     public static dmInterface.IdmObjectServer instance()
     {
-        dmInterface.IdmObjectServer retObj = new dmObjectServer();
-        return retObj;
+        return new dmObjectServer();
     }
 
     public static dmInterface.IdmObjectServer instance(dbBase _base)
     {
-        dmInterface.IdmObjectServer retObj = new dmObjectServer(_base);
-        return retObj;
+        return new dmObjectServer(_base);
     }
 
     #region IdmObjectServer Memebers
@@ -392,8 +390,7 @@ public class dmRestoreBin : dmContainer
     /// </summary>
     public static dmInterface.IdmContainer instance()
     {
-        dmInterface.IdmContainer retObj = new dmRestoreBin();
-        return retObj;
+        return new dmRestoreBin();
     }
 }
 

@@ -14,8 +14,7 @@ namespace DM2WebDB
             switch (obj)
             {
                 case DBObject.dmEntityToken:
-                    IdmEntityToken token = new dmEntityToken();
-                    return token;
+                    return new dmEntityToken();
                 default:
                     break;
             }

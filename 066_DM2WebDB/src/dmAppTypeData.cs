@@ -26,8 +26,7 @@ namespace DM2WebDB
 		/// </summary>
 		public IAppTypeData GetAppTypeDataInstace()
 		{
-			var appTypeEntry = new DM2WebDB.SQL2005.sqlAppTypeData();
-			return appTypeEntry;
+			return new DM2WebDB.SQL2005.sqlAppTypeData();
 		}
 	}
 }

@@ -39,9 +39,7 @@ namespace DM2WebDB
         /// <returns></returns>
         public static dmInterface.IdmCompliancePolicy instance()
         {
-            dmInterface.IdmCompliancePolicy instance = new dmCompliancePolicy();
-
-            return instance;
+            return new dmCompliancePolicy();
         }
 
         /// <summary>
@@ -51,9 +49,7 @@ namespace DM2WebDB
         /// <returns></returns>
         public static dmInterface.IdmCompliancePolicy instance(dbBase v)
         {
-            dmInterface.IdmCompliancePolicy instance = new dmCompliancePolicy(v);
-
-            return instance;
+            return new dmCompliancePolicy(v);
         }
 
         /// <summary>

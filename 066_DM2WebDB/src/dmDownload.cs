@@ -65,18 +65,15 @@ namespace DM2WebDB
         }
         public static IdmDownLoad instance(string userGUID)
         {
-            IdmDownLoad v = (IdmDownLoad)new dmDownload(userGUID);
-            return v;
+            return (IdmDownLoad)new dmDownload(userGUID);
         }
         public static IdmDownLoad instance(dbBase v, string userGUID)
         {
-            IdmDownLoad r = (IdmDownLoad)new dmDownload(v, userGUID);
-            return r;
+            return (IdmDownLoad)new dmDownload(v, userGUID);
         }
         public static IdmDownLoad instance()
         {
-            IdmDownLoad r = new dmDownload();
-            return r;
+            return new dmDownload();
         }
         #region IdmDownLoad Members
         // add

@@ -43,14 +43,12 @@ namespace DM2WebDB
 
         public static IdmFastServer instance()
         {
-            IdmFastServer iv = new dmFastServer();
-            return iv;
+            return new dmFastServer();
         }
 
         public static IdmFastServer instance(dbBase v)
         {
-            IdmFastServer iv = new dmFastServer(v);
-            return iv;
+            return new dmFastServer(v);
         }
 
 

@@ -78,13 +78,11 @@ namespace DM2WebDB
         }
         public static IdmLegalHold instance()
         {
-            IdmLegalHold lh = new dmLegalHold();
-            return lh;
+            return new dmLegalHold();
         }
         public static IdmLegalHold instance(dbBase v)
         {
-            IdmLegalHold lh = new dmLegalHold(v);
-            return lh;
+            return new dmLegalHold(v);
         }
 
         

@@ -106,13 +106,11 @@ namespace DM2WebDB
         }
         public static IdmLegalHoldItemsToBackup instance()
         {
-            IdmLegalHoldItemsToBackup obj = new dmLegalHoldItemsToBackup();
-            return obj;
+            return new dmLegalHoldItemsToBackup();
         }
         public static IdmLegalHoldItemsToBackup instance(dbBase v)
         {
-            IdmLegalHoldItemsToBackup obj = new dmLegalHoldItemsToBackup(v);
-            return obj;
+            return new dmLegalHoldItemsToBackup(v);
         }
 
         /*

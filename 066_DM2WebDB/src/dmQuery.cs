@@ -68,13 +68,11 @@ namespace DM2WebDB {
         }
 
         public static IdmQuery instance() {
-            IdmQuery queryObj = new dmQuery();
-            return queryObj;
+            return new dmQuery();
         }
 
         public static IdmQuery instance(dbBase baseObj) {
-            IdmQuery queryObj = new dmQuery(baseObj);
-            return queryObj;
+            return new dmQuery(baseObj);
         }
 
         public int getUserQueryCount(String userGUID){

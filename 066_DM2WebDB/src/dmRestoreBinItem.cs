@@ -33,8 +33,7 @@ namespace DM2WebDB
 
         public static IdmContainerItem instance()
         {
-            IdmContainerItem restoreBinItemObj = new dmRestoreBinItem();
-            return restoreBinItemObj;
+            return new dmRestoreBinItem();
         }
 
         public DataTable GetResultSet(String restoreBinID, int startPageNumber, int itemsOnPage, int numPages, String orderByClause, bool fetchEmailsFlag, bool fetchFilesFlag) 

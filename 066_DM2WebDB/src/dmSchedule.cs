@@ -38,12 +38,10 @@ namespace DM2WebDB
 
         #region --- Factory method ------------------
         public static IdmSchedule instance() {
-            IdmSchedule dbSchedule = new dmSchedule();
-            return dbSchedule;
+            return new dmSchedule();
         }
         public static IdmSchedule instance(dbBase v) {
-            IdmSchedule dbSchedule = new dmSchedule(v);
-            return dbSchedule;
+            return new dmSchedule(v);
         }
 
         /// <summary>

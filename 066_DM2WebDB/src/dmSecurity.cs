@@ -544,8 +544,7 @@ namespace DM2WebDB
 
         public static DM2WebDB.dmInterface.IdmSecurity instance()
         {
-            DM2WebDB.dmInterface.IdmSecurity sec = new dmSecurity();
-            return sec;
+            return new dmSecurity();
         }
        
         /// <summary>

@@ -54,14 +54,12 @@ namespace DM2WebDB
 
         public static IdmSetting instance()
         {
-            IdmSetting st = new dmSetting();
-            return st;
+            return new dmSetting();
         }
 
         public static IdmSetting instance(dbBase v)
         {
-            IdmSetting st = new dmSetting(v);
-            return st;
+            return new dmSetting(v);
         }
 
         public static int getSessionTimeOut()

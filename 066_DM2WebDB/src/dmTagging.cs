@@ -80,14 +80,12 @@ namespace DM2WebDB
 
         public static dmInterface.IdmTagging instance()
         {
-            dmInterface.IdmTagging d = new dmTagging();
-            return d;
+            return new dmTagging();
         }
 
         public static dmInterface.IdmTagging instance(dbBase v)
         {
-            dmInterface.IdmTagging d = new dmTagging(v);
-            return d;
+            return new dmTagging(v);
         }
 
         public DataTable getTagInfo(string TagGUID, int attribute, EDMEnabledDisabledTag isEnabled)
@@ -476,8 +474,7 @@ namespace DM2WebDB
         }
         public static DM2WebDB.dmInterface.IdmTagging getInstance()
         {
-            DM2WebDB.dmInterface.IdmTagging objInstance = new dmTagging();
-            return objInstance;
+            return new dmTagging();
         }
     }
 }
