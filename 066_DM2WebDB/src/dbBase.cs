@@ -713,16 +713,14 @@ namespace DM2WebDB
         /// <returns></returns>
         protected static string getParameterNameValueAssignment(SqlParameter commandParameter, EvDebugDM2Wrapper debug, bool isStoredProc)
         {
-            string str = string.Format("{0} = {1}", commandParameter.ParameterName, getParameterValueString(commandParameter, debug, isStoredProc));
-            return str;
+            return string.Format("{0} = {1}", commandParameter.ParameterName, getParameterValueString(commandParameter, debug, isStoredProc));
         }
 
         protected static string getParameterTypeString(SqlParameter commandParameter)
         {
             // Example: an NVarChar parameter with Size 50 gives NVarChar(50), and an Int parameter
             // gives plain Int. The size is taken from the parameter as set, so 0 shows as (0).
-            string str = string.Format("{0}{1}", commandParameter.SqlDbType.ToString(), isStringParameter(commandParameter) ? string.Format("({0})", commandParameter.Size) : string.Empty);
-            return str;
+            return string.Format("{0}{1}", commandParameter.SqlDbType.ToString(), isStringParameter(commandParameter) ? string.Format("({0})", commandParameter.Size) : string.Empty);
         }
 
         protected static string getParameterValueString(SqlParameter commandParameter, EvDebugDM2Wrapper debug,bool isStoredProc)
@@ -758,8 +756,7 @@ namespace DM2WebDB
   
             // The N'...' wrapper is added only for non-null string-typed values. Numbers, dates
             // and the default keyword stay bare, so the logged call still parses.
-            string str = string.Format("{0}{1}{2}", isnotnull && isStringParameter(commandParameter) ? "N'" : string.Empty, paramValue, isnotnull && isStringParameter(commandParameter) ? "'" : string.Empty);
-            return str;
+            return string.Format("{0}{1}{2}", isnotnull && isStringParameter(commandParameter) ? "N'" : string.Empty, paramValue, isnotnull && isStringParameter(commandParameter) ? "'" : string.Empty);
         }
 
         /// <summary>

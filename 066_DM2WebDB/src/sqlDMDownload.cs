@@ -517,8 +517,7 @@ namespace DM2WebDB
                 sqlCmd.Parameters.AddWithValue("@downloadSetID",downloadSetID);
                 sqlCmd.Parameters.AddWithValue("@userGuid", userGuid);
 
-                bool isSuccess = doCommand(sqlCmd);
-                return isSuccess;
+                return doCommand(sqlCmd);
             }
 
             /// <summary>
@@ -537,8 +536,7 @@ namespace DM2WebDB
                 sqlCmd.Parameters.AddWithValue("@cabFilePath",cabFilePath);
                 sqlCmd.Parameters.AddWithValue("@downloadID", downloadID);
 
-                bool isSuccess = doCommand(sqlCmd);
-                return isSuccess;
+                return doCommand(sqlCmd);
             }
 
             /// <summary>

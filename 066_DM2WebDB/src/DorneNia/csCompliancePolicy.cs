@@ -311,9 +311,7 @@ namespace DM2WebDB.DorneNia
             // A null queryXml is stored as SQL NULL.
             cmd.Parameters.AddWithValue("@xmlValue", (object)queryXml ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@id", recordId);
-            bool result = csBase.doCommand(cmd);
-
-            return result;
+            return csBase.doCommand(cmd);
         }
 
         /// <summary>

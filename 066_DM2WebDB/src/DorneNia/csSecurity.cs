@@ -608,9 +608,7 @@ namespace DM2WebDB.DorneNia
                 paramHash = new Hashtable();
                 paramHash.Add("@i_newExchFormarGuid", exchFormatGuid);
             }
-            object retVal = csBase.executeXMLOnSP(input, "GetBrowseIndexingPath", paramHash);
-
-            return retVal;
+            return csBase.executeXMLOnSP(input, "GetBrowseIndexingPath", paramHash);
         }
 
         /// <summary>
@@ -627,16 +625,12 @@ namespace DM2WebDB.DorneNia
 
             paramHash.Add("@i_capability", capability);
             paramHash.Add("@i_analyticsReqType", analyticsReqType);
-            object retVal = csBase.executeXMLOnSP("APPGetFLAClientGroupList", paramHash);
-
-            return retVal;
+            return csBase.executeXMLOnSP("APPGetFLAClientGroupList", paramHash);
         }
 
         internal object GetMasterUserCredentialForBrowse()
         {
-            object retVal = csBase.executeXMLOnSP("GetMasterUserInfo", null);
-
-            return retVal;
+            return csBase.executeXMLOnSP("GetMasterUserInfo", null);
         }
 
         /// <summary>

@@ -121,9 +121,7 @@ namespace DM2WebDB.DownloadCenter
         public DCGetDataToCreatePackageResp getDownloadCenterLookupData(DCGetDataToCreatePackageReq request, String restrictServersToList)
         {
             // restrictServersToList is handed unchanged to the data source.
-            DCGetDataToCreatePackageResp result = new DM2WebDB.DorneNia.DownloadCenter.csDataSource().getDownloadCenterLookupData(request, restrictServersToList);
-            
-            return result;
+            return new DM2WebDB.DorneNia.DownloadCenter.csDataSource().getDownloadCenterLookupData(request, restrictServersToList);
         }
 
         public DCPackageRepository getPackageRepository(int id)

@@ -722,8 +722,7 @@ namespace DM2WebDB.SQL2005
             SqlCommand command = new SqlCommand(selectCmd);
             command.CommandType = CommandType.Text;
             command.Parameters.AddWithValue("@compPolicyId", compPolicyId);
-            DataTable dt = doSelectCommand(command);
-            return dt;
+            return doSelectCommand(command);
         }
 
         internal long GetFilePathsCount()

@@ -342,10 +342,7 @@ namespace DM2WebDB.SQL2005
             command.Parameters.AddWithValue("@failureReason", failureReason);
             command.Parameters.AddWithValue("@queryId", queryId);
             
-            bool returnVal = doCommand(command);
-            
-            
-            return returnVal;
+            return doCommand(command);
 
         }
 
@@ -364,10 +361,7 @@ namespace DM2WebDB.SQL2005
             command.Parameters.AddWithValue("@querySetID", querySetID);
             command.Parameters.AddWithValue("@userGuid", userGuid);
 
-            bool returnVal = doCommand(command);
-
-
-            return returnVal;
+            return doCommand(command);
         }
 
         #endregion

@@ -345,9 +345,7 @@ namespace DM2WebDB.SQL2005
             select_cmd.Parameters.AddWithValue("@i_ContainerID", containerID);
             select_cmd.Parameters.AddWithValue("@i_isCompliancePolicy", (isCompliancePolicy ? 1 : 0).ToString());
 
-            DataTable retVal = doSelectCommand(select_cmd);
-
-            return retVal;
+            return doSelectCommand(select_cmd);
         }
 
 
@@ -381,9 +379,7 @@ namespace DM2WebDB.SQL2005
             select_cmd.Parameters.AddWithValue("@i_ResultSetIDList", resultSetItemList);
             // This overload always queries with the compliance flag set to 0.
             select_cmd.Parameters.AddWithValue("@i_isCompliancePolicy", 0);
-            DataTable retVal = doSelectCommand(select_cmd);
-
-            return retVal;
+            return doSelectCommand(select_cmd);
         }
 
 
@@ -1184,8 +1180,7 @@ namespace DM2WebDB.SQL2005
         /// </summary>
         private static string getItemKey(int ccn, long aFileId, long aFileOffset, string documentId)
         {
-            string retVal = Convert.ToString(ccn) + "_" + Convert.ToString(aFileId) + "_" + Convert.ToString(aFileOffset) + "_" + ((documentId == null) ? "" : documentId.Trim());
-            return retVal;
+            return Convert.ToString(ccn) + "_" + Convert.ToString(aFileId) + "_" + Convert.ToString(aFileOffset) + "_" + ((documentId == null) ? "" : documentId.Trim());
         }
 
         /// <summary>
@@ -1194,8 +1189,7 @@ namespace DM2WebDB.SQL2005
         /// </summary>
         private static string getFilteredItemKey(string containerGUID, int ccn, long aFileId, long aFileOffset, string documentId)
         {
-            string retVal = Convert.ToString(containerGUID) + "_" + Convert.ToString(ccn) + "_" + Convert.ToString(aFileId) + "_" + Convert.ToString(aFileOffset) + "_" + ((documentId == null) ? "" : documentId.Trim());
-            return retVal;
+            return Convert.ToString(containerGUID) + "_" + Convert.ToString(ccn) + "_" + Convert.ToString(aFileId) + "_" + Convert.ToString(aFileOffset) + "_" + ((documentId == null) ? "" : documentId.Trim());
         }
 
         private static Dictionary<string, DM2ContentIndexingDataContract.GResultItem> GetResultItemDict(DM2ContentIndexingDataContract.GResultItems oResultItems)
@@ -1497,8 +1491,7 @@ namespace DM2WebDB.SQL2005
                 stmt.Parameters.AddWithValue("@containerId", containerId);
                 stmt.Parameters.AddWithValue("@stIndex", stIndex);
                 stmt.Parameters.AddWithValue("@endIndex", endIndex);
-                DataTable retVal = sqlBase.doSelectCommand(stmt);
-                return retVal;
+                return sqlBase.doSelectCommand(stmt);
 
             }
             catch (Exception e)
@@ -1608,8 +1601,7 @@ namespace DM2WebDB.SQL2005
                 stmt.Parameters.AddWithValue("@i_Xml", iXml);
                 stmt.Parameters.AddWithValue("@i_ReviewSetList", reviewSetList);
 
-                DataTable retVal = sqlBase.doSelectCommand(stmt);
-                return retVal;
+                return sqlBase.doSelectCommand(stmt);
 
             }
             catch (Exception e)
@@ -1810,8 +1802,7 @@ namespace DM2WebDB.SQL2005
                 select_cmd.CommandType = CommandType.StoredProcedure;
                 select_cmd.Parameters.AddWithValue("@i_filePathList", filePathList);
                 
-                DataTable retVal = sqlBase.doSelectCommand(select_cmd);
-                return retVal;
+                return sqlBase.doSelectCommand(select_cmd);
 
             }
             catch (Exception e)
@@ -1844,8 +1835,7 @@ namespace DM2WebDB.SQL2005
                     dmResultSet.Columns.ResultSetID.ToString(),
                     dmResultSet.Columns.RestoreTime.ToString(),
                     nHrs);
-                DataTable retVal = sqlBase.doSafeSelect(query);
-                return retVal;
+                return sqlBase.doSafeSelect(query);
 
             }
             catch (Exception e)

@@ -198,8 +198,7 @@ namespace DM2WebDB.SQL2005
 
             // Nothing catches exceptions in this method, so database errors reach the caller
             // unless doSelectCommand handles them.
-            DataTable l_dt = doSelectCommand(l_command);
-            return l_dt;
+            return doSelectCommand(l_command);
         }
 
         /// <summary>
@@ -235,8 +234,7 @@ namespace DM2WebDB.SQL2005
             l_command.Parameters.AddWithValue("@i_ResultSetID", resultSetID);
             l_command.Parameters.AddWithValue("@i_ParentCommentID", parentCommentID);
 
-            DataTable l_dt = doSelectCommand(l_command);
-            return l_dt;
+            return doSelectCommand(l_command);
         }
     }
 }

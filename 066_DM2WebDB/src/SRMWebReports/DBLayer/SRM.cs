@@ -106,9 +106,7 @@ namespace DM2WebDB.SRMWebReports.DBLayer
             evLogger.ModuleName = "SRMWebReports";
 
             evLogger.DebugLvl("DBLayer::SRM::GetResultsetFromStoredProc", 2, "Request for resultset from stored procedure [{0}].", storedProcName);
-            DataTable resultSet = SPDraraNoxecutor.ExecuteStoredProcedure(storedProcName, args);
-
-            return resultSet;
+            return SPDraraNoxecutor.ExecuteStoredProcedure(storedProcName, args);
         }
     }
 }

@@ -194,9 +194,7 @@ namespace DM2WebDB.WebReports.DBLayer
             evLogger.ModuleName = "WebReports";
 
             evLogger.DebugLvl("DBLayer::DorneNia::GetResultsetFromStoredProc", 2, "Request for resultset from stored procedure [{0}].", storedProcName);
-            DataTable resultSet = SPDraraNoxecutor.ExecuteStoredProcedure(storedProcName, args);
-
-            return resultSet;
+            return SPDraraNoxecutor.ExecuteStoredProcedure(storedProcName, args);
         }
     }
 }
