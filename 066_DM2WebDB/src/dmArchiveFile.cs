@@ -74,8 +74,7 @@ namespace DM2WebDB
 		public bool AddInvalidArchiveFilesToDM2DB(DataTable tblItems)
 		{
 			// In force sync mode nothing is written to the database and true is returned.
-			bool retVal = isForceSyncOn()?true:(new SQL2005.sqlArchiveFile()).AddInvalidArchiveFilesToDM2DB(tblItems);
-			return retVal;
+			return isForceSyncOn()?true:(new SQL2005.sqlArchiveFile()).AddInvalidArchiveFilesToDM2DB(tblItems);
 		}
 	}
 }

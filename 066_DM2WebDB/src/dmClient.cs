@@ -136,8 +136,7 @@ namespace DM2WebDB
 		public DataTable GetClients(string userGUID)
 		{
 
-			DataTable client = new csClient(this).GetClients(userGUID);
-			return client;
+			return new csClient(this).GetClients(userGUID);
 		}
 		/// <summary>
 		/// Returns all clients
@@ -146,8 +145,7 @@ namespace DM2WebDB
 		public DataTable GetAllClients()
 		{
 
-			DataTable client = new csClient(this).GetAllClients();
-			return client;
+			return new csClient(this).GetAllClients();
 		}
 		/// <summary>
 		/// client + subclient info
@@ -157,8 +155,7 @@ namespace DM2WebDB
 		public DataTable GetCIClients(string userGUID)
 		{
 
-			DataTable ciClients = new csClient(this).GetCIClients(userGUID);
-			return ciClients;
+			return new csClient(this).GetCIClients(userGUID);
 		}
 
 		/// <summary>

@@ -64,9 +64,7 @@ namespace DM2WebDB
         public bool SubmitComplianceDirector(ComplianceDirector compDirectorReq, ComplianceOptions compOptions, out ComplianceDirectorResp resp, string userGuid, bool finalSubmission)
         {
             // resp is always assigned by the callee because it is an out parameter.
-            bool retValue = new csCompliancePolicy(this).SubmitComplianceDirector(compDirectorReq, compOptions, out resp, userGuid, finalSubmission);
-
-            return retValue;
+            return new csCompliancePolicy(this).SubmitComplianceDirector(compDirectorReq, compOptions, out resp, userGuid, finalSubmission);
         }
 
 

@@ -200,8 +200,7 @@ namespace DM2WebDB
         public DataTable GetUserSetInfo(List<int> setTypes)
         {
             csContainer csContainerDBOps = new csContainer();
-            DataTable userSetInfo = csContainerDBOps.GetUserSetInfo(setTypes);
-            return userSetInfo;
+            return csContainerDBOps.GetUserSetInfo(setTypes);
         }
 
         /// <summary>

@@ -12,8 +12,7 @@ namespace DM2WebDB
         public object getEntityTokenList()
         {
             csEntityToken token = new csEntityToken();
-            object tokenList = token.getEntityTokens();
-            return tokenList;
+            return token.getEntityTokens();
         }
     }
 }

@@ -378,8 +378,7 @@ namespace DM2WebDB
 
         public DataTable getDistinctJobs(string compPolicyId)
         {
-            DataTable res = (new sqlLegalHoldItemsToBackup()).getDistinctJobs(compPolicyId);
-            return res;
+            return (new sqlLegalHoldItemsToBackup()).getDistinctJobs(compPolicyId);
         }
     }
 }

@@ -76,8 +76,7 @@ namespace DM2WebDB {
         }
 
         public int getUserQueryCount(String userGUID){
-            int retCnt = new sqlQuery(this).getCount(userGUID, (int)DMQueryAttributes.UserSaved);
-            return retCnt;
+            return new sqlQuery(this).getCount(userGUID, (int)DMQueryAttributes.UserSaved);
         }
 
         public bool IsQuerySaved(String userGUID, String queryName){

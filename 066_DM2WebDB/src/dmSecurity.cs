@@ -216,8 +216,7 @@ namespace DM2WebDB
             DataView view = dtADUserLogin.DefaultView;
             // ToTable with distinct set to true returns each clientId once, across all rows of the
             // login table.
-            DataTable dtuniqueAD = view.ToTable(true, uniqueColumnName);
-            return dtuniqueAD;
+            return view.ToTable(true, uniqueColumnName);
         }
 
         public DataTable GetAppTypeId_ADUserLogin(DataTable dtADUserLogin, String clientId)
@@ -228,9 +227,7 @@ namespace DM2WebDB
             // Setting RowFilter changes the shared DefaultView of the passed table, and the filter
             // stays in place after this method returns.
             view.RowFilter = Columns_GetADUserLogin.clientId.ToString() + " = " + clientId;
-            DataTable dtappTypeId_ADUserLogin = view.ToTable(true, uniqueColumnName);
-
-            return dtappTypeId_ADUserLogin;
+            return view.ToTable(true, uniqueColumnName);
         }
 
         public DataTable GetSubClientId_ADUserLogin(DataTable dtADUserLogin, String clientId, String appTypeId)
@@ -241,9 +238,7 @@ namespace DM2WebDB
             // Both values are inserted into the filter unquoted, so they are compared as numbers.
             // Non-numeric input makes the filter expression fail.
             view.RowFilter = Columns_GetADUserLogin.clientId.ToString() + " = " + clientId + " and " + Columns_GetADUserLogin.appTypeId.ToString() + " = " + appTypeId;
-            DataTable dtsubClientId_ADUserLogin = view.ToTable(true, uniqueColumnName);
-
-            return dtsubClientId_ADUserLogin;
+            return view.ToTable(true, uniqueColumnName);
         }
 
 
@@ -281,8 +276,7 @@ namespace DM2WebDB
             // list, the database is queried.
             if ((userNames != null && userNames.Count > 0) || (userGuids != null && userGuids.Count > 0)) // Check for parameter validity.
             {
-                DataTable userIdTable = new DorneNia.csSecurity(this).GetUsers(userNames, userGuids);
-                return userIdTable;
+                return new DorneNia.csSecurity(this).GetUsers(userNames, userGuids);
             }
 
             return null;

@@ -78,8 +78,7 @@ namespace DM2WebDB
                 return false;
             }
             var sqlInsert = new sqlUserSession(this);
-            var returnState = sqlInsert.Insert(conn, userGUID, ref errorStr);
-            return returnState;
+            return sqlInsert.Insert(conn, userGUID, ref errorStr);
         }
 
 
@@ -154,15 +153,13 @@ namespace DM2WebDB
             // The timeout is read from settings on each call, so changes to it apply to the next
             // validity check.
             int timeout = dmSetting.getSessionTimeOut();
-            bool isValid = new sqlUserSession(this).isSessionValid(sessionId, timeout);
-            return isValid;
+            return new sqlUserSession(this).isSessionValid(sessionId, timeout);
         }
 
         public bool Update(string originalGuid, string userGuid)
         {
             var sqlUpdate = new sqlUserSession(this);
-            var returnState = sqlUpdate.UpdateUserGUID(originalGuid, userGuid);
-            return returnState;
+            return sqlUpdate.UpdateUserGUID(originalGuid, userGuid);
         }
 
         public List<string> GetUsers()
