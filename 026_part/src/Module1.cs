@@ -770,8 +770,7 @@ internal partial class Module1
     internal static unsafe CvSPDBSubclient* CopySpdbSubclient(CvSPDBSubclient* a, CvSPDBSubclient* r)
     {
         dcu((CvIDASubclient*)a, (CvIDASubclient*)r);
-        CvSPDBSubclient* num = a;
-        return num;
+        return a;
     }
 
     internal static unsafe void DestroyContainer(stlp_std.bp* a)
@@ -920,8 +919,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bg* ar_string)
     {
-        lmx.elmx_error num = UnmarshalEntities(a, StringData(ar_string), StringLength(ar_string));
-        return num;
+        return UnmarshalEntities(a, StringData(ar_string), StringLength(ar_string));
     }
 
     /// <summary>
@@ -930,29 +928,25 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name)
     {
-        lmx.elmx_error num = exl((SPIni.c_SharePointEntities_2*)a, ar_reader, ar_name);
-        return num;
+        return exl((SPIni.c_SharePointEntities_2*)a, ar_reader, ar_name);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ParseIniFile(SPDBIniParser* a)
     {
-        bool flag = dfx(a);
-        return flag;
+        return dfx(a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ProcessIniItem(SPDBIniParser* a, sbyte* key, sbyte* item, stlp_std.bo* dbInfo, int* trigger)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ProcessDatabasePaths(SPDBIniParser* a, stlp_std.bi* paths, stlp_std.bo* dbInfo, sbyte* dbDescription)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     internal static unsafe void DestroyContainer(stlp_std.priv.cf* a)
@@ -1232,8 +1226,7 @@ internal partial class Module1
         {
             num = 0;
         }
-        bool num2 = num != 0;
-        return num2;
+        return num != 0;
     }
 
     /// <summary>
@@ -1242,26 +1235,22 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, sbyte* ac_file_name)
     {
-        lmx.elmx_error num = fip(a, ac_file_name);
-        return num;
+        return fip(a, ac_file_name);
     }
 
     internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bg* ap_string)
     {
-        lmx.elmx_error num = fip(a, ap_string);
-        return num;
+        return fip(a, ap_string);
     }
 
     internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bm* ar_sos)
     {
-        lmx.elmx_error num = fip(a, ar_sos);
-        return num;
+        return fip(a, ar_sos);
     }
 
     internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, sbyte* ac_file_name)
     {
-        lmx.elmx_error num = fiq(a, ac_file_name);
-        return num;
+        return fiq(a, ac_file_name);
     }
 
     /// <summary>
@@ -1269,8 +1258,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, sbyte* ap_memory, ulong a_memory_size)
     {
-        lmx.elmx_error num = fiq(a, ap_memory, a_memory_size);
-        return num;
+        return fiq(a, ap_memory, a_memory_size);
     }
 
     internal static unsafe void ResetElement(SPIni.c_Site* a)
@@ -1284,8 +1272,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_Site* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     /// <summary>
@@ -1293,8 +1280,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_Site* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_TeamDatabase* a)
@@ -1304,14 +1290,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_TeamDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_TeamDatabase* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_V2IndexService* a)
@@ -1321,14 +1305,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_V2IndexService* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_V2IndexService* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_GlobalSearchSettingsProxyBypassAddress* a)
@@ -1338,14 +1320,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsProxyBypassAddress* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_GlobalSearchSettingsProxyBypassAddress* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_GlobalSearchSettingsRuleSite* a)
@@ -1355,14 +1335,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_GlobalSearchSettingsRuleSite* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_GlobalSearchSettingsRuleHitRate* a)
@@ -1372,14 +1350,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleHitRate* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_GlobalSearchSettingsRuleHitRate* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_PrefixType* a)
@@ -1389,14 +1365,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_PrefixType* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_PrefixType* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_SSPWebApplication* a)
@@ -1406,14 +1380,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SSPWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SSPWebApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_WebApplicationContentDatabase* a)
@@ -1423,14 +1395,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_WebApplicationContentDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_WebApplicationContentDatabase* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_Database* a)
@@ -1440,14 +1410,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_Database* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_Database* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_SearchSharedApplication* a)
@@ -1457,14 +1425,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchSharedApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SearchSharedApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_ProjectServerSite* a)
@@ -1477,39 +1443,33 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPIni.c_Database* SetProjectServerSiteDatabase1(SPIni.c_ProjectServerSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbo(r), a);
-        return num;
+        return dvc(hbo(r), a);
     }
 
     internal static unsafe SPIni.c_Database* SetProjectServerSiteDatabase2(SPIni.c_ProjectServerSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbp(r), a);
-        return num;
+        return dvc(hbp(r), a);
     }
 
     internal static unsafe SPIni.c_Database* SetProjectServerSiteDatabase3(SPIni.c_ProjectServerSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbq(r), a);
-        return num;
+        return dvc(hbq(r), a);
     }
 
     internal static unsafe SPIni.c_Database* SetProjectServerSiteDatabase4(SPIni.c_ProjectServerSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbr(r), a);
-        return num;
+        return dvc(hbr(r), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_ProjectServerSite* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_ProjectServerApplication* a)
@@ -1522,8 +1482,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPIni.c_ProjectServerSite* SetProjectServerApplicationSite(SPIni.c_ProjectServerApplication* r, ulong a_index, SPIni.c_ProjectServerSite* a)
     {
-        SPIni.c_ProjectServerSite* num = dwm(hbs(r, a_index), a);
-        return num;
+        return dwm(hbs(r, a_index), a);
     }
 
     /// <summary>
@@ -1532,21 +1491,18 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPIni.c_ProjectServerApplication* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_ProjectServerApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_SearchApplication* a)
@@ -1556,14 +1512,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SearchApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     /// <summary>
@@ -1571,271 +1525,228 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPIni.c_Site* SetSiteCollectionSite(SPIni.c_SiteCollection* r, ulong a_index, SPIni.c_Site* a)
     {
-        SPIni.c_Site* num = dne(hbt(r, a_index), a);
-        return num;
+        return dne(hbt(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPIni.c_SiteCollection* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteCollection* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SiteCollection* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_Site* SetSiteExportSite(SPIni.c_SiteExport* r, ulong a_index, SPIni.c_Site* a)
     {
-        SPIni.c_Site* num = dne(hbu(r, a_index), a);
-        return num;
+        return dne(hbu(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPIni.c_SiteExport* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteExport* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SiteExport* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_Database* SetPortalSiteDatabase1(SPIni.c_SharePointV2PortalSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbv(r), a);
-        return num;
+        return dvc(hbv(r), a);
     }
 
     internal static unsafe SPIni.c_Database* SetPortalSiteDatabase2(SPIni.c_SharePointV2PortalSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbw(r), a);
-        return num;
+        return dvc(hbw(r), a);
     }
 
     internal static unsafe SPIni.c_Database* SetPortalSiteDatabase3(SPIni.c_SharePointV2PortalSite* r, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hbx(r), a);
-        return num;
+        return dvc(hbx(r), a);
     }
 
     internal static unsafe SPIni.c_V2IndexService* SetPortalSiteIndexService(SPIni.c_SharePointV2PortalSite* r, ulong a_index, SPIni.c_V2IndexService* a)
     {
-        SPIni.c_V2IndexService* num = dpk(hby(r, a_index), a);
-        return num;
+        return dpk(hby(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_TeamDatabase* SetPortalSiteTeamDatabase(SPIni.c_SharePointV2PortalSite* r, ulong a_index, SPIni.c_TeamDatabase* a)
     {
-        SPIni.c_TeamDatabase* num = doo(hbz(r, a_index), a);
-        return num;
+        return doo(hbz(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointV2PortalSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SharePointV2PortalSite* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_TeamDatabase* SetWssSiteTeamDatabase(SPIni.c_WSSV2Site* r, ulong a_index, SPIni.c_TeamDatabase* a)
     {
-        SPIni.c_TeamDatabase* num = doo(hca(r, a_index), a);
-        return num;
+        return doo(hca(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_PrefixType* SetWssSitePrefix(SPIni.c_WSSV2Site* r, ulong a_index, SPIni.c_PrefixType* a)
     {
-        SPIni.c_PrefixType* num = dsi(hcb(r, a_index), a);
-        return num;
+        return dsi(hcb(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_Site* SetWssSiteSite(SPIni.c_WSSV2Site* r, ulong a_index, SPIni.c_Site* a)
     {
-        SPIni.c_Site* num = dne(hcc(r, a_index), a);
-        return num;
+        return dne(hcc(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_WSSV2Site* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_WSSV2Site* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_SSPWebApplication* SetProviderWebApplication(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_SSPWebApplication* a)
     {
-        SPIni.c_SSPWebApplication* num = dta(hcd(r, a_index), a);
-        return num;
+        return dta(hcd(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_PrefixType* SetProviderPrefix(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_PrefixType* a)
     {
-        SPIni.c_PrefixType* num = dsi(hce(r, a_index), a);
-        return num;
+        return dsi(hce(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_WebApplicationContentDatabase* SetProviderContentDatabase(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_WebApplicationContentDatabase* a)
     {
-        SPIni.c_WebApplicationContentDatabase* num = duc(hcf(r, a_index), a);
-        return num;
+        return duc(hcf(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_Database* SetProviderDatabase1(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hcg(r, a_index), a);
-        return num;
+        return dvc(hcg(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SearchSharedApplication* SetProviderSearchSharedApplication(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_SearchSharedApplication* a)
     {
-        SPIni.c_SearchSharedApplication* num = dvu(hch(r, a_index), a);
-        return num;
+        return dvu(hch(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_Database* SetProviderDatabase2(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hci(r, a_index), a);
-        return num;
+        return dvc(hci(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SearchApplication* SetProviderSearchApplication(SPIni.c_SharedServiceProvider* r, ulong a_index, SPIni.c_SearchApplication* a)
     {
-        SPIni.c_SearchApplication* num = dza(hcj(r, a_index), a);
-        return num;
+        return dza(hcj(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_ProjectServerApplication* SetProviderProjectServerApplication(SPIni.c_SharedServiceProvider* r, SPIni.c_ProjectServerApplication* a)
     {
-        SPIni.c_ProjectServerApplication* num = dye(hck(r), a);
-        return num;
+        return dye(hck(r), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharedServiceProvider* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SharedServiceProvider* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_PrefixType* SetWebApplicationPrefix(SPIni.c_WindowsSharePointServicesWebApplication* r, ulong a_index, SPIni.c_PrefixType* a)
     {
-        SPIni.c_PrefixType* num = dsi(hcl(r, a_index), a);
-        return num;
+        return dsi(hcl(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_WebApplicationContentDatabase* SetWebApplicationContentDatabase(SPIni.c_WindowsSharePointServicesWebApplication* r, ulong a_index, SPIni.c_WebApplicationContentDatabase* a)
     {
-        SPIni.c_WebApplicationContentDatabase* num = duc(hcm(r, a_index), a);
-        return num;
+        return duc(hcm(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_WindowsSharePointServicesWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_WindowsSharePointServicesWebApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_Database* SetSearchDatabase(SPIni.c_SPSearch* r, ulong a_index, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hcn(r, a_index), a);
-        return num;
+        return dvc(hcn(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPIni.c_SPSearch* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPSearch* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SPSearch* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_GlobalSearchSettingsProxyBypassAddress* SetProxyBypassAddress(SPIni.c_GlobalSearchSettings* r, ulong a_index, SPIni.c_GlobalSearchSettingsProxyBypassAddress* a)
     {
-        SPIni.c_GlobalSearchSettingsProxyBypassAddress* num = dqe(hco(r, a_index), a);
-        return num;
+        return dqe(hco(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_GlobalSearchSettingsRuleSite* SetRuleSite(SPIni.c_GlobalSearchSettings* r, ulong a_index, SPIni.c_GlobalSearchSettingsRuleSite* a)
     {
-        SPIni.c_GlobalSearchSettingsRuleSite* num = dqu(hcp(r, a_index), a);
-        return num;
+        return dqu(hcp(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_GlobalSearchSettingsRuleHitRate* SetRuleHitRate(SPIni.c_GlobalSearchSettings* r, ulong a_index, SPIni.c_GlobalSearchSettingsRuleHitRate* a)
     {
-        SPIni.c_GlobalSearchSettingsRuleHitRate* num = dro(hcq(r, a_index), a);
-        return num;
+        return dro(hcq(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_GlobalSearchSettings* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void ResetElement(SPIni.c_SPV2FarmSettings* a)
@@ -1845,46 +1756,39 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPV2FarmSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SPV2FarmSettings* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPIni.c_ProjectServerApplication* SetServiceApplicationProjectServer(SPIni.c_ServiceApplication* r, SPIni.c_ProjectServerApplication* a)
     {
-        SPIni.c_ProjectServerApplication* num = dye(hcr(r), a);
-        return num;
+        return dye(hcr(r), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_ServiceApplication* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplicationProxy* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_ServiceApplicationProxy* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     /// <summary>
@@ -1893,93 +1797,78 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPIni.c_SPV2FarmSettings* SetFarmSettings(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SPV2FarmSettings* a)
     {
-        SPIni.c_SPV2FarmSettings* num = eob(hcs(r, a_index), a);
-        return num;
+        return eob(hcs(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SharePointV2PortalSite* SetPortalSite(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SharePointV2PortalSite* a)
     {
-        SPIni.c_SharePointV2PortalSite* num = ebw(hct(r, a_index), a);
-        return num;
+        return ebw(hct(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_WSSV2Site* SetWssSite(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_WSSV2Site* a)
     {
-        SPIni.c_WSSV2Site* num = eds(hcu(r, a_index), a);
-        return num;
+        return eds(hcu(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SharedServiceProvider* SetSharedServiceProvider(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SharedServiceProvider* a)
     {
-        SPIni.c_SharedServiceProvider* num = efk(hcv(r, a_index), a);
-        return num;
+        return efk(hcv(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_WindowsSharePointServicesWebApplication* SetWebApplication(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_WindowsSharePointServicesWebApplication* a)
     {
-        SPIni.c_WindowsSharePointServicesWebApplication* num = eik(hcw(r, a_index), a);
-        return num;
+        return eik(hcw(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SiteCollection* SetSiteCollection(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SiteCollection* a)
     {
-        SPIni.c_SiteCollection* num = dzw(hcx(r, a_index), a);
-        return num;
+        return dzw(hcx(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SiteExport* SetSiteExport(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SiteExport* a)
     {
-        SPIni.c_SiteExport* num = eaw(hcy(r, a_index), a);
-        return num;
+        return eaw(hcy(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_SPSearch* SetSearch(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_SPSearch* a)
     {
-        SPIni.c_SPSearch* num = ekf(hcz(r, a_index), a);
-        return num;
+        return ekf(hcz(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_Database* SetEntitiesDatabase1(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hda(r, a_index), a);
-        return num;
+        return dvc(hda(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_Database* SetEntitiesDatabase2(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_Database* a)
     {
-        SPIni.c_Database* num = dvc(hdb(r, a_index), a);
-        return num;
+        return dvc(hdb(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_GlobalSearchSettings* SetGlobalSearchSettings(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_GlobalSearchSettings* a)
     {
-        SPIni.c_GlobalSearchSettings* num = elv(hdc(r, a_index), a);
-        return num;
+        return elv(hdc(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_ServiceApplication* SetServiceApplication(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_ServiceApplication* a)
     {
-        SPIni.c_ServiceApplication* num = eoz(hdd(r, a_index), a);
-        return num;
+        return eoz(hdd(r, a_index), a);
     }
 
     internal static unsafe SPIni.c_ServiceApplicationProxy* SetServiceApplicationProxy(SPIni.c_SharePointEntities_2* r, ulong a_index, SPIni.c_ServiceApplicationProxy* a)
     {
-        SPIni.c_ServiceApplicationProxy* num = erd(hde(r, a_index), a);
-        return num;
+        return erd(hde(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointEntities_2* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPIni.c_SharePointEntities_2* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void DestroyContainer(stlp_std.fk* a)
@@ -2222,8 +2111,7 @@ internal partial class Module1
         {
             num = 0;
         }
-        bool num2 = num != 0;
-        return num2;
+        return num != 0;
     }
 
     internal static unsafe void MarshalChildElements(SPParam.c_SPOption* a, lmx.c_xml_writer* ar_writer)
@@ -2259,8 +2147,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bg* ar_string)
     {
-        lmx.elmx_error num = UnmarshalParameter(a, StringData(ar_string), StringLength(ar_string));
-        return num;
+        return UnmarshalParameter(a, StringData(ar_string), StringLength(ar_string));
     }
 
     /// <summary>
@@ -2268,38 +2155,32 @@ internal partial class Module1
     /// </summary>
     internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name)
     {
-        lmx.elmx_error num = gcv((SPParam.c_SharePoint2k10Parameter_2*)a, ar_reader, ar_name);
-        return num;
+        return gcv((SPParam.c_SharePoint2k10Parameter_2*)a, ar_reader, ar_name);
     }
 
     internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, sbyte* ac_file_name)
     {
-        lmx.elmx_error num = gdj(a, ac_file_name);
-        return num;
+        return gdj(a, ac_file_name);
     }
 
     internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bg* ap_string)
     {
-        lmx.elmx_error num = gdj(a, ap_string);
-        return num;
+        return gdj(a, ap_string);
     }
 
     internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bm* ar_sos)
     {
-        lmx.elmx_error num = gdj(a, ar_sos);
-        return num;
+        return gdj(a, ar_sos);
     }
 
     internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, sbyte* ac_file_name)
     {
-        lmx.elmx_error num = gdk(a, ac_file_name);
-        return num;
+        return gdk(a, ac_file_name);
     }
 
     internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, sbyte* ap_memory, ulong a_memory_size)
     {
-        lmx.elmx_error num = gdk(a, ap_memory, a_memory_size);
-        return num;
+        return gdk(a, ap_memory, a_memory_size);
     }
 
     internal static unsafe void ResetElement(SPParam.c_SPOption* a)
@@ -2309,21 +2190,18 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPParam.c_SPOption* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_SPOption* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_SPOption* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     /// <summary>
@@ -2332,99 +2210,84 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPParam.c_SPOption* SetBackupSiteCollectionOption(SPParam.c_BackupSiteCollectionOptions* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdf(r, a_index), a);
-        return num;
+        return ftr(hdf(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPParam.c_BackupSiteCollectionOptions* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_BackupSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPParam.c_SPOption* SetRestoreSiteCollectionOption(SPParam.c_RestoreSiteCollectionOptions* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdg(r, a_index), a);
-        return num;
+        return ftr(hdg(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPParam.c_RestoreSiteCollectionOptions* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_RestoreSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPParam.c_SPOption* SetBackupFarmOption(SPParam.c_BackupFarmOptions* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdh(r, a_index), a);
-        return num;
+        return ftr(hdh(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPParam.c_BackupFarmOptions* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_BackupFarmOptions* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPParam.c_SPOption* SetFarmCredentialOption(SPParam.c_FarmCredentials* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdi(r, a_index), a);
-        return num;
+        return ftr(hdi(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_FarmCredentials* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_FarmCredentials* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     /// <summary>
@@ -2432,77 +2295,65 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPParam.c_FarmCredentials* SetRestoreFarmCredentials(SPParam.c_RestoreFarmOptions* r, SPParam.c_FarmCredentials* a)
     {
-        SPParam.c_FarmCredentials* num = fyl(hdj(r), a);
-        return num;
+        return fyl(hdj(r), a);
     }
 
     internal static unsafe SPParam.c_SPOption* SetRestoreFarmOption(SPParam.c_RestoreFarmOptions* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdk(r, a_index), a);
-        return num;
+        return ftr(hdk(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsOccurrenceValid(SPParam.c_RestoreFarmOptions* a)
     {
-        bool flag = true;
-        return flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_RestoreFarmOptions* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe SPParam.c_BackupSiteCollectionOptions* SetBackupSiteCollectionOptions(SPParam.c_SharePoint2k10Parameter_2* r, SPParam.c_BackupSiteCollectionOptions* a)
     {
-        SPParam.c_BackupSiteCollectionOptions* num = fun(hdl(r), a);
-        return num;
+        return fun(hdl(r), a);
     }
 
     internal static unsafe SPParam.c_RestoreSiteCollectionOptions* SetRestoreSiteCollectionOptions(SPParam.c_SharePoint2k10Parameter_2* r, SPParam.c_RestoreSiteCollectionOptions* a)
     {
-        SPParam.c_RestoreSiteCollectionOptions* num = fvr(hdm(r), a);
-        return num;
+        return fvr(hdm(r), a);
     }
 
     internal static unsafe SPParam.c_BackupFarmOptions* SetBackupFarmOptions(SPParam.c_SharePoint2k10Parameter_2* r, SPParam.c_BackupFarmOptions* a)
     {
-        SPParam.c_BackupFarmOptions* num = fxh(hdn(r), a);
-        return num;
+        return fxh(hdn(r), a);
     }
 
     internal static unsafe SPParam.c_RestoreFarmOptions* SetRestoreFarmOptions(SPParam.c_SharePoint2k10Parameter_2* r, SPParam.c_RestoreFarmOptions* a)
     {
-        SPParam.c_RestoreFarmOptions* num = fzp(hdo(r), a);
-        return num;
+        return fzp(hdo(r), a);
     }
 
     internal static unsafe SPParam.c_SPOption* SetParameterOption(SPParam.c_SharePoint2k10Parameter_2* r, ulong a_index, SPParam.c_SPOption* a)
     {
-        SPParam.c_SPOption* num = ftr(hdp(r, a_index), a);
-        return num;
+        return ftr(hdp(r, a_index), a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool UnmarshalExtraElement(SPParam.c_SharePoint2k10Parameter_2* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
     {
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     internal static unsafe lmx.elmx_error ReadElementBody(SPParam.c_SharePoint2k10Parameter_2* a, lmx.c_xml_reader* ar_reader)
     {
-        lmx.elmx_error num = lmx.elmx_error.ELMX_OK;
-        return num;
+        return lmx.elmx_error.ELMX_OK;
     }
 
     internal static unsafe void DestroyContainer(stlp_std.nc* a)
@@ -2520,8 +2371,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int DeleteFile(sbyte* lpFileName)
     {
-        int num = DeleteFileA(lpFileName);
-        return num;
+        return DeleteFileA(lpFileName);
     }
 
     /// <summary>
@@ -2530,56 +2380,44 @@ internal partial class Module1
     /// </summary>
     internal static unsafe SPV2BridgeServer.InterfaceImplementation GetBridgeInterface(es* a)
     {
-        SPV2BridgeServer.InterfaceImplementation interfaceImplementation;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        interfaceImplementation = (SPV2BridgeServer.InterfaceImplementation)target.Target;
-        return interfaceImplementation;
+        return (SPV2BridgeServer.InterfaceImplementation)target.Target;
     }
 
     internal static unsafe SPV2WSSBridgeServer.IManagedInterface_WSSDB GetBridgeInterface(et* a)
     {
-        SPV2WSSBridgeServer.IManagedInterface_WSSDB iManagedInterface_WSSDB;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        iManagedInterface_WSSDB = (SPV2WSSBridgeServer.IManagedInterface_WSSDB)target.Target;
-        return iManagedInterface_WSSDB;
+        return (SPV2WSSBridgeServer.IManagedInterface_WSSDB)target.Target;
     }
 
     internal static unsafe SPV3BridgeServer.IManagedInterface_MOSSDB GetBridgeInterface(eu* a)
     {
-        SPV3BridgeServer.IManagedInterface_MOSSDB iManagedInterface_MOSSDB;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        iManagedInterface_MOSSDB = (SPV3BridgeServer.IManagedInterface_MOSSDB)target.Target;
-        return iManagedInterface_MOSSDB;
+        return (SPV3BridgeServer.IManagedInterface_MOSSDB)target.Target;
     }
 
     internal static unsafe SPV3WSSBridgeServer.IManagedInterface_WSSV3DB GetBridgeInterface(ev* a)
     {
-        SPV3WSSBridgeServer.IManagedInterface_WSSV3DB iManagedInterface_WSSV3DB;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        iManagedInterface_WSSV3DB = (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)target.Target;
-        return iManagedInterface_WSSV3DB;
+        return (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)target.Target;
     }
 
     internal static unsafe SPV4BridgeServer.IManagedInterface_MOSSV4DB GetBridgeInterface(ew* a)
     {
-        SPV4BridgeServer.IManagedInterface_MOSSV4DB iManagedInterface_MOSSV4DB;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        iManagedInterface_MOSSV4DB = (SPV4BridgeServer.IManagedInterface_MOSSV4DB)target.Target;
-        return iManagedInterface_MOSSV4DB;
+        return (SPV4BridgeServer.IManagedInterface_MOSSV4DB)target.Target;
     }
 
     internal static unsafe SPV4WSSBridgeServer.IManagedInterface_WSSV4DB GetBridgeInterface(ex* a)
     {
-        SPV4WSSBridgeServer.IManagedInterface_WSSV4DB iManagedInterface_WSSV4DB;
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
-        iManagedInterface_WSSV4DB = (SPV4WSSBridgeServer.IManagedInterface_WSSV4DB)target.Target;
-        return iManagedInterface_WSSV4DB;
+        return (SPV4WSSBridgeServer.IManagedInterface_WSSV4DB)target.Target;
     }
 
     /// <summary>
@@ -2641,8 +2479,7 @@ internal partial class Module1
     {
         // Keeps this call in place so the callback body is not optimized away.
         GC.KeepAlive(int.MaxValue);
-        int num = 0;
-        return num;
+        return 0;
     }
 
     /// <summary>
