@@ -25,8 +25,7 @@ internal partial class Module1
 		}
 		// Any non-zero value maps to true. Only 1 and 0 reach this line, so the return value
 		// tracks the branch taken above.
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -46,8 +45,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -63,8 +61,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -80,8 +77,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -97,8 +93,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -114,8 +109,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -131,8 +125,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -148,8 +141,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -165,8 +157,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -182,8 +173,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -199,8 +189,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -216,8 +205,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -233,8 +221,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -250,8 +237,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -267,8 +253,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -284,8 +269,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -301,8 +285,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -318,8 +301,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -335,8 +317,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -352,8 +333,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -369,8 +349,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -386,8 +365,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -403,8 +381,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -420,8 +397,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -437,8 +413,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -454,8 +429,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -471,8 +445,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -488,8 +461,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -505,8 +477,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -526,8 +497,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -543,8 +513,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -560,8 +529,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -577,8 +545,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -594,8 +561,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -615,8 +581,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -632,8 +597,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -649,8 +613,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -666,8 +629,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -683,8 +645,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -700,8 +661,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -717,8 +677,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -734,8 +693,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -751,8 +709,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -768,8 +725,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -785,8 +741,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -802,8 +757,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -819,8 +773,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -836,8 +789,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -853,8 +805,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -870,8 +821,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -887,8 +837,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -904,8 +853,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -921,8 +869,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -938,8 +885,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -955,8 +901,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -972,8 +917,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -989,8 +933,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1006,8 +949,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1023,8 +965,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1044,8 +985,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1061,8 +1001,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1082,8 +1021,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1099,8 +1037,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1116,8 +1053,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1133,8 +1069,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1154,8 +1089,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1171,8 +1105,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1188,8 +1121,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1205,8 +1137,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1222,8 +1153,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1239,8 +1169,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1256,8 +1185,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1273,8 +1201,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1294,8 +1221,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1311,8 +1237,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1332,8 +1257,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1370,8 +1294,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1400,8 +1323,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1417,8 +1339,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1438,8 +1359,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1459,8 +1379,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1476,8 +1395,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1493,8 +1411,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	[return: 
@@ -1510,8 +1427,7 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 
 	/// <summary>
@@ -1531,7 +1447,6 @@ internal partial class Module1
 		{
 			num = 0;
 		}
-		bool result = num != 0;
-		return result;
+		return num != 0;
 	}
 }
