@@ -279,15 +279,13 @@ internal partial class Module1
 	internal static unsafe ck* eye(ck* e, ck* r)
 	{
 		SPDirectDipInterfaces.ISPDirectDipBackup ispdirectDipBackup = null;
-		ck* result;
 		IntPtr intPtr = new IntPtr(*(long*)r);
 		GCHandle gchandle = (GCHandle)intPtr;
 		ispdirectDipBackup = (SPDirectDipInterfaces.ISPDirectDipBackup)gchandle.Target;
 		IntPtr intPtr2 = new IntPtr(*(long*)e);
 		GCHandle gchandle2 = (GCHandle)intPtr2;
 		gchandle2.Target = ispdirectDipBackup;
-		result = e;
-		return result;
+		return e;
 	}
 
 	[DebuggerStepThrough]
@@ -307,15 +305,13 @@ internal partial class Module1
 	internal static unsafe cl* eyg(cl* e, cl* r)
 	{
 		SPDirectDipInterfaces.ISPOfflineBackupHelper ispofflineBackupHelper = null;
-		cl* result;
 		IntPtr intPtr = new IntPtr(*(long*)r);
 		GCHandle gchandle = (GCHandle)intPtr;
 		ispofflineBackupHelper = (SPDirectDipInterfaces.ISPOfflineBackupHelper)gchandle.Target;
 		IntPtr intPtr2 = new IntPtr(*(long*)e);
 		GCHandle gchandle2 = (GCHandle)intPtr2;
 		gchandle2.Target = ispofflineBackupHelper;
-		result = e;
-		return result;
+		return e;
 	}
 
 	internal static unsafe void eyj(stlp_std.dh* e)
@@ -540,8 +536,7 @@ internal partial class Module1
 	internal static unsafe int ffq(SharePointDocBackup* e)
 	{
 		// Returns hon's result for the CBackupBase part unchanged.
-		int result = hon((CBackupBase*)e);
-		return result;
+		return hon((CBackupBase*)e);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -575,33 +570,27 @@ internal partial class Module1
 
 	internal static unsafe SPDocInterface.ISPBackup fhq(qb* e)
 	{
-		SPDocInterface.ISPBackup result;
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
 		// Reads the backup object through e's handle without changing ownership. The handle stays
 		// allocated.
-		result = (SPDocInterface.ISPBackup)gchandle.Target;
-		return result;
+		return (SPDocInterface.ISPBackup)gchandle.Target;
 	}
 
 	[DebuggerStepThrough]
 	internal static unsafe qc* fhr(qc* e, string t)
 	{
-		qc* result;
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
 		gchandle.Target = t;
-		result = e;
-		return result;
+		return e;
 	}
 
 	internal static unsafe string fhs(qc* e)
 	{
-		string result;
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
-		result = (string)gchandle.Target;
-		return result;
+		return (string)gchandle.Target;
 	}
 
 	internal static unsafe void fhu(stlp_std.priv.qh* e)
@@ -650,8 +639,7 @@ internal partial class Module1
 	internal static unsafe int fkq(SP2K3DocBackupObject* e, stlp_std.bc* strFldListFile)
 	{
 		// Always returns 0, and strFldListFile is not read.
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	internal static unsafe void fli(stlp_std.re* e)
@@ -928,26 +916,22 @@ internal partial class Module1
 	internal static unsafe int fsf(CSpDocDBQueries* e, stlp_std.pj* newFolders, CVDBMem* mem, stlp_std.mw* foldersCompleted)
 	{
 		// Always returns 0; none of the arguments are read.
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	internal static unsafe int fsg(CSpDocDBQueries* e, [MarshalAs(UnmanagedType.U1)] bool bRetrieveAllVersions, CVDBMem* mem1, CVDBMem* mem2, stlp_std.pk* listItems, stlp_std.mw* emptyFolderItems)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	internal static unsafe int fsh(CSpDocDBQueries* e, CVDBMem* mem, stlp_std.pl* attachments)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	internal static unsafe int fsi(CSpDocDBQueries* e, CVDBMem* mem1, CVDBMem* mem2, stlp_std.pm* templates)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	internal static unsafe stlp_std.priv.uf* fuh(stlp_std.priv.uf* e, stlp_std.priv.uf* __x)
@@ -1057,8 +1041,7 @@ internal partial class Module1
 		{
 			delete((void*)e);
 		}
-		void* result = (void*)e;
-		return result;
+		return (void*)e;
 	}
 
 	internal static unsafe void gcr(stlp_std.aaq* e)
