@@ -6,11 +6,9 @@ internal partial class Module1 {
 /// stored value, so a null ref faults on the read.
 /// </summary>
 internal static unsafe SRMReports.ReportWhereClauseLineNode* ReadWhereClauseLineNodePointer(stlp_std.WhereClauseLineNodeRef* r) {
-    SRMReports.ReportWhereClauseLineNode* s;
     // The cast through long* copies the stored pointer bits unchanged. No object is built and no
     // ownership moves to the caller.
-    s = (SRMReports.ReportWhereClauseLineNode*)(*((long*)r));
-    return s;
+    return (SRMReports.ReportWhereClauseLineNode*)(*((long*)r));
 }
 
 /// <summary>
@@ -43,9 +41,7 @@ internal static unsafe void FreeWhereClauseLineNodeArray(stlp_std.WhereClauseLin
 /// address. There is no null check on r or on the result.
 /// </summary>
 internal static unsafe SRMReports.ReportParameterCellNode* ReadParameterCellNodePointer(stlp_std.ParameterCellNodeRef* r) {
-    SRMReports.ReportParameterCellNode* s;
-    s = (SRMReports.ReportParameterCellNode*)(*((long*)r));
-    return s;
+    return (SRMReports.ReportParameterCellNode*)(*((long*)r));
 }
 
 [System.Runtime.CompilerServices.SpecialNameAttribute()]
@@ -84,9 +80,7 @@ internal static unsafe void FreeFilteredBrowseCriteriaValueArray(stlp_std.Filter
 /// element count.
 /// </summary>
 internal static unsafe uint* ReadUIntPointer(stlp_std.UIntRef* r) {
-    uint* s;
-    s = (uint*)(*((long*)r));
-    return s;
+    return (uint*)(*((long*)r));
 }
 
 [System.Runtime.CompilerServices.SpecialNameAttribute()]
@@ -108,9 +102,7 @@ internal static unsafe void FreeUIntArray(stlp_std.UIntAllocator* r, uint* __p, 
 /// Reads a 64-bit template node address from offset zero of r, with no null check.
 /// </summary>
 internal static unsafe SRMReports.ReportTemplateNode* ReadReportTemplateNodePointer(stlp_std.ReportTemplateNodeRef* r) {
-    SRMReports.ReportTemplateNode* s;
-    s = (SRMReports.ReportTemplateNode*)(*((long*)r));
-    return s;
+    return (SRMReports.ReportTemplateNode*)(*((long*)r));
 }
 
 [System.Runtime.CompilerServices.SpecialNameAttribute()]
