@@ -250,8 +250,7 @@ internal partial class Module1
     {
         // The read is 8 bytes wide, so this matches the field only where pointers are 8 bytes. A
         // zero field yields a null pointer; nothing is checked before the caller dereferences it.
-        int* retval = ((int*)(*((long*)(r))));
-        return retval;
+        return ((int*)(*((long*)(r))));
     }
     
     internal static unsafe void Destroy(StlPort.IntBuffer* r)
@@ -263,8 +262,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe StlPort.Item48* ReadItem48Pointer(StlPort.kx* r)
     {
-        StlPort.Item48* retval = ((StlPort.Item48*)(*((long*)(r))));
-        return retval;
+        return ((StlPort.Item48*)(*((long*)(r))));
     }
     
     internal static unsafe StlPort.Item80Buffer* Construct(StlPort.Item80Buffer* r)
@@ -281,8 +279,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe StlPort.Item80* ReadItem80Pointer(StlPort.kv* r)
     {
-        StlPort.Item80* retval = ((StlPort.Item80*)(*((long*)(r))));
-        return retval;
+        return ((StlPort.Item80*)(*((long*)(r))));
     }
     
     internal static unsafe void Destroy(StlPort.IdIdNameBuffer* r)

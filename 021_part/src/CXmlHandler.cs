@@ -266,14 +266,12 @@ class CXmlHandler : CXmlUtil
 
     public XmlNode SelectSingleNode(string sXPath)
     {
-        XmlNode node = this.m_xmlDoc.SelectSingleNode(sXPath);
-        return node;
+        return this.m_xmlDoc.SelectSingleNode(sXPath);
     }
 
     public XmlAttribute CreateAttribute(string sName)
     {
-        XmlAttribute attribute = this.m_xmlDoc.CreateAttribute(sName);
-        return attribute;
+        return this.m_xmlDoc.CreateAttribute(sName);
     }
 
     public bool AppendAttribute(XmlAttribute m_xmlAttr)
@@ -297,8 +295,7 @@ class CXmlHandler : CXmlUtil
     public XmlNode CreateElementNode(string sName)
     {
         // Creates the element with no namespace; it stays detached until it is appended.
-        XmlNode node = this.m_xmlDoc.CreateNode(XmlNodeType.Element, sName, "");
-        return node;
+        return this.m_xmlDoc.CreateNode(XmlNodeType.Element, sName, "");
     }
 
     public bool AppendToParent(XmlNode parentNode)
@@ -354,7 +351,6 @@ class CXmlHandler : CXmlUtil
     private bool IsNode(string sData)
     {
         // Content is treated as child markup when its first character is "<".
-        bool bIsNode = sData.StartsWith("<");
-        return bIsNode;
+        return sData.StartsWith("<");
     }
 }

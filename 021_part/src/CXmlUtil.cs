@@ -54,8 +54,7 @@ partial class CXmlUtil : IDisposable
     {
         get
         {
-            string text1 = this.m_sFileName;
-            return text1;
+            return this.m_sFileName;
         }
         set
         {

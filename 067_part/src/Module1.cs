@@ -1888,8 +1888,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static bool HasFirstPortableFlag(FsRestoreNTObjectsFactory* self, uint h_portable_flags)
 	{
-		bool result = ((byte)h_portable_flags & 1) != 0;
-		return result;
+		return ((byte)h_portable_flags & 1) != 0;
 	}
 
 	/// <summary>
@@ -1898,8 +1897,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.I1)]
 	internal unsafe static bool HasFourthPortableFlag(FsRestoreNTObjectsFactory* self, uint h_portable_flags)
 	{
-		bool result = (h_portable_flags >> 3 & 1) != 0;
-		return result;
+		return (h_portable_flags >> 3 & 1) != 0;
 	}
 
 	/// <summary>
