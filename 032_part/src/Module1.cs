@@ -1270,7 +1270,7 @@ internal partial class Module1
 	{
 		// The value is written only when this call returns a non-null address. A null result skips
 		// the copy, and the slot is left as it was.
-		App.Capabilities* ptr = (App.Capabilities*)Module1.@new(4uL, __p);
+		App.Capabilities* ptr = Module1.@new(4uL, __p);
 		if (ptr != null)
 		{
 			*(int*)ptr = *(int*)__val;
