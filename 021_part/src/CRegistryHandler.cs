@@ -48,8 +48,7 @@ class CRegistryHandler
     {
         // Flags are stored as DWord 1 or 0, so reading one back through GetRegistryLongValue
         // yields "1" or "0".
-        int num1 = bRegData ? 1 : 0;
-        return this.SetRegistryLongValue(sRegKey, sRegValue, num1);
+        return this.SetRegistryLongValue(sRegKey, sRegValue, bRegData ? 1 : 0);
     }
 
     public bool SetRegistryLongValue(string sRegKey, string sRegValue, int bRegData)
@@ -61,8 +60,7 @@ class CRegistryHandler
         }
         // The number is passed as text but written as DWord, so the registry library has to
         // convert it back to an integer.
-        object obj1 = Convert.ToString(bRegData);
-        this.m_regKey.SetValue(sRegValue, obj1, RegistryValueKind.DWord);
+        this.m_regKey.SetValue(sRegValue, Convert.ToString(bRegData), RegistryValueKind.DWord);
         return true;
     }
 
