@@ -261,7 +261,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void eyd(ck* e)
+	internal static unsafe void FreeHandle(ck* e)
 	{
 		// Frees the handle stored in e and then zeroes the slot. The zero keeps a stale handle
 		// value from being converted and freed again. Calling this on a slot that is already zero
@@ -273,10 +273,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Unlike fnw, no handle is allocated here. Both e and r must already hold live handles; e's
+	/// Unlike CopyHandle, no handle is allocated here. Both e and r must already hold live handles; e's
 	/// handle is retargeted to r's object, and r stays valid.
 	/// </summary>
-	internal static unsafe ck* eye(ck* e, ck* r)
+	internal static unsafe ck* AssignHandle(ck* e, ck* r)
 	{
 		SPDirectDipInterfaces.ISPDirectDipBackup ispdirectDipBackup = null;
 		IntPtr intPtr = new IntPtr(*(long*)r);
@@ -289,9 +289,9 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void eyf(cl* e)
+	internal static unsafe void FreeHandle(cl* e)
 	{
-		// Same release-and-zero sequence as eyd, applied to the offline helper handle.
+		// Same release-and-zero sequence as FreeHandle(ck*), applied to the offline helper handle.
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
 		gchandle.Free();
@@ -299,10 +299,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same as eye for the offline helper: e's existing handle is retargeted, and no handle is
+	/// Same as AssignHandle(ck*, ck*) for the offline helper: e's existing handle is retargeted, and no handle is
 	/// allocated or freed.
 	/// </summary>
-	internal static unsafe cl* eyg(cl* e, cl* r)
+	internal static unsafe cl* AssignHandle(cl* e, cl* r)
 	{
 		SPDirectDipInterfaces.ISPOfflineBackupHelper ispofflineBackupHelper = null;
 		IntPtr intPtr = new IntPtr(*(long*)r);
@@ -568,7 +568,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe SPDocInterface.ISPBackup fhq(qb* e)
+	internal static unsafe SPDocInterface.ISPBackup GetHandleTarget(qb* e)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -578,7 +578,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe qc* fhr(qc* e, string t)
+	internal static unsafe qc* SetHandleTarget(qc* e, string t)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -586,7 +586,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal static unsafe string fhs(qc* e)
+	internal static unsafe string GetHandleTarget(qc* e)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -716,7 +716,7 @@ internal partial class Module1
 	/// Allocates a fresh handle to the same target rather than sharing r's handle. e and r can then
 	/// each be freed once, independently, without one invalidating the other.
 	/// </summary>
-	internal static unsafe ck* fnw(ck* e, ck* r)
+	internal static unsafe ck* CopyHandle(ck* e, ck* r)
 	{
 		IntPtr sourcePtr = new IntPtr(*(long*)r);
 		GCHandle source = (GCHandle)sourcePtr;
@@ -726,10 +726,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same rule as fnw: e receives its own new handle to r's target, and that handle must be freed
+	/// Same rule as CopyHandle(ck*, ck*): e receives its own new handle to r's target, and that handle must be freed
 	/// separately from r's.
 	/// </summary>
-	internal static unsafe cl* fnx(cl* e, cl* r)
+	internal static unsafe cl* CopyHandle(cl* e, cl* r)
 	{
 		IntPtr sourcePtr = new IntPtr(*(long*)r);
 		GCHandle source = (GCHandle)sourcePtr;
@@ -739,7 +739,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void fny(qb* e)
+	internal static unsafe void FreeHandle(qb* e)
 	{
 		// Same release-and-zero sequence, applied to the ISPBackup handle.
 		IntPtr intPtr = new IntPtr(*(long*)e);
@@ -749,19 +749,19 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe qc* foa(qc* e)
+	internal static unsafe qc* AllocHandle(qc* e)
 	{
-		// The handle is allocated with a null target. fhr later sets the string, and fhs returns
-		// null until it does. Every foa must be paired with a fob.
+		// The handle is allocated with a null target. SetHandleTarget later sets the string, and GetHandleTarget returns
+		// null until it does. Every AllocHandle must be paired with a FreeHandle.
 		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
 		*(long*)e = intPtr.ToInt64();
 		return e;
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void fob(qc* e)
+	internal static unsafe void FreeHandle(qc* e)
 	{
-		// Frees the string handle that foa created and zeroes the slot.
+		// Frees the string handle that AllocHandle created and zeroes the slot.
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
 		gchandle.Free();
