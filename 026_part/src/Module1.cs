@@ -68,10 +68,10 @@ internal partial class Module1
     public static extern unsafe void DeallocateBlock(void* p0, ulong p1);
 
     [DllImport("msvcrt", EntryPoint = "?deallocate@ActImpl@stlp_std@@AEAAXPEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void DestroyString(stlp_std.bg* p0);
+    public static extern unsafe void DestroyString(stlp_std.NarrowString* p0);
 
     [DllImport("msvcrt", EntryPoint = "?allocate@ati_service@stlp_std@@SAPEAX_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void DestroyWideString(stlp_std.bh* p0);
+    public static extern unsafe void DestroyWideString(stlp_std.WideString* p0);
 
     [DllImport("msvcrt", EntryPoint = "??7DList@priv@xpl@@I8ATA@@EAADXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe stlp_std.priv.av* PropertiesListBegin(PropertiesList* p0, stlp_std.priv.av* p1);
@@ -92,28 +92,28 @@ internal partial class Module1
     public static extern unsafe void DestroySharePointDocInstance(MsSharePointDocInstance* p0);
 
     [DllImport("msvcrt", EntryPoint = "?Add@Nodes@CVD@@QEAAXPEAVNode@2@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bj* ConstructAllocator(stlp_std.bj* p0);
+    public static extern unsafe stlp_std.CharAllocator* ConstructAllocator(stlp_std.CharAllocator* p0);
 
     [DllImport("msvcrt", EntryPoint = "??1Nodes@CVD@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void DestroyAllocator(stlp_std.bj* p0);
+    public static extern unsafe void DestroyAllocator(stlp_std.CharAllocator* p0);
 
     [DllImport("msvcrt", EntryPoint = "??0Nodes@CVD@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bk* ConstructWideAllocator(stlp_std.bk* p0);
+    public static extern unsafe stlp_std.WideCharAllocator* ConstructWideAllocator(stlp_std.WideCharAllocator* p0);
 
     [DllImport("msvcrt", EntryPoint = "?Addnode@?$CXPathContextHandler@VCMOSSDBDoc@MOSSDBInterface@@@Scripting@@IEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void DestroyWideAllocator(stlp_std.bk* p0);
+    public static extern unsafe void DestroyWideAllocator(stlp_std.WideCharAllocator* p0);
 
     [DllImport("msvcrt", EntryPoint = "??_GFileMappingSizeException@MOSSDBInterface@@UEAAPEAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConstructString(stlp_std.bg* p0, stlp_std.bj* p1);
+    public static extern unsafe stlp_std.NarrowString* ConstructString(stlp_std.NarrowString* p0, stlp_std.CharAllocator* p1);
 
     [DllImport("msvcrt", EntryPoint = "??_GFileMappingSizeException@MOSSDBInterface@@UEAAPEAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* AssignString(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* AssignString(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("msvcrt", EntryPoint = "??_GFileMappingSizeException@MOSSDBInterface@@UEAAPEAXI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* AssignString(stlp_std.bg* p0, sbyte* p1);
+    public static extern unsafe stlp_std.NarrowString* AssignString(stlp_std.NarrowString* p0, sbyte* p1);
 
     [DllImport("msvcrt", EntryPoint = "?ConvertWStringToUTF8String@SPDBUtilLib@@SAPEADPEAD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* ConvertToUtf8(stlp_std.bg* p0);
+    public static extern unsafe sbyte* ConvertToUtf8(stlp_std.NarrowString* p0);
 
     [DllImport("msvcrt", EntryPoint = "??4exception@std@@QEAAAEAV01@AEBV01@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.exception* ConstructException(std.exception* p0, std.exception* p1);
@@ -131,7 +131,7 @@ internal partial class Module1
     public static extern unsafe BackupSet* ListBackupSet(ApplicationId* p0, void* p1);
 
     [DllImport("msvcrt", EntryPoint = "?GetMBoxVector@SPUtilityGlobal@@YAHPEAUMsExchangeMBoxInstance@2@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int GetMailboxVector(MsExchangeMBoxInstance* p0, stlp_std.bg* p1, void* p2);
+    public static extern unsafe int GetMailboxVector(MsExchangeMBoxInstance* p0, stlp_std.NarrowString* p1, void* p2);
 
     [DllImport("msvcrt", EntryPoint = "?SPGetInstance@SPUtilityGlobal@@YAPEAUInstance@SPInterface@@AEBUApplicationId@12@PEAX@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe Instance* GetInstance(ApplicationId* p0, void* p1);
@@ -158,21 +158,21 @@ internal partial class Module1
     public static extern unsafe CVApplicationType* GetLoggerApplication(ApplicationId* p0, void* p1);
 
     [DllImport("msvcrt", EntryPoint = "?GetDBVector@SPUtilityGlobal@@YAHPEAUMsExchangeMBoxInstance@2@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAV?$vector@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@std@@@3@V?$allocator@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@std@@@3@@3@PEA_J@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int GetDatabaseVector(MsExchangeMBoxInstance* p0, stlp_std.bg* p1, void* p2);
+    public static extern unsafe int GetDatabaseVector(MsExchangeMBoxInstance* p0, stlp_std.NarrowString* p1, void* p2);
 
     [DllImport("msvcrt", EntryPoint = "?GetMailboxProperties@SPUtilityGlobal@@YAHPEAUMsExchangeMBoxInstance@2@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@V?$allocator@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@2@PEA_J@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int GetMailboxProperties(MsExchangeMBoxInstance* p0, stlp_std.bg* p1, void* p2);
+    public static extern unsafe int GetMailboxProperties(MsExchangeMBoxInstance* p0, stlp_std.NarrowString* p1, void* p2);
 
     [DllImport("msvcrt", EntryPoint = "?Release@?$auto_ptr@VSharePointV2DBProperty@@@std@@QEAAPEAVSharePointV2DBProperty@@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe MsSharePointDocInstance* ConstructSharePointDocInstance(MsSharePointDocInstance* p0, uint p1, int p2);
 
     [DllImport("msvcrt", EntryPoint = "?CVMappingInit@MSSharePointDocSubclient@@QEAA_NPEAIPEAVBackupLogger@SubclientBackupEngine@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool InitializeMapping(CvIDASubclient* p0, uint* p1, stlp_std.bg* p2);
+    public static extern unsafe bool InitializeMapping(CvIDASubclient* p0, uint* p1, stlp_std.NarrowString* p2);
 
     [DllImport("msvcrt", EntryPoint = "?GetData@CVDParser@@QEAA_NAEAU?$list_node@U?$pair@_JH@std@@@priv@xpl@@AEAV?$list@_JV?$allocator@_J@std@@@std@@PEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool GetMappingData(CvIDASubclient* p0, stlp_std.bq* p1, stlp_std.bi* p2, stlp_std.bg* p3);
+    public static extern unsafe bool GetMappingData(CvIDASubclient* p0, stlp_std.bq* p1, stlp_std.bi* p2, stlp_std.NarrowString* p3);
 
     [DllImport("msvcrt", EntryPoint = "?lstrtrim@SPUtilityGlobal@@YAPEADPEAD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* TrimProperty(SharePointV2DBProperty* p0);
@@ -238,13 +238,13 @@ internal partial class Module1
     public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
     [DllImport("msvcrt", EntryPoint = "??4basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEAAAEAV01@QEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConstructString(stlp_std.bg* p0, sbyte* p1, stlp_std.bj* p2);
+    public static extern unsafe stlp_std.NarrowString* ConstructString(stlp_std.NarrowString* p0, sbyte* p1, stlp_std.CharAllocator* p2);
 
     [DllImport("msvcrt", EntryPoint = "??4basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEAAAEAV01@$$QEAV01@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bh* ConstructWideString(stlp_std.bh* p0, stlp_std.bh* p1);
+    public static extern unsafe stlp_std.WideString* ConstructWideString(stlp_std.WideString* p0, stlp_std.WideString* p1);
 
     [DllImport("msvcrt", EntryPoint = "??4basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEAAAEAV01@QEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConstructString(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* ConstructString(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("msvcrt", EntryPoint = "??1?$basic_stringbuf@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@MEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DestroyStringBuffer(void* p0);
@@ -262,35 +262,35 @@ internal partial class Module1
     public static extern unsafe void DestroyException(std.exception* p0);
 
     [DllImport("???", EntryPoint = "?c_iswalpha@stlp_std@@YA_WG@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong StringLength(stlp_std.bg* p0);
+    public static extern unsafe ulong StringLength(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "?c_iswalpha@stlp_std@@YA_WG@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong StringCapacity(stlp_std.bg* p0);
+    public static extern unsafe ulong StringCapacity(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "??$empty@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@YA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool IsStringEmpty(stlp_std.bg* p0);
+    public static extern unsafe bool IsStringEmpty(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "??$?HDU?$char_traits@D@std@@V?$allocator@D@2@@std@@YA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@AEBV10@0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConcatString(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* ConcatString(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "??$?HDU?$char_traits@D@std@@V?$allocator@D@2@@std@@YA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@AEBV10@PEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConcatString(stlp_std.bg* p0, sbyte* p1);
+    public static extern unsafe stlp_std.NarrowString* ConcatString(stlp_std.NarrowString* p0, sbyte* p1);
 
     [DllImport("???", EntryPoint = "??$?HDU?$char_traits@D@std@@V?$allocator@D@2@@std@@YA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@AEBV10@D@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConcatString(stlp_std.bg* p0, sbyte p1);
+    public static extern unsafe stlp_std.NarrowString* ConcatString(stlp_std.NarrowString* p0, sbyte p1);
 
     [DllImport("???", EntryPoint = "??$substr@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@YA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@AEBV10@IIPEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* Substring(stlp_std.bg* p0, ulong p1, ulong p2, sbyte* p3);
+    public static extern unsafe stlp_std.NarrowString* Substring(stlp_std.NarrowString* p0, ulong p1, ulong p2, sbyte* p3);
 
     [DllImport("???", EntryPoint = "?data@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* StringData(stlp_std.bg* p0);
+    public static extern unsafe sbyte* StringData(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "?find@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEBA_KPEBD_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong FindInString(stlp_std.bg* p0, sbyte* p1, ulong p2);
+    public static extern unsafe ulong FindInString(stlp_std.NarrowString* p0, sbyte* p1, ulong p2);
 
     [DllImport("???", EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEAAAEAV12@AEBV12@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConstructString(stlp_std.bg* p0, stlp_std.bf p1);
+    public static extern unsafe stlp_std.NarrowString* ConstructString(stlp_std.NarrowString* p0, stlp_std.bf p1);
 
     [DllImport("???", EntryPoint = "?_Unlink@_List_base@priv@xpl@@IEAAXPEAU?$_List_node@U?$pair@_JH@std@@@23@PEAU423@1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void UnlinkListNodes(stlp_std.priv._List_node_base* p0, stlp_std.priv._List_node_base* p1, stlp_std.priv._List_node_base* p2);
@@ -312,10 +312,10 @@ internal partial class Module1
 
     [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool GetIniValue(IniParser* p0, stlp_std.bg* p1, stlp_std.bg* p2, stlp_std.bg* p3, int* p4);
+    public static extern unsafe bool GetIniValue(IniParser* p0, stlp_std.NarrowString* p1, stlp_std.NarrowString* p2, stlp_std.NarrowString* p3, int* p4);
 
     [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe IniParser* ConstructIniParser(IniParser* p0, stlp_std.bg* p1);
+    public static extern unsafe IniParser* ConstructIniParser(IniParser* p0, stlp_std.NarrowString* p1);
 
     [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DestroyIniParser(IniParser* p0);
@@ -345,19 +345,19 @@ internal partial class Module1
     public static extern unsafe void DestroyScheduler(SchedularInterfaceNet* p0);
 
     [DllImport("msvcrt", EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* StringBegin(stlp_std.bg* p0);
+    public static extern unsafe sbyte* StringBegin(stlp_std.NarrowString* p0);
 
     [DllImport("msvcrt", EntryPoint = "?c_str@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEBAPEADXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* StringEnd(stlp_std.bg* p0);
+    public static extern unsafe sbyte* StringEnd(stlp_std.NarrowString* p0);
 
     [DllImport("msvcrt", EntryPoint = "?substr@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEBA?AV12@_K0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* StringAt(stlp_std.bg* p0, ulong p1);
+    public static extern unsafe sbyte* StringAt(stlp_std.NarrowString* p0, ulong p1);
 
     [DllImport("msvcrt", EntryPoint = "?use_facet@stlp_std@@YAAEBVct@1@AEBV?$locale@@@1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* CopySubstring(stlp_std.bg* p0, stlp_std.bg* p1, ulong p2, ulong p3);
+    public static extern unsafe stlp_std.NarrowString* CopySubstring(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1, ulong p2, ulong p3);
 
     [DllImport("???", EntryPoint = "?compare@locale@stlp_std@@QEBAHAEBV12@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int CompareStrings(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe int CompareStrings(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_str@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* StringBaseBegin(stlp_std.priv.bl* p0);
@@ -369,19 +369,19 @@ internal partial class Module1
     public static extern unsafe void DestroyStringBase(stlp_std.priv.bl* p0);
 
     [DllImport("???", EntryPoint = "?substr@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEBA?AV12@_K0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bj* GetAllocator(stlp_std.bg* p0, stlp_std.bj* p1);
+    public static extern unsafe stlp_std.CharAllocator* GetAllocator(stlp_std.NarrowString* p0, stlp_std.CharAllocator* p1);
 
     [DllImport("???", EntryPoint = "?WideChar2MultiByte@NWLocale@DiskReadServicesLmx@@SA_NZZZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int LexicographicalCompare(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
     [DllImport("???", EntryPoint = "?_M_copy@?$_String_base@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@priv@xpl@@IEAAXPEA_W0_K1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void InitializeStringFrom(stlp_std.bg* p0, sbyte* p1);
+    public static extern unsafe void InitializeStringFrom(stlp_std.NarrowString* p0, sbyte* p1);
 
     [DllImport("???", EntryPoint = "?assign@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEAAAEAV12@_KD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* ConstructString(stlp_std.bg* p0, stlp_std.priv._String_reserve_t p1, ulong p2, stlp_std.bj* p3);
+    public static extern unsafe stlp_std.NarrowString* ConstructString(stlp_std.NarrowString* p0, stlp_std.priv._String_reserve_t p1, ulong p2, stlp_std.CharAllocator* p3);
 
     [DllImport("???", EntryPoint = "?append@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEAAAEAV12@AEBV12@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* AppendString(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* AppendString(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_str@?$_String_base@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@priv@xpl@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* AllocateStringBuffer(stlp_std.priv.bv* p0, ulong p1, ulong* p2);
@@ -393,7 +393,7 @@ internal partial class Module1
     public static extern unsafe void AssignStringRange(stlp_std.priv.bl* p0, sbyte* p1, sbyte* p2, sbyte* p3);
 
     [DllImport("???", EntryPoint = "?size@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEBA_KXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong ReserveString(stlp_std.bg* p0, ulong p1);
+    public static extern unsafe ulong ReserveString(stlp_std.NarrowString* p0, ulong p1);
 
     [DllImport("???", EntryPoint = "?_M_set_null@?$_String_base@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@priv@xpl@@IEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void SetNullTerminator(sbyte* p0);
@@ -404,7 +404,7 @@ internal partial class Module1
 
     [DllImport("???", EntryPoint = "?append@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEAAAEAV12@PEBD0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool StringsEqual(stlp_std.bg* p0, stlp_std.bg* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+    public static extern unsafe bool StringsEqual(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
     [DllImport("msvcrt", EntryPoint = "?IsTBackupEqual@MSExchangeBackupDocSubclient@@YA_NPEAVCVIDAScriptingAbstractClass@2@AEBV?$vector@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@std@@@3@V?$allocator@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@std@@@3@@3@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
@@ -425,7 +425,7 @@ internal partial class Module1
     public static extern unsafe void AddProperty(PropertiesList* p0, ApplProperty* p1);
 
     [DllImport("???", EntryPoint = "?_M_insert_overflow_aux@?$priv@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QEAAPEADU?$_Iterator@DU?$random_access_iterator_tag@D@std@@_JPEADAEADVsize_t@2@@23@PEBD_NH@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe SharePointV2DBProperty* ConstructDbProperty(SharePointV2DBProperty* p0, stlp_std.bg* p1, stlp_std.bg* p2, [MarshalAs(UnmanagedType.U1)] bool p3, stlp_std.bg* p4, stlp_std.bg* p5, int p6);
+    public static extern unsafe SharePointV2DBProperty* ConstructDbProperty(SharePointV2DBProperty* p0, stlp_std.NarrowString* p1, stlp_std.NarrowString* p2, [MarshalAs(UnmanagedType.U1)] bool p3, stlp_std.NarrowString* p4, stlp_std.NarrowString* p5, int p6);
 
     [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int CreateCvFile(CVFile* p0, sbyte* p1, [MarshalAs(UnmanagedType.U1)] bool p2);
@@ -484,10 +484,10 @@ internal partial class Module1
 
     [DllImport("???", EntryPoint = "?MakeDir@CVDiskRead@@QEAA_NPEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool MakeDirectory(CvIDASubclient* p0, stlp_std.bg* p1);
+    public static extern unsafe bool MakeDirectory(CvIDASubclient* p0, stlp_std.NarrowString* p1);
 
     [DllImport("msvcrt", EntryPoint = "?GetVersionInfo@SPUtilityGlobal@@YAHAEBUCVPlatformInfo@@AEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@1PEAI@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int GetVersionInfo(CVPlatformInfo* p0, stlp_std.bg* p1, stlp_std.bg* p2, uint* p3);
+    public static extern unsafe int GetVersionInfo(CVPlatformInfo* p0, stlp_std.NarrowString* p1, stlp_std.NarrowString* p2, uint* p3);
 
     [DllImport("msvcrt", EntryPoint = "?GetPlatformInfo@SPUtilityGlobal@@YAPEADXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* GetPlatformInfo();
@@ -508,14 +508,14 @@ internal partial class Module1
     public static extern unsafe void DestroyBigInt(lmx.c_big_int* p0);
 
     [DllImport("msvcrt", EntryPoint = "?copy_stack_node@c_string_stack@lmx@@QEAAAEAUc_string_stack_node@2@AEAU32@P6AXPEADAEBU2@@Z@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe lmx.c_string_stack_node* ConstructStackNode(lmx.c_string_stack_node* p0, lmx.c_string_stack* p1, stlp_std.bg* p2);
+    public static extern unsafe lmx.c_string_stack_node* ConstructStackNode(lmx.c_string_stack_node* p0, lmx.c_string_stack* p1, stlp_std.NarrowString* p2);
 
     [DllImport("???", EntryPoint = "?c_str@c_string_stack_node@lmx@@QEBAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* StackNodeText(lmx.c_string_stack_node* p0);
 
     [DllImport("???", EntryPoint = "??$operator==@U?$char_traits@D@std@@@std@@YA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@PEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool StackNodeEquals(lmx.c_string_stack_node* p0, stlp_std.bg* p1);
+    public static extern unsafe bool StackNodeEquals(lmx.c_string_stack_node* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_pop@c_string_stack@lmx@@QEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void PopStackNode(lmx.c_string_stack_node* p0);
@@ -524,11 +524,11 @@ internal partial class Module1
     public static extern unsafe lmx.c_string_stack* GetReaderStack(lmx.c_xml_reader* p0);
 
     [DllImport("???", EntryPoint = "??$?6HU?$char_traits@D@std@@V?$allocator@D@2@@std@@YAAEAV?$basic_istream@DU?$char_traits@D@std@@@0@AEAV10@AEAV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* GetReaderWord(lmx.c_xml_reader* p0);
+    public static extern unsafe stlp_std.NarrowString* GetReaderWord(lmx.c_xml_reader* p0);
 
     [DllImport("???", EntryPoint = "?c_match_string_and_step@c_xml_reader@lmx@@QEAA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool MatchStringAndStep(lmx.c_xml_reader* p0, stlp_std.bg* p1);
+    public static extern unsafe bool MatchStringAndStep(lmx.c_xml_reader* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_get_line@c_xml_reader@lmx@@QEBAHXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int GetReaderLine(lmx.c_xml_reader* p0);
@@ -553,7 +553,7 @@ internal partial class Module1
     public static extern unsafe void InitializeWriter(lmx.c_xml_writer* p0);
 
     [DllImport("???", EntryPoint = "??0c_xml_writer_labeled_node@lmx@@QEAA@AEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@H_N2@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bm* StartLabeledNode(lmx.c_xml_writer* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
+    public static extern unsafe stlp_std.OutputStream* StartLabeledNode(lmx.c_xml_writer* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
 
     [DllImport("???", EntryPoint = "??1c_xml_writer_labeled_node@lmx@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void EndLabeledNode(lmx.c_xml_writer* p0);
@@ -562,7 +562,7 @@ internal partial class Module1
     public static extern unsafe void EndTag(lmx.c_xml_writer* p0);
 
     [DllImport("???", EntryPoint = "??0lxp_lexer_string@lmx@@QEAA@AEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void ConstructLexerString(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe void ConstructLexerString(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_add_xml_token@lxp_lexer_common@lmx@@IEAAXW4xml_lexer_token@2@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void AddXmlToken(stlp_std.bn* p0);
@@ -571,7 +571,7 @@ internal partial class Module1
     public static extern unsafe void AdvanceCursor(stlp_std.li* p0);
 
     [DllImport("???", EntryPoint = "??$determined_at_low_bs@PEBDDH$0A@@stlp_std@@YAPEBDQEBD0ABH@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* GetCursorText(stlp_std.li* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* GetCursorText(stlp_std.li* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?c_make_xml_token_name_non_empty@lxp_lexer_common@lmx@@SA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEBD0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe stlp_std.bn* MakeTokenName(stlp_std.bn* p0, sbyte* p1, int p2, int p3);
@@ -584,36 +584,36 @@ internal partial class Module1
     public static extern unsafe stlp_std.li* ConstructCursor(stlp_std.li* p0, int p1, int p2);
 
     [DllImport("???", EntryPoint = "?c_get_attribute_value_ip@lxp_lexer_common@lmx@@SA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAV?$basic_istream@DU?$char_traits@D@std@@@2@PEADHAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@2@1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe lmx.c_xml_writer* ConstructWriter(lmx.c_xml_writer* p0, stlp_std.bm* p1, int p2, sbyte* p3, sbyte* p4);
+    public static extern unsafe lmx.c_xml_writer* ConstructWriter(lmx.c_xml_writer* p0, stlp_std.OutputStream* p1, int p2, sbyte* p3, sbyte* p4);
 
     [DllImport("???", EntryPoint = "?c_write@c_xml_writer@lmx@@QEAAXAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void WriteToStream(stlp_std.bm* p0, sbyte* p1);
+    public static extern unsafe void WriteToStream(stlp_std.OutputStream* p0, sbyte* p1);
 
     [DllImport("???", EntryPoint = "?eof@?$basic_istream@DU?$char_traits@D@std@@@std@@QEBA_NXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool IsEndOfStream(stlp_std.bg* p0);
+    public static extern unsafe bool IsEndOfStream(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "?c_get_word@lxp_lexer_string@lmx@@UEAA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bm* GetWord(stlp_std.bm* p0, lmx.lh* p1);
+    public static extern unsafe stlp_std.OutputStream* GetWord(stlp_std.OutputStream* p0, lmx.lh* p1);
 
     [DllImport("???", EntryPoint = "?c_read_until_tag_end@c_xml@lmx@@QEAA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool ReadUntilTagEnd(stlp_std.bg* p0, lmx.c_big_int* p1);
+    public static extern unsafe bool ReadUntilTagEnd(stlp_std.NarrowString* p0, lmx.c_big_int* p1);
 
     [DllImport("???", EntryPoint = "?c_read_until_comment_end@c_xml@lmx@@QEAA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool ReadUntilCommentEnd(stlp_std.bg* p0, lmx.c_big_int* p1);
+    public static extern unsafe bool ReadUntilCommentEnd(stlp_std.NarrowString* p0, lmx.c_big_int* p1);
 
     [DllImport("???", EntryPoint = "?getsrc@xpl@@YAPEBDXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool IsSourceAvailable(stlp_std.bg* p0);
+    public static extern unsafe bool IsSourceAvailable(stlp_std.NarrowString* p0);
 
     [DllImport("???", EntryPoint = "??0c_big_int@lmx@@QEAA@PEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe lmx.c_big_int* ConstructBigInt(lmx.c_big_int* p0, sbyte* p1);
 
     [DllImport("???", EntryPoint = "?c_read_word_from_stream@lxp_lexer_common@lmx@@SA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAV?$basic_istream@DU?$char_traits@D@std@@@2@PEAV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@2@PEAVc_msg_handler@2@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool ReadWordFromStream(lmx.c_xml_reader* p0, stlp_std.bg* p1, lmx.elmx_whitespace p2, stlp_std.bg* p3, lmx.elmx_error* p4, bool* p5);
+    public static extern unsafe bool ReadWordFromStream(lmx.c_xml_reader* p0, stlp_std.NarrowString* p1, lmx.elmx_whitespace p2, stlp_std.NarrowString* p3, lmx.elmx_error* p4, bool* p5);
 
     [DllImport("???", EntryPoint = "?pop_back@?$list@PEAUs_xml_node_node_name@lmx@@V?$allocator@PEAUs_xml_node_node_name@lmx@@@std@@@std@@QEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void PopEventMap(lmx.c_xml_reader* p0, lmx.s_event_map* p1, lmx.elxp_attr_elem p2);
@@ -624,7 +624,7 @@ internal partial class Module1
 
     [DllImport("???", EntryPoint = "?c_read_string@c_xml_reader@lmx@@QEAA_NAEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAVc_big_int@2@AEAVelmx_error@2@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool ReadStringValue(lmx.c_xml_reader* p0, lmx.s_event_map* p1, lmx.elmx_error* p2, stlp_std.bg* p3);
+    public static extern unsafe bool ReadStringValue(lmx.c_xml_reader* p0, lmx.s_event_map* p1, lmx.elmx_error* p2, stlp_std.NarrowString* p3);
 
     [DllImport("???", EntryPoint = "?c_start_tag@c_xml_writer_mem_nc@lmx@@UEAA_N_N@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void StartTag(lmx.c_xml_writer* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
@@ -636,10 +636,10 @@ internal partial class Module1
     public static extern unsafe int GetReadByteCount(lmx.c_xml_reader* p0);
 
     [DllImport("???", EntryPoint = "?c_read_expression@c_xml_reader@lmx@@QEAA?AW4elmx_error@2@W52@AEBV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@Ve_expression_parser@1@H@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe lmx.elmx_error ReadExpression(lmx.c_xml_reader* p0, lmx.elmx_error p1, stlp_std.bg* p2, sbyte* p3, int p4);
+    public static extern unsafe lmx.elmx_error ReadExpression(lmx.c_xml_reader* p0, lmx.elmx_error p1, stlp_std.NarrowString* p2, sbyte* p3, int p4);
 
     [DllImport("???", EntryPoint = "?c_value@c_xml@lmx@@QEBA?AV?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@PEAVc_big_int@2@AEBV32@AEAVelmx_error@2@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void GetValue(lmx.c_xml_reader* p0, lmx.s_event_map* p1, lmx.elmx_error* p2, stlp_std.bg* p3);
+    public static extern unsafe void GetValue(lmx.c_xml_reader* p0, lmx.s_event_map* p1, lmx.elmx_error* p2, stlp_std.NarrowString* p3);
 
     [DllImport("???", EntryPoint = "??0c_xml_reader_local@lmx@@QEAA@AEAVc_xml_reader@1@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe lmx.c_xml_reader_local* ConstructLocalReader(lmx.c_xml_reader_local* p0, lmx.c_xml_reader* p1);
@@ -648,41 +648,41 @@ internal partial class Module1
     public static extern unsafe void PopNamespace(lmx.c_xml_reader* p0, lmx.s_ns_map* p1);
 
     [DllImport("???", EntryPoint = "??$?6DU?$char_traits@D@std@@V?$allocator@D@2@@std@@YAAEAV?$basic_ostream@DU?$char_traits@D@std@@@0@AEAV10@W4XML_LEXER_CHARACTER@lmx@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bm* WriteCharacter(stlp_std.bm* p0, int p1);
+    public static extern unsafe stlp_std.OutputStream* WriteCharacter(stlp_std.OutputStream* p0, int p1);
 
     [DllImport("???", EntryPoint = "?c_close@c_xml_reader_file@lmx@@UEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void CloseLocalReader(lmx.c_xml_reader_local* p0);
 
     [DllImport("???", EntryPoint = "??$?6DU?$char_traits@D@std@@V?$allocator@D@2@@std@@YAAEAV?$basic_ostream@DU?$char_traits@D@std@@@0@AEAV10@AEAUc_exp_node@lmx@@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bm* WriteExpressionNode(stlp_std.bm* p0, lmx.em* p1);
+    public static extern unsafe stlp_std.OutputStream* WriteExpressionNode(stlp_std.OutputStream* p0, lmx.em* p1);
 
     [DllImport("msvcrt", EntryPoint = "?atoi@stlp_std@@YAHPEBD@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int atoi(sbyte* p0);
 
     [DllImport("???", EntryPoint = "?tellg@?$basic_istream@DU?$char_traits@D@std@@@std@@QEBA_JXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bg* AssignStringFrom(stlp_std.bg* p0, stlp_std.bg* p1);
+    public static extern unsafe stlp_std.NarrowString* AssignStringFrom(stlp_std.NarrowString* p0, stlp_std.NarrowString* p1);
 
     [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* memmove(void* p0, void* p1, ulong p2);
 
     [DllImport("???", EntryPoint = "?read@?$basic_istream@DU?$char_traits@D@std@@@std@@QEAAAEAV12@PEAD_J@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong ReadStream(stlp_std.bg* p0, sbyte* p1, ulong p2);
+    public static extern unsafe ulong ReadStream(stlp_std.NarrowString* p0, sbyte* p1, ulong p2);
 
     [DllImport("msvcrt", EntryPoint = "?reserve@?$deque@PEAUs_xml_node_node_name@lmx@@V?$allocator@PEAUs_xml_node_node_name@lmx@@@std@@@std@@QEAAXXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool IsWideStringAllocated(stlp_std.bh* p0);
+    public static extern unsafe bool IsWideStringAllocated(stlp_std.WideString* p0);
 
     [DllImport("???", EntryPoint = "?_Allocated@?$_String_base@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@priv@xpl@@QEBAPEA_WXZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe char* WideStringData(stlp_std.bh* p0);
+    public static extern unsafe char* WideStringData(stlp_std.WideString* p0);
 
     [DllImport("???", EntryPoint = "??1?$_Yarn@D@stlp_std@@QEAA@XZ", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DestroyYarn(stlp_std.priv.bw* p0);
 
     [DllImport("???", EntryPoint = "?_M_assign@?$_String_base@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@priv@xpl@@IEAAXPEA_W1_K1@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void DeallocateWideString(stlp_std.bk* p0, char* p1, ulong p2);
+    public static extern unsafe void DeallocateWideString(stlp_std.WideCharAllocator* p0, char* p1, ulong p2);
 
     [DllImport("???", EntryPoint = "??$?HDU?$char_traits@D@std@@@std@@YA?AV?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@0@V?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@0@AEBVlocale@0@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.priv.bw* ConstructYarn(stlp_std.priv.bw* p0, stlp_std.bk* p1, char* p2);
+    public static extern unsafe stlp_std.priv.bw* ConstructYarn(stlp_std.priv.bw* p0, stlp_std.WideCharAllocator* p1, char* p2);
 
     [DllImport("???", EntryPoint = "?_M_put@?$priv@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QEAAPEA_WPEA_W_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe char* AllocateYarnBuffer(stlp_std.priv.bw* p0, ulong p1, ulong* p2);
@@ -691,7 +691,7 @@ internal partial class Module1
     public static extern unsafe void DestroyNumPut(stlp_std.np* p0);
 
     [DllImport("???", EntryPoint = "??$?HD@std@@YA?AV?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@0@V10@0@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bh* FormatNumber(stlp_std.np* p0, stlp_std.bh* p1);
+    public static extern unsafe stlp_std.WideString* FormatNumber(stlp_std.np* p0, stlp_std.WideString* p1);
 
     [DllImport("???", EntryPoint = "?_LStrToWStr@_Numpunct_nw@stlp_std@@AEAAXPEA_WPEBDW4_Lstr_Names@12@@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void ConvertToWide(stlp_std.ds* p0, char* p1);
@@ -700,13 +700,13 @@ internal partial class Module1
     public static extern unsafe stlp_std.np* ConstructNumPut(stlp_std.np* p0, int p1, int p2);
 
     [DllImport("kernel32", EntryPoint = "WideCharToMultiByte", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int WideChar2UTF8String(char* p0, stlp_std.bg* p1);
+    public static extern unsafe int WideChar2UTF8String(char* p0, stlp_std.NarrowString* p1);
 
     [DllImport("???", EntryPoint = "?bstrFree@lmxhotfix@@YAXPEA_W@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void SysFreeString(char* p0);
 
     [DllImport("???", EntryPoint = "?bstrAlloc@lmxhotfix@@YAPEA_WPEBDPEA_K@Z", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    public static extern unsafe stlp_std.bh* ConstructWideString(stlp_std.bh* p0, char* p1, stlp_std.bk* p2);
+    public static extern unsafe stlp_std.WideString* ConstructWideString(stlp_std.WideString* p0, char* p1, stlp_std.WideCharAllocator* p2);
 
     [DllImport("kernel32", EntryPoint = "MultiByteToWideChar", CallingConvention = CallingConvention.Cdecl, SetLastError = true), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     public static extern unsafe int MultiByteToWideChar(uint p0, uint p1, sbyte* p2, int p3, char* p4, int p5);
@@ -917,7 +917,7 @@ internal partial class Module1
     /// Reads the string's own data and length rather than relying on a terminator, so embedded zero
     /// bytes are kept.
     /// </summary>
-    internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bg* ar_string)
+    internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.NarrowString* ar_string)
     {
         return UnmarshalEntities(a, StringData(ar_string), StringLength(ar_string));
     }
@@ -926,7 +926,7 @@ internal partial class Module1
     /// The cast relies on c_SharePointEntities and c_SharePointEntities_2 having the same layout at
     /// the start.
     /// </summary>
-    internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name)
+    internal static unsafe lmx.elmx_error UnmarshalEntities(SPIni.c_SharePointEntities* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name)
     {
         return exl((SPIni.c_SharePointEntities_2*)a, ar_reader, ar_name);
     }
@@ -963,7 +963,7 @@ internal partial class Module1
         bool flag;
         // Each entry is compared as if it began with a narrow string, so the string must stay the
         // first field of SPCollectFileEntry.
-        if (CompareStrings((stlp_std.bg*)entry1, (stlp_std.bg*)entry2) < 0)
+        if (CompareStrings((stlp_std.NarrowString*)entry1, (stlp_std.NarrowString*)entry2) < 0)
         {
             flag = true;
         }
@@ -1215,7 +1215,7 @@ internal partial class Module1
     /// first. For example, "ab" sorts before "abc".
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringLess(stlp_std.bg* __x, stlp_std.bg* __y)
+    internal static unsafe bool StringLess(stlp_std.NarrowString* __x, stlp_std.NarrowString* __y)
     {
         int num;
         if (LexicographicalCompare(StringBegin(__x), StringEnd(__x), StringBegin(__y), StringEnd(__y)) < 0)
@@ -1238,12 +1238,12 @@ internal partial class Module1
         return fip(a, ac_file_name);
     }
 
-    internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bg* ap_string)
+    internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.NarrowString* ap_string)
     {
         return fip(a, ap_string);
     }
 
-    internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.bm* ar_sos)
+    internal static unsafe lmx.elmx_error MarshalEntities(SPIni.c_SharePointEntities* a, stlp_std.OutputStream* ar_sos)
     {
         return fip(a, ar_sos);
     }
@@ -1270,7 +1270,7 @@ internal partial class Module1
     /// decides how to handle the unknown name.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_Site* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_Site* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1288,7 +1288,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_TeamDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_TeamDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1303,7 +1303,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_V2IndexService* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_V2IndexService* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1318,7 +1318,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsProxyBypassAddress* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsProxyBypassAddress* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1333,7 +1333,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleSite* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1348,7 +1348,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleHitRate* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettingsRuleHitRate* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1363,7 +1363,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_PrefixType* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_PrefixType* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1378,7 +1378,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SSPWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SSPWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1393,7 +1393,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WebApplicationContentDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WebApplicationContentDatabase* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1408,7 +1408,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_Database* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_Database* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1423,7 +1423,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchSharedApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchSharedApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1462,7 +1462,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerSite* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1495,7 +1495,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ProjectServerApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1510,7 +1510,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SearchApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1535,7 +1535,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteCollection* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteCollection* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1557,7 +1557,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteExport* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SiteExport* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1593,7 +1593,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointV2PortalSite* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointV2PortalSite* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1619,7 +1619,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WSSV2Site* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WSSV2Site* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1670,7 +1670,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharedServiceProvider* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharedServiceProvider* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1691,7 +1691,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WindowsSharePointServicesWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_WindowsSharePointServicesWebApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1713,7 +1713,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPSearch* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPSearch* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1739,7 +1739,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_GlobalSearchSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1754,7 +1754,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPV2FarmSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SPV2FarmSettings* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1770,7 +1770,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplication* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1781,7 +1781,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplicationProxy* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_ServiceApplicationProxy* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1861,7 +1861,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointEntities_2* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPIni.c_SharePointEntities_2* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -1981,7 +1981,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void DestroyStringPointer(stlp_std.hr* a)
     {
-        stlp_std.bg* str = *(stlp_std.bg**)a;
+        stlp_std.NarrowString* str = *(stlp_std.NarrowString**)a;
         if (str != null)
         {
             DestroyString(str);
@@ -2098,7 +2098,7 @@ internal partial class Module1
     /// buffer. Equal lengths with equal bytes give true, and two empty strings are equal.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringEqualsCString(stlp_std.bg* __x, sbyte* __s)
+    internal static unsafe bool StringEqualsCString(stlp_std.NarrowString* __x, sbyte* __s)
     {
         int num;
         // __s must be zero-terminated. Its length is measured once and reused for the compare.
@@ -2145,7 +2145,7 @@ internal partial class Module1
     /// <summary>
     /// Uses the string's own length, so the parameter text may contain zero bytes.
     /// </summary>
-    internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bg* ar_string)
+    internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.NarrowString* ar_string)
     {
         return UnmarshalParameter(a, StringData(ar_string), StringLength(ar_string));
     }
@@ -2153,7 +2153,7 @@ internal partial class Module1
     /// <summary>
     /// The cast relies on the two parameter types sharing their leading layout.
     /// </summary>
-    internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name)
+    internal static unsafe lmx.elmx_error UnmarshalParameter(SPParam.c_SharePoint2k10Parameter* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name)
     {
         return gcv((SPParam.c_SharePoint2k10Parameter_2*)a, ar_reader, ar_name);
     }
@@ -2163,12 +2163,12 @@ internal partial class Module1
         return gdj(a, ac_file_name);
     }
 
-    internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bg* ap_string)
+    internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.NarrowString* ap_string)
     {
         return gdj(a, ap_string);
     }
 
-    internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.bm* ar_sos)
+    internal static unsafe lmx.elmx_error MarshalParameter(SPParam.c_SharePoint2k10Parameter* a, stlp_std.OutputStream* ar_sos)
     {
         return gdj(a, ar_sos);
     }
@@ -2194,7 +2194,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_SPOption* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_SPOption* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2220,7 +2220,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2242,7 +2242,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreSiteCollectionOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2264,7 +2264,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_BackupFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2280,7 +2280,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_FarmCredentials* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_FarmCredentials* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2310,7 +2310,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_RestoreFarmOptions* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }
@@ -2346,7 +2346,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool UnmarshalExtraElement(SPParam.c_SharePoint2k10Parameter_2* a, lmx.c_xml_reader* ar_reader, stlp_std.bg* ar_name, lmx.elmx_error* ap_error)
+    internal static unsafe bool UnmarshalExtraElement(SPParam.c_SharePoint2k10Parameter_2* a, lmx.c_xml_reader* ar_reader, stlp_std.NarrowString* ar_name, lmx.elmx_error* ap_error)
     {
         return false;
     }

@@ -203,17 +203,17 @@ namespace stlp_std
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct bf { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct bg { }
+    internal unsafe struct NarrowString { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct bh { }
+    internal unsafe struct WideString { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct bi { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct bj { }
+    internal unsafe struct CharAllocator { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct bk { }
+    internal unsafe struct WideCharAllocator { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct bm { }
+    internal unsafe struct OutputStream { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct bn { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -439,7 +439,7 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern SPIni.c_ServiceApplicationProxy* erd(void* p0, SPIni.c_ServiceApplicationProxy* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error exl(SPIni.c_SharePointEntities_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
+    internal static extern lmx.elmx_error exl(SPIni.c_SharePointEntities_2* p0, lmx.c_xml_reader* p1, stlp_std.NarrowString* p2);
     internal static uint __native_dllmain_reason;
     internal static __enative_startup_state __native_startup_state;
     internal static uint __native_vcclrit_reason;
@@ -453,9 +453,9 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.bg* p1);
+    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.NarrowString* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.bm* p1);
+    internal static extern lmx.elmx_error fip(SPIni.c_SharePointEntities* p0, stlp_std.OutputStream* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern lmx.elmx_error fiq(SPIni.c_SharePointEntities* p0, sbyte* p1, ulong p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
@@ -473,13 +473,13 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern SPParam.c_RestoreFarmOptions* fzp(void* p0, SPParam.c_RestoreFarmOptions* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error gcv(SPParam.c_SharePoint2k10Parameter_2* p0, lmx.c_xml_reader* p1, stlp_std.bg* p2);
+    internal static extern lmx.elmx_error gcv(SPParam.c_SharePoint2k10Parameter_2* p0, lmx.c_xml_reader* p1, stlp_std.NarrowString* p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bg* p1);
+    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.NarrowString* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.bm* p1);
+    internal static extern lmx.elmx_error gdj(SPParam.c_SharePoint2k10Parameter* p0, stlp_std.OutputStream* p1);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern lmx.elmx_error gdk(SPParam.c_SharePoint2k10Parameter* p0, sbyte* p1, ulong p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
