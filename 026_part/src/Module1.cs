@@ -979,7 +979,7 @@ internal partial class Module1
     /// Each copy must later be released by its own FreeHandle, or the target stays rooted.
     /// </summary>
     [SpecialName]
-    internal static unsafe es* CopyHandle(es* a, es* r)
+    internal static unsafe SPV2BridgeHandle* CopyHandle(SPV2BridgeHandle* a, SPV2BridgeHandle* r)
     {
         // The slot holds the raw GCHandle value as a 64-bit integer. A zero slot means no handle.
         nint source = new IntPtr(*(long*)r);
@@ -990,7 +990,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(es* a)
+    internal static unsafe void FreeHandle(SPV2BridgeHandle* a)
     {
         // Freeing the handle lets the target be collected once nothing else refers to it. The slot
         // is then zeroed so a later free or read can see that it is empty.
@@ -1004,7 +1004,7 @@ internal partial class Module1
     /// Assignment reuses the existing handle in a and only retargets it, so no handle is allocated
     /// or freed. Both a and r must already hold live handles.
     /// </summary>
-    internal static unsafe es* AssignHandle(es* a, es* r)
+    internal static unsafe SPV2BridgeHandle* AssignHandle(SPV2BridgeHandle* a, SPV2BridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1018,10 +1018,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same copy rule as for es: each copy owns its own GCHandle.
+    /// Same copy rule as for SPV2BridgeHandle: each copy owns its own GCHandle.
     /// </summary>
     [SpecialName]
-    internal static unsafe et* CopyHandle(et* a, et* r)
+    internal static unsafe SPV2WSSBridgeHandle* CopyHandle(SPV2WSSBridgeHandle* a, SPV2WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1031,7 +1031,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(et* a)
+    internal static unsafe void FreeHandle(SPV2WSSBridgeHandle* a)
     {
         nint intPtr = new IntPtr(*(long*)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1043,7 +1043,7 @@ internal partial class Module1
     /// Retargets a's handle to r's object. The cast checks that the target is the WSS V2 bridge
     /// interface.
     /// </summary>
-    internal static unsafe et* AssignHandle(et* a, et* r)
+    internal static unsafe SPV2WSSBridgeHandle* AssignHandle(SPV2WSSBridgeHandle* a, SPV2WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1055,7 +1055,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe eu* CopyHandle(eu* a, eu* r)
+    internal static unsafe SPV3BridgeHandle* CopyHandle(SPV3BridgeHandle* a, SPV3BridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1065,7 +1065,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(eu* a)
+    internal static unsafe void FreeHandle(SPV3BridgeHandle* a)
     {
         nint intPtr = new IntPtr(*(long*)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1077,7 +1077,7 @@ internal partial class Module1
     /// Retargets a's handle. The target must implement the V3 MOSS bridge interface, or the cast
     /// throws before a is touched.
     /// </summary>
-    internal static unsafe eu* AssignHandle(eu* a, eu* r)
+    internal static unsafe SPV3BridgeHandle* AssignHandle(SPV3BridgeHandle* a, SPV3BridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1089,7 +1089,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe ev* CopyHandle(ev* a, ev* r)
+    internal static unsafe SPV3WSSBridgeHandle* CopyHandle(SPV3WSSBridgeHandle* a, SPV3WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1099,7 +1099,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(ev* a)
+    internal static unsafe void FreeHandle(SPV3WSSBridgeHandle* a)
     {
         nint intPtr = new IntPtr(*(long*)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1110,7 +1110,7 @@ internal partial class Module1
     /// <summary>
     /// Retargets a's handle. The target must implement the V3 WSS bridge interface.
     /// </summary>
-    internal static unsafe ev* AssignHandle(ev* a, ev* r)
+    internal static unsafe SPV3WSSBridgeHandle* AssignHandle(SPV3WSSBridgeHandle* a, SPV3WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1122,7 +1122,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe ew* CopyHandle(ew* a, ew* r)
+    internal static unsafe SPV4BridgeHandle* CopyHandle(SPV4BridgeHandle* a, SPV4BridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1132,7 +1132,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(ew* a)
+    internal static unsafe void FreeHandle(SPV4BridgeHandle* a)
     {
         nint intPtr = new IntPtr(*(long*)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1143,7 +1143,7 @@ internal partial class Module1
     /// <summary>
     /// Retargets a's handle. The target must implement the V4 MOSS bridge interface.
     /// </summary>
-    internal static unsafe ew* AssignHandle(ew* a, ew* r)
+    internal static unsafe SPV4BridgeHandle* AssignHandle(SPV4BridgeHandle* a, SPV4BridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1155,7 +1155,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe ex* CopyHandle(ex* a, ex* r)
+    internal static unsafe SPV4WSSBridgeHandle* CopyHandle(SPV4WSSBridgeHandle* a, SPV4WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -1165,7 +1165,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(ex* a)
+    internal static unsafe void FreeHandle(SPV4WSSBridgeHandle* a)
     {
         nint intPtr = new IntPtr(*(long*)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1176,7 +1176,7 @@ internal partial class Module1
     /// <summary>
     /// Retargets a's handle. The target must implement the V4 WSS bridge interface.
     /// </summary>
-    internal static unsafe ex* AssignHandle(ex* a, ex* r)
+    internal static unsafe SPV4WSSBridgeHandle* AssignHandle(SPV4WSSBridgeHandle* a, SPV4WSSBridgeHandle* r)
     {
         nint source = new IntPtr(*(long*)r);
         GCHandle sourceHandle = (GCHandle)source;
@@ -2378,42 +2378,42 @@ internal partial class Module1
     /// Each getter reads the GCHandle stored in the slot and casts its target. A freed or zeroed
     /// slot must not be passed in.
     /// </summary>
-    internal static unsafe SPV2BridgeServer.InterfaceImplementation GetBridgeInterface(es* a)
+    internal static unsafe SPV2BridgeServer.InterfaceImplementation GetBridgeInterface(SPV2BridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
         return (SPV2BridgeServer.InterfaceImplementation)target.Target;
     }
 
-    internal static unsafe SPV2WSSBridgeServer.IManagedInterface_WSSDB GetBridgeInterface(et* a)
+    internal static unsafe SPV2WSSBridgeServer.IManagedInterface_WSSDB GetBridgeInterface(SPV2WSSBridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
         return (SPV2WSSBridgeServer.IManagedInterface_WSSDB)target.Target;
     }
 
-    internal static unsafe SPV3BridgeServer.IManagedInterface_MOSSDB GetBridgeInterface(eu* a)
+    internal static unsafe SPV3BridgeServer.IManagedInterface_MOSSDB GetBridgeInterface(SPV3BridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
         return (SPV3BridgeServer.IManagedInterface_MOSSDB)target.Target;
     }
 
-    internal static unsafe SPV3WSSBridgeServer.IManagedInterface_WSSV3DB GetBridgeInterface(ev* a)
+    internal static unsafe SPV3WSSBridgeServer.IManagedInterface_WSSV3DB GetBridgeInterface(SPV3WSSBridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
         return (SPV3WSSBridgeServer.IManagedInterface_WSSV3DB)target.Target;
     }
 
-    internal static unsafe SPV4BridgeServer.IManagedInterface_MOSSV4DB GetBridgeInterface(ew* a)
+    internal static unsafe SPV4BridgeServer.IManagedInterface_MOSSV4DB GetBridgeInterface(SPV4BridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;
         return (SPV4BridgeServer.IManagedInterface_MOSSV4DB)target.Target;
     }
 
-    internal static unsafe SPV4WSSBridgeServer.IManagedInterface_WSSV4DB GetBridgeInterface(ex* a)
+    internal static unsafe SPV4WSSBridgeServer.IManagedInterface_WSSV4DB GetBridgeInterface(SPV4WSSBridgeHandle* a)
     {
         nint num = new IntPtr(*(long*)a);
         GCHandle target = (GCHandle)num;

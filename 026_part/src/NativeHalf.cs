@@ -31,19 +31,19 @@ internal unsafe struct CVPlatformInfo { }
 internal unsafe struct CvSPDBSubclient { }
 internal enum cvTaskOptions {  }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct es { }
+internal unsafe struct SPV2BridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct et { }
+internal unsafe struct SPV2WSSBridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct eu { }
+internal unsafe struct SPV3BridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct ev { }
+internal unsafe struct SPV3WSSBridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct EvEvent { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct ew { }
+internal unsafe struct SPV4BridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct ex { }
+internal unsafe struct SPV4WSSBridgeHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct IniParser { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using SPV2BridgeServer;
 using Xunit;
 using Module1 = bridgemodule::Module1;
-using es = bridgemodule::es;
+using SPV2BridgeHandle = bridgemodule::SPV2BridgeHandle;
 
 namespace Tests.BridgeModule
 {
@@ -18,17 +18,17 @@ namespace Tests.BridgeModule
             GC.SuppressFinalize(first); GC.SuppressFinalize(second); // their destructors write to a console that is gone at exit
             long slot = (long)GCHandle.ToIntPtr(GCHandle.Alloc(first)), copy = 0;
             long other = (long)GCHandle.ToIntPtr(GCHandle.Alloc(second)), text = (long)GCHandle.ToIntPtr(GCHandle.Alloc("no bridge"));
-            Module1.CopyHandle((es*)&copy, (es*)&slot);
+            Module1.CopyHandle((SPV2BridgeHandle*)&copy, (SPV2BridgeHandle*)&slot);
             Assert.NotEqual(slot, copy);
-            Assert.Same(first, Module1.GetBridgeInterface((es*)&copy));
-            Module1.AssignHandle((es*)&copy, (es*)&other);
-            Assert.Same(second, Module1.GetBridgeInterface((es*)&copy));
-            Assert.Same(first, Module1.GetBridgeInterface((es*)&slot));
+            Assert.Same(first, Module1.GetBridgeInterface((SPV2BridgeHandle*)&copy));
+            Module1.AssignHandle((SPV2BridgeHandle*)&copy, (SPV2BridgeHandle*)&other);
+            Assert.Same(second, Module1.GetBridgeInterface((SPV2BridgeHandle*)&copy));
+            Assert.Same(first, Module1.GetBridgeInterface((SPV2BridgeHandle*)&slot));
             bool refused = false;
-            try { Module1.AssignHandle((es*)&copy, (es*)&text); } catch (InvalidCastException) { refused = true; }
+            try { Module1.AssignHandle((SPV2BridgeHandle*)&copy, (SPV2BridgeHandle*)&text); } catch (InvalidCastException) { refused = true; }
             Assert.True(refused);
-            Assert.Same(second, Module1.GetBridgeInterface((es*)&copy));
-            Module1.FreeHandle((es*)&copy);
+            Assert.Same(second, Module1.GetBridgeInterface((SPV2BridgeHandle*)&copy));
+            Module1.FreeHandle((SPV2BridgeHandle*)&copy);
             Assert.Equal(0L, copy);
         }
     }
