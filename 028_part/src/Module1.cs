@@ -261,7 +261,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void FreeHandle(ck* e)
+	internal static unsafe void FreeHandle(DirectDipBackupHandle* e)
 	{
 		// Frees the handle stored in e and then zeroes the slot. The zero keeps a stale handle
 		// value from being converted and freed again. Calling this on a slot that is already zero
@@ -276,7 +276,7 @@ internal partial class Module1
 	/// Unlike CopyHandle, no handle is allocated here. Both e and r must already hold live handles; e's
 	/// handle is retargeted to r's object, and r stays valid.
 	/// </summary>
-	internal static unsafe ck* AssignHandle(ck* e, ck* r)
+	internal static unsafe DirectDipBackupHandle* AssignHandle(DirectDipBackupHandle* e, DirectDipBackupHandle* r)
 	{
 		SPDirectDipInterfaces.ISPDirectDipBackup ispdirectDipBackup = null;
 		IntPtr intPtr = new IntPtr(*(long*)r);
@@ -289,9 +289,9 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void FreeHandle(cl* e)
+	internal static unsafe void FreeHandle(OfflineBackupHelperHandle* e)
 	{
-		// Same release-and-zero sequence as FreeHandle(ck*), applied to the offline helper handle.
+		// Same release-and-zero sequence as FreeHandle(DirectDipBackupHandle*), applied to the offline helper handle.
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
 		gchandle.Free();
@@ -299,10 +299,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same as AssignHandle(ck*, ck*) for the offline helper: e's existing handle is retargeted, and no handle is
+	/// Same as AssignHandle(DirectDipBackupHandle*, DirectDipBackupHandle*) for the offline helper: e's existing handle is retargeted, and no handle is
 	/// allocated or freed.
 	/// </summary>
-	internal static unsafe cl* AssignHandle(cl* e, cl* r)
+	internal static unsafe OfflineBackupHelperHandle* AssignHandle(OfflineBackupHelperHandle* e, OfflineBackupHelperHandle* r)
 	{
 		SPDirectDipInterfaces.ISPOfflineBackupHelper ispofflineBackupHelper = null;
 		IntPtr intPtr = new IntPtr(*(long*)r);
@@ -568,7 +568,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe SPDocInterface.ISPBackup GetHandleTarget(qb* e)
+	internal static unsafe SPDocInterface.ISPBackup GetHandleTarget(SPBackupHandle* e)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -578,7 +578,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe qc* SetHandleTarget(qc* e, string t)
+	internal static unsafe StringHandle* SetHandleTarget(StringHandle* e, string t)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -586,7 +586,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal static unsafe string GetHandleTarget(qc* e)
+	internal static unsafe string GetHandleTarget(StringHandle* e)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)e);
 		GCHandle gchandle = (GCHandle)intPtr;
@@ -716,7 +716,7 @@ internal partial class Module1
 	/// Allocates a fresh handle to the same target rather than sharing r's handle. e and r can then
 	/// each be freed once, independently, without one invalidating the other.
 	/// </summary>
-	internal static unsafe ck* CopyHandle(ck* e, ck* r)
+	internal static unsafe DirectDipBackupHandle* CopyHandle(DirectDipBackupHandle* e, DirectDipBackupHandle* r)
 	{
 		IntPtr sourcePtr = new IntPtr(*(long*)r);
 		GCHandle source = (GCHandle)sourcePtr;
@@ -726,10 +726,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same rule as CopyHandle(ck*, ck*): e receives its own new handle to r's target, and that handle must be freed
+	/// Same rule as CopyHandle(DirectDipBackupHandle*, DirectDipBackupHandle*): e receives its own new handle to r's target, and that handle must be freed
 	/// separately from r's.
 	/// </summary>
-	internal static unsafe cl* CopyHandle(cl* e, cl* r)
+	internal static unsafe OfflineBackupHelperHandle* CopyHandle(OfflineBackupHelperHandle* e, OfflineBackupHelperHandle* r)
 	{
 		IntPtr sourcePtr = new IntPtr(*(long*)r);
 		GCHandle source = (GCHandle)sourcePtr;
@@ -739,7 +739,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void FreeHandle(qb* e)
+	internal static unsafe void FreeHandle(SPBackupHandle* e)
 	{
 		// Same release-and-zero sequence, applied to the ISPBackup handle.
 		IntPtr intPtr = new IntPtr(*(long*)e);
@@ -749,7 +749,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe qc* AllocHandle(qc* e)
+	internal static unsafe StringHandle* AllocHandle(StringHandle* e)
 	{
 		// The handle is allocated with a null target. SetHandleTarget later sets the string, and GetHandleTarget returns
 		// null until it does. Every AllocHandle must be paired with a FreeHandle.
@@ -759,7 +759,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static unsafe void FreeHandle(qc* e)
+	internal static unsafe void FreeHandle(StringHandle* e)
 	{
 		// Frees the string handle that AllocHandle created and zeroes the slot.
 		IntPtr intPtr = new IntPtr(*(long*)e);

@@ -17,9 +17,9 @@ internal unsafe struct CFailedItemsWriter { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct CFileBackup { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct ck { }
+internal unsafe struct DirectDipBackupHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct cl { }
+internal unsafe struct OfflineBackupHelperHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct CRaw_ScopeRole_t { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -43,9 +43,9 @@ internal unsafe struct CVDBMem { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct EarlyStubDataReader { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct qb { }
+internal unsafe struct SPBackupHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-internal unsafe struct qc { }
+internal unsafe struct StringHandle { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
 internal unsafe struct SharePointDocBackup { }
 [NativeCppClass, StructLayout(LayoutKind.Sequential)]
