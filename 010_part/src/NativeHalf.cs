@@ -243,9 +243,9 @@ namespace SRMReports
 namespace stlp_std
 {
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct dx { }
+    internal unsafe struct WideString { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
-    internal unsafe struct ea { }
+    internal unsafe struct NarrowString { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
     internal unsafe struct eg { }
     [NativeCppClass, StructLayout(LayoutKind.Sequential)]
@@ -1333,7 +1333,7 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void eqo(FsRestoreObjectsFactory* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern bool erh(FsRestoreNTObjectsFactory* p0, stlp_std.ea* p1, stlp_std.ea* p2, ulong p3, ulong p4);
+    internal static extern bool erh(FsRestoreNTObjectsFactory* p0, stlp_std.NarrowString* p1, stlp_std.NarrowString* p2, ulong p3, ulong p4);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern bool erl(FsRestoreNTObjectsFactory* p0, sbyte* p1, sbyte* p2, void* p3, void* p4);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
@@ -1356,25 +1356,25 @@ unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void ffd(CVPlatformInfo* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern void ffg(stlp_std.dx* p0);
+    internal static extern void ffg(stlp_std.WideString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern void ffk(stlp_std.ea* p0);
+    internal static extern void ffk(stlp_std.NarrowString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void ffo(void* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern sbyte* fgr(stlp_std.ea* p0);
+    internal static extern sbyte* fgr(stlp_std.NarrowString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern sbyte* fgs(stlp_std.ea* p0);
+    internal static extern sbyte* fgs(stlp_std.NarrowString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern ulong fgu(stlp_std.ea* p0);
+    internal static extern ulong fgu(stlp_std.NarrowString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern ulong fhg(stlp_std.dx* p0);
+    internal static extern ulong fhg(stlp_std.WideString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern int fhn(sbyte* p0, sbyte* p1, sbyte* p2, sbyte* p3);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern sbyte* fhx(stlp_std.ea* p0);
+    internal static extern sbyte* fhx(stlp_std.NarrowString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern char* fhy(stlp_std.dx* p0);
+    internal static extern char* fhy(stlp_std.WideString* p0);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern int fii(char* p0, char* p1, ulong p2);
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]

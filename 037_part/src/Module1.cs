@@ -90,7 +90,7 @@ internal static unsafe partial class Module1
 		return true;
 	}
 
-	internal static void ObjectRename(FsRestoreObject* p, stlp_std.ea* newPath, CXFileHeader* savedHeader, int version)
+	internal static void ObjectRename(FsRestoreObject* p, stlp_std.NarrowString* newPath, CXFileHeader* savedHeader, int version)
 	{
 	}
 
@@ -166,7 +166,7 @@ internal static unsafe partial class Module1
 		return false;
 	}
 
-	internal static int FactoryConvertFileName(FsRestoreObjectsFactory* p, stlp_std.ea* strFileName, stlp_std.dx* wstrFileName)
+	internal static int FactoryConvertFileName(FsRestoreObjectsFactory* p, stlp_std.NarrowString* strFileName, stlp_std.WideString* wstrFileName)
 	{
 		return 0;
 	}
@@ -181,7 +181,7 @@ internal static unsafe partial class Module1
 		return false;
 	}
 
-	internal static bool FactoryFindMapping(FsRestoreObjectsFactory* p, stlp_std.ea* sSrcPath, stlp_std.ea* sDestPath)
+	internal static bool FactoryFindMapping(FsRestoreObjectsFactory* p, stlp_std.NarrowString* sSrcPath, stlp_std.NarrowString* sDestPath)
 	{
 		return false;
 	}
@@ -191,11 +191,11 @@ internal static unsafe partial class Module1
 		return 1;
 	}
 
-	internal static void FactoryToUnixPath(FsRestoreObjectsFactory* p, sbyte* ntPath, stlp_std.ea* unixPath)
+	internal static void FactoryToUnixPath(FsRestoreObjectsFactory* p, sbyte* ntPath, stlp_std.NarrowString* unixPath)
 	{
 	}
 
-	internal static bool FactoryIsSamePath(FsRestoreObjectsFactory* p, stlp_std.ea* toPath, stlp_std.ea* fromPath)
+	internal static bool FactoryIsSamePath(FsRestoreObjectsFactory* p, stlp_std.NarrowString* toPath, stlp_std.NarrowString* fromPath)
 	{
 		return false;
 	}
@@ -312,7 +312,7 @@ internal static unsafe partial class Module1
 
 	internal static void Destroy(stlp_std.jk* p)
 	{
-		ffk((stlp_std.ea*)p);
+		ffk((stlp_std.NarrowString*)p);
 	}
 
 	internal static void ReportError(FclRestore* p, uint dwErr, sbyte* FileName, ulong FRN, ulong nNumberOfBytesToWrite)
@@ -374,7 +374,7 @@ internal static unsafe partial class Module1
 
 	internal static void Destroy(RestoreItemMetaData_t* p)
 	{
-		ffg((stlp_std.dx*)p);
+		ffg((stlp_std.WideString*)p);
 	}
 
 	internal static void FclOnFileHeader(FclRestore* p, FSRPreHeader* preHdr, CXFileHeader* fileHdr)
@@ -396,7 +396,7 @@ internal static unsafe partial class Module1
 		return 1;
 	}
 
-	internal static bool FclSetMetadataFolder(FclRestore* p, stlp_std.ea* sMetadataFolder)
+	internal static bool FclSetMetadataFolder(FclRestore* p, stlp_std.NarrowString* sMetadataFolder)
 	{
 		return true;
 	}
@@ -735,12 +735,12 @@ internal static unsafe partial class Module1
 	/// Lengths are compared first, so fik only runs over spans of equal length. Strings of
 	/// different lengths are never passed to it.
 	/// </summary>
-	internal static bool StringEquals(stlp_std.ea* left, stlp_std.ea* right)
+	internal static bool StringEquals(stlp_std.NarrowString* left, stlp_std.NarrowString* right)
 	{
 		return fgu(left) == fgu(right) && fik(fhx(left), fhx(right), fgu(left)) == 0;
 	}
 
-	internal static bool StringLess(stlp_std.ea* left, stlp_std.ea* right)
+	internal static bool StringLess(stlp_std.NarrowString* left, stlp_std.NarrowString* right)
 	{
 		return fhn(fgr(left), fgs(left), fgr(right), fgs(right)) < 0;
 	}
@@ -749,7 +749,7 @@ internal static unsafe partial class Module1
 	/// text must be a terminated string, since fio measures it before the compare. A string with an
 	/// embedded terminator cannot equal a shorter text.
 	/// </summary>
-	internal static bool StringEquals(stlp_std.ea* left, sbyte* text)
+	internal static bool StringEquals(stlp_std.NarrowString* left, sbyte* text)
 	{
 		ulong length = fio(text);
 		return fgu(left) == length && fik(fhx(left), text, length) == 0;
@@ -759,7 +759,7 @@ internal static unsafe partial class Module1
 	/// This is the wide-character form of the check above. The length comes from fim, and the
 	/// characters are compared with fii.
 	/// </summary>
-	internal static bool StringEquals(stlp_std.dx* left, char* text)
+	internal static bool StringEquals(stlp_std.WideString* left, char* text)
 	{
 		ulong length = fim(text);
 		return fhg(left) == length && fii(fhy(left), text, length) == 0;
@@ -928,7 +928,7 @@ internal static unsafe partial class Module1
 		return cok;
 	}
 
-	internal static bool NtFactoryFindMapping(FsRestoreNTObjectsFactory* p, stlp_std.ea* sSrcPath, stlp_std.ea* sDestPath)
+	internal static bool NtFactoryFindMapping(FsRestoreNTObjectsFactory* p, stlp_std.NarrowString* sSrcPath, stlp_std.NarrowString* sDestPath)
 	{
 		// The two trailing arguments are passed as zero.
 		return erh(p, sSrcPath, sDestPath, 0ul, 0ul);
@@ -936,7 +936,7 @@ internal static unsafe partial class Module1
 
 	internal static void Destroy(restoreMapFileEntry* p)
 	{
-		ffk((stlp_std.ea*)p);
+		ffk((stlp_std.NarrowString*)p);
 	}
 
 	internal static bool NtFactoryCheckPaths(FsRestoreNTObjectsFactory* p, sbyte* toPath, sbyte* fromPath)
