@@ -117,7 +117,7 @@ namespace MOSS2007
             {
                 e.ToString();
                 // Ignore if the user cannot take down the approve
-                // This is to handle "Issue 437 DocServer Unpublish fails for backups" during Backups
+                // This handles unpublish failing during backups
                 return;
             }
             return;
@@ -135,7 +135,7 @@ namespace MOSS2007
             {
                 e.ToString();
                 // Ignore if the user cannot approve the item
-                // This is so to handle "Issue 242 DocServer Restore - Cannot approve a content approved item"
+                // This handles a restore that cannot approve a content-approved item
                 return;
             }
             return;
@@ -1038,7 +1038,7 @@ namespace MOSS2007
                                 spAlert.AlertFrequency = alertFrequency;
                                 spAlert.User = spUser;
                                 spAlert.List = list;
-                                //BUG:6605 set AlwaysNotify default value to true to make sure alert get notified even users don't have permissions
+                                //Set AlwaysNotify default value to true to make sure alert get notified even users don't have permissions
                                 spAlert.AlwaysNotify = true;
                                 if (sAlertStatus.ToLower().Contains("on"))
                                 {
@@ -2907,7 +2907,7 @@ namespace MOSS2007
         {
             try
             {
-                // CR 176761 The User Interface has come up with the strangest permission for me
+                // Handles the User Interface coming up with the strangest permission for a user
                 XmlNode root = xmlPrivileges.GetRootNode();
                 XmlNodeList ndListPermissions = root.SelectNodes("Permissions/SPRoleAssignment");
 
@@ -2927,7 +2927,7 @@ namespace MOSS2007
                 bool bRAMatched = false;
                 foreach (XmlNode ndRoleAssignment in ndListPermissions)
                 {
-                    // CR 191958 ( newly added user should be inserted as User not as a Group 
+                    // Newly added user should be inserted as User not as a Group 
                     // Declaring within the loop to avoid previously added user for next iteration
                     bool bNewUserAdded = false;
 
@@ -3151,7 +3151,7 @@ namespace MOSS2007
                 bool bRAMatched = false;
                 foreach (XmlNode ndRoleAssignment in assignments)
                 {
-                    // CR 191958 ( newly added user should be inserted as User not as a Group 
+                    // Newly added user should be inserted as User not as a Group 
                     // Declaring within the loop to avoid previously added user for next iteration
                     bool bNewUserAdded = false;
 

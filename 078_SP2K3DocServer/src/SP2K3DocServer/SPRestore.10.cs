@@ -563,7 +563,7 @@ namespace SP2K3DocServer
 
                                 if (bIsCheckedInItem)
                                 {
-                                    // Bug 1704448, Unpublish doc if its checked-in in published and major version only wss library
+                                    // Unpublish doc if its checked-in in published and major version only wss library
                                     UnpublishDoc(ref file, sCheckinComment2);
                                 }
                             }
