@@ -30,22 +30,22 @@ namespace SP2K3DocServer
 
         public static SharePointListTemplateType[] SPListTypes = 
         {
-            new SharePointListTemplateType(104, "Announcements"),
-            new SharePointListTemplateType(105, "Contacts"),
-            new SharePointListTemplateType(120, "CustomGrid"),
-            new SharePointListTemplateType(108, "DiscussionBoard"),
-            new SharePointListTemplateType(106, "Events"),
-            new SharePointListTemplateType(100, "GenericList"),
-            new SharePointListTemplateType(1100, "IssueTracking"),
-            new SharePointListTemplateType(103, "Links"),
-            new SharePointListTemplateType(114, "ListTemplateCatalog"),
-            new SharePointListTemplateType(102, "Survey"),
-            new SharePointListTemplateType(107, "Tasks"),
-            new SharePointListTemplateType(113, "WebPartCatalog"),
-            new SharePointListTemplateType(111, "WebTemplateCatalog"),
-            new SharePointListTemplateType(101, "DocumentLibrary"),
-            new SharePointListTemplateType(109, "PictureLibrary"),
-            new SharePointListTemplateType(115, "XMLForm")
+            new SharePointListTemplateType((int)SPListTemplateType.Announcements, "Announcements"),
+            new SharePointListTemplateType((int)SPListTemplateType.Contacts, "Contacts"),
+            new SharePointListTemplateType((int)SPListTemplateType.CustomGrid, "CustomGrid"),
+            new SharePointListTemplateType((int)SPListTemplateType.DiscussionBoard, "DiscussionBoard"),
+            new SharePointListTemplateType((int)SPListTemplateType.Events, "Events"),
+            new SharePointListTemplateType((int)SPListTemplateType.GenericList, "GenericList"),
+            new SharePointListTemplateType((int)SPListTemplateType.IssueTracking, "IssueTracking"),
+            new SharePointListTemplateType((int)SPListTemplateType.Links, "Links"),
+            new SharePointListTemplateType((int)SPListTemplateType.ListTemplateCatalog, "ListTemplateCatalog"),
+            new SharePointListTemplateType((int)SPListTemplateType.Survey, "Survey"),
+            new SharePointListTemplateType((int)SPListTemplateType.Tasks, "Tasks"),
+            new SharePointListTemplateType((int)SPListTemplateType.WebPartCatalog, "WebPartCatalog"),
+            new SharePointListTemplateType((int)SPListTemplateType.WebTemplateCatalog, "WebTemplateCatalog"),
+            new SharePointListTemplateType((int)SPListTemplateType.DocumentLibrary, "DocumentLibrary"),
+            new SharePointListTemplateType((int)SPListTemplateType.PictureLibrary, "PictureLibrary"),
+            new SharePointListTemplateType((int)SPListTemplateType.XMLForm, "XMLForm")
         };
 
         public bool CanPerformDBRestore(System.Collections.Hashtable attributeMap, string databaseName, string tableName, string webId, string siteId, string listId, string dirName, string leafName)
