@@ -123,7 +123,7 @@ namespace MOSS2010
                 // The assembly is loaded by partial name; if it fails to load, both
                 // navigation settings and column defaults are skipped.
                 Assembly afile4 = Assembly.LoadWithPartialName("Microsoft.Office.DocumentManagement");
-                object[] njgh = new object[] { list };
+                object[] listArgs = new object[] { list };
                 object mdret = null;
                 try
                 {
@@ -132,7 +132,7 @@ namespace MOSS2010
                                                                         true, true);
                     object mdnavinst = Activator.CreateInstance(mdnavfile);
                     mdret = mdnavfile.InvokeMember("GetMetadataNavigationSettings", BindingFlags.InvokeMethod, null,
-                                                                        mdnavinst, njgh);
+                                                                        mdnavinst, listArgs);
 
                     bool bNavSettingsPresent = false;
                     // IsEnabled is compared as text, case-insensitively; a null SettingsXml throws
@@ -161,11 +161,11 @@ namespace MOSS2010
                     Type coldfltvalfile = afile4.GetType("Microsoft.Office.DocumentManagement.MetadataDefaults", true, true);
                     // The same argument array as the navigation call is reused, so the constructor
                     // receives the list.
-                    object coldfltvalinst = Activator.CreateInstance(coldfltvalfile, njgh); //uses same params as ctor
-                    object[] njghf2 = new object[] { list.RootFolder };
+                    object coldfltvalinst = Activator.CreateInstance(coldfltvalfile, listArgs); //uses same params as ctor
+                    object[] rootFolderArgs = new object[] { list.RootFolder };
                     // Defaults are read for the root folder only, so values set on subfolders are
                     // not recorded.
-                    mdret = coldfltvalfile.InvokeMember("GetDefaultMetadata", BindingFlags.InvokeMethod, null, coldfltvalinst, njghf2);
+                    mdret = coldfltvalfile.InvokeMember("GetDefaultMetadata", BindingFlags.InvokeMethod, null, coldfltvalinst, rootFolderArgs);
                     //Pair is an System.Web.UI namespace object with properties 'First' and 'Second' that are objects.
                     System.Web.UI.Pair[] apairs = (System.Web.UI.Pair[])mdret;
                     int numpairs = 0;
