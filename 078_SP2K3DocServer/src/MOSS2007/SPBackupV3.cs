@@ -2027,7 +2027,7 @@ namespace MOSS2007
                     /////////////////////////////////////////////////////
                     if (itemVersion.Length > 0 && itemVersion.Trim().CompareTo("-1") != 0)
                     {
-                        itemVersionObj = (SPListItemVersion)item.Versions.GetVersionFromLabel(itemVersion);
+                        itemVersionObj = item.Versions.GetVersionFromLabel(itemVersion);
                     }
                     else
                     {

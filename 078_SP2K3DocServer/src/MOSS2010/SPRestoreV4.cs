@@ -31,7 +31,7 @@ namespace MOSS2010
 
                 // The fields are looked up by fixed ids and matched against the list by static
                 // name, so a field that is already present is not added a second time.
-                SPField spField = (SPField)list.ParentWeb.AvailableFields[new Guid(strUsersMyRatingId)];
+                SPField spField = list.ParentWeb.AvailableFields[new Guid(strUsersMyRatingId)];
                 if (spField != null && list.Fields.ContainsField(spField.StaticName) == false)
                 {
                     // The first field is added to the default view; the second is added to content
@@ -42,7 +42,7 @@ namespace MOSS2010
                 {
                 }
 
-                spField = (SPField)list.ParentWeb.AvailableFields[new Guid(strGroupRatingId)];
+                spField = list.ParentWeb.AvailableFields[new Guid(strGroupRatingId)];
                 if (spField != null && list.Fields.ContainsField(spField.StaticName) == false)
                 {
                     list.Fields.AddFieldAsXml(spField.SchemaXml, false, Microsoft.SharePoint.SPAddFieldOptions.AddToAllContentTypes);
