@@ -67,8 +67,8 @@ namespace MOSS2010
 				// Each flag is applied only when its cached value is "true", ignoring case. A
 				// missing or false value leaves the list's current setting unchanged and never
 				// turns it off.
-				string strHasKeywordsField = (string) htCachedMetaData["DisableGridEditing"];
-			    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+				string strCachedValue = (string) htCachedMetaData["DisableGridEditing"];
+			    if (strCachedValue != null && strCachedValue.ToLower() == "true")
 			    {
 			        list.DisableGridEditing = true;
 			    }
@@ -76,8 +76,8 @@ namespace MOSS2010
                 {
                 }
 
-                strHasKeywordsField = (string) htCachedMetaData["ExcludeFromOfflineClient"];
-			    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+                strCachedValue = (string) htCachedMetaData["ExcludeFromOfflineClient"];
+			    if (strCachedValue != null && strCachedValue.ToLower() == "true")
 			    {
 			        list.ExcludeFromOfflineClient = true;
 			    }
@@ -85,8 +85,8 @@ namespace MOSS2010
                 {
                 }
 
-                strHasKeywordsField = (string) htCachedMetaData["NavigateForFormsPages"];
-			    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+                strCachedValue = (string) htCachedMetaData["NavigateForFormsPages"];
+			    if (strCachedValue != null && strCachedValue.ToLower() == "true")
 			    {
 			        list.NavigateForFormsPages = true;
 			    }
@@ -98,19 +98,19 @@ namespace MOSS2010
 				// still get restored.
 				try
 				{
-                    strHasKeywordsField = (string) htCachedMetaData["ValidationFormula"];
-			        if (strHasKeywordsField != null && strHasKeywordsField.Length > 0)
+                    strCachedValue = (string) htCachedMetaData["ValidationFormula"];
+			        if (strCachedValue != null && strCachedValue.Length > 0)
 			        {
-			            list.ValidationFormula = SPEncode.HtmlDecode(strHasKeywordsField);
+			            list.ValidationFormula = SPEncode.HtmlDecode(strCachedValue);
 			        }
                     else 
                     {
                     }
 
-                    strHasKeywordsField = (string) htCachedMetaData["ValidationMessage"];
-			        if (strHasKeywordsField != null && strHasKeywordsField.Length > 0)
+                    strCachedValue = (string) htCachedMetaData["ValidationMessage"];
+			        if (strCachedValue != null && strCachedValue.Length > 0)
 			        {
-				        list.ValidationMessage = SPEncode.HtmlDecode(strHasKeywordsField);
+				        list.ValidationMessage = SPEncode.HtmlDecode(strCachedValue);
 			        }
 					else 
                     {
@@ -122,9 +122,9 @@ namespace MOSS2010
 
 				try 
 				{
-                    strHasKeywordsField = (string)htCachedMetaData["ListHasKeywordsField"];
+                    strCachedValue = (string)htCachedMetaData["ListHasKeywordsField"];
 
-                    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+                    if (strCachedValue != null && strCachedValue.ToLower() == "true")
                     {
                         // MetadataListFieldSettings and its members are reached by reflection.
                         // EnableKeywordsField, EnableMetadataPromotion and Update are looked up as
@@ -175,9 +175,9 @@ namespace MOSS2010
 
 				try 
 				{
-                    strHasKeywordsField = (string)htCachedMetaData["IsNavSettingsEnabled"];
+                    strCachedValue = (string)htCachedMetaData["IsNavSettingsEnabled"];
 
-                    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+                    if (strCachedValue != null && strCachedValue.ToLower() == "true")
                     {
                         // NavSettingsXml is stored in HTML-encoded form in the cached metadata and
                         // is decoded before it is saved.
@@ -199,9 +199,9 @@ namespace MOSS2010
 				// Column default values
 				try 
 				{
-                    strHasKeywordsField = (string)htCachedMetaData["IsColumnDefaultValuesEnabled"];
+                    strCachedValue = (string)htCachedMetaData["IsColumnDefaultValuesEnabled"];
 
-                    if (strHasKeywordsField != null && strHasKeywordsField.ToLower() == "true")
+                    if (strCachedValue != null && strCachedValue.ToLower() == "true")
                     {
                         string strVarName = "";
                         string strInternalName = "", strDefaultValue = "";
