@@ -100,7 +100,7 @@ namespace SP2K3DocServer.DataMigration
             catch (Exception e)
             {
                 errExceptionMsg = e.ToString();
-                return -1;
+                return (int)DocMigrationRetCodes.DMRET_ERROR;
             }
             return (int)DocMigrationRetCodes.DMRET_SUCCESS;
         }
@@ -798,7 +798,7 @@ namespace SP2K3DocServer.DataMigration
             catch (Exception ex)
             {
                 EvEventLogger.Instance.DebugLvl(2, EvEventLogger.Instance.GetMethodName(System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName, System.Reflection.MethodBase.GetCurrentMethod().Name), "Error activating feature to update item {0}", ex.ToString());
-                return -1;
+                return (int)DocMigrationRetCodes.DMRET_ERROR;
             }
             return (int)DocMigrationRetCodes.DMRET_SUCCESS;
         }
