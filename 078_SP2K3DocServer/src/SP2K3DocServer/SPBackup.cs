@@ -315,8 +315,7 @@ namespace SP2K3DocServer
                 if( lastindex > -1)
                 {
                     lastindex++;
-                    string sExtension = sFileName.Substring(lastindex);
-                    return sExtension;
+                    return sFileName.Substring(lastindex);
                 } 
                 return "";
             }
@@ -367,8 +366,7 @@ namespace SP2K3DocServer
 						{
 							if (grandchild.Name.ToLower () == "root")
 							{
-								string sPath = grandchild.Properties["Path"].Value.ToString ();
-								return sPath;
+								return grandchild.Properties["Path"].Value.ToString ();
 							}
 						}
 					}

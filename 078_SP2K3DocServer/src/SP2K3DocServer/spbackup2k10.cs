@@ -847,9 +847,7 @@ namespace SP2K3DocServer
 		{
 			WebPartPagesWebService sdws = new WebPartPagesWebService(web);
 			System.Guid gidVal = new Guid(guidVal);
-			string szData = sdws.GetWebPart(pageUrl, gidVal, Storage.Shared);
-
-			return szData;
+			return sdws.GetWebPart(pageUrl, gidVal, Storage.Shared);
 		}
 
 		/// <summary>

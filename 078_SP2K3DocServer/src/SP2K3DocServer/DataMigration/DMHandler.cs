@@ -183,8 +183,7 @@ namespace SP2K3DocServer.DataMigration
 		/// </summary>
 		protected static bool UpdateFieldReadOnlyProperty(ref string errExceptionMsg, ref Microsoft.SharePoint.SPField spField, bool spFieldValue)
 		{
-			bool success = true;
-			return success;
+			return true;
 		}
 		
 		/// <summary>

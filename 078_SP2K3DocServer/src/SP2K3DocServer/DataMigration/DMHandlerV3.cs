@@ -804,8 +804,7 @@ namespace SP2K3DocServer.DataMigration
         }
         protected override SPFileVersion GetSPFileVersion(ref SPFileVersionCollection spVersions, string  sVersion)
         {
-            SPFileVersion sPFileVersion = spVersions.GetVersionFromLabel(sVersion);
-            return sPFileVersion;
+            return spVersions.GetVersionFromLabel(sVersion);
         }
     }
 }
