@@ -340,11 +340,11 @@ namespace SP2K3DocServer
                         }
                         item = newSPFile.Item;
 
-                        int userCreatedById = userModifiedBy.ID;
-                        int userModifiedById = userCreatedBy.ID;
+                        int userModifiedById = userModifiedBy.ID;
+                        int userCreatedById = userCreatedBy.ID;
 
                         // Update both the date and author information on list items with empty files (i.e. InfoPath forms)
-                        UpdateItemSystemProperties(ref item, userCreatedById, userModifiedById, dttimeModified,
+                        UpdateItemSystemProperties(ref item, userModifiedById, userCreatedById, dttimeModified,
                             dttimeCreated, ref errExceptionMsg);
 
                         // List item moderation flags
@@ -532,12 +532,12 @@ namespace SP2K3DocServer
                             }
                             return -1;
                         }
-                        int userCreamodId = userModifiedBy.ID;
-                        int userCreamodId2 = userCreatedBy.ID;
+                        int userModifiedById = userModifiedBy.ID;
+                        int userCreatedById = userCreatedBy.ID;
 
                         //CHECKPOINT2.0  Restoring Modified information - always come after op that modifies item properties
                         // Update both the date and author information on list items with empty files (i.e. InfoPath forms)
-                        UpdateItemSystemProperties(ref item, userCreamodId, userCreamodId2, dttimeModified, dttimeCreated, ref errExceptionMsg);
+                        UpdateItemSystemProperties(ref item, userModifiedById, userCreatedById, dttimeModified, dttimeCreated, ref errExceptionMsg);
 
                         // List item moderation flags
                         if (RestoreListItemModerationInfo(ref errExceptionMsg, ref item, ref htCachedMetaData) != 0)
