@@ -9,6 +9,7 @@ using SPDocInterface;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Taxonomy;
 using SP2K3DocServer.DataMigration;
+using SP2K3DocServer.Common;
 using System.DirectoryServices;
 
 using System.Xml;
@@ -1066,7 +1067,7 @@ namespace MOSS2007
                         // Each alert of the whole web is checked against this list. List alerts
                         // are matched by list title without regard to case, so two lists whose
                         // titles differ only in case share their alerts.
-                        if (alertType == 1000) // list alert
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS) // list alert
                         {
                             if (sp2k7Alert.AlertType != SPAlertType.List)
                             {
@@ -1091,7 +1092,7 @@ namespace MOSS2007
                                 }
                             }
                         }
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_Type>{1}</ListAlert_{2}_Type>", numAlerts, sp2k7Alert.AlertType.ToString(), numAlerts);
                         }
@@ -1100,7 +1101,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_Type>{1}</DocAlert_{2}_Type>", numAlerts, sp2k7Alert.AlertType.ToString(), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_Title>{1}</ListAlert_{2}_Title>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.Title), numAlerts);
                         }
@@ -1109,7 +1110,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_Title>{1}</DocAlert_{2}_Title>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.Title), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_Frequency>{1}</ListAlert_{2}_Frequency>", numAlerts, sp2k7Alert.AlertFrequency.ToString(), numAlerts);
                         }
@@ -1118,7 +1119,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_Frequency>{1}</DocAlert_{2}_Frequency>", numAlerts, sp2k7Alert.AlertFrequency.ToString(), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_EventType>{1}</ListAlert_{2}_EventType>", numAlerts, sp2k7Alert.EventType.ToString(), numAlerts);
                         }
@@ -1127,7 +1128,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_EventType>{1}</DocAlert_{2}_EventType>", numAlerts, sp2k7Alert.EventType.ToString(), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_LoginName>{1}</ListAlert_{2}_LoginName>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.User.LoginName), numAlerts);
                         }
@@ -1136,7 +1137,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_LoginName>{1}</DocAlert_{2}_LoginName>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.User.LoginName), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_TemplateName>{1}</ListAlert_{2}_TemplateName>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.AlertTemplateName.ToString()), numAlerts);
                         }
@@ -1145,7 +1146,7 @@ namespace MOSS2007
                             sData = String.Format("<DocAlert_{0}_TemplateName>{1}</DocAlert_{2}_TemplateName>", numAlerts, SPEncode.HtmlEncode(sp2k7Alert.AlertTemplateName.ToString()), numAlerts);
                         }
                         xmlDataString = xmlDataString + sData;
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_AlertStatus>{1}</ListAlert_{2}_AlertStatus>", numAlerts, sp2k7Alert.Status.ToString(), numAlerts);
                         }
@@ -1156,7 +1157,7 @@ namespace MOSS2007
                         xmlDataString = xmlDataString + sData;
                         try
                         {
-                            if (alertType == 1000)
+                            if (alertType == Constants.TYPE_FOR_LISTALERTS)
                             {
                                 // Alert time is written in server local time, and an alert without
                                 // a readable time simply has no AlertTime tag.
@@ -1171,7 +1172,7 @@ namespace MOSS2007
                         catch
                         {
                         }
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             // EventIndex is written only for list alerts. A missing
                             // "eventtypeindex" or "filterindex" property throws and ends the whole
@@ -1180,7 +1181,7 @@ namespace MOSS2007
                                 sp2k7Alert.Properties["eventtypeindex"].ToString(), numAlerts);
                             xmlDataString = xmlDataString + sData;
                         }
-                        if (alertType == 1000)
+                        if (alertType == Constants.TYPE_FOR_LISTALERTS)
                         {
                             sData = String.Format("<ListAlert_{0}_FIndex>{1}</ListAlert_{2}_FIndex>", numAlerts, sp2k7Alert.Properties["filterindex"].ToString(), numAlerts);
                         }
@@ -1192,7 +1193,7 @@ namespace MOSS2007
                         numAlerts++;
                     }
 
-                    if (alertType == 1000)
+                    if (alertType == Constants.TYPE_FOR_LISTALERTS)
                     {
                         xmlDataString = xmlDataString + String.Format("<TotalListAlerts>{0}</TotalListAlerts>", numAlerts);
                     }
@@ -1205,7 +1206,7 @@ namespace MOSS2007
                 {
                     // On failure the total counts only the alerts that were finished before the
                     // error. Partly written tags of the failing alert remain.
-                    if (alertType == 1000)
+                    if (alertType == Constants.TYPE_FOR_LISTALERTS)
                     {
                         xmlDataString = xmlDataString + String.Format("<TotalListAlerts>{0}</TotalListAlerts>", numAlerts);
                     }
@@ -1218,7 +1219,7 @@ namespace MOSS2007
             }
             else
             {
-                if (alertType == 1000)
+                if (alertType == Constants.TYPE_FOR_LISTALERTS)
                 {
                     xmlDataString = xmlDataString + String.Format("<TotalListAlerts>{0}</TotalListAlerts>", numAlerts);
                 }
