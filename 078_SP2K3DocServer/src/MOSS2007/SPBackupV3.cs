@@ -3661,40 +3661,40 @@ namespace MOSS2007
                 // backup and fails with a message.
                 switch (m_currentListType)
                 {
-                    case 0:
+                    case (int)GenericListTypes.DOC_LIBRARY:
                         sParentListType = "Document Library";
                         break;
-                    case 119:
+                    case (int)GenericListTypes.WIKIPAGELIB:
                         sParentListType = "Wiki Page Library";
                         break;
-                    case 1300:
+                    case (int)GenericListTypes.TRANSLATION_MANAGEMENT_LIBRARY:
                         sParentListType = "Translation Management Library";
                         break;
-                    case 2100:
+                    case (int)GenericListTypes.SLIDE_LIBRARY:
                         sParentListType = "Slide Library";
                         break;
-                    case 850:
+                    case (int)GenericListTypes.PAGES_LIBRARY:
                         sParentListType = "Pages Library";
                         break;
-                    case 433:
+                    case (int)GenericListTypes.REPORT_LIBRARY:
                         sParentListType = "Report Library";
                         break;
-                    case 130:
+                    case (int)GenericListTypes.DATACONNECTION_LIBRARY:
                         sParentListType = "Data Connection Library";
                         break;
-                    case 1:
+                    case (int)GenericListTypes.PICTURE_LIBRARY:
                         sParentListType = "Picture Library";
                         break;
-                    case 3:
+                    case (int)GenericListTypes.XMLFORM:
                         sParentListType = "XmlForm Library";
                         break;
-                    case 212:
+                    case (int)GenericListTypes.HOMEPAGE_LIBRARY:
                         sParentListType = "HomePageLibrary";
                         break;
-                    case 1010:
+                    case (int)GenericListTypes.KNOWLEDGE_BASE:
                         sParentListType = "KnowledgeBase";
                         break;
-                    case 4:
+                    case (int)GenericListTypes.LIST:
                         {
                             sParentListType = m_currentOtherListTypeName;
                             // need additional work when there is versioning support for other lists
@@ -3817,7 +3817,7 @@ namespace MOSS2007
                 {
                 }
 
-                if (m_currentListType == 1)
+                if (m_currentListType == (int)GenericListTypes.PICTURE_LIBRARY)
                 {
                     varName = "vti_imgdate";
                     try
