@@ -1309,11 +1309,11 @@ namespace MOSS2007
             {
                 // The first part is tried as a list title (101) and then, on failure, as a folder
                 // name (100). A second failure throws to the caller.
-                list = web.Lists[GetFolderNameOrTitleFromPath(sLib, 101)];
+                list = web.Lists[GetFolderNameOrTitleFromPath(sLib, (int)FOLDERTITLEORNAME.FOLDER_TITLE)];
             }
             catch
             {
-                list = web.Lists[GetFolderNameOrTitleFromPath(sLib, 100)];
+                list = web.Lists[GetFolderNameOrTitleFromPath(sLib, (int)FOLDERTITLEORNAME.FOLDER_NAME)];
             }
 
             // no sub-folders for some lib types
@@ -1686,11 +1686,11 @@ namespace MOSS2007
                     SPList list = null;
                     try
                     {
-                        list = web.Lists[GetFolderNameOrTitleFromPath(arrFullPath[0], 101)];
+                        list = web.Lists[GetFolderNameOrTitleFromPath(arrFullPath[0], (int)FOLDERTITLEORNAME.FOLDER_TITLE)];
                     }
                     catch
                     {
-                        list = web.Lists[GetFolderNameOrTitleFromPath(arrFullPath[0], 100)];
+                        list = web.Lists[GetFolderNameOrTitleFromPath(arrFullPath[0], (int)FOLDERTITLEORNAME.FOLDER_NAME)];
                     }
 
                     if (arrFullPath.Length > 1)
