@@ -300,9 +300,9 @@ namespace SP2K3DocServer
                     if (bExists)
                     {
                         try {
-                            SPFile fileYoutoo = srcFolder.Files[lstFilePath];
-                            if (fileYoutoo.CheckOutStatus != SPFile.SPCheckOutStatus.None)
-                                fileYoutoo.CheckIn("");
+                            SPFile existingFile = srcFolder.Files[lstFilePath];
+                            if (existingFile.CheckOutStatus != SPFile.SPCheckOutStatus.None)
+                                existingFile.CheckIn("");
                         }
                         catch (System.Exception)
                         {
