@@ -469,7 +469,7 @@ namespace SP2K3DocServer
 
                         //CHECKPOINT 1.0  CHECKS OUT ITEM TO ASSURE ITEM RESTORE GOES WITHOUT VERSION CHANGES
                         // if the parent list's base template is 850
-                        if (((SPListItem)file.Item).ParentList.BaseTemplate.ToString() == "850") 
+                        if (file.Item.ParentList.BaseTemplate.ToString() == "850") 
                         {
                           // CheckOut file
                           file.CheckOut(); 
@@ -493,7 +493,7 @@ namespace SP2K3DocServer
 
                         // CHECKPOINT1.1  Checking back in item that was tampered with above
                         // if the parent list's base template is 850
-                        if (((SPListItem)file.Item).ParentList.BaseTemplate.ToString() == "850") 
+                        if (file.Item.ParentList.BaseTemplate.ToString() == "850") 
                         {
                             try
                             {
