@@ -652,18 +652,18 @@ namespace SP2K3DocServer
 			// update the db with the restore version
 			const string updateFormat = @"UPDATE {0} SET {1} = '{2}' WHERE {3} = {4}
                                                                            AND {1} = '{5}'";
-			string swere;
+			string sUpdateQuery;
 			try
 			{
-				swere = string.Format(updateFormat,
+				sUpdateQuery = string.Format(updateFormat,
 					kVersionTable, kVersion, EscapeSqlValue(sNewVersion), kID, iRowID, EscapeSqlValue(sCurrentVersion));
 
-				if (ExecuteNonQuery(ref errExceptionMsg, swere) < 0)
+				if (ExecuteNonQuery(ref errExceptionMsg, sUpdateQuery) < 0)
 					return -1;
 			}
-			catch (Exception exTouhou)
+			catch (Exception ex)
 			{
-				errExceptionMsg = exTouhou.ToString();
+				errExceptionMsg = ex.ToString();
 				return -1;
 			}
 			return 0;

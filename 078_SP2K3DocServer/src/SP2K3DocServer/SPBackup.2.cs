@@ -519,9 +519,9 @@ namespace SP2K3DocServer
                                         xmlFieldString = xmlFieldString + String.Format("<Field_{0}_DisplayFormat>{1}</Field_{2}_DisplayFormat>", NumObjects, sDataTime, NumObjects);
                                     }
                                 }
-                                catch (Exception oble)
+                                catch (Exception ex)
                                 {
-                                    oble.ToString();
+                                    ex.ToString();
                                 }
                                 xmlFieldString = xmlFieldString + String.Format("<Field_{0}_CalendarType>{1}</Field_{2}_CalendarType>", NumObjects, SPFieldDTproperties.CalendarType, NumObjects);
                                 xmlFieldString = xmlFieldString + String.Format("<Field_{0}_DefaultFormula>{1}</Field_{2}_DefaultFormula>", NumObjects, SPEncode.HtmlEncode(SPFieldDTproperties.DefaultFormula), NumObjects);

@@ -521,8 +521,8 @@ namespace SP2K3DocServer
 					// We send this back as the Int, NOT as the Enum because if the v3 API changes, our build
 					// will break, which is bad. Instead we will hardcode the values and if the API changes, our code 
 					// remains functional.
-					long findme = (int)m_spWeb.AnonymousState;
-					xmlDataString.AppendFormat("<AnonymousState>{0}</AnonymousState>", findme );
+					long anonymousState = (int)m_spWeb.AnonymousState;
+					xmlDataString.AppendFormat("<AnonymousState>{0}</AnonymousState>", anonymousState );
                 }
                 catch (Exception)
                 {

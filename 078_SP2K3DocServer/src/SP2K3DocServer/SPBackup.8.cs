@@ -730,7 +730,7 @@ namespace SP2K3DocServer
                                                     // Look up title
                                                     try
                                                     {
-                                                        string sfoo = item.Fields[((SPDocInterface.PropertyInformation)alProps[j]).Name].Title;
+                                                        string sFieldTitle = item.Fields[((SPDocInterface.PropertyInformation)alProps[j]).Name].Title;
                                                         continue; // skip if exists in column metadata
                                                     }
                                                     catch

@@ -63,8 +63,8 @@ namespace SP2K3DocServer
                 // skipped entirely. When it fails, restore falls through to them.
                 if (m_bDDBackup)
                 {
-                    bool backbDone = RestoreVersionWithDD(ref errExceptionMsg, ref srcWeb, destFolder, sFolderpath, sFilename, fileExists, directIPData, htCachedMetaData, ref newSPFile, isDMModeAndParentTopicArea);
-                    if (backbDone)
+                    bool bRestoredWithDD = RestoreVersionWithDD(ref errExceptionMsg, ref srcWeb, destFolder, sFolderpath, sFilename, fileExists, directIPData, htCachedMetaData, ref newSPFile, isDMModeAndParentTopicArea);
+                    if (bRestoredWithDD)
                     {
                         return 0;
                     }
