@@ -553,28 +553,28 @@ namespace SelreTix
 
         public void putParam(sbyte c)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((sbyte)c);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(c);
         }
 
         public void putParam(byte uc)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((byte)uc);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(uc);
         }
         public void putParam(short s)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((short)s);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(s);
         }
         public void putParam(ushort us)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((ushort)us);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(us);
         }
         public void PutIntParam(int i)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((int)i);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(i);
         }
         public void PutUIntParam(uint ui)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((uint)ui);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(ui);
         }
         /// <summary>
         /// A managed int goes to putLongParam and a uint to putULongParam, while PutIntParam and
@@ -583,20 +583,20 @@ namespace SelreTix
         /// </summary>
         public void putParam(int l)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putLongParam((int)l);
+            ((EvEvent*)m_pCVBkpJobClient)->putLongParam(l);
         }
         public void putParam(uint ul)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putULongParam((uint)ul);
+            ((EvEvent*)m_pCVBkpJobClient)->putULongParam(ul);
         }
         public void putParam(long ll)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((long)ll);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(ll);
         }
 
         public void putParam(ulong ull)
         {
-            ((EvEvent*)m_pCVBkpJobClient)->putParam((ulong)ull);
+            ((EvEvent*)m_pCVBkpJobClient)->putParam(ull);
         }
         public void putParam(char* s)
         {

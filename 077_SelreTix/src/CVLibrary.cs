@@ -254,7 +254,7 @@ namespace SelreTix
                 try
                 {
                     //call unmanaged function
-                    EvEvent_setFocus(vm, (global::PELVEVEL_PRODUCT_TYPE)productType, bOverWrite);
+                    EvEvent_setFocus(vm, productType, bOverWrite);
 
                 }
                 catch (Exception e)
@@ -423,8 +423,7 @@ namespace SelreTix
 
                 try
                 {
-                    // The cast is to the same type, so the value is passed through unchanged.
-                    ret = EvEvent_getEventClientType(m_pEvEvent, (uint)platformType);
+                    ret = EvEvent_getEventClientType(m_pEvEvent, platformType);
                 }
                 catch (Exception e)
                 {
