@@ -776,7 +776,7 @@ namespace AlvoRia
                     }
                     // restore_date DESC puts the most recent restore first. Its backup_set_id
                     // points at the backup that was restored.
-                    ulong restoreId = (ulong)Convert.ToUInt64(ds.Tables[0].Rows[0][0].ToString());
+                    ulong restoreId = Convert.ToUInt64(ds.Tables[0].Rows[0][0].ToString());
                     //retrieve the time of the backup of the database.
                     sQuery = "use msdb \n";
                     sQuery = sQuery + "select backup_finish_date from backupset where backup_set_id = " + restoreId;
@@ -788,7 +788,7 @@ namespace AlvoRia
                         // the history points at a backup set that is no longer present.
                         return true;
                     }
-                    DateTime backupTime = (DateTime)Convert.ToDateTime(ds.Tables[0].Rows[0][0].ToString());
+                    DateTime backupTime = Convert.ToDateTime(ds.Tables[0].Rows[0][0].ToString());
                     restoreTime = CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(backupTime);
                 }
             }
@@ -874,7 +874,7 @@ namespace AlvoRia
                             // Output only ever turns true inside the loop and is never reset. One
                             // file newer than the last backup makes the whole answer true. The
                             // loop still continues so that every file's existence is checked.
-                            if (((ulong)CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(tempFile.CreationTime)
+                            if ((CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(tempFile.CreationTime)
                                 > nlLastDatabaseBackupTime))
                             {
                                 output = true;
