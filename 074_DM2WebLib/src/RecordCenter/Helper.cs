@@ -53,7 +53,7 @@ namespace DM2WebLib.RecordCenter
                                         fld.choiceColumn.cvFormat = (int)prop.choiceField.format;
                                         // The UI format is derived from the numeric format already
                                         // copied onto the column.
-                                        fld.choiceColumn.uiFormat = MOSSHelper.ConvertDM2EnumToMossChoiceFormat((int)fld.choiceColumn.cvFormat);
+                                        fld.choiceColumn.uiFormat = MOSSHelper.ConvertDM2EnumToMossChoiceFormat(fld.choiceColumn.cvFormat);
                                         fld.choiceColumn.possibleValues.AddRange(prop.choiceField.possibleChoices);
                                          
                                     } break;
@@ -65,13 +65,13 @@ namespace DM2WebLib.RecordCenter
                                 case ContentType.DateTime:
                                     {
                                         fld.dateTimeColumn.cvFormat = (int)prop.dataTimeField.dateTimeFormat;
-                                        fld.dateTimeColumn.format = MOSSHelper.ConvertDM2EnumToMossDateTimeformat((int)fld.dateTimeColumn.cvFormat); 
+                                        fld.dateTimeColumn.format = MOSSHelper.ConvertDM2EnumToMossDateTimeformat(fld.dateTimeColumn.cvFormat); 
 
                                     }break;
                                 case ContentType.URL:
                                     {
                                         fld.urlColumn.cvFormat = (int)prop.urlField.format;
-                                        fld.urlColumn.format = MOSSHelper.ConvertDM2EnumToMossURLformat((int)fld.urlColumn.cvFormat); 
+                                        fld.urlColumn.format = MOSSHelper.ConvertDM2EnumToMossURLformat(fld.urlColumn.cvFormat); 
                                     }break;
                                 case ContentType.Currency:
                                     {
