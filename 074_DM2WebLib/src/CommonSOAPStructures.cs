@@ -25,7 +25,7 @@ namespace DM2WebLib
     public struct RestoreToMailBoxConstants
     {
         public const string MAILBOX_FOLDER_START_CHAR = "\\MB";
-        public const string MAILBOX_RECOVERED_FOLDER_NAME = // FXBUG13774 - Hardcoding string due to a qsdk BVT for restore restrictions
+        public const string MAILBOX_RECOVERED_FOLDER_NAME = // Hardcoding string due to a qsdk BVT for restore restrictions
             "\\Recovered Items";
         /// <summary>
         /// The separator is the control character U+0012, not a printable character.

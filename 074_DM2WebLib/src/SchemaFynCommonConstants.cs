@@ -24,7 +24,6 @@ namespace DM2WebLib
         public const String EMAIL = "eMail"; public const String XMLTAG = "xml";
         public const String JOBID = "jobId";
         public const String NAVIGATIONBRANCHID = "navigationBranchId";
-        // FXBUG11875
         public const String SMTPTO = "smtpto";
         public const String SMTPFROM = "smtpfrom";
         public const String SMTPCC = "smtpcc";

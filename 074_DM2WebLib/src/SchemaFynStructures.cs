@@ -15,7 +15,7 @@ namespace DM2WebLib
         public const string COMMON_FIELDS = "cFieldsAllUsers";
         public const string COMMON_FIELDS_ADMIN = "cFieldsAdminComp";
         public const string QUERY_SOURCE = "querySource";
-        public const String SEARCH_PRIMARY_SECONDARY = "searchPrimarySecondary";//FXBUG12590
+        public const String SEARCH_PRIMARY_SECONDARY = "searchPrimarySecondary";
         public const string SIZEINKB_FILTER = "SizeinKB";
         public const string URL_PATH = "FolderPath";
 
