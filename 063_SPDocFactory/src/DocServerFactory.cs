@@ -581,8 +581,7 @@ namespace SPDocFactory
 				// The boxed uint must match a uint constructor parameter exactly. An int would not
 				// bind, CreateInstance would throw, and the method would return null.
 				paramsArray[0] = nAge;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
@@ -599,8 +598,7 @@ namespace SPDocFactory
 				Type t = m_assembly.GetType("Rules.DocumentTypeRule");
 				object[] paramsArray = new object[1];
 				paramsArray[0] = sDocumentType;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
@@ -617,8 +615,7 @@ namespace SPDocFactory
 				Type t = m_assembly.GetType("Rules.LogicalANDRule");
 				// The AND and OR rules are created with their parameterless constructors. Operands
 				// are added through the returned ILogicalOperation.
-				SPDocInterface.ILogicalOperation pRule = (SPDocInterface.ILogicalOperation) Activator.CreateInstance(t);
-				return pRule;
+				return (SPDocInterface.ILogicalOperation) Activator.CreateInstance(t);
 			}
 			catch (Exception e)
 			{
@@ -633,8 +630,7 @@ namespace SPDocFactory
 			try
 			{
 				Type t = m_assembly.GetType("Rules.LogicalORRule");
-				SPDocInterface.ILogicalOperation pRule = (SPDocInterface.ILogicalOperation) Activator.CreateInstance(t);
-				return pRule;
+				return (SPDocInterface.ILogicalOperation) Activator.CreateInstance(t);
 			}
 			catch (Exception e)
 			{
@@ -651,8 +647,7 @@ namespace SPDocFactory
 				Type t = m_assembly.GetType("Rules.OwnerOfGroupRule");
 				object[] paramsArray = new object[1];
 				paramsArray[0] =  sGroup;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
@@ -670,8 +665,7 @@ namespace SPDocFactory
 				Type t = m_assembly.GetType("Rules.OwnerRule");
 				object[] paramsArray = new object[1];
 				paramsArray[0] =  sOwner;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
@@ -691,8 +685,7 @@ namespace SPDocFactory
 				// A long is boxed here, so the SizeRule type needs a constructor that takes a
 				// long.
 				paramsArray[0] =  nSize;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
@@ -708,8 +701,7 @@ namespace SPDocFactory
 				Type t = m_assembly.GetType("Rules.VersionRule");
 				object[] paramsArray = new object[1];
 				paramsArray[0] = nVersions;
-				SPDocInterface.IRule pRule = (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
-				return pRule;
+				return (SPDocInterface.IRule) Activator.CreateInstance(t, paramsArray);
 			}
 			catch (Exception e)
 			{
