@@ -102,13 +102,13 @@ namespace SPDocFactory
 			{
 				switch ( iApptype )
 				{
-					case 78:
-					case 607:
+					case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
+					case SPDocInterface.CVConstants.CV_APPTYPE_SRM_SHAREPOINT:
 						{							
 							loc = System.IO.Path.Combine( sBinDir,k2003DocAssembly); 
 							break;
 						}
-					case 89:
+					case SPDocInterface.CVConstants.CV_APPTYPE_SPP_DATA_MIGRATOR:
 						{
 							loc = System.IO.Path.Combine( sBinDir,k2003DMAssembly);
 							break;
@@ -155,13 +155,13 @@ namespace SPDocFactory
 			{
 				switch ( iApptype )
 				{
-					case 78:
-					case 607:
+					case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
+					case SPDocInterface.CVConstants.CV_APPTYPE_SRM_SHAREPOINT:
 					{							
 							loc = System.IO.Path.Combine( sBinDir,k2007DocAssembly); 
 							break;
 					}
-					case 89:
+					case SPDocInterface.CVConstants.CV_APPTYPE_SPP_DATA_MIGRATOR:
 					{
 							loc = System.IO.Path.Combine( sBinDir,k2007DMAssembly);
 							break;
@@ -201,13 +201,13 @@ namespace SPDocFactory
             {
                 switch (iApptype)
                 {
-                    case 78:
-                    case 607:
+                    case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
+                    case SPDocInterface.CVConstants.CV_APPTYPE_SRM_SHAREPOINT:
                         {
                             loc = System.IO.Path.Combine(sBinDir, k2010DocAssembly);
                             break;
                         }
-                    case 89:
+                    case SPDocInterface.CVConstants.CV_APPTYPE_SPP_DATA_MIGRATOR:
                         {
                             loc = System.IO.Path.Combine(sBinDir, k2010DMAssembly);
                             break;
@@ -272,7 +272,7 @@ namespace SPDocFactory
                 {
                     // Only app type 78 has a direct dip assembly. Other types return false before
                     // anything is loaded.
-                    case 78:
+                    case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
                         {
                             loc = System.IO.Path.Combine(sBinDir, k2010DirectDipAssembly);
                             break;
@@ -305,7 +305,7 @@ namespace SPDocFactory
 			{
 				switch ( iApptype )
 				{
-					case 78:
+					case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
 					{							
 						loc = System.IO.Path.Combine( sBinDir,k2007DirectDipAssembly); 
 						break;
@@ -338,7 +338,7 @@ namespace SPDocFactory
 			{
 				switch ( iApptype )
 				{
-					case 78:
+					case SPDocInterface.CVConstants.CV_APPTYPE_MS_SHAREPOINTV2_DOC:
 					{							
 						loc = System.IO.Path.Combine( sBinDir,k2003DirectDipAssembly); 
 						break;
