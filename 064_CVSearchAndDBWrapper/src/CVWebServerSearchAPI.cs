@@ -164,8 +164,7 @@ namespace CVSearchAndDBWrapper
         #region Simple implementation covering single query exec and operation set
         public System.Collections.Generic.List<long> GetElligbleJobIds(System.Collections.Generic.Dictionary<long, long> jobIdMap, int cloudId, int commcellID) {
             SearchImpl searchImplObject = new SearchImpl();
-            System.Collections.Generic.List<long> eligbleJobIds = searchImplObject.GetEligbleJobIds(jobIdMap, cloudId, commcellID);
-          return eligbleJobIds;
+            return searchImplObject.GetEligbleJobIds(jobIdMap, cloudId, commcellID);
         }
         /// <summary>
         /// This function does basic search and processes the first page of results

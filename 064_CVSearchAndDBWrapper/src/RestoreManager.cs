@@ -168,8 +168,7 @@ namespace CVSearchAndDBWrapper
                 Logger.instance().DebugLvl(TimedPerfName, (int)LogLevel.WARNING, "Null AppTypeSpecific obj");
                 return null;
             }
-            EMail eMail = (EMail)appSpecificNode.GetNode(typeof(EMail).ToString());
-            return eMail;
+            return (EMail)appSpecificNode.GetNode(typeof(EMail).ToString());
         }
 
         /// <summary>

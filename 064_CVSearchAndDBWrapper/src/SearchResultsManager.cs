@@ -1202,8 +1202,7 @@ namespace CVSearchAndDBWrapper
                 Logger.instance().DebugLvl(m, (byte)DebugLevel.Verbose5, "Tag list was null so no tags are added{0}.......", string.Empty);
             }
 
-            bool retStatus = txtWriterObj.write(strValues.ToString(), false, true);
-            return retStatus;
+            return txtWriterObj.write(strValues.ToString(), false, true);
         }
 
         protected bool RestoreItems(bool isPSTRestore, bool isRestoreToZIP, bool isLegalHold, ref int jobId, ref int LHJobId, object[] options, bool isERM)

@@ -216,8 +216,7 @@ namespace CVSearchAndDBWrapper
         {
             //calculate number of seconds from 1/1/1970 
             TimeSpan span = inDate - new DateTime(1970, 1, 1, 0, 0, 0);
-            double unixTime = span.TotalSeconds;
-            return unixTime;
+            return span.TotalSeconds;
         }
         //This method convert unix time to Madlib format
         public static DateTime GetDateTimeFromUnixTime(double unixTime)
