@@ -210,8 +210,7 @@ namespace QuaneTra
         }
         public override string Get_Farm_RelativePath(CVSPUtilsNamespace.CVSPPath fullPath, CVSPUtilsNamespace.CVSPPath scanPath)
         {
-            string resultPath = fullPath.GetRelativeSPPath(scanPath);
-            return resultPath;
+            return fullPath.GetRelativeSPPath(scanPath);
         }
         public override string Get_WebApp_RelativePath(CVSPUtilsNamespace.CVSPPath fullPath, CVSPUtilsNamespace.CVSPPath scanPath)
         {
