@@ -118,8 +118,7 @@ namespace DM2WebLib
         {
             // The list is stored as given, so later changes to it by the caller show in the value
             // type.
-            ValueType valueType = new ValueType() { valTyp = valDataType, modifiers = modifiers };
-            return valueType;
+            return new ValueType() { valTyp = valDataType, modifiers = modifiers };
         }
 
         public static ValueType buildValueType(ValueDataType valDataType, Modifier modifier)

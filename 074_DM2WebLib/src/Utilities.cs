@@ -634,8 +634,7 @@ namespace DM2WebLib
 
             // If the key exists but the "Base" value is missing or is not a string, this returns
             // null. Only a missing key throws.
-            String wFolder = reg.GetValue("Base") as string;
-            return wFolder;
+            return reg.GetValue("Base") as string;
         }
 
         public static string EncodeSpecialCharacter(string inString)
@@ -1478,8 +1477,7 @@ namespace DM2WebLib
         public static DateTime getDateTimeFromUnixSeconds(long  unixSeconds)
         {
             // A negative unixSeconds value gives a date before 1970.
-            DateTime startDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixSeconds);
-            return startDate;
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixSeconds);
         }
 
         public static string GetExchangeFormatGuid(string guid)

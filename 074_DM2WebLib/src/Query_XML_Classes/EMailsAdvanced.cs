@@ -64,8 +64,7 @@ namespace DM2WebLib.Query_XML_Classes
         {
             // Every entry returns the same hash, so equality rests only on Equals. This keeps
             // hashing consistent with case-insensitive comparisons.
-            int hashCode = 0;
-            return hashCode;
+            return 0;
         }
     }
 

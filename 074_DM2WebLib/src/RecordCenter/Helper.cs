@@ -214,8 +214,7 @@ namespace DM2WebLib.RecordCenter
         public static string BuildMossDataXML(List<CVMOSSContentType> mossContentTypeList)
         {
             List<RecordRoutingRule> mossRules = BuildMossData(mossContentTypeList);
-            string xml = XMLHelper.encode(mossRules);
-            return xml;
+            return XMLHelper.encode(mossRules);
         }
         /// <summary>
         /// The two if chains are separate. Only one enum value can match, so the result is still
