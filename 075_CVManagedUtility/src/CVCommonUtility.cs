@@ -83,8 +83,7 @@ namespace CVManagedUtility
             // machine's account database.
             if (index == -1)
             {
-                string theDomainName = ".";
-                sDomainName = theDomainName;
+                sDomainName = ".";
                 sUserName = sDomainUserName;
                 return;
             }

@@ -17,9 +17,7 @@ namespace CVManagedUtility
             System.DateTime dtStart = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
             DateTime dtUTC = dtStart.AddSeconds(unixtime);
 
-            DateTime dtLocalTime = dtUTC.ToLocalTime();
-
-            return dtLocalTime;
+            return dtUTC.ToLocalTime();
         }
 
         /// <summary>
