@@ -843,9 +843,8 @@ namespace LorroRix
                                         String tempStr = "Data Source=";
                                         index = index + tempStr.Length;
                                         int nlenght = nSemicolonIndex - index;
-                                        String sParentServerName = tempConnectionString.Substring(index,nlenght);
 
-                                        stctRemotePartitionInfo.sParentServerName = sParentServerName;
+                                        stctRemotePartitionInfo.sParentServerName = tempConnectionString.Substring(index,nlenght);
 
                                         // Must match the remote file name doBackup passes to AMO,
                                         // folder\db-partition-job.abf. Example: "\\srv\bk",
@@ -1113,8 +1112,7 @@ namespace LorroRix
                                     
                                     temp_RemotePartitionServerName = temp_ConnectionString.Substring(start_Index,nlenght);
 
-                                    string sRemoteDataSouce = partColl[k].RemoteDataSourceID;
-                                    stctRemotePartitionInfo.sDataSource = sRemoteDataSouce;
+                                    stctRemotePartitionInfo.sDataSource = partColl[k].RemoteDataSourceID;
                                     stctRemotePartitionInfo.sServerName = temp_RemotePartitionServerName;
                                     stctRemotePartitionInfo.sPartitionName = partitionName;
 
@@ -1434,8 +1432,7 @@ namespace LorroRix
                                     
                                     temp_RemotePartitionServerName = temp_ConnectionString.Substring(start_Index,nlenght);
 
-                                    string sRemoteDataSouce = partColl[k].RemoteDataSourceID;
-                                    stctRemotePartitionInfo.sDataSource = sRemoteDataSouce;
+                                    stctRemotePartitionInfo.sDataSource = partColl[k].RemoteDataSourceID;
                                     stctRemotePartitionInfo.sServerName = temp_RemotePartitionServerName;
                                     stctRemotePartitionInfo.sPartitionName = partitionName;
 
@@ -1586,8 +1583,7 @@ namespace LorroRix
             int cPos = sDomainUserName.IndexOf(sTemp);
             if (cPos == -1)
             {
-                string sTemp1 = ".";
-                sDomainName = sTemp1;
+                sDomainName = ".";
                 sUserName = sDomainUserName;
                 return;
             }

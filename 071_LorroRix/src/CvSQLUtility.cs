@@ -16,9 +16,7 @@ namespace LorroRix
             DateTime dtU = new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // The result has Kind Unspecified and is not shifted to local time. AddSeconds throws
             // ArgumentOutOfRangeException past year 9999.
-            DateTime dt = dtU.AddSeconds(unixtime);
-
-            return dt;
+            return dtU.AddSeconds(unixtime);
         }
 
         /// <summary>
@@ -33,9 +31,7 @@ namespace LorroRix
             // Kind-Unspecified or Local values are shifted from local time by ToUniversalTime;
             // Kind-Utc values are left as they are. The cast drops fractional seconds, so
             // 00:00:01.9 UTC on 1 January 1970 gives 1.
-            ulong utc_sec = (ulong)(localtime.ToUniversalTime() - dtU).TotalSeconds;
-            
-            return utc_sec;
+            return (ulong)(localtime.ToUniversalTime() - dtU).TotalSeconds;
         }
     }
 }
