@@ -908,9 +908,8 @@ namespace CVSearchAndDBWrapper
                 return false;
             }
 
-            string searchString = XmlManagedMsg.XMLEncoder.encode(searchReq.searchReq90);
 
-            restoreReq.searchRequest = searchString;
+            restoreReq.searchRequest = XmlManagedMsg.XMLEncoder.encode(searchReq.searchReq90);
             restoreReq.userInfo.userGuid = m_Params.UserGUID;
             restoreReq.userInfo.userName = m_Params.User;
             restoreReq.container.containerGuid = m_resultSetID;
@@ -1573,8 +1572,7 @@ namespace CVSearchAndDBWrapper
                         return false;
                     }
 
-                    string searchQuery = XmlManagedMsg.XMLEncoder.encode(searchReq.searchReq90);
-                    reqContainerOpOnItems.searchRequest = searchQuery;
+                    reqContainerOpOnItems.searchRequest = XmlManagedMsg.XMLEncoder.encode(searchReq.searchReq90);
                 }
                 else
                 {
