@@ -205,9 +205,8 @@ namespace AlvoRia
                     return false;
                 }
 
-                List<SQLFileBackupInfo> fileBkVector = new List<SQLFileBackupInfo>();
 
-                bkMetaInfo.fileInfo = fileBkVector;
+                bkMetaInfo.fileInfo = new List<SQLFileBackupInfo>();
 
                 //Fetch all the files, file groups in a particular backup.
                 for (int i = 0; i < ds1.Tables[0].Rows.Count; i++)
