@@ -613,9 +613,7 @@ namespace DM2WebLib
             // One second is 10,000,000 ticks, so 86400 gives 1970-01-02 00:00 UTC.
             long tickAdjustment = (long)unixTime * 10000000L;
             TimeSpan timeAdustment = new TimeSpan(tickAdjustment);
-            DateTime date = new DateTime(unixStartTime.Add(timeAdustment).Ticks, DateTimeKind.Utc);
-
-            return date;
+            return new DateTime(unixStartTime.Add(timeAdustment).Ticks, DateTimeKind.Utc);
         }
 
         public static string ConvertToValidXML(string inString)
