@@ -111,7 +111,6 @@ namespace ZenriVio
 
         /// <summary>
         /// Generates file name to hold the site collection snapshot
-        /// Bug 564228
         /// </summary>
         /// <param name="spPath">The path</param>
         /// <returns>unique file location</returns>
@@ -435,7 +434,7 @@ namespace ZenriVio
 
                     CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Backup Site - Url [{0}], Location [{1}]", site.Url, spSrc);
 
-                    // Bug 605013 : For MPSS/cross Farm scenarios got a valid site collection from a different farm need 
+                    // For MPSS/cross Farm scenarios got a valid site collection from a different farm need 
                     // the server relative url from the SPW farm to backup the site collection, so writing the correct url
                     // to the backup file.
                     destPathStr = site.HostHeaderIsSiteName ? site.Url : site.ServerRelativeUrl;
@@ -832,7 +831,7 @@ namespace ZenriVio
                     {
                         CVSPPath spObpPath = new CVSPPath(spSitePath);
                         string spOofPath = tempSpPath.GetSPPath();    
-                        //Defect 693297 Special fix not to allow restore to host headers extended web applicaiton for os site collection restores.
+                        //Does not allow restore to host headers extended web applicaiton for os site collection restores.
                         if(m_bHostHeaderSiteCollection)
                         {
                             CVSPLogger.Error(methodName, "SP Path [{0}] - For  Host Named Sitecollection Out of Place Restore Please enter the host named site collection in dest path.",
@@ -1191,7 +1190,7 @@ namespace ZenriVio
                 {
                     CVSPLogger.Debug(methodName, "Creating a New Site collection - [{0}]", GetSiteCollection(spPath));
 
-                    // Bug 650530: As part of granular backup, the site collection does not exist when creating the site collection, add it with existing admin
+                    // As part of granular backup, the site collection does not exist when creating the site collection, add it with existing admin
                     SPSite newSite = null;
 
                     // The site is created with elevated privileges, so the running account does
@@ -1387,7 +1386,7 @@ namespace ZenriVio
         ///  Restores a site collection from a backup file
         /// </summary>
         /// <returns></returns>
-        // BUG: 595383 added support to Restore to a webapllicaiton param
+        // Supports restore to a web application given as parameter
         public bool RestoreSite(string relateiveSiteUrl, string path, string dbserver, string dbname, bool overwrite)
         {
             string message;
