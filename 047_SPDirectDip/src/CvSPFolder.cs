@@ -196,7 +196,7 @@ namespace SPDirectDip
                 // The folder found this way gets an empty parent id, unlike the children from
                 // GetSubFolders, which point at this folder. It shares this folder's parent list
                 // and field list objects rather than taking copies.
-                folder = new CvSPFolder((Guid)m_gSiteGuid, (Guid)m_gWebGuid, m_s_gListGuid, m_sContentDB,
+                folder = new CvSPFolder(m_gSiteGuid, m_gWebGuid, m_s_gListGuid, m_sContentDB,
                     new Guid(dr["Id"].ToString()), dr["DirName"].ToString(), dr["LeafName"].ToString(), dr["DoclibRowId"].ToString(), dr["Version"].ToString(),
                     (int)dr["UIVersion"], System.Convert.ToDateTime(dr["TimeLastModified"].ToString()), dr["SetupPath"].ToString(), dr["VirusVendorID"].ToString(),
                     dr["VirusStatus"].ToString(), dr["VirusInfo"].ToString(), Guid.Empty);
@@ -265,7 +265,7 @@ namespace SPDirectDip
 
                     // Each child records this folder's GUID as its parent id and shares the same
                     // parent list and field list objects.
-                    folder = new CvSPFolder((Guid)m_gSiteGuid, (Guid)m_gWebGuid, m_s_gListGuid, m_sContentDB,
+                    folder = new CvSPFolder(m_gSiteGuid, m_gWebGuid, m_s_gListGuid, m_sContentDB,
                         new Guid(dr["Id"].ToString()), dr["DirName"].ToString(), dr["LeafName"].ToString(), dr["DoclibRowId"].ToString(), dr["Version"].ToString(),
                         (int)dr["UIVersion"], System.Convert.ToDateTime(dr["TimeLastModified"].ToString()), dr["SetupPath"].ToString(), dr["VirusVendorID"].ToString(),
                         dr["VirusStatus"].ToString(), dr["VirusInfo"].ToString(), m_gFolderGuid);
@@ -328,7 +328,7 @@ namespace SPDirectDip
 
                 // Get Item
 
-                item = new CvSPListItem((Guid)m_gSiteGuid, (Guid)m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(ds.Tables[0].Rows[0]["Id"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(),
+                item = new CvSPListItem(m_gSiteGuid, m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(ds.Tables[0].Rows[0]["Id"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(),
                       ds.Tables[0].Rows[0]["LeafName"].ToString(), ds.Tables[0].Rows[0]["DoclibRowId"].ToString(), ds.Tables[0].Rows[0]["Size"].ToString(), (int)ds.Tables[0].Rows[0]["UIVersion"],
                       ds.Tables[0].Rows[0]["DocFlags"].ToString(), System.Convert.ToDateTime(ds.Tables[0].Rows[0]["TimeLastModified"].ToString()), ds.Tables[0].Rows[0]["SetupPath"].ToString(),
                       ds.Tables[0].Rows[0]["VirusVendorID"].ToString(), ds.Tables[0].Rows[0]["VirusStatus"].ToString(), ds.Tables[0].Rows[0]["VirusInfo"].ToString(), m_gFolderGuid, "", 0);
@@ -473,7 +473,7 @@ namespace SPDirectDip
                 CvSPListItem item = null;
 
                 // Get Item
-                item = new CvSPListItem((Guid)m_gSiteGuid, (Guid)m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(ds.Tables[0].Rows[0]["Id"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(),
+                item = new CvSPListItem(m_gSiteGuid, m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(ds.Tables[0].Rows[0]["Id"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(),
                       ds.Tables[0].Rows[0]["LeafName"].ToString(), ds.Tables[0].Rows[0]["DoclibRowId"].ToString(), ds.Tables[0].Rows[0]["Size"].ToString(), (int)ds.Tables[0].Rows[0]["UIVersion"],
                       ds.Tables[0].Rows[0]["DocFlags"].ToString(), System.Convert.ToDateTime(ds.Tables[0].Rows[0]["TimeLastModified"].ToString()), ds.Tables[0].Rows[0]["SetupPath"].ToString(),
                       ds.Tables[0].Rows[0]["VirusVendorID"].ToString(), ds.Tables[0].Rows[0]["VirusStatus"].ToString(), ds.Tables[0].Rows[0]["VirusInfo"].ToString(), m_gFolderGuid, "", 0);
@@ -584,7 +584,7 @@ namespace SPDirectDip
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
                     // Get Item
-                    item = new CvSPListItem((Guid)m_gSiteGuid, (Guid)m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(dr["Id"].ToString()), dr["DirName"].ToString(),
+                    item = new CvSPListItem(m_gSiteGuid, m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB, new Guid(dr["Id"].ToString()), dr["DirName"].ToString(),
                        dr["LeafName"].ToString(), dr["DoclibRowId"].ToString(), dr["Size"].ToString(), (int)dr["UIVersion"],
                        dr["DocFlags"].ToString(), System.Convert.ToDateTime(dr["TimeLastModified"].ToString()), dr["SetupPath"].ToString(),
                        dr["VirusVendorID"].ToString(), dr["VirusStatus"].ToString(), dr["VirusInfo"].ToString(), m_gFolderGuid, "", 0);
@@ -693,7 +693,7 @@ namespace SPDirectDip
                 }
 
                 // Following are the folder level fields.
-                m_FolderAsListItem = new CvSPListItem((Guid)m_gSiteGuid, (Guid)m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB,
+                m_FolderAsListItem = new CvSPListItem(m_gSiteGuid, m_gWebGuid, new Guid(m_s_gListGuid), m_sContentDB,
                     new Guid(ds.Tables[0].Rows[0]["Id"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(), ds.Tables[0].Rows[0]["LeafName"].ToString(),
                     ds.Tables[0].Rows[0]["DoclibRowId"].ToString(), ds.Tables[0].Rows[0]["Size"].ToString(), (int)ds.Tables[0].Rows[0]["UIVersion"],
                     ds.Tables[0].Rows[0]["DocFlags"].ToString(), System.Convert.ToDateTime(ds.Tables[0].Rows[0]["TimeLastModified"].ToString()), ds.Tables[0].Rows[0]["SetupPath"].ToString(),

@@ -1731,7 +1731,7 @@ namespace SPDirectDip
         {
             // This mask is above 32 bits, so it is cast to long to test the upper half of the
             // 64-bit flags. The result is inverted: crawling counts as on when the bit is clear.
-            return !Convert.ToBoolean((m_lFlags & (long)0x800000000) == (long)0x800000000);
+            return !Convert.ToBoolean((m_lFlags & 0x800000000) == 0x800000000);
         }
 
         public bool IsRequireCheckout()

@@ -221,7 +221,7 @@ namespace SPDirectDip
 			try
 			{
 				// This throws, and is caught, if SetParentSite was never called.
-				m_PortalWeb = (CvSPWeb)m_CvSPParentSite.GetPortalWeb();
+				m_PortalWeb = m_CvSPParentSite.GetPortalWeb();
 				return m_PortalWeb;
 			}
 			catch(Exception e)
