@@ -893,7 +893,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 						if (System.IO.File.Exists(fileName))
 						{
 							System.IO.FileInfo oFileInfo = new System.IO.FileInfo(fileName);
-							if ((ulong)CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(oFileInfo.CreationTime) <= nlLastDatabaseBackupTime )
+							if (CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(oFileInfo.CreationTime) <= nlLastDatabaseBackupTime )
 								continue;
 							else
 								return true;
@@ -956,7 +956,7 @@ public class CvSmoServer : CvSQLInterfaces.ICvSmoServer
 					// For a path that does not exist, File.GetCreationTime returns a fixed early
 					// date instead of throwing. Such a catalog therefore never counts as new.
 					DateTime creationTime = System.IO.File.GetCreationTime(catPath);
-					if ((ulong)CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(creationTime) > nlLastDatabaseBackupTime)
+					if (CVManagedUtility.CVTimeUtility.ConvertLocalTimeToUnixTime(creationTime) > nlLastDatabaseBackupTime)
 						return true;
 				}
 
