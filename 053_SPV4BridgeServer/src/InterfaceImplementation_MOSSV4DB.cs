@@ -847,7 +847,7 @@ namespace SPV4BridgeServer
                         xmlEnt.WindowsSharePointServicesWebApplication[nWAIndex].ApplicationPoolID = webApplication.ApplicationPool.Id.ToString();
                         xmlEnt.WindowsSharePointServicesWebApplication[nWAIndex].ApplicationPoolName = webApplication.ApplicationPool.Name;
                         // hashTable2 is never filled in this method, so this branch never runs.
-                        if (hashTable2.ContainsKey((String)
+                        if (hashTable2.ContainsKey(
                             xmlEnt.WindowsSharePointServicesWebApplication[nWAIndex].VirtualServerURL))
                         {
                             xmlEnt.WindowsSharePointServicesWebApplication[nWAIndex].SSPName = new String[1];
