@@ -1742,7 +1742,7 @@ namespace SPV4WSSBridgeServer
             try
             {
                 String[] entityArr = null;
-                InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = (InterfaceImplementation_WSSV4DB.SPDBENTITY)getEntityType(inputParams.EntityType);
+                InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = getEntityType(inputParams.EntityType);
                 bool isBackup = inputParams.IsBackup;
 
                 if (!parseCommandParameters(inputParams.EntityPath, ref entityArr, ref errExceptionMsg))
@@ -2255,7 +2255,7 @@ namespace SPV4WSSBridgeServer
                     return false;
                 }
 
-                InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = (InterfaceImplementation_WSSV4DB.SPDBENTITY)getEntityType(inputParams.EntityType);
+                InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = getEntityType(inputParams.EntityType);
                 String restoreMethod = "Overwrite";
                 // More entity path parts than the base count means a new-location restore: 7 for
                 // service applications, 8 for proxies.
@@ -2423,7 +2423,7 @@ namespace SPV4WSSBridgeServer
         /// </summary>
         private bool IsUseSPAdminAPI()
         {
-            InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = (InterfaceImplementation_WSSV4DB.SPDBENTITY)getEntityType(inputParams.EntityType);
+            InterfaceImplementation_WSSV4DB.SPDBENTITY entityType = getEntityType(inputParams.EntityType);
             bool isBackup = inputParams.IsBackup;
 
             if (isBackup == true)//always use backup-spfarm
