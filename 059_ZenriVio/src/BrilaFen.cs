@@ -1822,7 +1822,7 @@ namespace ZenriVio
                 // Duplicate slashes are collapsed and the trailing slash is removed before taking
                 // the last segment, so "…/Docs/" yields "Docs", not an empty name.
                 GetTrimmedPath(ref spDstObjectUrl);
-                spDstObjectUrl = (string)spDstObjectUrl.TrimEnd(new char[] { '/' });
+                spDstObjectUrl = spDstObjectUrl.TrimEnd(new char[] { '/' });
                 int index = spDstObjectUrl.LastIndexOf("/");
                 if (index > -1)
                     spObjectName = spDstObjectUrl.Substring(index + 1);
@@ -1851,7 +1851,7 @@ namespace ZenriVio
                                     // "/" is kept as is because trimming would leave an empty
                                     // string for the root web.
                                     if (!webRelPath.Equals("/"))
-                                        webRelPath = (string)webRelPath.TrimEnd(new char[] { '/' });
+                                        webRelPath = webRelPath.TrimEnd(new char[] { '/' });
                                     if (string.Compare(spWeb.ServerRelativeUrl, webRelPath, true) == 0)
                                         this.m_skipObjetsForRestore.Add(webRelPath);
                                 }
