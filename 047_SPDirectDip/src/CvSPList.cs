@@ -1481,8 +1481,7 @@ namespace SPDirectDip
 
         public string GetPermissions()
         {
-            string sPermXml = "";
-            return sPermXml;
+            return "";
         }
 
 

@@ -475,8 +475,7 @@ namespace SPDirectDip
                 // This cuts the leaf name at the last occurrence of the extension. For example,
                 // "a.b.txt" with extension ".txt" gives "a.b". If the extension does not occur,
                 // LastIndexOf returns -1 and Remove throws, so null is returned with m_sError set.
-                String sDisplayName = m_sLeafName.Remove(m_sLeafName.LastIndexOf(m_sExtension));
-                return sDisplayName;
+                return m_sLeafName.Remove(m_sLeafName.LastIndexOf(m_sExtension));
             }
             catch (Exception e)
             {
