@@ -634,8 +634,7 @@ namespace QuaneTra
                      objNode.Attributes["Url"].Value = destItemFullUrl;
                  }
 
-               bool ret = WritetoXml(xmlDoc, m_stagedlocation);
-               return ret;
+               return WritetoXml(xmlDoc, m_stagedlocation);
                
              }
              catch (Exception e)

@@ -241,8 +241,7 @@ namespace QuaneTra
                     {
                         // if we get the snapshot
                         // return the site collections from the snapshot
-                        SPSiteCollection siteCollections = snapshotDB.Sites;
-                        return siteCollections;
+                        return snapshotDB.Sites;
                     }
                 }
                 else
@@ -253,9 +252,8 @@ namespace QuaneTra
 
                 // if snapshots are not allowed or we cannot get a snaphot
                 // we will just return the Site collections from web app.
-                SPSiteCollection stecoll = spSite.WebApplication.Sites;
 
-                return stecoll;
+                return spSite.WebApplication.Sites;
             }
             else
             {
@@ -263,8 +261,7 @@ namespace QuaneTra
                 // application rather than from the detached database.
                 if (spSite.HostHeaderIsSiteName == true)
                 {
-                    SPSiteCollection coll = spSite.WebApplication.Sites;
-                    return coll;
+                    return spSite.WebApplication.Sites;
                 }
                 else
                 {
@@ -278,9 +275,8 @@ namespace QuaneTra
                                                                                                 , m_BrowseCred.sUserName 
                                                                                                 , m_BrowseCred.spassword);
 
-                    SPSiteCollection stecoll = unattachedContentDb.Sites;
 
-                    return stecoll;
+                    return unattachedContentDb.Sites;
                }
                 
              }
