@@ -249,8 +249,7 @@ namespace QuaneTra
         public override string Get_Farm_RelativePath(CVSPPath fullPath, CVSPPath scanPath)
         {
 
-            string retPath = fullPath.GetRelativeSPPath(scanPath);
-            return retPath;
+            return fullPath.GetRelativeSPPath(scanPath);
         }
 
         /// For 2010 and later we want to return the site, web and subpath, the 2007 just requires site web path.
@@ -269,8 +268,7 @@ namespace QuaneTra
         {
             // Only the web part is returned, because database mining scans webs directly inside
             // the chosen site collection.
-            string SiteColPath = fullPath.GetWeb();
-            return SiteColPath;
+            return fullPath.GetWeb();
 
         }
     }
