@@ -27,8 +27,7 @@ namespace Pelvevel.Utils
 			// example, 86400 gives 864,000,000,000 ticks, which is 1970-01-02.
 			long ticksSinceStarT = (long)unixTime * Pelvevel.Utils.Constants.SECONDTOTICKSCONVERTOR;
             TimeSpan timeSpanSinceStart = new TimeSpan(ticksSinceStarT);
-            DateTime finalDefaultTime = new DateTime( unixTimeStart.Add(timeSpanSinceStart).Ticks, DateTimeKind.Utc);
-            return finalDefaultTime;
+            return new DateTime( unixTimeStart.Add(timeSpanSinceStart).Ticks, DateTimeKind.Utc);
         }
 
         public static string DateTimeToUnixTimeAsString(DateTime argTime)

@@ -15,16 +15,14 @@ namespace Pelvevel.Utils
           // A new mapper is made on every call because the mapper keeps its state in instance
           // fields.
           XmlMapping8oTo9o map = new XmlMapping8oTo9o();
-          string mmmString = map.Map8oXmlTo9oXml(oldLHMetaDataXML);
-          return mmmString;
+          return map.Map8oXmlTo9oXml(oldLHMetaDataXML);
       }
 
         [Microsoft.SqlServer.Server.SqlFunction]
         public static string ConvertResultItemXMLTo900XML(string ResultItemID,string oldResultItemXML)
         {
             XmlMapping8oTo9o map = new XmlMapping8oTo9o();
-            string mmmString = map.MapOldResultItemToNewGResultItem(ResultItemID,oldResultItemXML);
-            return mmmString;
+            return map.MapOldResultItemToNewGResultItem(ResultItemID,oldResultItemXML);
         }
         
         /// <summary>

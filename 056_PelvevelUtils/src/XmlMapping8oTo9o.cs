@@ -72,8 +72,7 @@ namespace Pelvevel.Utils
                 }
             }
             
-            string xmlString = XmlManagedMsg.XMLEncoder.encode(newResultItem);
-            return xmlString;
+            return XmlManagedMsg.XMLEncoder.encode(newResultItem);
         }
  
 
@@ -210,8 +209,7 @@ namespace Pelvevel.Utils
                 }
                 LH90Object.containerItems.contItem.Add(LHItem);
             }
-            string mmmString = XmlManagedMsg.XMLEncoder.encode(LH90Object);
-            return mmmString;
+            return XmlManagedMsg.XMLEncoder.encode(LH90Object);
         }
 
 
