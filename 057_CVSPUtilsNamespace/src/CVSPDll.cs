@@ -486,9 +486,7 @@ namespace CVSPUtilsNamespace
                 ctLength = ctEnd - ctStart + sPostFix.Length;
             }
 
-            string ct = sChangeToken.Substring(ctStart, ctLength);
-
-            return ct;
+            return sChangeToken.Substring(ctStart, ctLength);
         }
 
         /// <summary>
@@ -969,8 +967,7 @@ namespace CVSPUtilsNamespace
                 // page, so non-ASCII input may map differently on other machines.
                 byte[] data = md5.ComputeHash(Encoding.Default.GetBytes(sInputValue));
                 Guid guid = new Guid(data);
-                String returnGuid = guid.ToString();
-                return returnGuid;
+                return guid.ToString();
             }
         }
         #endregion
