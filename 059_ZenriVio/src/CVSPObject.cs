@@ -105,8 +105,7 @@ namespace ZenriVio
             // type.
             objectType = (CVSPObjectType)sp_item.objectType;
 
-            CVSPObject ret = new CVSPObject(fullPath, relativePath, webAppPath, siteCollectionPath, webPath, contentPath, objectType);
-            return ret;
+            return new CVSPObject(fullPath, relativePath, webAppPath, siteCollectionPath, webPath, contentPath, objectType);
         }
 
         public String SerialzeToXml()
