@@ -1116,8 +1116,7 @@ namespace ManagedLogging
 		/// <returns>Log directory</returns>
 		private string helperGetLogDirectory()
 		{
-			String result = (String)_logLevelKey.GetValue(EVLOGDIR, "");
-			return result;
+			return (String)_logLevelKey.GetValue(EVLOGDIR, "");
 		}
 		/// <summary>
 		/// Helper for Constructor Gets Log max file size from the registry
