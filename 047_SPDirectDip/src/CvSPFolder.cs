@@ -335,7 +335,7 @@ namespace SPDirectDip
                 item.m_ParentList = m_ParentList;
 
                 // Discussion-list items show the folder's leaf name instead of their own name.
-                if (m_ParentList.m_nServerTemplate == 108)
+                if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                 {
                     // 108 = Discussions List
                     item.m_sDisplayName = m_sLeafName;
@@ -479,7 +479,7 @@ namespace SPDirectDip
                       ds.Tables[0].Rows[0]["VirusVendorID"].ToString(), ds.Tables[0].Rows[0]["VirusStatus"].ToString(), ds.Tables[0].Rows[0]["VirusInfo"].ToString(), m_gFolderGuid, "", 0);
                 item.m_ParentList = m_ParentList;
 
-                if (m_ParentList.m_nServerTemplate == 108)
+                if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                 {
                     // 108 = Discussions List
                     item.m_sDisplayName = m_sLeafName;
@@ -590,7 +590,7 @@ namespace SPDirectDip
                        dr["VirusVendorID"].ToString(), dr["VirusStatus"].ToString(), dr["VirusInfo"].ToString(), m_gFolderGuid, "", 0);
                     item.m_ParentList = m_ParentList;
 
-                    if (m_ParentList.m_nServerTemplate == 108)
+                    if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                     {
                         // 108 = Discussions List
                         item.m_sDisplayName = m_sLeafName;

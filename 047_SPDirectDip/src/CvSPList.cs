@@ -519,7 +519,7 @@ namespace SPDirectDip
                 string sQuery = "use [" + m_sContentDB + "]\n ";
                 // Base type 1 is read from the documents table. Every other base type is read from
                 // the user data rows joined to the root folder row.
-                if (m_nBaseType != 1)
+                if (m_nBaseType != (int)CvSPBaseType.DocumentLibrary)
                 {
                     sQuery = sQuery + "SELECT UserData.*, Docs.DirName + '/' + Docs.LeafName As DirName from UserData, Docs where tp_ListId = '"
                                     + m_gListGuid.ToString() + "' and Docs.ListId = '" + m_gListGuid.ToString() + "' and Docs.Id = '" + m_gRootFolder.ToString()
@@ -547,7 +547,7 @@ namespace SPDirectDip
                 CvSPListItem oCvSPListItem = null;
                 // The item is built from the same branch choice as the query, because each query
                 // returns a different set of columns.
-                if (m_nBaseType != 1)
+                if (m_nBaseType != (int)CvSPBaseType.DocumentLibrary)
                 {
                     oCvSPListItem = new CvSPListItem(m_gSiteGuid, m_gWebGuid, m_gListGuid, m_sContentDB, new Guid(ds.Tables[0].Rows[0]["tp_GUID"].ToString()), ds.Tables[0].Rows[0]["DirName"].ToString(),
                                           ds.Tables[0].Rows[0]["tp_ID"].ToString(), ds.Tables[0].Rows[0]["tp_ID"].ToString(), ds.Tables[0].Rows[0]["tp_Size"].ToString(), (int)ds.Tables[0].Rows[0]["tp_Version"],
@@ -567,7 +567,7 @@ namespace SPDirectDip
                 if (oCvSPListItem.m_s_nDoclibRowId.Length != 0)
                 {
                     // userdata lookup
-                    if (m_nBaseType != 0)
+                    if (m_nBaseType != (int)CvSPBaseType.GenericList)
                     {
                         sQuery = "use [" + m_sContentDB + "]\n ";
                         sQuery = sQuery + "select * from UserData where tp_ListId = '" + m_gListGuid.ToString() + "' and tp_ID = "
@@ -716,7 +716,7 @@ namespace SPDirectDip
                 string sQuery = "use [" + m_sContentDB + "]\n";
                 // As in GetListItem, base type 1 reads the documents table and all other types
                 // read user data rows. Items built here get no user data and no fields.
-                if (m_nBaseType != 1)
+                if (m_nBaseType != (int)CvSPBaseType.DocumentLibrary)
                 {
                     sQuery = sQuery + "SELECT UserData.*, Docs.DirName + '/' + Docs.LeafName As DirName from UserData, Docs where tp_ListId = '"
                                     + m_gListGuid.ToString() + "' and Docs.ListId = '" + m_gListGuid.ToString() + "' and Docs.Id = '" + m_gRootFolder.ToString() + "' ";
@@ -746,7 +746,7 @@ namespace SPDirectDip
                 listCvSPListItem = new List<CvSPListItem>(nRowCount);
 
                 CvSPListItem oCvSPListItem = null;
-                if (m_nBaseType != 1)
+                if (m_nBaseType != (int)CvSPBaseType.DocumentLibrary)
                 {
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
