@@ -49,38 +49,38 @@ namespace QualeRel
             //if not localAdmin, result add 0
             if(!IsLocalAdmin())
             {
-                checkResult.Add(0);
+                checkResult.Add((int)RALNEREXPermissionCheckType.Local);
             }
 
             //if not Farm Admin, result add 1
             if(!IsFarmAdmin())
             {
-                checkResult.Add(1);
+                checkResult.Add((int)RALNEREXPermissionCheckType.Farm);
             }
             
             //if no permission in registry HKEY_CURRENT_USER/Software/PelveVel Systems/, result add 3
             if(!IsFullPermissionToRegistryKey())
             {
-                checkResult.Add(3);
+                checkResult.Add((int)RALNEREXPermissionCheckType.Registrykey);
             }
 
             // Code 5 means the agent service account lacks access to the job results folder or the
             // event log folder.
             if(!CheckFolderAcessSimpanaAccount())
             {
-                checkResult.Add(5);
+                checkResult.Add((int)RALNEREXPermissionCheckType.StagingFolder);
             }
             
             //if not DB Owner, result add 2
             if(!IsDBOwner(curUsername))
             {
-                checkResult.Add(2);
+                checkResult.Add((int)RALNEREXPermissionCheckType.Sql);
             }
             // Code 6 means the SQL Server Agent account of at least one farm database instance
             // lacks access to those folders.
             if(!CheckSharePointSQLServerAccount())
             {
-                checkResult.Add(6);
+                checkResult.Add((int)RALNEREXPermissionCheckType.SQLAccountStagingFolder);
             }
             
             // When isDB is true, the site collection administrator check and its code 4 are
@@ -90,20 +90,20 @@ namespace QualeRel
                 //if the site Administrator is not the current User, result add 4
                 if(!IsUserSiteAdmin(curUsername))
                 {
-                    checkResult.Add(4);
+                    checkResult.Add((int)RALNEREXPermissionCheckType.Siteadmin);
                 }
             }
 
             // Code 7 is the same folder check, run for the SharePoint timer service account.
             if(!CheckFolderAcessSPTimerAccount())
             {
-                checkResult.Add(7);
+                checkResult.Add((int)RALNEREXPermissionCheckType.SPTimerAccount);
             }
             
             // Code 8 is the same folder check, run for every web application pool account.
             if(!GetAndCheckAccessForAppPoolAccount())
             {
-                checkResult.Add(8);
+                checkResult.Add((int)RALNEREXPermissionCheckType.SPAppPoolAccount);
             }
 
             return true;
