@@ -1728,7 +1728,7 @@ namespace SPDirectDip
 
         public bool IsCrawl()
         {
-            // This mask is above 32 bits, so it is cast to long to test the upper half of the
+            // This mask is above 32 bits, so it is a long constant and tests the upper half of the
             // 64-bit flags. The result is inverted: crawling counts as on when the bit is clear.
             return !Convert.ToBoolean((m_lFlags & 0x800000000) == 0x800000000);
         }
