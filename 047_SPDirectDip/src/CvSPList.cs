@@ -1696,7 +1696,7 @@ namespace SPDirectDip
         {
             // Versioning counts as enabled when either bit 0x80 or bit 0x80000 is set. For
             // example, m_lFlags = 0x80000 returns true even though 0x80 is clear.
-            return Convert.ToBoolean(Convert.ToBoolean((m_lFlags & 0x80) == 0x80) || Convert.ToBoolean((m_lFlags & 0x80000) == 0x80000 ));
+            return Convert.ToBoolean(Convert.ToBoolean((m_lFlags & CvListFlag.MajorVersion) == CvListFlag.MajorVersion) || Convert.ToBoolean((m_lFlags & 0x80000) == 0x80000 ));
         }
 
         public bool IsAttchmentsEnabled()
@@ -1704,12 +1704,12 @@ namespace SPDirectDip
             // The bit is inverted: attachments count as enabled when bit 0x8 is clear. A fresh
             // object has m_lFlags = -1, which has every bit set, so this returns false until real
             // flags are loaded.
-            return !Convert.ToBoolean((m_lFlags & 0x8) == 0x8);
+            return !Convert.ToBoolean((m_lFlags & CvListFlag.AttchmentsEnabled) == CvListFlag.AttchmentsEnabled);
         }
 
         public bool IsAllowContentTypes()
         {
-            return Convert.ToBoolean((m_lFlags & 0x400000) == 0x400000);
+            return Convert.ToBoolean((m_lFlags & CvListFlag.AllowContentTypes) == CvListFlag.AllowContentTypes);
         }
 
         public bool IsEnabledModeration()
@@ -1717,32 +1717,32 @@ namespace SPDirectDip
             // Unlike the other flag helpers, this tests whether any of the bits in the 0xA00400
             // mask is set, not all of them. For example, flags of 0x400 alone give true, and so do
             // flags of 0x200000 alone.
-            return Convert.ToBoolean(m_lFlags & 0xA00400);
+            return Convert.ToBoolean(m_lFlags & CvListFlag.EnableModeration);
         }
 
         public bool IsEnabledFolderCreation()
         {
             // The bit is inverted: folder creation counts as enabled when bit 0x20000000 is clear.
-            return !Convert.ToBoolean((m_lFlags & 0x20000000) == 0x20000000);
+            return !Convert.ToBoolean((m_lFlags & CvListFlag.EnableFolderCreation) == CvListFlag.EnableFolderCreation);
         }
 
         public bool IsCrawl()
         {
             // This mask is above 32 bits, so it is a long constant and tests the upper half of the
             // 64-bit flags. The result is inverted: crawling counts as on when the bit is clear.
-            return !Convert.ToBoolean((m_lFlags & 0x800000000) == 0x800000000);
+            return !Convert.ToBoolean((m_lFlags & CvListFlag.Crawl) == CvListFlag.Crawl);
         }
 
         public bool IsRequireCheckout()
         {
-            return Convert.ToBoolean(((m_lFlags & 0x40000) == 0x40000));
+            return Convert.ToBoolean(((m_lFlags & CvListFlag.RequireCheckout) == CvListFlag.RequireCheckout));
         }
 
         public CvDefaultItemOpen IsDefaultItemOpenClientApplication()
         {
             // When bit 0x10000000 is set, items open in the browser. Otherwise the client
             // application is preferred.
-            if (Convert.ToBoolean((m_lFlags & 0x10000000) == 0x10000000))
+            if (Convert.ToBoolean((m_lFlags & CvListFlag.DefaultItemOpen) == CvListFlag.DefaultItemOpen))
             {
                 return CvDefaultItemOpen.Browser;
             }
