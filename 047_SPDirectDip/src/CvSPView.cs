@@ -338,15 +338,15 @@ namespace SPDirectDip
                 // The order of the tests matters because all the masks share bit 0x1. For example,
                 // flags 0x281801 match both the calendar and grid masks and give CALENDAR, and
                 // flags 0x4000801 match grid and Gantt and give GRID.
-                if ((iFlags & 0x281001) == 0x281001)
+                if ((iFlags & (int)CvSPViewtype.CALENDAR) == (int)CvSPViewtype.CALENDAR)
                 {
                     return CvSPViewtype.CALENDAR;
                 }
-                if ((iFlags & 0x801) == 0x801) // different to CAML documenttation
+                if ((iFlags & (int)CvSPViewtype.GRID) == (int)CvSPViewtype.GRID) // different to CAML documenttation
                 {
                     return CvSPViewtype.GRID;
                 }
-                if ((iFlags & 0x4000001) == 0x4000001)
+                if ((iFlags & (int)CvSPViewtype.GANTT) == (int)CvSPViewtype.GANTT)
                 {
                     return CvSPViewtype.GANTT;
                 }
