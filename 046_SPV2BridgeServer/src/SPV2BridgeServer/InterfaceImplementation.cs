@@ -740,9 +740,9 @@ namespace SPV2BridgeServer
                             // The prefix type is stored as its integer value.
                             // AddTeamsiteToConfigurationDatabase casts it back to SPPrefixType
                             // from the INI file.
-                            int hoho = (int)_prefix.PrefixType;
+                            int prefixType = (int)_prefix.PrefixType;
                             _sharePointEntities.WSSV2Site[i].PrefixList[j].PrefixName = _prefix.Name;
-                            _sharePointEntities.WSSV2Site[i].PrefixList[j].type = hoho;
+                            _sharePointEntities.WSSV2Site[i].PrefixList[j].type = prefixType;
                         }
 
                         // Add WSS V2 team site database information into topology xml
