@@ -517,7 +517,7 @@ namespace SPV2BridgeServer
                             }
                         }
                     }
-                    catch (Exception e11111)
+                    catch (Exception e)
                     {
                     }
 
