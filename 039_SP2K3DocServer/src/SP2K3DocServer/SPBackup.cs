@@ -290,7 +290,7 @@ namespace SP2K3DocServer
 				{
 					strFolderName = sFolderPathFromUI.Substring(0,index);
 				}
-				//Bug 9682269 - SP 2007 Folder Structure Is Not Backed Up Properly
+				//The root folder is included so that the SP 2007 folder structure is backed up properly
 				web.Lists.IncludeRootFolder = true;
 				// Type 101 takes the title part of a combined title and name value, and the list
 				// is looked up by that title.

@@ -55,7 +55,6 @@ namespace SP2K3DocServer
 			byte[] fileData				= null; 
 			bool useUrlHeaderData		= false;
 
-			// BUG1254
 			// Skip restoring StandardTemplate's in the out-of-place gallery when restoring to a new site collection
 			try
 			{
@@ -109,7 +108,6 @@ namespace SP2K3DocServer
 					}
 				}
 
-				// BUG1498
 				// when we're restoring out-of-place the target web is going to be the site root anyway and we will be subsequently using sWebUrlIn
 				if (m_bIsRestoreOutOfPlace)
 				{
@@ -1130,7 +1128,6 @@ namespace SP2K3DocServer
 					}
 					else
 					{
-						// BUG1267
 						// file check-in\out issue when bIsDMTarget, get new file reference each time
 						spFile = null;
 					}
