@@ -53,11 +53,11 @@ namespace SP2K3DocServer
                         // The path is resolved first with mode 101 and, if the lookup throws,
                         // again with mode 100. An exception from the second lookup is not caught
                         // here and reaches the caller.
-                        myList = myWeb.Lists[GetFolderNameOrTitleFromPath(sFolderPathCombo, 101) ];
+                        myList = myWeb.Lists[GetFolderNameOrTitleFromPath(sFolderPathCombo, PDBStruct.URLFolderType.eSPFolderTitle) ];
                     }
                     catch
                     {
-                        myList = myWeb.Lists[GetFolderNameOrTitleFromPath(sFolderPathCombo, 100) ];
+                        myList = myWeb.Lists[GetFolderNameOrTitleFromPath(sFolderPathCombo, PDBStruct.URLFolderType.eSPFolder) ];
                     }
 
                     Microsoft.SharePoint.SPQuery myQuery = new Microsoft.SharePoint.SPQuery();
@@ -651,11 +651,11 @@ namespace SP2K3DocServer
                         Microsoft.SharePoint.SPList listInfo = null;
                         try 
                         {
-                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, 101) ];
+                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, PDBStruct.URLFolderType.eSPFolderTitle) ];
                         }
                         catch
                         {
-                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, 100) ];
+                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, PDBStruct.URLFolderType.eSPFolder) ];
                         }
 
                         // Lists that are not document libraries are sent to the item listing,
@@ -667,7 +667,7 @@ namespace SP2K3DocServer
 
 
                         // OK.  We are a document library
-                        Microsoft.SharePoint.SPFolder folderInfo = myWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPathCombo, 100));
+                        Microsoft.SharePoint.SPFolder folderInfo = myWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPathCombo, PDBStruct.URLFolderType.eSPFolder));
                         return (GetFilesInDocLibrary(ref errExceptionMsg, ref filename, folderInfo, myWeb, sWebUrl, sFolderPathCombo));
                     } finally {
                         if (myWeb != null) ((IDisposable)myWeb).Dispose();

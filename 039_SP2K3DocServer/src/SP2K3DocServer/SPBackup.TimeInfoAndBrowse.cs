@@ -331,12 +331,12 @@ namespace SP2K3DocServer
 					try
 					{
 						/// The list title passed over from UI is displayname.
-						sListTitle = GetFolderNameOrTitleFromPath(m_folderPath, 101);
+						sListTitle = GetFolderNameOrTitleFromPath(m_folderPath, PDBStruct.URLFolderType.eSPFolderTitle);
 						list = m_spWeb.Lists[sListTitle];
 					}
 					catch
 					{
-						sListTitle = GetFolderNameOrTitleFromPath(m_folderPath, 100);
+						sListTitle = GetFolderNameOrTitleFromPath(m_folderPath, PDBStruct.URLFolderType.eSPFolder);
 						int nIndex = sListTitle.IndexOf('/');
 						if(nIndex > 0)
 							sListTitle = sListTitle.Substring(0, nIndex);
@@ -402,7 +402,7 @@ namespace SP2K3DocServer
 					bTreatAsFile = true;
 				}
                 else if(m_otherList.ParentWeb.WebTemplateId == 2    /// FriendlyURLWeb
-                        && ((GetFolderNameOrTitleFromPath(m_folderPath, 100)).ToLower() == "pages")
+                        && ((GetFolderNameOrTitleFromPath(m_folderPath, PDBStruct.URLFolderType.eSPFolder)).ToLower() == "pages")
                         )
 				{
 					bTreatAsFile = true;
@@ -757,11 +757,11 @@ namespace SP2K3DocServer
                         SPList rSubList=null;
                         try
                         {
-                            rSubList = rootWeb.Lists[GetFolderNameOrTitleFromPath(sListName, 101)];
+                            rSubList = rootWeb.Lists[GetFolderNameOrTitleFromPath(sListName, PDBStruct.URLFolderType.eSPFolderTitle)];
                         }
                         catch
                         {
-                            rSubList = rootWeb.Lists[GetFolderNameOrTitleFromPath(sListName, 100)];
+                            rSubList = rootWeb.Lists[GetFolderNameOrTitleFromPath(sListName, PDBStruct.URLFolderType.eSPFolder)];
                         }
                         if (IsDocumentLibrary(rSubList))
                             this.GetSubFoldersForDocumentLibrary(rootWeb, sFolderPath, ref errExceptionMsg, ref arrFolders);

@@ -294,7 +294,7 @@ namespace SP2K3DocServer
 				web.Lists.IncludeRootFolder = true;
 				// Type 101 takes the title part of a combined title and name value, and the list
 				// is looked up by that title.
-				SPList list = web.Lists[GetFolderNameOrTitleFromPath(strFolderName, 101)] as SPList;
+				SPList list = web.Lists[GetFolderNameOrTitleFromPath(strFolderName, PDBStruct.URLFolderType.eSPFolderTitle)] as SPList;
 				docLib = (SPDocumentLibrary)list;
 				string weburl = docLib.RootFolder.Url;
 				// When the root folder URL holds a slash, its leading segment is kept as a prefix.
@@ -303,11 +303,11 @@ namespace SP2K3DocServer
 				index = weburl.IndexOf('/');
 				if (index>0)
 				{
-					sFolderPath = weburl.Substring(0,index) + "/" + GetFolderNameOrTitleFromPath(sFolderPathFromUI, 100);
+					sFolderPath = weburl.Substring(0,index) + "/" + GetFolderNameOrTitleFromPath(sFolderPathFromUI, PDBStruct.URLFolderType.eSPFolder);
 				}
 				else
 				{
-					sFolderPath = GetFolderNameOrTitleFromPath(sFolderPathFromUI, 100);
+					sFolderPath = GetFolderNameOrTitleFromPath(sFolderPathFromUI, PDBStruct.URLFolderType.eSPFolder);
 				}
 				// The result uses forward slashes even when the UI path used backslashes.
 				sFolderPath = sFolderPath.Replace('\\','/');
@@ -835,7 +835,7 @@ namespace SP2K3DocServer
 				return strFolderNameCombo;
 			}
 
-			if (type == 100)
+			if (type == PDBStruct.URLFolderType.eSPFolder)
 			{
 				return folderName;
 			}

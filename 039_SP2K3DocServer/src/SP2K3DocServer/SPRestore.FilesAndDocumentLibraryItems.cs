@@ -62,7 +62,7 @@ namespace SP2K3DocServer
 				{
 					string serverRelativePath;
 
-					serverRelativePath = GetFolderNameOrTitleFromPath(sFolderPath, 100);
+					serverRelativePath = GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder);
 					if (IsStandardTemplateGallery(serverRelativePath))
 						return 0;
 				}
@@ -280,7 +280,7 @@ namespace SP2K3DocServer
 		
 				rootWeb.AllowUnsafeUpdates = true;
 
-				absWebUrl = GetFolderNameOrTitleFromPath(absFolderPath, 100);
+				absWebUrl = GetFolderNameOrTitleFromPath(absFolderPath, PDBStruct.URLFolderType.eSPFolder);
 				tempSite = null;
 				popWeb = false;
 				// For the standard template gallery the list is looked up through a fresh site
@@ -312,11 +312,11 @@ namespace SP2K3DocServer
 						// the top path segment; if both fail the call returns 1000.
 						try
 						{
-							m_otherList = listCollection[GetFolderNameOrTitleFromPath(subWeb, 101)];
+							m_otherList = listCollection[GetFolderNameOrTitleFromPath(subWeb, PDBStruct.URLFolderType.eSPFolderTitle)];
 						}
 						catch
 						{		
-							m_otherList = listCollection[GetFolderNameOrTitleFromPath(subWeb, 100)];
+							m_otherList = listCollection[GetFolderNameOrTitleFromPath(subWeb, PDBStruct.URLFolderType.eSPFolder)];
 						}
 					}
 					catch(Exception )
@@ -388,7 +388,7 @@ namespace SP2K3DocServer
 					string target = "";
 					try 
 					{
-						spFolder = rootWeb.GetFolder(GetFolderNameOrTitleFromPath(absFolderPath, 100));
+						spFolder = rootWeb.GetFolder(GetFolderNameOrTitleFromPath(absFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						files = spFolder.Files;
 						target = spFolder.Url + "/" + sFilename;
 						if (!isFolderPathInCache && spFolder.Exists) isFolderPathInCache = true;
@@ -688,7 +688,7 @@ namespace SP2K3DocServer
 				sSrcURL = e.ToString();
 			}
 
-			SPFolder spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, 100));
+			SPFolder spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 
 			Guid guidList	= spfolder.ContainingDocumentLibrary;
 			 
@@ -1075,7 +1075,7 @@ namespace SP2K3DocServer
 					}
 					else
 					{
-						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, 100));
+						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						newSPFile = spfolder.Files[sSrcURL];
 					}
 						
@@ -1229,7 +1229,7 @@ namespace SP2K3DocServer
 					}
 					else
 					{
-						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, 100));
+						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						sSrcURL = spfolder.Url + "/" + sFilename;
 						spFile = spfolder.Files[sSrcURL];
 					}
@@ -1316,7 +1316,7 @@ namespace SP2K3DocServer
 					
 					if(sTest.ToLower() == "aspx")
 					{
-						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, 100));
+						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						foldedFiles = spfolder.Files;
 						spFile = null;
 						
@@ -1344,7 +1344,7 @@ namespace SP2K3DocServer
 
 					if(0 < i)
 					{
-						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, 100));
+						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						
 						SPFile alertFile = null;
 						if(bContainingWebated)

@@ -85,7 +85,7 @@ namespace SP2K3DocServer
 				return strFolderNameCombo;
 			string path = strFolderNameCombo.Substring(0, sepIndex);
 			string folderName = strFolderNameCombo.Substring(sepIndex + 1);
-			if (type == 100)
+			if (type == PDBStruct.URLFolderType.eSPFolder)
 				return folderName;
 			if (type == 102)
 			{

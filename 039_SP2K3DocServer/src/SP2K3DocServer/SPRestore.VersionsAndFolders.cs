@@ -403,7 +403,7 @@ namespace SP2K3DocServer
 					}
 					else
 					{
-						destFolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderpath, 100));
+						destFolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderpath, PDBStruct.URLFolderType.eSPFolder));
 						newSPFile = destFolder.Files[fileURL];
 					}
 				}
@@ -500,7 +500,7 @@ namespace SP2K3DocServer
 								{
 									//destFolder is a Root Folder for Document Library
 									destFolder = destFolder.ParentWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderpath,
-													100));
+													PDBStruct.URLFolderType.eSPFolder));
 									// Libraries under "Lists/" need the prefix in the URL and are
 									// looked up on the web instead of on the folder.
 									if (docLib.RootFolder.Url.StartsWith("Lists/"))
@@ -539,7 +539,7 @@ namespace SP2K3DocServer
 								{
 									//destFolder is a Root Folder for Document Library
 									destFolder = destFolder.ParentWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderpath,
-										100));
+										PDBStruct.URLFolderType.eSPFolder));
 									if (docLib.RootFolder.Url.StartsWith("Lists/"))
 									{
 										fileURL = "Lists/" + destFolder.Url + "/" + sFilename;
@@ -569,7 +569,7 @@ namespace SP2K3DocServer
 					{
 						//destFolder is a Root Folder for Document Library
 						destFolder = destFolder.ParentWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderpath,
-							100));
+							PDBStruct.URLFolderType.eSPFolder));
 						if(docLib.RootFolder.Url.StartsWith("Lists/"))
 						{
 							fileURL = "Lists/" + destFolder.Url +  "/" + sFilename;
@@ -685,7 +685,7 @@ namespace SP2K3DocServer
 				//Ignore StandardTemplateGallery Galeery
 				if (true == m_bIsRestoreOutOfPlace)
 				{
-					string sSPGalleriesFolderName = GetFolderNameOrTitleFromPath(sFolderPath, 100);
+					string sSPGalleriesFolderName = GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder);
 					if (IsStandardTemplateGallery(sSPGalleriesFolderName)) return CommonUtils.ERR_SUCCESS;
 				}
 
@@ -1006,11 +1006,11 @@ namespace SP2K3DocServer
 			{
 				try
 				{
-					parentList = srcWeb.Lists[GetFolderNameOrTitleFromPath(sCurrentPath, 101)];
+					parentList = srcWeb.Lists[GetFolderNameOrTitleFromPath(sCurrentPath, PDBStruct.URLFolderType.eSPFolderTitle)];
 				}
 				catch
 				{
-					parentList = srcWeb.Lists[GetFolderNameOrTitleFromPath(sCurrentPath, 100)];
+					parentList = srcWeb.Lists[GetFolderNameOrTitleFromPath(sCurrentPath, PDBStruct.URLFolderType.eSPFolder)];
 				}
 
 				// The list type check only runs when the list lookup succeeds. Lookup errors are

@@ -1283,7 +1283,7 @@ namespace SP2K3DocServer.DataMigration
 
                 // 100 selects the folder-title part of the combined folder string, which is the
                 // part used to locate the file.
-                string sOrigFileFullName = sWebUrl + "/" + GetFolderNameOrTitleFromPath(sFolderPathCombo, 100 /*FC_FOLDER_NAME*/) + "/" + sFileName;
+                string sOrigFileFullName = sWebUrl + "/" + GetFolderNameOrTitleFromPath(sFolderPathCombo, PDBStruct.URLFolderType.eSPFolder) + "/" + sFileName;
 
                 try
                 {
@@ -1838,7 +1838,7 @@ namespace SP2K3DocServer.DataMigration
                 return strFolderNameCombo;
             }
                        
-            if (type == 100)/*FC_FOLDER_NAME*/
+            if (type == PDBStruct.URLFolderType.eSPFolder)
                 return strFolderTitle;
             else
             {
