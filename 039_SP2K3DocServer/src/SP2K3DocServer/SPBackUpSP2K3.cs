@@ -542,50 +542,50 @@ namespace SP2K3DocServer
                 string sParentListType = "Document Library";
                 switch (m_currentListType)
                 {
-                    case 0:
+                    case (int)GenericListTypes.DOC_LIBRARY:
                         sParentListType = "Document Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 119:
+                    case (int)GenericListTypes.WIKIPAGELIB:
                         sParentListType = "Wiki Page Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 1300:
+                    case (int)GenericListTypes.TRANSLATION_MANAGEMENT_LIBRARY:
                         sParentListType = "Translation Management Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 2100:
+                    case (int)GenericListTypes.SLIDE_LIBRARY:
                         sParentListType = "Slide Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 850:
+                    case (int)GenericListTypes.PAGES_LIBRARY:
                         sParentListType = "Pages Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 433:
+                    case (int)GenericListTypes.REPORT_LIBRARY:
                         sParentListType = "Report Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 130:
+                    case (int)GenericListTypes.DATACONNECTION_LIBRARY:
                         sParentListType = "Data Connection Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 1:
+                    case (int)GenericListTypes.PICTURE_LIBRARY:
                         sParentListType = "Picture Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 3:
+                    case (int)GenericListTypes.XMLFORM:
                         sParentListType = "XmlForm Library";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 212:
+                    case (int)GenericListTypes.HOMEPAGE_LIBRARY:
                         sParentListType = "HomePageLibrary";
                         break;
-                    case 1010:
+                    case (int)GenericListTypes.KNOWLEDGE_BASE:
                         sParentListType = "KnowledgeBase";
                         bNeedTheseAdditionalProperties = true;
                         break;
-                    case 4:
+                    case (int)GenericListTypes.LIST:
                         // Type 4 takes its label from m_currentOtherListTypeName instead of a
                         // fixed name. Unlisted types keep the default "Document Library" label.
                         sParentListType = m_currentOtherListTypeName;
@@ -684,7 +684,7 @@ namespace SP2K3DocServer
                 }
 
                 //read vti_imgdate field value
-                if (m_currentListType == 1)
+                if (m_currentListType == (int)GenericListTypes.PICTURE_LIBRARY)
                 {
                     key = "vti_imgdate";
                     try
@@ -892,8 +892,8 @@ namespace SP2K3DocServer
                     xmlDataString.AppendFormat("<TotalFields>{0}</TotalFields>", iUsercolcount.ToString());
 
                     //SP: If this is a Document Library or a Home Page Library, gets the web part on aspx pages
-                    if (m_currentListType == 0 ||
-                        m_currentListType == 212)
+                    if (m_currentListType == (int)GenericListTypes.DOC_LIBRARY ||
+                        m_currentListType == (int)GenericListTypes.HOMEPAGE_LIBRARY)
                     {
                         //determine if this is a page
                         string strFileName = m_spFile.Name;
@@ -1004,8 +1004,8 @@ namespace SP2K3DocServer
                 // failure while reading them is ignored.
                 if (!m_bIsDM)
                 {
-                    if (m_currentListType == 0 ||
-                        m_currentListType == 1)
+                    if (m_currentListType == (int)GenericListTypes.DOC_LIBRARY ||
+                        m_currentListType == (int)GenericListTypes.PICTURE_LIBRARY)
                     {
                         string alertData = "";
                         try

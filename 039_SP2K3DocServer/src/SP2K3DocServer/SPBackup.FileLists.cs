@@ -719,7 +719,7 @@ namespace SP2K3DocServer
         {
             // Template 1100 is the one this code casts to SPIssueList. If the cast or the read
             // fails, the error is logged at debug level 3 and the XML is left unchanged.
-            if((int)list.BaseTemplate == 1100)
+            if((int)list.BaseTemplate == (int)Microsoft.SharePoint.SPListTemplateType.IssueTracking)
             {
                 try
                 {

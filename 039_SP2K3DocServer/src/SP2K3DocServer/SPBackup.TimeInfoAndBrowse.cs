@@ -391,7 +391,7 @@ namespace SP2K3DocServer
 				{
 					bTreatAsFile = true;
 				}
-				else if((int)m_otherList.BaseTemplate == 200
+				else if((int)m_otherList.BaseTemplate == (int)GenericListTypes.AREA_DOCUMENT_LIBRARY
 					&& m_otherList.BaseType != SPBaseType.GenericList)
 				{
 					bTreatAsFile = true;
@@ -624,7 +624,7 @@ namespace SP2K3DocServer
                             if (m_bIsDM)
                             {
                                 if (list.BaseTemplate != SPListTemplateType.DocumentLibrary && list.BaseTemplate != SPListTemplateType.PictureLibrary &&
-                                    (int)list.BaseTemplate != 200 && (int)list.BaseTemplate != 150)
+                                    (int)list.BaseTemplate != (int)GenericListTypes.AREA_DOCUMENT_LIBRARY && (int)list.BaseTemplate != 150)
                                     continue;
                             }
 

@@ -122,18 +122,18 @@ namespace SP2K3DocServer
                 // the only one that aborts the backup.
                 switch (m_currentListType)
                 {
-                    case 0: aListType = "Document Library"; break;
-                    case 119: aListType = "Wiki Page Library"; break;
-					case 1300: aListType = "Translation Management Library"; break;
-                    case 2100: aListType = "Slide Library"; break;
-                    case 850: aListType = "Pages Library"; break;
-					case 433: aListType = "Report Library"; break;
-					case 130: aListType = "Data Connection Library"; break;
-                    case 1: aListType = "Picture Library"; break;
-                    case 3: aListType = "XmlForm Library"; break;
-                    case 212: aListType = "HomePageLibrary"; break;
-                    case 1010: aListType = "KnowledgeBase"; break;
-                    case 4: aListType = m_currentOtherListTypeName;
+                    case (int)VersionListType.DocumentLibrary: aListType = "Document Library"; break;
+                    case (int)VersionListType.WikiPageLibrary: aListType = "Wiki Page Library"; break;
+					case (int)VersionListType.TranslationManagementLibrary: aListType = "Translation Management Library"; break;
+                    case (int)VersionListType.SlideLibrary: aListType = "Slide Library"; break;
+                    case (int)VersionListType.PagesLibrary: aListType = "Pages Library"; break;
+					case (int)VersionListType.ReportLibrary: aListType = "Report Library"; break;
+					case (int)VersionListType.DataConnectionLibrary: aListType = "Data Connection Library"; break;
+                    case (int)VersionListType.PictureLibrary: aListType = "Picture Library"; break;
+                    case (int)VersionListType.XmlFormLibrary: aListType = "XmlForm Library"; break;
+                    case (int)VersionListType.HomePageLibrary: aListType = "HomePageLibrary"; break;
+                    case (int)VersionListType.KnowledgeBase: aListType = "KnowledgeBase"; break;
+                    case (int)VersionListType.OtherList: aListType = m_currentOtherListTypeName;
                         errExceptionMsg = string.Format("Error: Version History backup isn't for List type '{0}'", aListType);
                         return -1;
                 }
@@ -263,7 +263,7 @@ namespace SP2K3DocServer
                     string nURL = "";
                     // For templates 1010 and 119, the names mapped above as KnowledgeBase and Wiki
                     // Page Library, the URL is the current file's URL rather than the version's.
-                    if (((int)m_spVersion.File.Item.ParentList.BaseTemplate) == 1010 || ((int)m_spVersion.File.Item.ParentList.BaseTemplate) == 119)
+                    if (((int)m_spVersion.File.Item.ParentList.BaseTemplate) == (int)VersionListType.KnowledgeBase || ((int)m_spVersion.File.Item.ParentList.BaseTemplate) == (int)VersionListType.WikiPageLibrary)
                         nURL = m_spVersion.File.ParentFolder.ParentWeb.Url + "/" + m_spVersion.File.Url;
                     else
                         nURL = m_spVersion.File.ParentFolder.ParentWeb.Url + "/" + m_spVersion.Url;
@@ -284,7 +284,7 @@ namespace SP2K3DocServer
                 }
                 else
                 {
-                    if (((int)(m_spVersion.File.Item.ParentList.BaseTemplate)) == 1010 || ((int)m_spVersion.File.Item.ParentList.BaseTemplate) == 119)
+                    if (((int)(m_spVersion.File.Item.ParentList.BaseTemplate)) == (int)VersionListType.KnowledgeBase || ((int)m_spVersion.File.Item.ParentList.BaseTemplate) == (int)VersionListType.WikiPageLibrary)
                     {
                         // OpenBinary is called twice here, once for the size and once for the
                         // copy.

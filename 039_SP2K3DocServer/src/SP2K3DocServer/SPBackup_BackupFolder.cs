@@ -184,10 +184,10 @@ namespace SP2K3DocServer
 								spList.BaseTemplate == SPListTemplateType.PictureLibrary ||
 								spList.BaseTemplate == SPListTemplateType.XMLForm ||
 								spList.BaseTemplate == SPListTemplateType.WebPageLibrary ||
-								(int)spList.BaseTemplate == 2100 ||
-								(int)spList.BaseTemplate == 433 ||
+								spList.BaseTemplate == SlideLibraryTemplate ||
+								spList.BaseTemplate == ReportLibraryTemplate ||
 								spList.BaseTemplate == SPListTemplateType.TranslationManagementLibrary ||
-								(int)spList.BaseTemplate == 850 ||
+								spList.BaseTemplate == PublishingPagesTemplate ||
 								spList.BaseTemplate == SPListTemplateType.DataConnectionLibrary ||
 								spList.BaseTemplate == SPListTemplateType.HomePageLibrary)
 							{
@@ -497,7 +497,7 @@ namespace SP2K3DocServer
 									// Each template matches at most one of these checks, so at
 									// most one marker element is added. The matching check
 									// overrides the DOC_LIBRARY type set above.
-									if ((int)spList.BaseTemplate == 200)
+									if ((int)spList.BaseTemplate == (int)GenericListTypes.AREA_DOCUMENT_LIBRARY)
 									{
 										strMetaData += "<AreaDocumentLibrary>yes</AreaDocumentLibrary>";
 										m_currentListType = (int)GenericListTypes.AREA_DOCUMENT_LIBRARY;
@@ -517,22 +517,22 @@ namespace SP2K3DocServer
 										strMetaData += "<DataConnectionLibrary>yes</DataConnectionLibrary>";
 										m_currentListType = (int)GenericListTypes.DATACONNECTION_LIBRARY;
 									}
-									if ((int)spList.BaseTemplate == 1010)
+									if ((int)spList.BaseTemplate == (int)GenericListTypes.KNOWLEDGE_BASE)
 									{
 										strMetaData += "<KnowledgeBase>yes</KnowledgeBase>";
 										m_currentListType = (int)GenericListTypes.KNOWLEDGE_BASE;
 									}
-									if ((int)spList.BaseTemplate == 2100)
+									if (spList.BaseTemplate == SlideLibraryTemplate)
 									{
 										strMetaData += "<SlideLibrary>yes</SlideLibrary>";
 										m_currentListType = (int)GenericListTypes.SLIDE_LIBRARY;
 									}
-									if ((int)spList.BaseTemplate == 433)
+									if (spList.BaseTemplate == ReportLibraryTemplate)
 									{
 										strMetaData += "<ReportLibrary>yes</ReportLibrary>";
 										m_currentListType = (int)GenericListTypes.REPORT_LIBRARY;
 									}
-									if ((int)spList.BaseTemplate == 850)
+									if (spList.BaseTemplate == PublishingPagesTemplate)
 									{
 										strMetaData += "<PagesLibrary>yes</PagesLibrary>";
 										m_currentListType = (int)GenericListTypes.PAGES_LIBRARY;
