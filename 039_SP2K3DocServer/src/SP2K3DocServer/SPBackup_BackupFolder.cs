@@ -325,7 +325,7 @@ namespace SP2K3DocServer
 									}
 									else
 									{
-										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, 0);
+										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, (int)GenericListTypes.DOC_LIBRARY);
 									}
 
 									GetListRssProperties(ref strMetaData, spList);
@@ -425,7 +425,7 @@ namespace SP2K3DocServer
 									}
 									else
 									{
-										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, 3);
+										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, (int)GenericListTypes.XMLFORM);
 									}
 									GetListRssProperties(ref strMetaData, spList);
 									GetListAdvancedSettings(ref strMetaData, spList);
@@ -583,7 +583,7 @@ namespace SP2K3DocServer
 									}
 									else
 									{
-										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, 0);
+										GetListPermissions(ref errExceptionMsg, ref strMetaData, spList, (int)GenericListTypes.DOC_LIBRARY);
 									}
 									GetListRssProperties(ref strMetaData, spList);
 									GetListAdvancedSettings(ref strMetaData, spList);

@@ -256,7 +256,7 @@ namespace SP2K3DocServer
 					// The fourth argument, 4 here, differs per list kind: picture libraries pass 1
 					// and document and form libraries pass 0. Errors are appended to
 					// errExceptionMsg instead of replacing the earlier text.
-					AddListMetaData(ref errExceptionMsg, list, htCachedMetaData, 4, workflowAssociation);
+					AddListMetaData(ref errExceptionMsg, list, htCachedMetaData, (int)METADATA_TYPE.OTHER, workflowAssociation);
 			    }
 			    catch (Exception e2)
 			    {
@@ -490,7 +490,7 @@ namespace SP2K3DocServer
 			    try
 			    {
 					// Failures here are discarded without touching errExceptionMsg.
-					AddListMetaData(ref errExceptionMsg, pictureLibrary, htCachedMetaData, 1, workflowAssociation);
+					AddListMetaData(ref errExceptionMsg, pictureLibrary, htCachedMetaData, (int)METADATA_TYPE.PICTURE_LIBRARY, workflowAssociation);
 			    }
 			    catch
 			    {
@@ -735,7 +735,7 @@ namespace SP2K3DocServer
 			    
 			    try
 			    {
-					AddListMetaData(ref errExceptionMsg, list, htCachedMetaData, 0, workflowAssociation);
+					AddListMetaData(ref errExceptionMsg, list, htCachedMetaData, (int)METADATA_TYPE.DOCUMENT_LIBRARY, workflowAssociation);
 			    }
 			    catch (Exception e2)
 			    {
@@ -961,7 +961,7 @@ namespace SP2K3DocServer
 			    
 			    try
 			    {		
-					AddListMetaData(ref errExceptionMsg, xmlFormLibrary, htCachedMetaData, 0, workflowAssociation);			        
+					AddListMetaData(ref errExceptionMsg, xmlFormLibrary, htCachedMetaData, (int)METADATA_TYPE.DOCUMENT_LIBRARY, workflowAssociation);			        
 			    }
 			    catch (Exception e3)
 			    {

@@ -34,7 +34,7 @@ namespace SP2K3DocServer
             {
                 // Type 4 is the OTHER case. For it, existence comes from m_bOtherListExists, which
                 // the caller set, rather than from a folder lookup.
-                if (type != 4)
+                if (type != (int)METADATA_TYPE.OTHER)
                 {
                     // Nested paths are not lists, so nothing is created and the call counts as
                     // success.

@@ -780,7 +780,7 @@ namespace SP2K3DocServer
 					return -1;
 				}
 
-				if (createList(ref errExceptionMsg, srcWeb, sListName, null, 4) < 0)
+				if (createList(ref errExceptionMsg, srcWeb, sListName, null, (int)METADATA_TYPE.OTHER) < 0)
 				{
 					return -1;
 				}
