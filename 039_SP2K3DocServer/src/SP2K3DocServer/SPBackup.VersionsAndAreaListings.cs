@@ -376,8 +376,7 @@ namespace SP2K3DocServer
             WebPartPagesWebService pw = new WebPartPagesWebService(web);
 
             Guid guid = new Guid(guidVal);
-          string wpart = pw.GetWebPart(pageUrl, guid, Storage.Shared);
-          return wpart;
+          return pw.GetWebPart(pageUrl, guid, Storage.Shared);
         }
 		/// <summary>
 		/// Backs up a site-level file together with the XML of each shared web part on it. Returns

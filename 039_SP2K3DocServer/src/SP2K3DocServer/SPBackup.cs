@@ -336,8 +336,7 @@ namespace SP2K3DocServer
 				if ( pos > -1 )
 				{
 					pos += 1; // take it one forward since we do not want to save the (.) period character as well
-					string ext = sFileName.Substring( pos );
-					return ext;
+					return sFileName.Substring( pos );
 				}
 				return "";
 			}

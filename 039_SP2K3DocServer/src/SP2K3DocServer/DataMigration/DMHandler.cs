@@ -161,8 +161,7 @@ namespace SP2K3DocServer.DataMigration
 
         protected static bool UpdateFieldReadOnlyProperty(ref string errExceptionMsg, ref SPField spField, bool spFieldValue)
         {
-            bool retValue = true;
-            return retValue;
+            return true;
         }
 
         private static string EscapeSqlString(string sValue)
