@@ -883,7 +883,7 @@ namespace SP2K3DocServer
                 str = m_otherListItem.Attachments.UrlPrefix;
                 for (int i = 0; i < numberOfAttachments; i++)
                 {
-                    SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + ((string)m_otherListItem.Attachments[i]));
+                    SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + (m_otherListItem.Attachments[i]));
                     sb.AppendFormat("<Attachment_{0}_Name>{1}</Attachment_{2}_Name>", i, attachmentFile.Name.ToString(), i);
                     sb.AppendFormat("<Attachment_{0}_Size>{1}</Attachment_{2}_Size>", i, attachmentFile.Length, i);
                     // Each attachment adds its length plus 4 bytes for its prefix. For example,
@@ -900,8 +900,8 @@ namespace SP2K3DocServer
                     m_bHasLargeAttachments = true;
                     for (int i = 0; i < numberOfAttachments; i++)
                     {
-                        m_alistLargeAttachmentFileUrls.Add( (str + ((string)m_otherListItem.Attachments[i])) );
-                        SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + ((string)m_otherListItem.Attachments[i]));
+                        m_alistLargeAttachmentFileUrls.Add( (str + (m_otherListItem.Attachments[i])) );
+                        SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + (m_otherListItem.Attachments[i]));
                         m_alistLargeAttachmentSize.Add( (long)attachmentFile.Length);
                     }
 
@@ -917,7 +917,7 @@ namespace SP2K3DocServer
 
                     for (int i = 0; i < numberOfAttachments; i++)
                     {
-                        SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + ((string)m_otherListItem.Attachments[i]));
+                        SPFile attachmentFile = m_otherListItem.ParentList.ParentWeb.GetFile(str + (m_otherListItem.Attachments[i]));
                         Byte[] fileInfoSizeUint = BitConverter.GetBytes((uint)attachmentFile.Length);
 
                         if (i == 0)

@@ -294,7 +294,7 @@ namespace SP2K3DocServer
 				web.Lists.IncludeRootFolder = true;
 				// Type 101 takes the title part of a combined title and name value, and the list
 				// is looked up by that title.
-				SPList list = web.Lists[GetFolderNameOrTitleFromPath(strFolderName, PDBStruct.URLFolderType.eSPFolderTitle)] as SPList;
+				SPList list = web.Lists[GetFolderNameOrTitleFromPath(strFolderName, PDBStruct.URLFolderType.eSPFolderTitle)];
 				docLib = (SPDocumentLibrary)list;
 				string weburl = docLib.RootFolder.Url;
 				// When the root folder URL holds a slash, its leading segment is kept as a prefix.

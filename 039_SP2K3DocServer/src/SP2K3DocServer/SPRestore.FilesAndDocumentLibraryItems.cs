@@ -895,7 +895,7 @@ namespace SP2K3DocServer
 			// be unpublished after minor versioning is restored.
 			try 
 			{
-				int iPos = (int)sVersion.IndexOf(".");
+				int iPos = sVersion.IndexOf(".");
 				if (iPos > -1)
 				{
 					string MinorVersion=sVersion.Substring(iPos+1);

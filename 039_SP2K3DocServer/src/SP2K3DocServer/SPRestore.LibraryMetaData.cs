@@ -749,7 +749,7 @@ namespace SP2K3DocServer
 				if (GetSPVersion() == 3)
 				{
 					sMetaDataValue = (string)htCachedMetaData["ForceCheckout"];      
-					if (sMetaDataValue != null && (string)sMetaDataValue == "True")
+					if (sMetaDataValue != null && sMetaDataValue == "True")
 						RestoreDocLibForceCheckout(ref list);
 				}
 

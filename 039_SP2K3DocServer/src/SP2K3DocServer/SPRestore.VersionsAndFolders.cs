@@ -345,7 +345,7 @@ namespace SP2K3DocServer
 					{
 						try 
 						{
-							SPFile file = (SPFile)destFolder.Files[fileURL];
+							SPFile file = destFolder.Files[fileURL];
 							// A file left checked out is checked in before being overwritten.
 							// Errors here are ignored so that the add below can still recreate the
 							// file.

@@ -709,7 +709,7 @@ namespace SP2K3DocServer
 				if(sTemp != null)
 				{
 					// Locale is stored as a numeric culture ID, for example "1033".
-					web.Locale											= (CultureInfo)new CultureInfo(Convert.ToInt32(sTemp));
+					web.Locale											= new CultureInfo(Convert.ToInt32(sTemp));
 				}
 				sTemp													= (string)htCachedMetaData["Collation"];
 				if(sTemp != null)

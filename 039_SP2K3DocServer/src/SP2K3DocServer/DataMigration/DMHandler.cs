@@ -54,7 +54,7 @@ namespace SP2K3DocServer.DataMigration
     		// 116444736000000000 is the count of 100-ns ticks from 1601-01-01 to 1970-01-01, so
     		// the sum is a Windows FILETIME; e.g. unixTime 0 gives 1970-01-01 00:00:00 UTC. The
     		// multiply is done in Int64 so large UInt32 values cannot overflow.
-    		Int64 timestamp = (Int64)10000000 * unixTime + (Int64)116444736000000000;
+    		Int64 timestamp = (Int64)10000000 * unixTime + 116444736000000000;
             return System.DateTime.FromFileTimeUtc(timestamp);
 	    }
 
@@ -1092,7 +1092,7 @@ namespace SP2K3DocServer.DataMigration
                             return -1;
                         while (odr1.Read())
                         {
-                            sNewAFileId = (string)(odr1["AFileId"]).ToString();
+                            sNewAFileId = (odr1["AFileId"]).ToString();
                             if (sAFileId == sNewAFileId)
                             {
                                 list.Add(sNewAFileId);
@@ -1137,8 +1137,8 @@ namespace SP2K3DocServer.DataMigration
                                         
                     while (odr1!=null && odr1.Read())
                     {
-                        if (!htPresenceBy1.ContainsKey((Object)odr1[0]))
-                            htPresenceBy1.Add((Object)odr1[0], (Object)odr1[0]);
+                        if (!htPresenceBy1.ContainsKey(odr1[0]))
+                            htPresenceBy1.Add(odr1[0], odr1[0]);
                     }
                     odr1.Close();
                     odr1 = null;
@@ -1149,8 +1149,8 @@ namespace SP2K3DocServer.DataMigration
 
                     while (odr1 != null && odr1.Read())
                     {
-                        if (!htPresenceBy1.ContainsKey((Object)odr1[0]))
-                            orphanInfos.Add((Object)odr1[0]);
+                        if (!htPresenceBy1.ContainsKey(odr1[0]))
+                            orphanInfos.Add(odr1[0]);
                     }
                     odr1.Close();
 
@@ -1370,7 +1370,7 @@ namespace SP2K3DocServer.DataMigration
                 Guid docGuid = new Guid(spStrListGuid);
                 SPDocumentLibrary docLib;
 
-                SPList list = (SPList)m_spWeb.Lists.GetList(docGuid, false);
+                SPList list = m_spWeb.Lists.GetList(docGuid, false);
                                 
                 docLib = (SPDocumentLibrary)list;
 
