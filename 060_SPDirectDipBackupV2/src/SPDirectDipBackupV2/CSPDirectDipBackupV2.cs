@@ -2315,7 +2315,7 @@ namespace SPDirectDipBackupV2
                     // its display name is kept in m_sDiscussionBoardTopicTitle. The title is
                     // suffixed with ":" and the item GUID so that items with the same title stay
                     // distinct.
-                    if (m_otherList.m_nServerTemplate == 108) // DB
+                    if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard) // DB
                     {
                         if (m_OtherListItem.m_nFileSystemObjectType == 1) // folder
                         {
@@ -2351,7 +2351,7 @@ namespace SPDirectDipBackupV2
                 xmlDataString.Append("<SPVersion>" + GetSPVersion().ToString() + "</SPVersion>");
 
                 xmlDataString.Append("<FileType>Item</FileType>");
-                if (m_otherList.m_nServerTemplate == 108) // DB
+                if (m_otherList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard) // DB
                 {
                     xmlDataString.Append("<SPFileSystemObjectType>" + ((CvSPFileSystemObjectType)m_OtherListItem.m_nFileSystemObjectType).ToString() + "</SPFileSystemObjectType>");
                 }
@@ -2414,7 +2414,7 @@ namespace SPDirectDipBackupV2
                         {
                             // For template 104 the Title field's value overrides the title used in
                             // the attribute record.
-                            if (m_OtherListItem.m_ParentList.m_nServerTemplate == 104 && spField.sDisplayName == "Title")
+                            if (m_OtherListItem.m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.Announcements && spField.sDisplayName == "Title")
 					{
 					    strItemTitle = spField.sValue;
 					}
