@@ -1386,8 +1386,7 @@ namespace SPDirectDipBackupV2
         {
             Microsoft.SharePoint.SoapServer.WebPartPagesWebService ws = new Microsoft.SharePoint.SoapServer.WebPartPagesWebService(web);
             Guid guid = new Guid(guidVal);
-            string webpart = ws.GetWebPart(pageUrl, guid, Storage.Shared);
-            return webpart;
+            return ws.GetWebPart(pageUrl, guid, Storage.Shared);
         }
 
         protected void GetDocLibAdvancedProperties(ref string xmlDataString, CvSPList docLibrary)
@@ -1984,7 +1983,7 @@ namespace SPDirectDipBackupV2
                 // prefix length and then payload length for each one.
                 fileData = new byte[uBufferSize];
                 // Four zero bytes mark an absent section.
-                byte[] x0 = BitConverter.GetBytes((Int32)0);
+                byte[] x0 = BitConverter.GetBytes(0);
                 UInt32 offset = 0;
                 if (bytesAggs != null)
                 {
