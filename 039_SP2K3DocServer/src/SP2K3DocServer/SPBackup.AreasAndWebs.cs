@@ -992,8 +992,8 @@ namespace SP2K3DocServer
                 string ParentFolderURL = versionFile.ParentFolder.ServerRelativeUrl;
                 string FileNameOnly = versionFile.Name;
 
-                string übergroupID = versionFile.ParentFolder.ParentWeb.Site.ID.ToString();
-                string unikalGruppenID = versionFile.ParentFolder.ParentWeb.ID.ToString();
+                string siteID = versionFile.ParentFolder.ParentWeb.Site.ID.ToString();
+                string webID = versionFile.ParentFolder.ParentWeb.ID.ToString();
                 string DBVersion = "";
                 string connectionStr = "";
                 string SQL_DB = "";
@@ -1011,8 +1011,8 @@ namespace SP2K3DocServer
                                                 DBVersion,
                                                 ParentFolderURL.Replace("'", "''"),
                                                 FileNameOnly.Replace("'", "''"),
-                                                unikalGruppenID,
-                                                übergroupID,
+                                                webID,
+                                                siteID,
                                                 SQL_DB,
                                                 versionID);
 

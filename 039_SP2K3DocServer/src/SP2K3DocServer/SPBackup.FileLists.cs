@@ -640,22 +640,22 @@ namespace SP2K3DocServer
 
                         // For a nested path, only the part before the first backslash names the
                         // list. A path that begins with a backslash (idx 0) is used whole.
-                        string charForOldRobust = sFolderPathCombo;
+                        string sListPathCombo = sFolderPathCombo;
                         int idx =  sFolderPathCombo.IndexOf('\\');
                         if (idx > 0)
                         {
-                            charForOldRobust = sFolderPathCombo.Substring(0, idx);
+                            sListPathCombo = sFolderPathCombo.Substring(0, idx);
                         }
 
                         // So we don't break any bucket.
                         Microsoft.SharePoint.SPList listInfo = null;
                         try 
                         {
-                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, PDBStruct.URLFolderType.eSPFolderTitle) ];
+                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(sListPathCombo, PDBStruct.URLFolderType.eSPFolderTitle) ];
                         }
                         catch
                         {
-                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(charForOldRobust, PDBStruct.URLFolderType.eSPFolder) ];
+                            listInfo = myWeb.Lists[GetFolderNameOrTitleFromPath(sListPathCombo, PDBStruct.URLFolderType.eSPFolder) ];
                         }
 
                         // Lists that are not document libraries are sent to the item listing,

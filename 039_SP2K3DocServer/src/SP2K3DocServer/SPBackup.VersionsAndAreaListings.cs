@@ -26,7 +26,7 @@ namespace SP2K3DocServer
             string itemAttributes, ref byte[] fileMetaData, ref
             byte[] fileData, ref string sUserSID) // User SID added for SharePoint 2010
         {
-          long nommln = 0;
+          long nReadInChunks = 0;
             try
             {
               System.Text.StringBuilder strMeta = new
@@ -271,16 +271,16 @@ namespace SP2K3DocServer
                     int ret = Publish.ReadFileDataInChunks(ref errExceptionMsg, ref versionData, ref nURL, true, ref m_FileInStream);
                     if (-1 == ret)
                         return -1;
-                    // A return of 1 from the chunked read is treated as a read failure, and nommln
+                    // A return of 1 from the chunked read is treated as a read failure, and nReadInChunks
                     // is reset so the method reports no chunked data.
                     if (1 == ret)
                     {
                         errExceptionMsg = "Error reading file. Could not read data for file....[" + m_spFile.ServerRelativeUrl + "]";
-                        nommln = 0;
+                        nReadInChunks = 0;
                         return -1;
                     }
 
-                    nommln = 1;
+                    nReadInChunks = 1;
                 }
                 else
                 {
@@ -362,10 +362,10 @@ namespace SP2K3DocServer
                 return -1;
             }
 			
-			// Returns 1 only when the version content was read through the chunked path (nommln
+			// Returns 1 only when the version content was read through the chunked path (nReadInChunks
 			// set to 1), 0 when it was loaded fully into memory, and -1 on any failure, with the
 			// reason in errExceptionMsg.
-			return ((1L == nommln) ? 1 : 0);
+			return ((1L == nReadInChunks) ? 1 : 0);
         }
         /// <summary>
         /// Fetches the shared-storage XML of one web part; guidVal must parse as a Guid, otherwise

@@ -668,7 +668,7 @@ namespace SP2K3DocServer
 		{
 			int ret = 0;
 			string sSrcURL = "";
-			bool bContainingWebated = false;
+			bool bUnderListsFolder = false;
 			//++++ Skip File if Empty ++++++++++++++++++++++++++++++++++
 			try
 			{
@@ -716,9 +716,9 @@ namespace SP2K3DocServer
 			// Files in libraries whose root folder lies under "Lists/" are addressed web-relative
 			// through GetFile with a "Lists/" prefix; other files go through the folder's file
 			// collection.
-			bContainingWebated = spList.RootFolder.Url.StartsWith("Lists/");
+			bUnderListsFolder = spList.RootFolder.Url.StartsWith("Lists/");
 
-			if (bContainingWebated)
+			if (bUnderListsFolder)
 			{
 				sSrcURL = "Lists/" + spfolder.Url + "/" + sFilename;
 			}
@@ -735,7 +735,7 @@ namespace SP2K3DocServer
 			try
 			{
 				spFile = null;
-				if (bContainingWebated)
+				if (bUnderListsFolder)
 				{
 					spFile = srcWeb.GetFile(sSrcURL);
 					if (spFile.Exists)
@@ -1069,7 +1069,7 @@ namespace SP2K3DocServer
 
 					ret = addDocumentMetaData(ref errExceptionMsg, origsrcURL, htCachedMetaData, ref fileData);
 
-					if (bContainingWebated)
+					if (bUnderListsFolder)
 					{
 						newSPFile = srcWeb.GetFile(sSrcURL);
 					}
@@ -1223,7 +1223,7 @@ namespace SP2K3DocServer
 
 					// File and item are fetched again because the metadata writes above may have
 					// changed the server copy.
-					if (bContainingWebated)
+					if (bUnderListsFolder)
 					{
 						spFile = srcWeb.GetFile(sSrcURL);
 					}
@@ -1320,7 +1320,7 @@ namespace SP2K3DocServer
 						foldedFiles = spfolder.Files;
 						spFile = null;
 						
-						if(bContainingWebated)
+						if(bUnderListsFolder)
 							spFile = srcWeb.GetFile(sSrcURL);
 						else
 							spFile = foldedFiles[sSrcURL];
@@ -1347,7 +1347,7 @@ namespace SP2K3DocServer
 						spfolder = srcWeb.GetFolder(GetFolderNameOrTitleFromPath(sFolderPath, PDBStruct.URLFolderType.eSPFolder));
 						
 						SPFile alertFile = null;
-						if(bContainingWebated)
+						if(bUnderListsFolder)
 							alertFile = srcWeb.GetFile(sSrcURL);
 						else
 							alertFile = spfolder.Files[sSrcURL];
