@@ -1112,7 +1112,7 @@ namespace SP2K3DocServer
                 Encoding enc = System.Text.Encoding.ASCII;
                 char[] charArr = new char[enc.GetCharCount(test, 0, test.Length)];
                 enc.GetChars(test, 0, test.Length, charArr, 0);
-                string getback = new string(charArr);
+                string sAttributeSeparator = new string(charArr);
 
                 bool bIsList = false;
                 try
@@ -1133,11 +1133,11 @@ namespace SP2K3DocServer
                 {
                     itemAttributes = string.Format("{0}{1}{2}{3}{4}{5}{6}",
                                                    GetVersionString(m_spFile),
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    sAuthor,
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    m_spFile.Name,
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    m_spFile.TotalLength.ToString());
                 }
                 else
@@ -1147,11 +1147,11 @@ namespace SP2K3DocServer
                     // no marker; otherwise the two layouts are identical.
                     itemAttributes = string.Format("{0}!{1}{2}{3}{4}{5}{6}",
                                                    GetVersionString(m_spFile),
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    sAuthor,
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    m_spFile.Name,
-                                                   getback,
+                                                   sAttributeSeparator,
                                                    m_spFile.TotalLength.ToString());
                 }
 
@@ -1168,7 +1168,7 @@ namespace SP2K3DocServer
 
                 test = null;
                 charArr = null;
-                getback = null;
+                sAttributeSeparator = null;
                 value = null;
                 lenArr = default(byte[]);
                 xmlDataString = null;

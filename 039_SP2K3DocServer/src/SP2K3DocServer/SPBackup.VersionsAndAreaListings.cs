@@ -184,13 +184,13 @@ namespace SP2K3DocServer
                 }
                 String[] searchTerms = System.Text.RegularExpressions.Regex.Split(c_response, "meta_info=");
                 string pattern = @"[\r\n]+";
-                bool doneme = true;
+                bool bFirstSegment = true;
 
-                // The first segment is the text before the first "meta_info=" marker; doneme skips
+                // The first segment is the text before the first "meta_info=" marker; bFirstSegment skips
                 // it, and every later segment adds its own TotalFields tag.
                 foreach (string result in searchTerms)
                 {         
-                    if (doneme == false)
+                    if (bFirstSegment == false)
                     {
                         // Non-greedy tag stripping, with Singleline so that tags spanning line
                         // breaks are removed too.
@@ -240,7 +240,7 @@ namespace SP2K3DocServer
                         // different segments can repeat the same N.
                         strMeta.AppendFormat("<TotalFields>{0}</TotalFields>", totalIndex.ToString());
                     }
-                    doneme = false;
+                    bFirstSegment = false;
                 }
 					strMeta.Append("</FileMetaData>");
 				}
@@ -250,10 +250,10 @@ namespace SP2K3DocServer
 				// of 20 and a 24-byte block.
 				byte[] MetaItemsInfo = new System.Text.UnicodeEncoding().GetBytes(strMeta.ToString());
 
-              byte[] theDmeta = System.BitConverter.GetBytes((uint)MetaItemsInfo.Length);
-              fileMetaData = new byte[theDmeta.Length + MetaItemsInfo.Length];
-              theDmeta.CopyTo(fileMetaData, 0);
-              MetaItemsInfo.CopyTo(fileMetaData, theDmeta.Length);
+              byte[] metaInfoLengthBytes = System.BitConverter.GetBytes((uint)MetaItemsInfo.Length);
+              fileMetaData = new byte[metaInfoLengthBytes.Length + MetaItemsInfo.Length];
+              metaInfoLengthBytes.CopyTo(fileMetaData, 0);
+              MetaItemsInfo.CopyTo(fileMetaData, metaInfoLengthBytes.Length);
 
                 byte[] versionData = null;
                 // Versions at or above the threshold (and only when m_bIsDM is false) are read
@@ -352,7 +352,7 @@ namespace SP2K3DocServer
                 cSep = null;
                 sSep = null;
                 MetaItemsInfo = null;
-                theDmeta = null;
+                metaInfoLengthBytes = null;
                 strMeta = null;
             }
             catch (Exception exc)

@@ -593,13 +593,13 @@ namespace SP2K3DocServer
 
 				// fill with Empty'd spaces;
 
-				string dataWell = "";
-				dataWell = dataWell.PadRight(iReportedFileSize);
+				string sPadding = "";
+				sPadding = sPadding.PadRight(iReportedFileSize);
 
 				// UTF-16 gives two bytes per space, so copying only iReportedFileSize bytes leaves
 				// half the padded string unused. Example: size 10 gives 20 bytes, of which the
 				// first 10 are kept.
-				byte[] tmpBytes = new System.Text.UnicodeEncoding().GetBytes(dataWell);
+				byte[] tmpBytes = new System.Text.UnicodeEncoding().GetBytes(sPadding);
                 
 				fileData = new byte[iReportedFileSize];
 				Array.Copy(tmpBytes, fileData, iReportedFileSize);
