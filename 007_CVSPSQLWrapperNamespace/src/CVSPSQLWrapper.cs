@@ -172,7 +172,7 @@ namespace CVSPSQLWrapperNamespace
         /// <returns> true if sql connection is succesfully opened , otherwise returns false</returns>
         public bool OpenConnection()
         {
-            //by default set the return value to be true. Workaround to fix bug# 2401386. 
+            //by default set the return value to be true, as a workaround: 
             //if we start returning false by default, then some exceptions are getting raised
             //during the invocation of member methods for fetching the results. Since, there are
             //various places where this component is getting invoked, it is not possible at this 
