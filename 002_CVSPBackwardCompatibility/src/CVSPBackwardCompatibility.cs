@@ -45,7 +45,7 @@ namespace CVSPBackwardCompatibility
             {
                 // The module's first flag is the inverse of overwrite.
                 m_pRestoreObject.Initialize(!overwrite, outofplace, false, false, CVSPUtilsNamespace.CVSPLogger.GetAppName(), dir,
-                    CVSPUtilsNamespace.CVSPLogger.GetFocus(), 78, (long)(CVSPUtilsNamespace.CVSPLogger.GetJobId()), (int)3, false /*ffilter*/, totsize, dir, "" /*save-set name*/ ,"");
+                    CVSPUtilsNamespace.CVSPLogger.GetFocus(), 78, (long)(CVSPUtilsNamespace.CVSPLogger.GetJobId()), 3, false /*ffilter*/, totsize, dir, "" /*save-set name*/ ,"");
             }    
             return true;
         }
