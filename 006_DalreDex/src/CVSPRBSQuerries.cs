@@ -544,7 +544,7 @@ namespace DalreDex
         /// <param name="sWebServer">Web Server Name</param>
         public static bool AddEntrytoConfTable(String sDatabaseServer, String sDatabaseName, String sWebServer, int status)
         {
-            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding Entry to conf table Db {0} Web Server {1} status {2} {3}", sDatabaseName, sWebServer, GetStatusString(status), (int)status);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Adding Entry to conf table Db {0} Web Server {1} status {2} {3}", sDatabaseName, sWebServer, GetStatusString(status), status);
             int nWebServid = GetWebServerId(sDatabaseServer, sWebServer);
             if (nWebServid <= 0)
             {
@@ -680,7 +680,7 @@ namespace DalreDex
         public static bool UpdateStatus(String sDatabaseServer, String sDatabaseName,
                                         String sFrontEndWS, int status)
         {
-            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Update Status for DB {0} Web Server {1} status {2} {3}", sDatabaseName, sFrontEndWS, GetStatusString(status), (int)status);
+            CVSPLogger.Debug(MethodBase.GetCurrentMethod().Name, "Update Status for DB {0} Web Server {1} status {2} {3}", sDatabaseName, sFrontEndWS, GetStatusString(status), status);
             int nDBId = GetDBId(sDatabaseServer, sDatabaseName);
             int nWebServerId = GetWebServerId(sDatabaseServer, sFrontEndWS);
             if (nDBId == -1 || nWebServerId == -1)
