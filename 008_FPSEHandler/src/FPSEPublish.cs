@@ -753,7 +753,7 @@ public  string ResponseStub;
                 {
                     if (postLength > 4096)
                     {
-                        PostData.Write(postBody, offset, (int)4096);
+                        PostData.Write(postBody, offset, 4096);
                         postLength -= 4096;
                         offset += 4096;
                     }
@@ -864,7 +864,7 @@ public  string ResponseStub;
                 {
                     if (postLength > 4096)
                     {
-                        PostData.Write(postBody, offset, (int)4096);
+                        PostData.Write(postBody, offset, 4096);
                         postLength -= 4096;
                         offset += 4096;
                     }
