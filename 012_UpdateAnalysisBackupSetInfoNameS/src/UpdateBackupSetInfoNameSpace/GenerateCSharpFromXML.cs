@@ -46,7 +46,7 @@ namespace UpdateBackupSetInfoNameSpace
         /// in step. A value of 0 matches DefaultValue and is left out of the output.
         /// </summary>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        [DefaultValue(((int)(0)))]
+        [DefaultValue(0)]
         public int nSize = 0;
     }
 
@@ -74,11 +74,11 @@ namespace UpdateBackupSetInfoNameSpace
         public string sFileGroupName = "";
         
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        [DefaultValue(((int)(0)))]
+        [DefaultValue(0)]
         public int nFileNumber = 0;
         
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        [DefaultValue(((int)(0)))]
+        [DefaultValue(0)]
         public int nFileType = 0;
         
         /// <summary>
