@@ -711,7 +711,7 @@ namespace AlneRen
                   return false;
                 }
 
-                objdatabase = (Database)m_Server.Databases[sDatabaseName];
+                objdatabase = m_Server.Databases[sDatabaseName];
                  
                 int fileGroupCount = objdatabase.FileGroups.Count;
                 if(fileGroupCount == 0)
@@ -807,7 +807,7 @@ namespace AlneRen
 
               
                
-                objdatabase = (Database)m_Server.Databases[databaseName];
+                objdatabase = m_Server.Databases[databaseName];
                 int fullTextCatalogCount = objdatabase.FullTextCatalogs.Count;
                 Console.WriteLine("Number of full text catalogs = " + fullTextCatalogCount);
 
