@@ -70,10 +70,10 @@ namespace SPDirectDip
     /// </summary>
     public enum CvSPViewtype
     {
-        GRID        = (int)0x00000801,
-        CALENDAR    = (int)0x00281001,
-        GANTT       = (int)0x04000001,
-        HTML        = (int)0x00000001,
+        GRID        = 0x00000801,
+        CALENDAR    = 0x00281001,
+        GANTT       = 0x04000001,
+        HTML        = 0x00000001,
         Unknow      = -1
     }
 

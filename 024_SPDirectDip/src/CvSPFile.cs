@@ -198,7 +198,7 @@ namespace SPDirectDip
                         // Try to retrieve path from Registry.
                         phyfilename = ReadSPTemplatePath();
                         if (phyfilename != null)
-                            phyfilename = phyfilename + (string)m_sSetupPath;
+                            phyfilename = phyfilename + m_sSetupPath;
                         else
                             return false;
                     }
