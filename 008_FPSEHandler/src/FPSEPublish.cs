@@ -653,7 +653,7 @@ public  string ResponseStub;
                     // The cookie container is handed back only when the login succeeds with error
                     // code 0. Otherwise the caller's reference keeps the null it passed in, and
                     // the request goes out without forms cookies.
-                    if ((int)lr.ErrorCode == 0)
+                    if (lr.ErrorCode == LoginErrorCode.NoError)
                     {
                         cookieContainer = m_authService.CookieContainer;
                     }
@@ -668,7 +668,7 @@ public  string ResponseStub;
                     m_authService.AllowAutoRedirect = true;
 
                     LoginResult lr = m_authService.Login(m_sUserName, m_sPassword);
-                    if ((int)lr.ErrorCode == 0)
+                    if (lr.ErrorCode == LoginErrorCode.NoError)
                     {
                         cookieContainer = m_authService.CookieContainer;
                     }
