@@ -562,7 +562,7 @@ namespace SPDirectDip
                 
                 // For lists with server template 108, the display name becomes the folder's leaf
                 // name instead of the item's own name.
-                if (m_ParentList.m_nServerTemplate == 108)
+                if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                 {
                     item.m_sDisplayName = m_sLeafName;
                 }
@@ -735,7 +735,7 @@ namespace SPDirectDip
                 item.m_ParentList = m_ParentList;
                 item.m_sVariableFields = m_sVariableFields;
 
-                if (m_ParentList.m_nServerTemplate == 108)
+                if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                 {
                     item.m_sDisplayName = m_sLeafName;
                 }
@@ -918,7 +918,7 @@ namespace SPDirectDip
                     item.m_sVariableFields = m_sVariableFields;
 
                     // Template 108 lists show the folder's leaf name as each item's display name.
-                    if (m_ParentList.m_nServerTemplate == 108)
+                    if (m_ParentList.m_nServerTemplate == (int)CvSPListTemplateType.DiscussionBoard)
                     {
                         item.m_sDisplayName = m_sLeafName;
                     }
