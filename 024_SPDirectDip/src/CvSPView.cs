@@ -298,14 +298,14 @@ namespace SPDirectDip
 			{
 				n = Convert.ToInt32(m_s_nFlags);
 
-				// Order matters because the masks overlap. 2625537 and 67108865 both contain bit
-				// 1, and 2625537 contains 2049, so calendar must be tested before grid. A flag
+				// Order matters because the masks overlap. CALENDAR (2625537) and GANTT (67108865) both contain bit
+				// 1, and CALENDAR contains GRID (2049), so calendar must be tested before grid. A flag
 				// value with no matching mask falls through to HTML.
-				if ((n & 2625537) == 2625537)						// & calendar
+				if ((n & (int)CvSPViewtype.CALENDAR) == (int)CvSPViewtype.CALENDAR)						// & calendar
 					return CvSPViewtype.CALENDAR;
-				else if ((n & 2049) == 2049)						// & grid
+				else if ((n & (int)CvSPViewtype.GRID) == (int)CvSPViewtype.GRID)						// & grid
 					return CvSPViewtype.GRID;	
-				else if ((n & 67108865) == 67108865)				// & gantt
+				else if ((n & (int)CvSPViewtype.GANTT) == (int)CvSPViewtype.GANTT)				// & gantt
 					return CvSPViewtype.GANTT;	
 				else																	// & html
 					return CvSPViewtype.HTML;	
