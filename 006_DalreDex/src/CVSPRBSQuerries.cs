@@ -57,8 +57,7 @@ namespace DalreDex
         {
             CVSPLogger.DebugLow(MethodBase.GetCurrentMethod().Name, "DatabseName  {0} DatabaseServer {1}", sDatabaseName, sDatabaseServer);
             String sConnectionString = String.Format(CultureInfo.InvariantCulture, "Data Source={0};Initial Catalog={1};Integrated Security=SSPI", sDatabaseServer, sDatabaseName);
-            SqlConnection connection = new SqlConnection(sConnectionString);
-            return connection;
+            return new SqlConnection(sConnectionString);
         }
 
         /// <summary>
@@ -271,8 +270,7 @@ namespace DalreDex
                 {
                     sValue = m_cvspsqlWrapper.ExecuteScalar(sSqlCommand, CVSPRBSConstants.c_PelvevelDBName, sDatabaseServer);
                 });
-                int nRef = Convert.ToInt32(sValue);
-                return nRef;
+                return Convert.ToInt32(sValue);
             }
             catch (Exception e)
             {
@@ -291,8 +289,7 @@ namespace DalreDex
                {
                    sValue = m_cvspsqlWrapper.ExecuteScalar(sSqlCommand, CVSPRBSConstants.c_PelvevelDBName, sDatabaseServer);
                });
-                int nRef = Convert.ToInt32(sValue);
-                return nRef;
+                return Convert.ToInt32(sValue);
             }
             catch (Exception e)
             {
@@ -642,8 +639,7 @@ namespace DalreDex
            {
                sValue = m_cvspsqlWrapper.ExecuteScalar(cmdText, CVSPRBSConstants.c_PelvevelDBName, sDatabaseServer);
            });
-            int nStatus = Convert.ToInt32(sValue);
-            return nStatus;
+            return Convert.ToInt32(sValue);
         }
 
 
@@ -666,9 +662,7 @@ namespace DalreDex
            {
                sValue = m_cvspsqlWrapper.ExecuteScalar(cmdText, CVSPRBSConstants.c_PelvevelDBName, sDatabaseServer);
            });
-            int nStatus = Convert.ToInt32(sValue);
-
-            return nStatus;
+            return Convert.ToInt32(sValue);
         }
 
         /// <summary>
