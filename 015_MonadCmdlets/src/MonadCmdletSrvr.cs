@@ -1301,8 +1301,7 @@ namespace MonadCmdlets
                                 {
                                     if (pso.Members["Guid"] != null && pso.Members["Guid"].Value != null)
                                     {
-                                        string sGUID = pso.Members["Guid"].Value.ToString();
-                                        return sGUID;
+                                        return pso.Members["Guid"].Value.ToString();
                                     }
                                     else
                                     {
