@@ -68,8 +68,7 @@ namespace PeldaVel
 
         private FeatureMenuTemplate CreateFeatureMenu(string groupId)
         {
-            var featureMenu = new FeatureMenuTemplate { Location = "MANSoftDev.CustomMenu", GroupId = groupId };
-            return featureMenu;
+            return new FeatureMenuTemplate { Location = "MANSoftDev.CustomMenu", GroupId = groupId };
         }
 
     }
