@@ -2832,37 +2832,31 @@ namespace SPDirectDip
         public bool IsAttchmentsEnabled()
         {
             // The flag bit disables attachments, so attachments are on when the bit is clear.
-            bool bIsAttachmentsEnabled = !Convert.ToBoolean((long)CvFlags.ServerDefaultEnableAttachmentFlag & m_lFlags);
-            return bIsAttachmentsEnabled;
+            return !Convert.ToBoolean((long)CvFlags.ServerDefaultEnableAttachmentFlag & m_lFlags);
         }
         public bool IsAllowContentTypes()
         {
-            bool bIsAllowContentTypes = Convert.ToBoolean(m_lFlags & (long)CvFlags.ServerContentTypesEnabledList);
-            return bIsAllowContentTypes;
+            return Convert.ToBoolean(m_lFlags & (long)CvFlags.ServerContentTypesEnabledList);
         }
         public bool IsEnabledModeration()
         {
             // Either of the two approval bits is enough to report moderation as on.
-            bool bIsModerationEnabled = Convert.ToBoolean(((long)CvFlags.BigServerContentApprovalWorkflowListLegacy | (long)CvFlags.ContentApprovalListLegacy) & m_lFlags);
-            return bIsModerationEnabled;
+            return Convert.ToBoolean(((long)CvFlags.BigServerContentApprovalWorkflowListLegacy | (long)CvFlags.ContentApprovalListLegacy) & m_lFlags);
         }
         public bool IsEnabledFolderCreation()
         {
             // The flag forbids folder creation, so the result is the inverse of the bit.
-            bool bIsFolderCreated = !Convert.ToBoolean((long)CvFlags.ServerDefaultNoFolderCreationFlag & m_lFlags);
-            return bIsFolderCreated;
+            return !Convert.ToBoolean((long)CvFlags.ServerDefaultNoFolderCreationFlag & m_lFlags);
         }
         public bool IsCrawl()
         {
             // The flag excludes the list from crawling, so the list is crawled when the bit is
             // clear.
-            bool bIsCrawl = !Convert.ToBoolean((long)CvFlags.ServerDefaultDontCrawlFlag & m_lFlags);
-            return bIsCrawl;
+            return !Convert.ToBoolean((long)CvFlags.ServerDefaultDontCrawlFlag & m_lFlags);
         }
         public bool IsRequireCheckout()
         {
-            bool bIsCheckedOut = Convert.ToBoolean((long)CvFlags.ServerCheckoutRequiredListFlag & m_lFlags);
-            return bIsCheckedOut;
+            return Convert.ToBoolean((long)CvFlags.ServerCheckoutRequiredListFlag & m_lFlags);
         }
         
         public CvDefaultItemOpen IsDefaultItemOpenClientApplication()

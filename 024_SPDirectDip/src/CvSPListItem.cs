@@ -1207,8 +1207,7 @@ namespace SPDirectDip
               // Everything from the last occurrence of the file extension onward is removed.
               // "report.docx" with ".docx" gives "report". If the extension is absent, LastIndexOf
               // returns -1, Remove throws, and the catch gives "" with m_sError set.
-              string sDisplayName = m_sLeafName.Remove(m_sLeafName.LastIndexOf(m_sExtensionForFile));
-              return sDisplayName;
+              return m_sLeafName.Remove(m_sLeafName.LastIndexOf(m_sExtensionForFile));
 			}
             catch (System.Exception e)
             {
