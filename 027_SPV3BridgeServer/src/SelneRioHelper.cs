@@ -88,8 +88,7 @@ namespace SPV3BridgeServer
             string val = getSPDocAgentRegistryValue(entry, defaultValue.ToString());
             // A non-numeric registry value makes Int32.Parse throw, and the caller gets the
             // exception rather than the default.
-            int ret = Int32.Parse(val);
-            return ret;
+            return Int32.Parse(val);
         }
 
         public bool getSPDocAgentRegistryValue(string entry, bool defaultValue)
