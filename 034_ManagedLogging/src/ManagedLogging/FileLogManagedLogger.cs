@@ -691,8 +691,7 @@ namespace ManagedLogging
         {
             // The cast needs a string value; a DWORD stored here throws InvalidCastException.
             // GetValue expands REG_EXPAND_SZ values by default.
-            string logDir = (string) _logLevelKey.GetValue(EVLOGDIR,string.Empty);
-            return logDir;
+            return (string) _logLevelKey.GetValue(EVLOGDIR,string.Empty);
         }
 
         /// <summary>
