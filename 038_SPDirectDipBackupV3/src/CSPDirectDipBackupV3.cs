@@ -1367,8 +1367,7 @@ namespace SPDirectDipBackupV3
         {
 			Microsoft.SharePoint.SoapServer.WebPartPagesWebService wPartPageService=new Microsoft.SharePoint.SoapServer.WebPartPagesWebService(web);
 			Guid gWebPartId=new System.Guid(guidVal);
-			string s=wPartPageService.GetWebPart(pageUrl,gWebPartId,Microsoft.SharePoint.WebPartPages.Storage.Shared);
-			return s;
+			return wPartPageService.GetWebPart(pageUrl,gWebPartId,Microsoft.SharePoint.WebPartPages.Storage.Shared);
         }
 
         /// <summary>
