@@ -413,22 +413,22 @@ namespace SPDirectDip
                 //
                 // we have to skip the "m_IisUrl"
 
-                int nFuckStartPos = sAlternateUrlCollectionContent.IndexOf(
+                int nDictionaryPos = sAlternateUrlCollectionContent.IndexOf(
                     "<fld type=\"System.Collections.Generic.Dictionary");
 
                 // A value above zero means the Dictionary field follows other content. Everything
                 // before its first "Default" SPAlternateUrl entry is then cut, so the m_IisUrl
                 // field listed earlier is not taken as the request URI.
-                if (nFuckStartPos > 0)
+                if (nDictionaryPos > 0)
                 {
-                    string sFuckingExtraFieldRemoved = sAlternateUrlCollectionContent.Substring(nFuckStartPos);
-                    int nWellGoon = sFuckingExtraFieldRemoved.IndexOf(
+                    string sFromDictionary = sAlternateUrlCollectionContent.Substring(nDictionaryPos);
+                    int nDefaultUrlPos = sFromDictionary.IndexOf(
                         "Default</fld><fld type=\"Microsoft.SharePoint.Administration.SPAlternateUrl");
 
-                    // If the marker is missing, nWellGoon is -1 and Substring throws. The catch
+                    // If the marker is missing, nDefaultUrlPos is -1 and Substring throws. The catch
                     // below then leaves m_sUrl unchanged.
                     sAlternateUrlCollectionContent = "";
-                    sAlternateUrlCollectionContent = sFuckingExtraFieldRemoved.Substring(nWellGoon);
+                    sAlternateUrlCollectionContent = sFromDictionary.Substring(nDefaultUrlPos);
                 }
 
                 sKey = "<sFld type=\"Uri\" name=\"m_RequestUri\">";
