@@ -1017,7 +1017,7 @@ namespace SPDirectDip
 
                 if (oCvSPListItem.m_s_nSize.Length == 0 || Convert.ToInt32(oCvSPListItem.m_s_nSize) == 0)
                 {
-                    string sGetSoep = resQuery.Tables[0].Rows[0]["tp_Size"].ToString();
+                    string sGetSize = resQuery.Tables[0].Rows[0]["tp_Size"].ToString();
                 }
                 else
                 {
