@@ -2521,7 +2521,7 @@ namespace SPDirectDipBackupV3
                 {
                     List<SPDirectDip.CvSPAlert> AlertList = null;
 
-                    if (alertType == 1000)
+                    if (alertType == VELTALINConstants.kAlertList)
                     {
                         AlertList = list.GetAlerts();
                     }
@@ -2536,7 +2536,7 @@ namespace SPDirectDipBackupV3
                         {
                             CvSPAlert spAlert1 = nAlert;
                             string sAlerts = "";
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_Type>{1}</ListAlert_{2}_Type>", nAlerts, spAlert1.m_eAlertType.ToString(), nAlerts);
                             }
@@ -2546,7 +2546,7 @@ namespace SPDirectDipBackupV3
                             }
 
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_Title>{1}</ListAlert_{2}_Title>", nAlerts, SPEncode.HtmlEncode(spAlert1.m_sAlertTitle), nAlerts);
                             }
@@ -2556,7 +2556,7 @@ namespace SPDirectDipBackupV3
                             }
 
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_Frequency>{1}</ListAlert_{2}_Frequency>", nAlerts, spAlert1.m_eNotifyFreq.ToString(), nAlerts);
                             }
@@ -2565,7 +2565,7 @@ namespace SPDirectDipBackupV3
                                 sAlerts = string.Format("<DocAlert_{0}_Frequency>{1}</DocAlert_{2}_Frequency>", nAlerts, spAlert1.m_eNotifyFreq.ToString(), nAlerts);
                             }
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_EventType>{1}</ListAlert_{2}_EventType>", nAlerts, spAlert1.m_eEventType.ToString(), nAlerts);
                             }
@@ -2574,7 +2574,7 @@ namespace SPDirectDipBackupV3
                                 sAlerts = string.Format("<DocAlert_{0}_EventType>{1}</DocAlert_{2}_EventType>", nAlerts, spAlert1.m_eEventType.ToString(), nAlerts);
                             }
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_LoginName>{1}</ListAlert_{2}_LoginName>", nAlerts, SPEncode.HtmlEncode(spAlert1.m_sLoginName), nAlerts);
                             }
@@ -2583,7 +2583,7 @@ namespace SPDirectDipBackupV3
                                 sAlerts = string.Format("<DocAlert_{0}_LoginName>{1}</DocAlert_{2}_LoginName>", nAlerts, SPEncode.HtmlEncode(spAlert1.m_sLoginName), nAlerts);
                             }
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_TemplateName>{1}</ListAlert_{2}_TemplateName>", nAlerts, spAlert1.m_sAlertTemplateName.ToString(), nAlerts);
                             }
@@ -2592,7 +2592,7 @@ namespace SPDirectDipBackupV3
                                 sAlerts = string.Format("<DocAlert_{0}_TemplateName>{1}</DocAlert_{2}_TemplateName>", nAlerts, spAlert1.m_sAlertTemplateName.ToString(), nAlerts);
                             }
                             xmlDataString = xmlDataString + sAlerts;
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_AlertStatus>{1}</ListAlert_{2}_AlertStatus>", nAlerts, spAlert1.m_eAlertStatus.ToString(), nAlerts);
                             }
@@ -2603,7 +2603,7 @@ namespace SPDirectDipBackupV3
                             xmlDataString = xmlDataString + sAlerts;
                             try
                             {
-                                if (alertType == 1000)
+                                if (alertType == VELTALINConstants.kAlertList)
                                 {
                                     sAlerts = string.Format("<ListAlert_{0}_AlertTime>{1}</ListAlert_{2}_AlertTime>", nAlerts, spAlert1.m_sNotifyTime.ToLocalTime(), nAlerts);
                                 }
@@ -2617,13 +2617,13 @@ namespace SPDirectDipBackupV3
                             {
                             }
 
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 // The event index is recorded for list alerts only.
                                 sAlerts = string.Format("<ListAlert_{0}_EventIndex>{1}</ListAlert_{2}_EventIndex>", nAlerts, spAlert1.m_nEventTypeIndex, nAlerts);
                                 xmlDataString = xmlDataString + sAlerts;
                             }
-                            if (alertType == 1000)
+                            if (alertType == VELTALINConstants.kAlertList)
                             {
                                 sAlerts = string.Format("<ListAlert_{0}_FIndex>{1}</ListAlert_{2}_FIndex>", nAlerts, spAlert1.m_nFilterIndex, nAlerts);
                             }
@@ -2635,7 +2635,7 @@ namespace SPDirectDipBackupV3
                             nAlerts++;
                         }
                     }
-                    if (alertType == 1000)
+                    if (alertType == VELTALINConstants.kAlertList)
                     {
                         xmlDataString = xmlDataString + string.Format("<TotalListAlerts>{0}</TotalListAlerts>", nAlerts);
                     }
@@ -2647,7 +2647,7 @@ namespace SPDirectDipBackupV3
                 catch (Exception e)
                 {
                     errExceptionMsg = e.Message.ToString();
-                    if (alertType == 1000)
+                    if (alertType == VELTALINConstants.kAlertList)
                     {
                         xmlDataString = xmlDataString + string.Format("<TotalListAlerts>{0}</TotalListAlerts>", nAlerts);
                     }
@@ -2661,7 +2661,7 @@ namespace SPDirectDipBackupV3
             }
             else  // As a workaround include <TotalListAlerts> element in the extracted xml.
             {
-                if (alertType == 1000)
+                if (alertType == VELTALINConstants.kAlertList)
                 {
                     xmlDataString = xmlDataString + string.Format("<TotalListAlerts>{0}</TotalListAlerts>", nAlerts);
                 }
@@ -3150,7 +3150,7 @@ namespace SPDirectDipBackupV3
 							xmlDataString += "<AnonymousPermissionMask>" + docLibrary.m_lAnonymousPermMask.ToString() + "</AnonymousPermissionMask>";
 							// List-level alerts use type 1000. Any other type selects the current
 							// item's alerts.
-							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, 1000);
+							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, VELTALINConstants.kAlertList);
 							xmlDataString += "<HasUniqueRoleAssignments>" + otherList.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>";
 							xmlDataString += "<ForceCheckout>" + otherList.IsRequireCheckout().ToString() + "</ForceCheckout>";
 							GetPermissions(ref errExceptionMsg, otherList, ref xmlDataString);
@@ -3165,7 +3165,7 @@ namespace SPDirectDipBackupV3
                                 xmlDataString = "<FolderMetaData><Type>Picture Library</Type><SPVersion>" + GetSPVersion().ToString() + "</SPVersion><ParentWebTemplateId>" + szWebTemplate + "</ParentWebTemplateId><ThumbnailSize>" + docLibrary.m_s_nThumbnailSize + "</ThumbnailSize><WebImageHeight>" + docLibrary.m_s_nWebImageHeight + "</WebImageHeight><WebImageWidth>" + docLibrary.m_s_nWebImageWidth + "</WebImageWidth><Title>" + SPEncode.HtmlEncode(docLibrary.m_sTitle) + "</Title><Description>" + SPEncode.HtmlEncode(docLibrary.m_sDescription) + "</Description><Direction>" + docLibrary.m_s_nDirection + "</Direction><ReadSecurity>" + (docLibrary.m_nReadSecurity).ToString() + "</ReadSecurity><WriteSecurity>" + (docLibrary.m_nWriteSecurity).ToString() + "</WriteSecurity><EnableVersioning>" + (docLibrary.IsEnabledVersioning()).ToString() + "</EnableVersioning><EventSinkAssembly>" + docLibrary.m_sEventSinkAssembly + "</EventSinkAssembly><EventSinkClass>" + docLibrary.m_sEventSinkClass + "</EventSinkClass><EventSinkData>" + docLibrary.m_sEventSinkData + "</EventSinkData><EnableAttachments>" + (docLibrary.IsAttchmentsEnabled()).ToString() + "</EnableAttachments><EnableModeration>" + (docLibrary.IsEnabledModeration()).ToString() + "</EnableModeration><Created>" + docLibrary.m_dtCreated.ToString() + "</Created><ParentWebUrl>" + m_CvSPWeb.m_sUrl + "</ParentWebUrl>";
 							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, (int)CvSPListTemplateType.PictureLibrary);
 							xmlDataString += "<AnonymousPermissionMask>" + docLibrary.m_lAnonymousPermMask.ToString() + "</AnonymousPermissionMask>";
-							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, 1000);
+							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, VELTALINConstants.kAlertList);
 							xmlDataString += "<HasUniqueRoleAssignments>" + docLibrary.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>";
 							GetPermissions(ref errExceptionMsg, otherList, ref xmlDataString);
 							xmlDataString += "</FolderMetaData>";
@@ -3181,7 +3181,7 @@ namespace SPDirectDipBackupV3
 							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, otherList.m_nServerTemplate);
 							xmlDataString += "<EventSinkAssembly>" + docLibrary.m_sEventSinkAssembly + "</EventSinkAssembly><EventSinkClass>" + docLibrary.m_sEventSinkClass + "</EventSinkClass><EventSinkData>" + docLibrary.m_sEventSinkData + "</EventSinkData>";
 							xmlDataString += "<AnonymousPermissionMask>" + docLibrary.m_lAnonymousPermMask.ToString() + "</AnonymousPermissionMask>";
-							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, 1000);
+							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, VELTALINConstants.kAlertList);
 							xmlDataString += "<HasUniqueRoleAssignments>" + docLibrary.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>";
 							GetPermissions(ref errExceptionMsg, otherList, ref xmlDataString);
 							xmlDataString += "</FolderMetaData>";
@@ -3231,7 +3231,7 @@ namespace SPDirectDipBackupV3
 							xmlDataString += "<AnonymousPermissionMask>" + otherList.m_lAnonymousPermMask.ToString() + "</AnonymousPermissionMask>";
 							GetUserDefinedListProperties(ref errExceptionMsg, ref xmlDataString, otherList, otherList.m_nServerTemplate);
 							GetAudienceTargetingSetting(ref xmlDataString, otherList);
-							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, 1000);
+							GetAlerts(ref errExceptionMsg, ref xmlDataString, otherList, VELTALINConstants.kAlertList);
 							xmlDataString += "<HasUniqueRoleAssignments>" + otherList.m_bHasUniquePermission.ToString() + "</HasUniqueRoleAssignments>";
 							GetPermissions(ref errExceptionMsg, otherList, ref xmlDataString);
 							xmlDataString += "</FolderMetaData>";
@@ -3521,7 +3521,7 @@ namespace SPDirectDipBackupV3
                     string stra = "";
                     try
                     {
-                        GetAlerts(ref errExceptionMsg, ref stra, m_otherList, 1001);
+                        GetAlerts(ref errExceptionMsg, ref stra, m_otherList, VELTALINConstants.kAlertDoc);
                         xmlDataString = xmlDataString.Append(stra);
                     }
                     catch (Exception)
