@@ -3043,13 +3043,13 @@ namespace SPDirectDipBackupV3
 					string szWebTemplate = "";
 					switch (WebTemplate)
 					{
-						case 1:
+						case (int)CvSPWebTemplate.STS:
 							szWebTemplate = "TeamSite";
 							break;
 						// Lists in a Meetings web that are not libraries get a reduced record
 						// carrying only type, version, parent template and field definitions. The
 						// record is returned immediately.
-						case 2:
+						case (int)CvSPWebTemplate.Meetings:
 							szWebTemplate = "Meetings";
 							if (
 								(otherList.m_nServerTemplate != (int)CvSPListTemplateType.DocumentLibrary) &&
@@ -3081,7 +3081,7 @@ namespace SPDirectDipBackupV3
 							}
 							break;
 						// A template id of -1 is rejected before any list metadata is written.
-						case -1:
+						case (int)CvSPWebTemplate.Invalid:
 							errExceptionMsg = string.Format("Invalid WebTemplate ID '{0}' for web '{1}'", WebTemplate.ToString(), m_CvSPWeb.m_sFullUrl);
 							return -1;
 						default:
@@ -3188,7 +3188,7 @@ namespace SPDirectDipBackupV3
 							xmlDataString += "\0";
 							break;
 						}
-						case -1:
+						case (int)CvSPListTemplateType.InvalidType:
 						{
 							errExceptionMsg = string.Format("Invalid list type '{0}' for item '{1}' in web '{2}'",
 								otherList.m_nServerTemplate.ToString(), m_sFolderPath, m_CvSPWeb.m_sUrl);
