@@ -314,7 +314,7 @@ namespace PelleVo
         /// </summary>
         public static string GetScriptName()
         {
-           string sGalaxyPath = "";
+           string sScriptName = "";
             try
             {
 
@@ -322,25 +322,25 @@ namespace PelleVo
                 RegistryKey srvKey = Registry.LocalMachine.OpenSubKey(PelleVo.GALAXY_REG_ROOT + @"\" + PelleVo.GALAXYINSTANCE + @"\" + PelleVo.MSSQLAGENT);
                 if (srvKey == null)
                 {
-                    sGalaxyPath = SCRIPTNAME;
-                   return sGalaxyPath;
+                    sScriptName = SCRIPTNAME;
+                   return sScriptName;
                 }
 
-                sGalaxyPath = (string)srvKey.GetValue(PelleVo.CMDSCRIPTNAMEKEY);
-                if (sGalaxyPath == null)
+                sScriptName = (string)srvKey.GetValue(PelleVo.CMDSCRIPTNAMEKEY);
+                if (sScriptName == null)
                 {
-                    sGalaxyPath = SCRIPTNAME;
-                    return sGalaxyPath;
+                    sScriptName = SCRIPTNAME;
+                    return sScriptName;
                 }
 
             }
             catch (Exception ex)
             {
                 SqlContext.Pipe.Send(ex.ToString());
-                sGalaxyPath = SCRIPTNAME;
+                sScriptName = SCRIPTNAME;
             }
 
-            return sGalaxyPath;
+            return sScriptName;
         }
 
        
