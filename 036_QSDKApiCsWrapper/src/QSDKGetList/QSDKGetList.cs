@@ -1,6 +1,7 @@
 using QSDKApiCsWrapper.QSDKApi;
 using QSDKApiCsWrapper.QSDKMarshaledDefs;
 using QSDKApiCsWrapper.QSDKDefs;
+using QSDKApiCsWrapper.QSDKEnum;
 using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
@@ -52,7 +53,7 @@ namespace QSDKApiCsWrapper.QSDKGetList
 
 		    IntPtr buffer = new IntPtr();
 		    mQsdkErrorCode = QsdkApiWrapper.QSDKGetClientsDM2(out buffer, out count);
-		    if (mQsdkErrorCode != 0)
+		    if (mQsdkErrorCode != (uint)QsdkStatus.Success)
 		    {
 			    mQsdkErrorString	= QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
 			    return false;

@@ -1,6 +1,7 @@
 using System;
 using QSDKApiCsWrapper.QSDKApi;
 using QSDKApiCsWrapper.QSDKDefs;
+using QSDKApiCsWrapper.QSDKEnum;
 using System.Runtime.InteropServices;
 
 namespace QSDKApiCsWrapper.QSDKLogin
@@ -37,7 +38,7 @@ namespace QSDKApiCsWrapper.QSDKLogin
                 mQsdkErrorCode = QsdkApiWrapper.QSDKInitialize_NOSTL(initParams.draraNor == null ? string.Empty : initParams.draraNor, initParams.vmName == null ? string.Empty : initParams.vmName, initParams.tokenFileLocation == null ? string.Empty : initParams.tokenFileLocation, initParams.tokenString == null ? string.Empty : initParams.tokenString, initParams.useTokenFile, initParams.useTokenString, initParams.useSessionFile);
                 // If initialization fails, login is never attempted and the message comes from the
                 // native code.
-                if (mQsdkErrorCode != 0)
+                if (mQsdkErrorCode != (uint)QsdkStatus.Success)
                 {
                     this.mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                     return false;
@@ -58,7 +59,7 @@ namespace QSDKApiCsWrapper.QSDKLogin
                     loginParams.isTokenFile,
                     loginParams.giveToken);
 
-                if (mQsdkErrorCode != 0)
+                if (mQsdkErrorCode != (uint)QsdkStatus.Success)
                 {
                     this.mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                     return false;
@@ -81,14 +82,14 @@ namespace QSDKApiCsWrapper.QSDKLogin
         public bool qLogout(ref QLogoutParameters logoutParams)
         {
             mQsdkErrorCode = QsdkApiWrapper.QSDKLogout_NOSTL(logoutParams.logoutALL, (logoutParams.tokenFile == null ? string.Empty : logoutParams.tokenFile), (logoutParams.tokenString == null ? string.Empty : logoutParams.tokenString), logoutParams.isTokenFile, logoutParams.isTokenString);
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 this.mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
             }
             // Deinitialization is skipped when logout fails, so the session stays initialized.
             mQsdkErrorCode = QsdkApiWrapper.QSDKDeInitialize();
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 this.mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using QSDKApiCsWrapper.QSDKApi;
 using QSDKApiCsWrapper.QSDKMarshaledDefs;
 using QSDKApiCsWrapper.QSDKDefs;
+using QSDKApiCsWrapper.QSDKEnum;
 
 namespace QSDKApiCsWrapper.QSDKOperations
 {
@@ -64,7 +65,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
 
             mQsdkErrorCode = QsdkApiWrapper.QSDKJobControl(ref marshaledParams);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -78,7 +79,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
             // reply does not fit.
             StringBuilder outputBuilder = new StringBuilder(5000000);
             mQsdkErrorCode = QsdkApiWrapper.QSDKQExecute_NOSTL(qExecuteParams.xmlInput, outputBuilder);
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -98,7 +99,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
         {
             mQsdkErrorCode = QsdkApiWrapper.QSDKProcessXML(vmName, xmlInput, xmlOutput);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -111,7 +112,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
         {
             mQsdkErrorCode = QsdkApiWrapper.QSDKGetStoragePoliciesCount_NOSTL(vmName, ref count);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -138,7 +139,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
             }
             mQsdkErrorCode = QsdkApiWrapper.QSDKGetStoragePolicies_NOSTL(vmName, storagePolicyList);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -151,7 +152,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
         {
             mQsdkErrorCode = QsdkApiWrapper.QSDKGetClientGroupsCount_NOSTL(vmName, ref count);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
@@ -174,7 +175,7 @@ namespace QSDKApiCsWrapper.QSDKOperations
 
             mQsdkErrorCode = QsdkApiWrapper.QSDKGetClientGroups_NOSTL(vmName, clientGroupList);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;

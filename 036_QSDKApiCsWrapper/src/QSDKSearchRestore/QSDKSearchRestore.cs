@@ -1,6 +1,7 @@
 using QSDKApiCsWrapper.QSDKApi;
 using QSDKApiCsWrapper.QSDKMarshaledDefs;
 using QSDKApiCsWrapper.QSDKDefs;
+using QSDKApiCsWrapper.QSDKEnum;
 using System.Collections.Generic;
 
 namespace QSDKApiCsWrapper.QSDKSearchRestore
@@ -148,7 +149,7 @@ namespace QSDKApiCsWrapper.QSDKSearchRestore
             // elements built here.
             mQsdkErrorCode = QsdkApiWrapper.QSDKSearchRestore(marshaledBasicOptions, arr, arr.Length, out restoreInfo);
 
-            if (mQsdkErrorCode != 0)
+            if (mQsdkErrorCode != (uint)QsdkStatus.Success)
             {
                 mQsdkErrorString = QsdkApiWrapper.GetErrorString(mQsdkErrorCode);
                 return false;
