@@ -1035,11 +1035,12 @@ namespace DalreDex
                         {
                             // Check that database is in running state before enabling rbs for that database 
                             bRes = CVSPRBSQuerries.DatabaseAvailable(m_sDBName, sconfigServer);
-                            // This loop has no delay and no limit. It spins until
+                            // This loop has no limit. It checks again every 30 seconds until
                             // DatabaseAvailable returns true and never ends if the database stays
                             // unavailable.
                             while (bRes == false)
                             {
+                                System.Threading.Thread.Sleep(30000); // wait 30 seconds
                                 bRes = CVSPRBSQuerries.DatabaseAvailable(m_sDBName, sconfigServer);
                             }
 
