@@ -264,10 +264,11 @@ namespace AlneRen
                     Console.WriteLine("Daylight savings = " + backupStart.IsDaylightSavingTime().ToString() + " Timezone = " + timeZone + " Start time = " + backupStart.ToString() + " End Time = " + backupEnd.ToString());
                     Console.WriteLine("UTC Start time = " + backupStart.ToUniversalTime().ToString() + " UTC End Time = " + backupEnd.ToUniversalTime().ToString());
 
-                    // The results are only written to the console; unixTime and strDisplayTime
-                    // stay at their initial values.
+                    // As in getLastBackupsetid, the finish time is returned as the backup's time.
                     ulong backupStartUnix =  ConvertSQLTimeToUnixTime(backupStart, timeZone);
                     ulong backupEndUnix = ConvertSQLTimeToUnixTime(backupEnd, timeZone);
+                    unixTime = (int)backupEndUnix;
+                    strDisplayTime = backupEnd.ToString();
 
                     Console.WriteLine("Unix Start time = " + backupStartUnix + " Unix End Time = " + backupEndUnix);
                 }
