@@ -168,13 +168,13 @@ class CXmlHandler : CXmlUtil
         }
     }
 
-    public bool GetNodeData(string sNode, string sData)
+    public bool GetNodeData(string sNode, ref string sData)
     {
         this.m_xmlNodeList = this.m_xmlDoc.GetElementsByTagName(sNode);
         for (int i = 0; i < this.m_xmlNodeList.Count; i++)
         {
-            // Assigning the parameter does not reach the caller; only the true or false result is
-            // visible.
+            // The found text reaches the caller through sData; on a false result sData may hold a
+            // skipped element's content.
             sData = this.m_xmlNodeList[i].InnerXml;
             // Empty elements, and elements whose content begins with markup, are skipped, so only
             // text-bearing elements count.
