@@ -1209,9 +1209,8 @@ namespace SPDirectDip
                 switch (node.Name)
                 {
                     case "Formula":
-                        // This is the last write to sFormat, so a Formula child overwrites any
-                        // Format attribute read above.
-                        calculatedField.sFormat = node.Value;
+                        // Kept XML-escaped: the backup writes it as it is into its metadata XML.
+                        calculatedField.sFormula = node.InnerXml;
                         break;
                     case "FieldRefs":
                         calculatedField.FieldRefs = new StringCollection();
