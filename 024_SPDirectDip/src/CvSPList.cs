@@ -1791,7 +1791,8 @@ namespace SPDirectDip
                 switch(aChildNode.Name)
                 {
                      case "Formula":
-                        calculatedField.sFormat = aChildNode.Value;
+                        // Kept XML-escaped: the backup writes it as it is into its metadata XML.
+                        calculatedField.sFormula = aChildNode.InnerXml;
                         break;
                      case "FieldRefs":
                         {
