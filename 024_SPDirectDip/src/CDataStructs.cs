@@ -68,6 +68,14 @@ namespace SPDirectDip
         /// </summary>
         public string sDefaultFormula;        // default value in the form of a formula like =Today, =Me
         public string sFieldPropertyXml;        // across all SP2003 extracted fields
+
+        /// <summary>
+        /// A copy of the same type, so values read into it leave this field as it was.
+        /// </summary>
+        public CvSPField Copy()
+        {
+            return (CvSPField)MemberwiseClone();
+        }
     };
 
 

@@ -1067,9 +1067,6 @@ namespace SPDirectDip
                     
                     
                     cvSPListItem.m_ParentList = m_ParentList;
-                    // The fields are shared, so each pass overwrites the previous version's values
-                    // in the same objects. Once the loop ends, every version in m_Items, and this
-                    // item itself, reports the field values of the last row.
                     if (m_Fields != null)
                         cvSPListItem.SetFields(m_Fields);
                     cvSPListItem.SetFieldValue(dataRow);
@@ -1479,12 +1476,11 @@ namespace SPDirectDip
         public void SetFields(List<CvSPField> fields)
         {
             m_Fields = new List<CvSPField>();
-            // The list is new but the CvSPField objects are the caller's own. SetFieldValue on
-            // this item therefore writes into the same field objects the source item holds, so the
-            // source's field values change too.
+            // Each field is copied, so SetFieldValue on this item leaves the source's values as
+            // they were.
             foreach (CvSPField CvSpF in fields)
             {
-                m_Fields.Add(CvSpF);
+                m_Fields.Add(CvSpF.Copy());
             }
         }
 
@@ -1751,7 +1747,7 @@ namespace SPDirectDip
 
         private CvSPFile m_File;
         /// <summary>
-        /// Cached by GetVersions. It holds versions that share CvSPField objects with this item.
+        /// Cached by GetVersions. Each version holds its own copies of this item's CvSPField objects.
         /// </summary>
         private List<CvSPListItem> m_Items;
 

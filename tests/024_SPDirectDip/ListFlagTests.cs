@@ -1,5 +1,7 @@
 extern alias ddv3;
 using System;
+using System.Collections.Generic;
+using System.Data;
 using ddv3::SPDirectDip;
 using Xunit;
 
@@ -60,5 +62,21 @@ namespace Tests.SPDirectDipV3
             Assert.Equal("DateOnly", field.sFormat);
         }
 
+        [Fact]
+        public void EachVersionKeepsTheFieldValuesOfItsOwnRow()
+        {
+            var item = new CvSPListItem { m_Fields = new List<CvSPField> { new CvSPField { sName = "Title", sColumnName = "nvarchar1", DataType = CvSPDataType.DT_TEXT, sValue = "v3" } } };
+            var rows = new DataTable();
+            rows.Columns.Add("nvarchar1");
+            var first = new CvSPListItem();
+            first.SetFields(item.m_Fields);
+            first.SetFieldValue(rows.Rows.Add("v1"));
+            var second = new CvSPListItem();
+            second.SetFields(item.m_Fields);
+            second.SetFieldValue(rows.Rows.Add("v2"));
+            Assert.Equal("v1", first.GetField("Title").sValue);
+            Assert.Equal("v2", second.GetField("Title").sValue);
+            Assert.Equal("v3", item.GetField("Title").sValue);
+        }
     }
 }
