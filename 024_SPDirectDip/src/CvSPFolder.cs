@@ -1296,8 +1296,8 @@ namespace SPDirectDip
         // Get a listing of the groups with the roles and user
         public bool GetGroupsWithRolesAndUser(out List < CvSPGroup > listCvSPGroup)
         {
-            // The error is cleared on entry, and the out list stays null unless all three result
-            // sets are non-empty.
+            // The error is cleared on entry, and the out list stays null unless there are groups
+            // and role rows.
             m_sError = "";
             listCvSPGroup = null;
             DataSet dSet = null;
@@ -1348,14 +1348,8 @@ namespace SPDirectDip
                     return true;
                 }
             
-                // If no role-holding group has any member, this returns true with a null list,
-                // even when groups and roles exist.
+                // Groups without members are kept, with an empty user list.
                 int nCountGroupUsers = dSet.Tables[2].Rows.Count;
-                if (nCountGroupUsers == 0)
-                {
-                    // No data returned.
-                    return true;
-                }
                                 
                 CvSPGroup group = null;
                 CvSPRole role = null;

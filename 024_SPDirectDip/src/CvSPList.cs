@@ -2433,8 +2433,8 @@ namespace SPDirectDip
                 }
 
                 int nCountGroups = resQuery.Tables[0].Rows.Count;
-                // If any of the three sets is empty, the result is success with a null list. So
-                // groups that have roles but no members at all produce no output.
+                // If there are no groups or no role rows, the result is success with a null list.
+                // Groups without members are kept, with an empty user list.
                 if (nCountGroups == 0)
                     return true;
 
@@ -2443,8 +2443,6 @@ namespace SPDirectDip
                     return true;
 
                 int nCountUsers = resQuery.Tables[2].Rows.Count;
-                if (nCountUsers == 0)
-                    return true;
 
                 CvSPGroup oCvSPGroup = null;
                 CvSPRole oCvSPRole = null;

@@ -449,8 +449,8 @@ namespace SPDirectDip
         }
         /// <summary>
         /// Three result sets are expected: the groups holding a role assignment in this scope,
-        /// their roles, and their members. If any one set is empty, the method returns true with a
-        /// null list, so groups without members are not returned at all.
+        /// their roles, and their members. If there are no groups or no roles, the method returns
+        /// true with a null list; groups without members come back with an empty user list.
         /// </summary>
         public bool GetGroupsWithRolesAndUser(out List<CvSPGroup> listCvSPGroup)
         {
@@ -512,10 +512,6 @@ namespace SPDirectDip
                     return true;
                 }
                 int nUserCount = dataSet.Tables[2].Rows.Count;
-                if (nUserCount == 0)
-                {
-                    return true;
-                }
 
                 CvSPGroup cvSPGroup = null;
                 CvSPRole cvSPRole = null;

@@ -821,9 +821,8 @@ namespace SPDirectDip
                 }
 
                 int nGroupRows = dsDataSet.Tables[0].Rows.Count;
-                // If any of the three tables is empty, the call returns true with a null list.
-                // That includes groups that exist but have no members, so those groups are not
-                // reported at all.
+                // With no groups or no role rows the call returns true with a null list. Groups
+                // without members are kept, with an empty user list.
                 if (nGroupRows == 0)
                     return true;
 
@@ -832,8 +831,6 @@ namespace SPDirectDip
                     return true;
 
                 int nUserRows = dsDataSet.Tables[2].Rows.Count;
-                if (nUserRows == 0)
-                    return true;
 
                 CvSPGroup oCvSPGroup = null;
                 CvSPRole oCvSPRole = null;

@@ -794,11 +794,6 @@ namespace SPDirectDip
 
 				// Users
 				int iUsers = dataSetResult.Tables[1].Rows.Count;
-				if(iUsers == 0)
-				{
-					// No users exists.
-					return true;
-				}
 
 				CvSPGroup	oCvSPGroup = null; 
 				CvSPUser	oCvSPUser = null;
