@@ -1259,7 +1259,7 @@ namespace SPDirectDip
                     }
 
                     // Constructor arguments are read by column position from the user select
-                    // above.
+                    // above; the parent is this folder.
                     user = new CvSPUser(
                         (int)dSet.Tables[0].Rows[i][0],
                         Convert.ToBoolean(dSet.Tables[0].Rows[i][1].ToString()),
@@ -1270,7 +1270,7 @@ namespace SPDirectDip
                         dSet.Tables[0].Rows[i][6].ToString(),
                         dSet.Tables[0].Rows[i][7].ToString(),
                         dSet.Tables[0].Rows[i][8].ToString(),
-                        new Guid(dSet.Tables[0].Rows[i][9].ToString()),
+                        m_gFolderGuid,
                         listRole);
 
                     listCvSPUser.Add(user);
@@ -1403,7 +1403,7 @@ namespace SPDirectDip
                                 dSet.Tables[2].Rows[j][7].ToString(),
                                 dSet.Tables[2].Rows[j][8].ToString(),
                                 dSet.Tables[2].Rows[j][9].ToString(), 
-                                new Guid(dSet.Tables[2].Rows[j][10].ToString()),
+                                m_gFolderGuid,
                                 null);                        
                             listUser.Add(user);
                         }
