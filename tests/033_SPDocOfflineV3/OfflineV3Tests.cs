@@ -1,4 +1,7 @@
 extern alias ddv3;
+using System;
+using System.IO;
+using System.Reflection;
 using ddv3::SPDirectDip;
 using Xunit;
 
@@ -11,6 +14,7 @@ namespace Tests.SPDocOfflineV3
         {
             public bool Filter(CvSPListTemplateType t) { return FilterList("", t); }
             public string Part(string path, int part) { return GetFolderNameOrTitleFromPath(path, part); }
+            public int Files(string file, CvSPList list) { string err = ""; return GetFilesInList(ref err, ref file, list, list.m_sTitle); }
         }
 
         [Fact]
@@ -30,6 +34,18 @@ namespace Tests.SPDocOfflineV3
             Assert.Equal("Shared Documents", r.Part("Shared Documents\\a/b", 0));
             Assert.Equal("a/b", r.Part("Shared Documents\\a/b", 101));
             Assert.Equal("", r.Part("Shared Documents", 101));
+        }
+
+        [Fact]
+        public void FailedItemFetchLeavesTheFileListClosed()
+        {
+            // a list whose root folder is known but whose items cannot be read (no content database here)
+            CvSPList list = new CvSPList("http://intranet/Docs", "Docs", "Docs", Guid.NewGuid(), "WSS_Content") { m_nServerTemplate = (int)CvSPListTemplateType.DocumentLibrary };
+            typeof(CvSPList).GetField("m_ListAsFolder", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list, new CvSPFolder { m_ParentList = list });
+            string file = Path.GetTempFileName();
+            Assert.ThrowsAny<Exception>(() => new Reader().Files(file, list));
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            File.Delete(file);
         }
     }
 }
