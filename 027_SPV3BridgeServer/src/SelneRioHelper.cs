@@ -288,6 +288,11 @@ namespace SPV3BridgeServer
 
                                 if (overwrite)
                                 {
+                                    // The archive is unpacked before the delete, so one that fails to
+                                    // unzip leaves the existing site in place.
+                                    ret = UncompressFiles(exportLocation, restoreFile);
+                                    if (!ret) { return -1; } // failure
+
                                     bool retOld = false;
                                     try
                                     {
@@ -345,8 +350,8 @@ namespace SPV3BridgeServer
                 }
                 // For both the restore out of place and restore in place, we will import into the same site collection
 
-                // uncompress the contents
-                ret = UncompressFiles(exportLocation, restoreFile);
+                // uncompress the contents, unless the overwrite above has unpacked them already
+                if (!ret) { ret = UncompressFiles(exportLocation, restoreFile); }
                 if (!ret) { return -1; } // failure
 
                 bool retainIdentity = false;

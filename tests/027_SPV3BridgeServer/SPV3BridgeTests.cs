@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Tests.CVAddSiteAdmin;
 using Xunit;
@@ -32,6 +33,16 @@ namespace Tests.SPV3Bridge
             Assert.Contains("Another site already exists", output);
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "bridge-backup-site", "v3", "No such application", "http://intranet", file));
             Assert.Contains("Cannot find WebApplication", output);
+        }
+
+        [Fact]
+        public void OverwriteImportOfAnArchiveThatDoesNotUnzipKeepsTheExistingSite()
+        {
+            string farm = FarmProgram.NewFarm(), err = "", before = Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
+            Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try { Assert.Equal(-1, new global::SPV3BridgeServer.SelneRioHelper().ImportSite("SharePoint - 80", "http://intranet/hr", Path.Combine(farm, "missing.zip"), false, true, ref err)); }
+            finally { Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before); }
+            Assert.Contains("url=\"http://intranet/hr\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
         }
     }
 }
