@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Tests.CVAddSiteAdmin;
@@ -91,6 +92,18 @@ namespace Tests.SPV2Bridge
             string farm = FarmProgram.NewFarm(), output;
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "portal-index-backup", "SPSRV01", "http://intranet", "7a2b3c4d-1111-4a2b-8c3d-000000000003", Path.Combine(farm, "index.bak")));
             Assert.Contains("has no search index", output);
+        }
+
+        // a portal site url missing from its virtual server is added, owned by the account the restore runs under
+        [Fact]
+        public void PortalSiteUrlIsAddedWithTheRestoringAccountAsOwner()
+        {
+            string farm = FarmProgram.NewFarm(), err = "", before = Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
+            int found = 0;
+            Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try { Assert.Equal(0, new global::SPV2BridgeServer.InterfaceImplementation().AddPortalSiteUrlToConfigurationDatabase("http://intranet/sites/portal", "http://intranet", ref found, ref err)); }
+            finally { Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before); }
+            Assert.Contains("url=\"http://intranet/sites/portal\" owner=\"" + System.Security.Principal.WindowsIdentity.GetCurrent().Name + "\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
         }
     }
 }

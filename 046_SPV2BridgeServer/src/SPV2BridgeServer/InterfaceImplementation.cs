@@ -1163,8 +1163,10 @@ namespace SPV2BridgeServer
                     if (null != strServerUrl)
                     {
                         System.Console.WriteLine("Server Url: " + strServerUrl);
+                        // The site is owned by the account the restore runs under, as the document
+                        // restore does for the site collections it creates; no email is known here.
                         SPSite _siteProxy
-                            = spVsSites.Add(strServerUrl, @"DOMAIN\User", "Email_Address");
+                            = spVsSites.Add(strServerUrl, System.Security.Principal.WindowsIdentity.GetCurrent().Name, "");
                     }
                     else
                     {
