@@ -353,11 +353,11 @@ namespace CVSPUtilsNamespace
 
         /// <summary>
         /// These checks compare against the stored SP path, which the constructors give a "\MB"
-        /// prefix, so they only match paths that were set up without that prefix.
+        /// prefix, so the folder name is matched after that prefix.
         /// </summary>
         public bool IsPathForGacAsseblies()
         {
-            if (m_spPath.StartsWith(K_SP_GAC))
+            if (m_spPath.StartsWith(GenerateFullSpPath(K_SP_GAC)))
                 return true;
 
             return false;
@@ -365,7 +365,7 @@ namespace CVSPUtilsNamespace
 
         public bool IsPathForCustomFeatures()
         {
-            if (m_spPath.StartsWith(K_CUSTOM_FEATURES))
+            if (m_spPath.StartsWith(GenerateFullSpPath(K_CUSTOM_FEATURES)))
                 return true;
 
             return false;
@@ -373,7 +373,7 @@ namespace CVSPUtilsNamespace
 
         public bool IsPathForSiteDefinitions()
         {
-          if (m_spPath.StartsWith(K_SP_SITE_DEFS))
+          if (m_spPath.StartsWith(GenerateFullSpPath(K_SP_SITE_DEFS)))
             return true;
 
           return false;

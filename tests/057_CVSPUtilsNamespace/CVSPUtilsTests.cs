@@ -37,6 +37,18 @@ namespace Tests.CVSPUtilsTests
         }
     }
 
+    public class CVSPDBPathTests
+    {
+        // the constructors put the farm prefix in front, so the folder is recognised after it
+        [Fact]
+        public void GacFeatureAndSiteDefinitionPathsAreRecognised()
+        {
+            Assert.True(new CVSPDBPath(@"\MB\GACAssemblies\GAC_MSIL").IsPathForGacAsseblies());
+            Assert.True(new CVSPDBPath(@"CustomFeatures\MyFeature").IsPathForCustomFeatures());
+            Assert.True(new CVSPDBPath("SiteDefinitions", new CVSPDBPath(@"\MB")).IsPathForSiteDefinitions());
+        }
+    }
+
     public class ChangeTokenStoreTests
     {
         [Fact]
