@@ -53,8 +53,9 @@ namespace RenteRo
 
         /// <summary>
         /// Maps the concrete SharePoint type to an item type. Order matters: the exact name checks
-        /// run before the broader is-checks, so a search application or proxy named here gets its
-        /// own type instead of the generic service app or proxy type.
+        /// run before the broader is-checks, so a search application named here gets its own type
+        /// instead of the generic service app type; the base proxy class and its derived proxies
+        /// get the proxy type.
         /// </summary>
         protected override CVSPObjectType GetBackupRestoreObjectTypeVersionBased()
         {
@@ -67,7 +68,7 @@ namespace RenteRo
             if (string.Compare(sTypeName, "SearchSharedApplication") == 0)
                 return CVSPObjectType.SPObjectTypeSearchServiceApplication;
             if (string.Compare(sTypeName, "SPServiceApplicationProxy") == 0)
-                return CVSPObjectType.SPObjectTypePlace;
+                return CVSPObjectType.SPObjectTypeServiceAppProxy;
             if (m_spBackupRestoreItem.IBackupRestore is SPServiceApplication)
                 return CVSPObjectType.SPObjectTypeServiceApp;
             if (m_spBackupRestoreItem.IBackupRestore is SPServiceApplicationProxy)
