@@ -3544,8 +3544,8 @@ namespace SPDirectDipBackupV2
         /// <summary>
         /// Dispatches on the mode flags set while browsing: view, other list item, version history,
         /// web metadata file, and otherwise document. Each flag is cleared after one use, except
-        /// m_bIsOtherList, which stays set for the following items. A result of 1 is only
-        /// propagated from the version-history path. It means fileData holds the first chunk of a
+        /// m_bIsOtherList, which stays set for the following items. A result of 1 comes from the
+        /// version-history and document paths. It means fileData holds the first chunk of a
         /// streamed file.
         /// </summary>
         public int BackupItem(ref string errExceptionMsg, ref string itemAttributes, ref byte[] fileMetaData, ref byte[] fileData, ref string sUserSID)
@@ -3840,7 +3840,7 @@ namespace SPDirectDipBackupV2
                     }
                     else
                     {
-                        nWhileLoop = 0;
+                        nWhileLoop = 1;
                     }
                 }
                 else
