@@ -226,9 +226,9 @@ namespace ZenriVio
 
                     CVSPLogger.DebugLow(methodName, "Export all versions? [{0}]", exportAllVersions);
                     m_contentDeployment.SetExportAllVersions(exportAllVersions);
-                    // A fresh empty object is exported to the location derived from the path; only
-                    // the web part of the path reaches the export folder name.
-                    if (false == m_contentDeployment.ExportObject(new CVSPObject(), destDirStr, out serverRelativeUrl, out exportLog))
+                    // The web named by the path, whose web part holds its URL, is exported to the
+                    // location derived from that URL.
+                    if (false == m_contentDeployment.ExportObject(new CVSPObject() { sFullPath = spPath.GetWeb(), sWebUrl = spPath.GetWeb(), sContentPath = spPath, ObjType = CVSPObjectType.WEB }, destDirStr, out serverRelativeUrl, out exportLog))
                     {
                         SetLastError("Content Deployment Export Failed");
                         return false;

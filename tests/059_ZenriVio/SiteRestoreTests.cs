@@ -19,5 +19,24 @@ namespace Tests.ZenriVio
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "site-restore", file, staging, "Replace"));
             Assert.Contains("restore failed: http://intranet/Shared Documents/Handbook.txt: ", output);
         }
+
+        // the site server's PreBackup of a web exports that web into the staging folder
+        [Fact]
+        public void SiteServerPreBackupExportsTheWebOfThePath()
+        {
+            string farm = FarmProgram.NewFarm(), before = System.Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
+            System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try
+            {
+                var server = new global::ZenriVio.RALNEREXSiteServer();
+                server.SetProperty("StagingDir", Path.Combine(farm, "staging"));
+                Assert.True(server.PreBackup(CVSPUtilsNamespace.CVSPPath.GeneratePath("http://intranet", "http://intranet", "http://intranet/hr", "")));
+                Assert.Contains("ServerRelativeUrl=\"/hr\"", File.ReadAllText(Path.Combine(farm, "staging", "http___intranet_hr", "Manifest.xml")));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before);
+            }
+        }
     }
 }
