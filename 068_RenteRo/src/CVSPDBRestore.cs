@@ -165,7 +165,8 @@ namespace RenteRo
             // Restore WebApp from CVDATA.XML instead of SPBRCAT.XML , since SPBRCAT.XML 
             // contains GUIDs of the webapplications at the restore farm.
             if (m_spBackupRestoreItem.IBackupRestore is Microsoft.SharePoint.Administration.SPWebApplication)
-                RestoreWebAppMetaData();
+                if (!RestoreWebAppMetaData())
+                    return (false);
 
             return (true);
         }
@@ -429,11 +430,19 @@ namespace RenteRo
         {
             try
             {
-                // Unlike the other readers, this one uses only the "spbr0000" subfolder, with no
-                // fallback to the root.
-                string sStagingLocation = String.Format("{0}\\{1}\\{2}", m_sStagingLocation, "spbr0000", CV_SP_BACKUP_XML_FILE);
+                // As in the other readers, the data file is read from the root of the staging
+                // folder, where the backup saves it, and else from the "spbr0000" subfolder.
+                string sStagingLocation = CVSPUtils.AppendPath(m_sStagingLocation, CV_SP_BACKUP_XML_FILE);
                 m_xmlDocumentCVData = new System.Xml.XmlDocument();
-                m_xmlDocumentCVData.Load(sStagingLocation);
+                try
+                {
+                    m_xmlDocumentCVData.Load(sStagingLocation);
+                }
+                catch
+                {
+                    string sOldLoc = String.Format("{0}\\{1}\\{2}", m_sStagingLocation, "spbr0000", CV_SP_BACKUP_XML_FILE);
+                    m_xmlDocumentCVData.Load(sOldLoc);
+                }
                 XmlNodeList nodeList=null;
                 string sQuery = String.Format("{0}/{1}/{2}", BACKUP_OBJECT_OBJECTS, BACKUP_ITEM_WEB_APP, BACKUP_ITEM_DB);
                 try

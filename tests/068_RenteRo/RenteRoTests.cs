@@ -71,6 +71,18 @@ namespace Tests.RenteRo
             Assert.Equal(text, File.ReadAllText(file));
         }
 
+        // a web application's backup without its data file: its content databases cannot be reattached, so its restore fails
+        [Fact]
+        public void WebAppRestoreWithoutItsDataFileFails()
+        {
+            string farm = FarmProgram.NewFarm(), output, media = Path.Combine(farm, "media"), share = Path.Combine(farm, "share"), buffers = Path.Combine(media, "buffers.txt");
+            Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2010", WebApp, share, media));
+            File.Delete(Path.Combine(media, "CVSPInfo.Xml"));
+            File.WriteAllLines(buffers, File.ReadAllLines(buffers).Where(l => !l.EndsWith("CVSPInfo.Xml")));
+            FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2010", WebApp, share, media, "overwrite");
+            Assert.Contains("restore failed: " + WebApp, output);
+        }
+
         [Fact]
         public void BackupOfAComponentNotInTheFarmFails()
         {
