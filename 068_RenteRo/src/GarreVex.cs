@@ -599,8 +599,6 @@ namespace RenteRo
 
             foreach(string sContentPath in m_restoreItemMap.Keys)
             {
-                m_objectsrestored += 1;
-
                 String sStagingLocation = m_restoreItemMap[sContentPath].GetStagedLocation();
                 CVSPDBPath sPDBPath = new CVSPDBPath(sContentPath);
 
@@ -637,6 +635,7 @@ namespace RenteRo
                 }
                 else
                     {
+                        m_objectsrestored += 1;
                         OnRestoreObjectSucceeded(sPDBPath.GetSPPath());
                 }
 

@@ -79,7 +79,7 @@ namespace Tests.RenteRo
             Assert.Equal(0, FarmProgram.Run("AgentHost.exe", farm, out output, "db-backup", "2010", WebApp, share, media));
             File.Delete(Path.Combine(media, "CVSPInfo.Xml"));
             File.WriteAllLines(buffers, File.ReadAllLines(buffers).Where(l => !l.EndsWith("CVSPInfo.Xml")));
-            FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2010", WebApp, share, media, "overwrite");
+            Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "db-restore", "2010", WebApp, share, media, "overwrite"));
             Assert.Contains("restore failed: " + WebApp, output);
         }
 
