@@ -421,10 +421,10 @@ namespace CVSearchAndDBWrapper
                         int totalPages = 0;
                         // This is a ceiling division of the hit count by the page size. 2500 hits
                         // at 1000 per page gives 2 full pages plus a remainder of 500, so 3 pages;
-                        // 2000 hits gives exactly 2; 0 hits gives 0 pages. The count is taken from
-                        // piNode.TotalHits, not from resultCount.
-                        ulong residualItems = piNode.TotalHits % (ulong)pageSize;
-                        ulong divisible = piNode.TotalHits / (ulong)pageSize;
+                        // 2000 hits gives exactly 2; 0 hits gives 0 pages. The count is the
+                        // resultCount read from the response above.
+                        ulong residualItems = (ulong)this.resultCount % (ulong)pageSize;
+                        ulong divisible = (ulong)this.resultCount / (ulong)pageSize;
                         if (residualItems == 0)
                         {
                             totalPages = (int)divisible;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using CVInfoMgmt.Service;
 using CVSearchAndDBWrapper;
 using Xunit;
 
@@ -7,6 +10,42 @@ namespace Tests.SearchWrapper
 {
     public class SearchWrapperTests
     {
+        private const string Request = "<DM2ContentIndexing_SearchRequest><cFieldsAllUsers keyWords=\"report\"/><searchReq90 mode=\"ONLINE\"><advSearchGrp modeOfQuerying=\"keyword\"><cvSearchKeyword keyword=\"report\"/></advSearchGrp></searchReq90></DM2ContentIndexing_SearchRequest>";
+
+        // The search service: answers every request with the given number of hits.
+        private class SearchService : CVInfoMgmtService.ICVSearchSvc
+        {
+            public long Hits;
+            public List<string> Requests = new List<string>();
+
+            public string processMessage(string request)
+            {
+                Requests.Add(request);
+                DM2ContentIndexingDataContract.CVSearchResp resp = new DM2ContentIndexingDataContract.CVSearchResp();
+                resp.proccessingInfo = new DM2ContentIndexingDataContract.SearchRespProcessingInfo();
+                resp.proccessingInfo.totalHits = Hits;
+                DM2ContentIndexingDataContract.GenericResp generic = new DM2ContentIndexingDataContract.GenericResp();
+                generic.genericRespObject = XmlManagedMsg.XMLEncoder.encode(resp);
+                return XmlManagedMsg.XMLEncoder.encode(generic);
+            }
+        }
+
+        // A search manager as CreateSearchObject leaves it, talking to the given service.
+        private static object NewSearchManager(CVSearchAndDBParams p, SearchService service)
+        {
+            new Logger(new global::DM2WebLib.EvDebugDM2Wrapper());
+            Type t = typeof(CVWebServerSearchAPI).Assembly.GetType("CVSearchAndDBWrapper.SearchResultsManager");
+            object mgr = Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { p }, null);
+            t.GetField("searchServiceInst", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mgr, service);
+            t.GetField("piNode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mgr, new global::DM2WebLib.Result_XML_Classes.ProccessingInformation());
+            return mgr;
+        }
+
+        private static object Call(object mgr, string method)
+        {
+            return mgr.GetType().GetMethod(method).Invoke(mgr, null);
+        }
+
         [Fact]
         public void OperationsEndAtTheMissingSearchServiceEndpoint()
         {
@@ -34,6 +73,17 @@ namespace Tests.SearchWrapper
             opt.FileArchived = true;
             Assert.True(opt.ExEMailArchived);
             Assert.True(opt.FileArchived);
+        }
+
+        [Fact]
+        public void FirstPageOfManyIsNotTheLast()
+        {
+            CVSearchAndDBParams p = new CVSearchAndDBParams();
+            p.XMLString = Request;
+            object mgr = NewSearchManager(p, new SearchService { Hits = 2500 });
+            Assert.True((bool)Call(mgr, "PerformSearch"));
+            Assert.Equal(2500, (int)mgr.GetType().GetProperty("NumResults").GetValue(mgr, null));
+            Assert.False((bool)Call(mgr, "IsThisLastPage"));
         }
     }
 }
