@@ -211,6 +211,14 @@ namespace CVSearchAndDBWrapper
                 {
                     this.searchCriteria.AddQueryStructure(basicSearchCriteria.commonFieldAdminComp);
                 }
+                // The criteria become the stored request that PerformSearch sends, as the XML modes
+                // store theirs: the old request with its 9.0 form in searchReq90.
+                DM2ContentIndexingMsg.SearchRequest searchReq = XmlManagedMsg.XMLDecoder.ReadXml(this.searchCriteria.BuildQueryXML(), new DM2ContentIndexingMsg.SearchRequest()) as DM2ContentIndexingMsg.SearchRequest;
+                if (searchReq != null)
+                {
+                    searchReq.searchReq90 = new SearchRequestConverter(searchReq).getNewRequest();
+                    this.m_searchRequestStr = XmlManagedMsg.XMLEncoder.encode(searchReq);
+                }
                 status = true;
             }
             return status;

@@ -85,5 +85,17 @@ namespace Tests.SearchWrapper
             Assert.Equal(2500, (int)mgr.GetType().GetProperty("NumResults").GetValue(mgr, null));
             Assert.False((bool)Call(mgr, "IsThisLastPage"));
         }
+
+        [Fact]
+        public void KeywordSearchSendsTheKeyword()
+        {
+            CVSearchAndDBParams p = new CVSearchAndDBParams();
+            p.Keywords = "report";
+            SearchService service = new SearchService { Hits = 5 };
+            object mgr = NewSearchManager(p, service);
+            Assert.True((bool)Call(mgr, "PerformSearch"));
+            DM2ContentIndexingDataContract.GenericReq sent = (DM2ContentIndexingDataContract.GenericReq)XmlManagedMsg.XMLDecoder.ReadXml(Assert.Single(service.Requests), new DM2ContentIndexingDataContract.GenericReq());
+            Assert.Contains("keyword=\"report\"", sent.genericReqObject);
+        }
     }
 }
