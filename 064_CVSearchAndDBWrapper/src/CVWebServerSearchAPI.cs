@@ -254,7 +254,7 @@ namespace CVSearchAndDBWrapper
             }
 
             while (isMoreResults) {
-                isMoreResults = m_searchMgr.GetNextPage();
+                isMoreResults = !m_searchMgr.IsThisLastPage() && m_searchMgr.GetNextPage();
                 if (isMoreResults) {
                     if (!processResultsPerPage()) {
                         m_failed = true;

@@ -477,8 +477,12 @@ namespace CVSearchAndDBWrapper
             this.searchStatus = false;
 
 
-            DM2ContentIndexingMsg.CVSearchReq curReq = new DM2ContentIndexingMsg.CVSearchReq();
-            XmlManagedMsg.XMLDecoder.ReadXml(m_searchRequestStr, curReq);
+            // The stored request is the SearchRequest wrapper that PerformSearch reads; its
+            // searchReq90 part is what is sent, as there.
+            DM2ContentIndexingMsg.SearchRequest searchReq = new DM2ContentIndexingMsg.SearchRequest();
+            XmlManagedMsg.XMLDecoder.ReadXml(m_searchRequestStr, searchReq);
+            DM2ContentIndexingMsg.CVSearchReq curReq = searchReq.searchReq90;
+            curReq.searchProcessingInfo = curReq.searchProcessingInfo ?? new DM2ContentIndexingMsg.SearchProcessingInfo();
             // The same stored request is re-sent each time, with only the offset and page size
             // changed, rather than asking for a page number.
             curReq.searchProcessingInfo.resultOffset = (long)offset;
@@ -494,6 +498,7 @@ namespace CVSearchAndDBWrapper
             string strWSResponse = this.searchServiceInst.processMessage(genericReqXMLString);
             
             DM2ContentIndexingDataContract.GenericResp genericResp = new DM2ContentIndexingDataContract.GenericResp();
+            genericResp.errList = new List<DM2ContentIndexingMsg.Error>();
             XmlManagedMsg.XMLDecoder.ReadXml(strWSResponse, genericResp);
             
 
@@ -511,7 +516,7 @@ namespace CVSearchAndDBWrapper
                 this.searchResponse = new DM2ContentIndexingDataContract.CVSearchResp();
                 XmlManagedMsg.XMLDecoder.ReadXml(genericResp.genericRespObject, this.searchResponse);
 
-                if (this.searchResponse.errList.Count > 0)
+                if (this.searchResponse.errList != null && this.searchResponse.errList.Count > 0)
                 {
                     Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways, "Search failed. Error reported in the Search Response");
                     for (int i = 0; i < genericResp.errList.Count; i++)

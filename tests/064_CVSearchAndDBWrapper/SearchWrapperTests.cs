@@ -21,6 +21,7 @@ namespace Tests.SearchWrapper
             public string processMessage(string request)
             {
                 Requests.Add(request);
+                Assert.True(Requests.Count <= 10, "paging did not stop");
                 DM2ContentIndexingDataContract.CVSearchResp resp = new DM2ContentIndexingDataContract.CVSearchResp();
                 resp.proccessingInfo = new DM2ContentIndexingDataContract.SearchRespProcessingInfo();
                 resp.proccessingInfo.totalHits = Hits;
@@ -96,6 +97,21 @@ namespace Tests.SearchWrapper
             Assert.True((bool)Call(mgr, "PerformSearch"));
             DM2ContentIndexingDataContract.GenericReq sent = (DM2ContentIndexingDataContract.GenericReq)XmlManagedMsg.XMLDecoder.ReadXml(Assert.Single(service.Requests), new DM2ContentIndexingDataContract.GenericReq());
             Assert.Contains("keyword=\"report\"", sent.genericReqObject);
+        }
+        [Fact]
+        public void OperationsFetchEachPageOnceAndStopAtTheLast()
+        {
+            CVSearchAndDBParams p = new CVSearchAndDBParams();
+            p.XMLString = Request;
+            p.Focus = "Instance001";
+            p.ApplicationName = "CVSearchAndDBWrapper";
+            p.ERMConnectorInformation = string.Empty;
+            SearchService service = new SearchService { Hits = 2500 };
+            CVWebServerSearchAPI api = new CVWebServerSearchAPI(p);
+            api.EnableResultsProcessing = false;
+            typeof(CVWebServerSearchAPI).GetField("m_searchMgr", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(api, NewSearchManager(p, service));
+            Assert.True(api.doOperations());
+            Assert.Equal(3, service.Requests.Count);
         }
     }
 }
