@@ -239,9 +239,10 @@ namespace DM2WebDB.DorneNia
                     debug.DebugLvl(method,
                                                 1,
                                                 "TryParse failed.");
-                    // Only a parse failure leaves early; an empty result falls through to the id
-                    // check below with id still 0.
-                    return false;
+                    // A parse failure is thrown, as a database error is, so the caller cannot take
+                    // it for a login with no user; an empty result falls through to the id check
+                    // below with id still 0.
+                    throw new FormatException("The id [" + IdSetting + "] of the login is not a number.");
                 }
             }
             // An id of 0 counts as not found, whether no row was returned or the stored id was
@@ -261,7 +262,7 @@ namespace DM2WebDB.DorneNia
             else
             {
                 // A login with no matching user id returns true, so two-factor sign-in is treated
-                // as off for that attempt; a parse failure of the id follows this same path.
+                // as off for that attempt; a failed lookup throws instead and never gets here.
                 LogUtil.getLogger().DebugLvl(method,
                                                 1,
                                                 "GetIdForLogin failed. Could be first time login. Do not enable TFA for this first attempt.");
