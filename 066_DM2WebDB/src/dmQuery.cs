@@ -146,7 +146,8 @@ namespace DM2WebDB {
 
         /// <summary>
         /// Rewrites every legacy query in the new request format and keeps the old text. It returns
-        /// Failure if any single query fails, but still goes on with the rest.
+        /// Failure if any single query fails, but still goes on with the rest until a pass writes
+        /// none of its queries.
         /// </summary>
         public ProcessExitCode migrateQueries()
         {
@@ -155,12 +156,14 @@ namespace DM2WebDB {
             DataTable queries = null;
             int startPageNo = 0;
             ProcessExitCode exitCode = ProcessExitCode.Success;
+            bool progressed;
 
-            // Page 0 of 10 is read again on every pass. This works only because each update,
-            // whether success or failure, takes the row out of the legacy filter (true); a row
-            // that stays legacy would make this loop forever.
+            // Page 0 of 10 is read again on every pass. Each update, whether success or failure,
+            // takes the row out of the legacy filter (true); a row whose write fails stays legacy,
+            // so a pass that takes no row out ends the loop instead of reading the same page again.
             do
             {
+                progressed = false;
                 int rowCount = 0;
                 queries = newdmQueryObj.Select("", DMQueryAttributes.None, "", startPageNo, 10, true, ref rowCount);
                 int totalQueriesCount = queries != null ? queries.Rows.Count : 0;
@@ -196,6 +199,7 @@ namespace DM2WebDB {
 
                             if (newdmQueryObj.UpdateQuery(queryId, queryString, legacyQuery, string.Empty))
                             {
+                                progressed = true;
                                 LogUtil.getLogger().DebugLvl("dmQuery.migrateQueries", 4, @"Migrating Query for QueryId = [{0}] is successful.", queryId);
                             }
                             else
@@ -214,7 +218,7 @@ namespace DM2WebDB {
                                 // On error the original text is written back with the failure
                                 // reason. An exception from this write is logged and swallowed, so
                                 // the loop goes on.
-                                newdmQueryObj.UpdateQuery(queryId, legacyQuery, string.Empty, ex.Message);
+                                progressed = newdmQueryObj.UpdateQuery(queryId, legacyQuery, string.Empty, ex.Message) || progressed;
                             }
                             catch (Exception exc)
                             {
@@ -223,7 +227,7 @@ namespace DM2WebDB {
                         }
                     }
                 }
-            } while (queries != null && queries.Rows != null && queries.Rows.Count > 0);
+            } while (progressed && queries != null && queries.Rows != null && queries.Rows.Count > 0);
             return exitCode;
         }
     }
