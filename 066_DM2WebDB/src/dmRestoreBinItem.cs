@@ -93,17 +93,13 @@ namespace DM2WebDB
                 // Columns from DestinationPath onward are never written to the file.
                 if (col.Equals("DestinationPath"))
                     break;
-                // Null columns are skipped completely, so a missing value shifts the following
-                // fields left instead of leaving an empty field.
-                if (this[col] != null) 
-                {
-                    sb.Append(this[col].ToString());
-                    // No delimiter follows OriginalFullPath, so it is expected to be the last
-                    // non-null column before DestinationPath.
-                    if (!col.Equals("OriginalFullPath"))
-                        sb.Append(separator);
-                    i++;
-                }      
+                // A null column is written as an empty field (Append adds nothing for null), so
+                // the following fields keep their places.
+                sb.Append(this[col]);
+                // No delimiter follows OriginalFullPath, the last column before DestinationPath.
+                if (!col.Equals("OriginalFullPath"))
+                    sb.Append(separator);
+                i++;
             }
 
             // Writes the row as one line; _txtWriterObj must have been set by the first call,

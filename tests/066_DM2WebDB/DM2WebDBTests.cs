@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using Xunit;
 
 namespace Tests.DM2WebDB
@@ -28,6 +29,29 @@ namespace Tests.DM2WebDB
         {
             // No console database here, so the call fails and gives the documented null.
             Assert.Null(global::DM2WebDB.WebReports.DBLayer.DorneNia.GetResultsetFromStoredProc("sp_report", "a", null));
+        }
+    }
+
+    public class RestoreBinBulkLineTests
+    {
+        [Fact]
+        public void NullColumnLeavesAnEmptyFieldInItsPlace()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            var writer = new global::DM2WebLib.TextFileWriter(dir, "bulk");
+            Assert.True(writer.openFile(true));
+            var item = new global::DM2WebDB.dmRestoreBinItem();
+            string[] values = { "rs", "2", "3", "4", null, "78", "6", "2024-01-01", "9", "r", "c:\\a.txt" };
+            string[] cols = Enum.GetNames(typeof(global::DM2WebDB.dmResultSet.Columns));
+            for (int i = 0; i < values.Length; i++)
+                item[cols[i]] = values[i];
+            Assert.True(item.AddToRestoreBinBulk("bin", "q", null, writer));
+            writer.close();
+            string line = File.ReadAllText(Path.Combine(dir, "bulk")).TrimEnd('\r', '\n');
+            Directory.Delete(dir, true);
+            // No settings database here, so the delimiter is the default CV0X12.
+            Assert.Equal(string.Join("CV0X12", values), line);
         }
     }
 }
