@@ -93,16 +93,15 @@ namespace DM2WebDB
 
                             if (success)
                             {
-                                // If the bulk load fails, the counter is not reset and the writer
-                                // is kept. Later items go into the already-closed writer, and no
-                                // further flush happens at the 500 mark.
                                 if (new sqlResultSet(this).BulkUpdateRestoreJobID(userGUID, jobId, txtWriter.DataFilePath, null))
                                 {
                                     Logger.DebugLvl("dmSchedule::SubmitRestoreToScheduler(1)", 2, "succesfully inserted [{0}] out of [{1}] items.", itemInTable, rstRequest.RestoreItemCount);
-                                    itemInTable = 0;
                                     txtWriter.delete();
-                                    txtWriter = null;
                                 }
+                                // Also after a failed bulk load (its file is kept), the next item
+                                // starts a new file and a new count, so later batches still load.
+                                itemInTable = 0;
+                                txtWriter = null;
                             }
                             else
                             {
