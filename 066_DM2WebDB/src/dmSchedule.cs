@@ -157,10 +157,12 @@ namespace DM2WebDB
                                 if (new sqlResultSet(this).BulkUpdateRestoreJobID(userGuid, retUid, txtWriter.DataFilePath, null))
                                 {
                                     Logger.DebugLvl("dmSchedule::SubmitRestoreToScheduler(2)", 2, "succesfully inserted [{0}] out of [{1}] items.", itemInTable, rstRequest.paths.Count);
-                                    itemInTable = 0;
                                     txtWriter.delete();
-                                    txtWriter = null;
                                 }
+                                // As in the first overload, a failed bulk load keeps its file and
+                                // the next path starts a new file and a new count.
+                                itemInTable = 0;
+                                txtWriter = null;
                             }
                             else
                             {
