@@ -32,6 +32,16 @@ namespace Tests.DM2WebDB
         }
     }
 
+    public class SrmReportProcedureTests
+    {
+        [Fact]
+        public void FailedCallGivesTheNullFailureResultNotAnEmptyTable()
+        {
+            // No reporting database here, so the procedure call fails.
+            Assert.Null(global::DM2WebDB.SRMWebReports.DBLayer.SRM.GetResultsetFromStoredProc("sp_report", "a"));
+        }
+    }
+
     public class RestoreBinBulkLineTests
     {
         [Fact]

@@ -83,7 +83,8 @@ namespace DM2WebDB.SRMWebReports
                         GetSQLString(cmd, "srmBase::doSelectCommand", debug);
                     }
 
-                    // As in doSelect, a failure yields an empty table instead of an exception.
+                    // Unlike doSelect, a failure is logged and thrown on, so the caller does not
+                    // take it for a result with no rows.
                     adapter.Fill(dt); // Fill our DataTable Object
                 }
                 catch (Exception e)
@@ -102,6 +103,7 @@ namespace DM2WebDB.SRMWebReports
                         debug.Error("srmBase::doSelectCommand", "InnerException is [{0}]. Error message ...\n\t{1}", e.InnerException.GetType(), e.InnerException.Message);
                         debug.DebugLvl("srmBase::doSelectCommand", 3, "InnerException [{0}] stack trace \n{1}", e.InnerException.GetType(), e.InnerException.StackTrace);
                     }
+                    throw;
                 }
             }
 

@@ -59,9 +59,8 @@ namespace DM2WebDB.SRMWebReports.DBLayer
             try
             {
                 debug.DebugLvl("DBLayer::SPDraraNoxecutor::ExecuteStoredProcedure", 2, "Executing stored procedure against dornenia database : [{0}]", CommandText);
-                // doSelectCommand already swallows query errors and returns an empty table, so a
-                // null result here comes only from an exception thrown outside the fill, such as
-                // while logging.
+                // doSelectCommand logs a failed query and throws it on, so it ends in the null
+                // result below, not in an empty table.
                 Result = doSelectCommand(cmd);
             }
             catch (Exception excep)
