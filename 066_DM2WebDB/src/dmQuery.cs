@@ -51,10 +51,9 @@ namespace DM2WebDB {
 
         public dmQuery() {
             this[Columns.QueryID.ToString()] = Guid.NewGuid().ToString();
-            // "hh" is the 12-hour clock with no AM/PM marker, so 13:05 and 01:05 are stored alike,
-            // e.g. "2024-01-01 01:05:00".
-            this[Columns.CreateTime.ToString()] = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
-            this[Columns.CommentsTime.ToString()] = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+            // "HH" is the 24-hour clock, so 13:05 is stored as "2024-01-01 13:05:00".
+            this[Columns.CreateTime.ToString()] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            this[Columns.CommentsTime.ToString()] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             this[Columns.QuerySummary.ToString()] = "";
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -39,6 +40,31 @@ namespace Tests.DM2WebDB
         {
             // No reporting database here, so the procedure call fails.
             Assert.Null(global::DM2WebDB.SRMWebReports.DBLayer.SRM.GetResultsetFromStoredProc("sp_report", "a"));
+        }
+    }
+
+    public class QueryTimeTests
+    {
+        [Fact]
+        public void AfternoonCreateTimeKeepsItsHour()
+        {
+            // Picks a fixed-offset zone in which it is now 15:xx local time.
+            int offset = 15 - DateTime.UtcNow.Hour;
+            offset = offset > 14 ? offset - 24 : offset < -12 ? offset + 24 : offset;
+            string oldTz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                string created = (string)new global::DM2WebDB.dmQuery()["CreateTime"];
+                DateTime stored = DateTime.ParseExact(created, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                Assert.InRange((DateTime.Now - stored).TotalMinutes, -1, 1);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", oldTz);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
     }
 
