@@ -301,6 +301,14 @@ namespace SPV4BridgeServer
                                 webExists = true;
                                 if (overwrite)
                                 {
+                                    // The archive is unpacked before the delete, so one that fails to
+                                    // unzip leaves the existing web in place.
+                                    importRet = UncompressFiles(exportLocation, restoreFile);
+                                    if (!importRet)
+                                    {
+                                        return -1;
+                                    }
+
                                     // remove prior to import, need to delete 
                                     bool deleteRet = false;
                                     try
@@ -368,8 +376,11 @@ namespace SPV4BridgeServer
                 }
 
 
-                // uncompress file
-                importRet = UncompressFiles(exportLocation, restoreFile);
+                // uncompress file, unless the overwrite above has unpacked it already
+                if (!importRet)
+                {
+                    importRet = UncompressFiles(exportLocation, restoreFile);
+                }
                 if (!importRet)
                 {
                     return -1;
