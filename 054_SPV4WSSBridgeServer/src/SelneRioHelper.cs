@@ -294,6 +294,11 @@ namespace SPV4WSSBridgeServer
                                 //if overwrite selected, try to delete the site first
                                 if (overwrite)
                                 {
+                                    // The archive is unpacked before the delete, so one that fails
+                                    // to unzip leaves the existing site in place.
+                                    siteImportRet = UncompressFiles(importLocation, restoreFile);
+                                    if (!siteImportRet) return -1;
+
                                     try
                                     {
                                         Log(-1, functionName, "Deleting site {0} for overwrite", spWeb.Url);
@@ -347,7 +352,8 @@ namespace SPV4WSSBridgeServer
                     return -1;
                 }
 
-                siteImportRet = UncompressFiles(importLocation, restoreFile);
+                // The overwrite above has unpacked the archive already when it ran.
+                if (!siteImportRet) siteImportRet = UncompressFiles(importLocation, restoreFile);
 
                 if (!siteImportRet) return -1;
 

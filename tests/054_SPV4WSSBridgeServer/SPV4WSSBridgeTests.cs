@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Tests.CVAddSiteAdmin;
 using Xunit;
@@ -24,6 +25,16 @@ namespace Tests.SPV4WSSBridge
             File.WriteAllText(param, "<not-a-parameter-document/>");
             Assert.Equal(1, FarmProgram.Run("AgentHost.exe", farm, out output, "bridge-farm-command", "wss4", param));
             Assert.Contains("Invoke2k10PowerShellCmd: -1", output);
+        }
+
+        [Fact]
+        public void OverwriteImportOfAnArchiveThatDoesNotUnzipKeepsTheExistingSite()
+        {
+            string farm = FarmProgram.NewFarm(), err = "", before = Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
+            Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try { Assert.Equal(-1, new global::SPV4WSSBridgeServer.SelneRioHelper().ImportSite("SharePoint - 80", "http://intranet/hr", Path.Combine(farm, "missing.zip"), false, true, ref err)); }
+            finally { Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before); }
+            Assert.Contains("url=\"http://intranet/hr\"", File.ReadAllText(Path.Combine(farm, "farm.xml")));
         }
     }
 }
