@@ -1255,12 +1255,16 @@ namespace SP2K3DocServer.DataMigration
 						return 0;
 					}
 
-					// An unknown label leaves spVersion null, and the current file is processed as
-					// unversioned.
+					// An unknown label fails the call; the current file is left as it is.
 					if (sVersion != "")
 					{
 						spFileVersionCollection = spFile.Versions;
 						spVersion = spFileVersionCollection.GetVersionFromLabel(sVersion);
+						if (spVersion == null)
+						{
+							errExceptionMsg = strFileUrl + " could not find version " + sVersion;
+							return -1;
+						}
 					}
 				}
 				catch
