@@ -137,9 +137,9 @@ namespace Pelvevel.Utils
                 // from the old item.
                 assignUser.userInformation.userGuid = LH90Object.containerInfo.ownerInfo.userGuid;
                 assignUser.userInformation.userName = LH90Object.containerInfo.ownerInfo.userName;
-                if (LH80Object.ContainerItems[i].ContainerItem.AssignedUser != null && LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags != null)
+                if (LH80Object.ContainerItems[i].ContainerItem.AssignedUser != null)
                 {
-                    for (int j = 0; j < LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags.Count; j++)
+                    for (int j = 0; LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags != null && j < LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags.Count; j++)
                     {
                         DM2ContentIndexingMsg.Tag tag = new DM2ContentIndexingMsg.Tag();
                         tag.attribute = new DM2ContentIndexingMsg.AttributeFlag();
@@ -147,12 +147,12 @@ namespace Pelvevel.Utils
                         tag.name = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags[j].TagValue;
                         tag.description = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.Tags[j].Notes;
                         tag.attribute.all = false;
-                        // The comment author is set from the assigned user inside the tag loop, so
-                        // it stays empty when there are no tags or no assigned user.
-                        userComment.userInfo.userGuid = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.AssignedUserGUID;
-                        userComment.userInfo.userName = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.AssignedUserName;
                         assignUser.ReviewSetTags.Add(tag);
                     }
+                    // The comment author is the assigned user, with or without tags; it stays empty
+                    // when there is no assigned user.
+                    userComment.userInfo.userGuid = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.AssignedUserGUID;
+                    userComment.userInfo.userName = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.AssignedUserName;
                     assignUser.assignID = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.AssignID;
                     assignUser.docState.stateID = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.StateID;
                     assignUser.docState.stateValue = LH80Object.ContainerItems[i].ContainerItem.AssignedUser.StateValue;

@@ -51,6 +51,19 @@ namespace Tests.PelvevelUtils
             Assert.Equal("seen", item.userCommentInformation.userCommentInfo[0].userComment.comments);
         }
 
+        [Fact]
+        public void LegalHoldUserWithoutTagsKeepsTheCommentAuthor()
+        {
+            string old = "<DM2ContentIndexing_LegalHoldItems><ContainerInfo ContainerID=\"G1\" UserGUID=\"U1\" userName=\"owner\" />"
+                + "<ContainerItems><ContainerItem ResultSetId=\"R9\"><AssignedUser AssignedUserGUID=\"U2\" AssignedUserName=\"rev\" StateID=\"5\" />"
+                + "<UserComments comments=\"seen\" /></ContainerItem></ContainerItems></DM2ContentIndexing_LegalHoldItems>";
+            LHContainerItem item = ((LegalHoldItemMetaData)XmlManagedMsg.XMLDecoder.ReadXml(
+                UserDefinedFunctions.ConvertLegalHoldMetaDataXMLTo900XML(old), new LegalHoldItemMetaData())).containerItems.contItem[0];
+            Assert.Equal("rev", item.userCommentInformation.userCommentInfo[0].userInfo.userName);
+            Assert.Equal("U2", item.userCommentInformation.userCommentInfo[0].userInfo.userGuid);
+            Assert.Equal("5", item.assignedUserInfo.assignedUser[0].docState.stateID);
+        }
+
         [Theory]
         [InlineData("CN=John Doe/O=Org||x", null, null, "false", "john doe")]
         [InlineData("CN=John Doe/O=Org||CN=Ann Lee/O=Org", null, null, "false", "john doe")]
