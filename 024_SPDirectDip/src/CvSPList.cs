@@ -1094,7 +1094,7 @@ namespace SPDirectDip
                 if (m_ListFields == null)
                     m_ListFields = GetListFields();
 
-                string sDirName = sFileName.Substring(0, sFileName.LastIndexOf("/"));
+                string sDirName = sFileName.LastIndexOf("/") > -1 ? sFileName.Substring(0, sFileName.LastIndexOf("/")) : (GetListAsFolder().m_sDirName + "/" + m_ListAsFolder.m_sLeafName).TrimStart('/');
                 string sLeafName = sFileName.Substring(sFileName.LastIndexOf("/") + 1);
                 
                 // Only live files are matched: Type 0, a non-empty row id, and no delete

@@ -629,9 +629,9 @@ namespace SPDirectDip
                     m_ListFields = GetListFields();
                 }
                 sFileName = sFileName.Replace("'", "''");
-                // Splitting works as in GetListSubFolder. A name with no '/' makes Substring
-                // throw, and the method returns null.
-                String folder = sFileName.Substring(0, sFileName.LastIndexOf("/"));
+                // Splitting works as in GetListSubFolder. A name with no '/' is looked up in the
+                // list's root folder.
+                String folder = sFileName.LastIndexOf("/") > -1 ? sFileName.Substring(0, sFileName.LastIndexOf("/")) : (GetListAsFolder().m_sDirName + "/" + m_ListAsFolder.m_sLeafName).TrimStart('/').Replace("'", "''");
                 string leaf = sFileName.Substring(sFileName.LastIndexOf("/") + 1);
 
                 string sQuery = "use [" + m_sContentDB + "]\n ";
