@@ -1082,9 +1082,7 @@ namespace SPV3BridgeServer
                                     sw.WriteLine("SSPWebApplication_ContentDatabase_{0}_maximumcount={1}", i, cdb.MaximumSiteCount);
                                     _liCDIDs.Add(cdb.Id.ToString());
                                 }
-                                // This count is written as a constant 0 even after content
-                                // databases have been listed.
-                                sw.WriteLine("SSPWebApplication_NumContentDatabases=0");
+                                sw.WriteLine("SSPWebApplication_NumContentDatabases={0}", i);
                             }
                             else if (ibackoo.ToString().Contains("SearchSharedApplication"))
                             {

@@ -1225,9 +1225,7 @@ namespace SPV4BridgeServer
                                     _liCDIDs.Add(database.Id.ToString());
                                 }
 
-                                // Writes 0 whatever nCount reached; readers that rely on this
-                                // count see no SSP content databases.
-                                w.WriteLine("SSPWebApplication_NumContentDatabases=0");
+                                w.WriteLine("SSPWebApplication_NumContentDatabases={0}", nCount);
 
                             }
                             else if (((Object)rse2).ToString().Contains("SearchSharedApplication"))
