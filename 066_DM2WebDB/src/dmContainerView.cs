@@ -275,6 +275,8 @@ namespace DM2WebDB
             // CREATEDTIME option.
             int totalCount = 0;
             List<string> items = GetItems(req, SortDirection.ascending, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, request.pagingData.pageSize, request.pagingData.startIndex, request.containerOpReq.userGuid, out totalCount);
+            if (items == null)
+                return null;
             DM2ContentIndexingMsg.GetContainerItemResp getContainerItemResp = createResponse(items);
             getContainerItemResp.totalHits = totalCount;
             getContainerItemResp.fromResultOffset = request.pagingData.startIndex;
@@ -294,7 +296,9 @@ namespace DM2WebDB
             int totalCount = 0;
             // resultOffset and pageSize are cast to int, so values above int.MaxValue wrap around.
             List<string> items = GetItems(request, SortDirection.ascending, DM2ContentIndexingMsg.ItemViewFilterOption.CREATEDTIME, (int)gInfo.pageSize, (int)gInfo.resultOffset, userGuid, out totalCount);
-            // If GetItems failed it returns null, and the foreach in createResponse then throws.
+            // If GetItems failed it returns null, and so does this method.
+            if (items == null)
+                return null;
             DM2ContentIndexingMsg.GetContainerItemResp getContainerItemResp = createResponse(items);
             getContainerItemResp.totalHits = totalCount;
             // Echoes the offset that was asked for, not the number of rows returned.

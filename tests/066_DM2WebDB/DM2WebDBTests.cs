@@ -43,6 +43,16 @@ namespace Tests.DM2WebDB
         }
     }
 
+    public class ContainerViewTests
+    {
+        [Fact]
+        public void FailedItemQueryGivesTheNullFailureResultNotANullReference()
+        {
+            // No console database here, so the item query fails.
+            Assert.Null(new global::DM2WebDB.dmContainerView().GetContainerViewItems(new global::DM2ContentIndexingMsg.ItemViewFilterReq(), "user", new global::DM2ContentIndexingMsg.SearchProcessingInfo { pageSize = 10 }));
+        }
+    }
+
     public class QueryTimeTests
     {
         [Fact]
