@@ -125,7 +125,7 @@ namespace ZenriVio
                      */
                     return true;
                 }
-                ret = m_scanner.Scan(new CVSPObject(), out scanHandle);
+                ret = m_scanner.Scan(new CVSPObject() { sWebAppUrl = spPath.GetWebApp(), sSiteCollectionUrl = spPath.GetSiteCollection(), sWebUrl = spPath.GetWeb(), sContentPath = spPath, ObjType = spPath.IsRoot() ? CVSPObjectType.Farm : spPath.IsWebApp() ? CVSPObjectType.WebApplication : spPath.IsSiteCollection() ? CVSPObjectType.SiteCollection : CVSPObjectType.Folder }, out scanHandle);
             }
             catch (Exception e)
             {

@@ -38,5 +38,22 @@ namespace Tests.ZenriVio
                 System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before);
             }
         }
+
+        // the site server's scan of a site collection path scans that site collection
+        [Fact]
+        public void SiteServerScansTheSiteCollectionOfThePath()
+        {
+            string farm = FarmProgram.NewFarm(), before = System.Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
+            System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try
+            {
+                object handle;
+                Assert.True(new global::ZenriVio.RALNEREXSiteServer().Scan(CVSPUtilsNamespace.CVSPPath.GeneratePath("http://intranet", "http://intranet", "", ""), out handle));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before);
+            }
+        }
     }
 }
