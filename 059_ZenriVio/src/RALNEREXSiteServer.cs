@@ -149,8 +149,10 @@ namespace ZenriVio
                     return false;
                 }
 
-                // The relative path stays empty and tmpPath is default-built, so neither branch
-                // takes anything from the scanned object.
+                // The relative path is the scanned object's own; the full path names its web
+                // application, site collection and web by their URLs, as PreBackup reads them.
+                relativeSPPath = spObject.sRelativePath;
+                tmpPath = new CVSPPath(spObject.sWebAppUrl, spObject.sSiteCollectionUrl, spObject.sWebUrl, spObject.sContentPath.GetSubPath(), true);
                 if (base.GetRelativeScan())
                 {
                     spPathStr = relativeSPPath;

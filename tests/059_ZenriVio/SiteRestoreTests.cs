@@ -55,5 +55,27 @@ namespace Tests.ZenriVio
                 System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before);
             }
         }
+
+        // the site server's scan of a site collection gives back the path of each web, in the form its PreBackup takes
+        [Fact]
+        public void SiteServerScanGivesThePathOfEachWeb()
+        {
+            string farm = FarmProgram.NewFarm(), before = System.Environment.GetEnvironmentVariable("SHAREPOINT_FARM"), path;
+            System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", farm);
+            try
+            {
+                var server = new global::ZenriVio.RALNEREXSiteServer();
+                var paths = new System.Collections.Generic.List<string>();
+                object handle;
+                Assert.True(server.Scan(CVSPUtilsNamespace.CVSPPath.GeneratePath("http://intranet", "http://intranet", "", ""), out handle));
+                while (server.GetNextForScan(handle, out path))
+                    paths.Add(path);
+                Assert.Contains(CVSPUtilsNamespace.CVSPPath.GeneratePath("http://intranet", "http://intranet", "http://intranet/hr", ""), paths);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("SHAREPOINT_FARM", before);
+            }
+        }
     }
 }
