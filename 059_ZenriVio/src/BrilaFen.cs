@@ -618,6 +618,7 @@ namespace ZenriVio
             string detinationSiteRelativeUrl = "";
             string detinationSubPath = "";
             int countItems = 0; int countImportedObjects = 0; int countFailedObjects = 0;
+            bool bImportException = false;
 
             //if this is old data format handle the restore and return 
             if (m_isOldDataFormat)
@@ -779,6 +780,10 @@ namespace ZenriVio
             {
                 CVSPLogger.Error(functionName,
                          "Error during import - {0}", ex.Message);
+                sSkipItemsDetails += ex.Message;
+                SetMessageId(452985045);//452985045 - SP_IMPORT_EXCEPTION
+                Addarguments(ex.Message);
+                bImportException = true;
             }
 
             // code for handling failed import restoration
@@ -815,7 +820,7 @@ namespace ZenriVio
             CVSPLogger.Debug(functionName,
                                      "Total objects {0}", countItems);
 
-            return true;
+            return !bImportException;
         }
 
 
