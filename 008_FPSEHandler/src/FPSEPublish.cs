@@ -221,8 +221,9 @@ public  string ResponseStub;
             }
         }
 
-        public void PutDocument(string uri, byte[] fileData, string metaInfo, string strCheckinComment)
+        public bool PutDocument(string uri, byte[] fileData, string metaInfo, string strCheckinComment)
         {
+            bool bRet = true;
             try
             {
                 Uri sharepointURL = new Uri(uri);
@@ -235,6 +236,12 @@ public  string ResponseStub;
                 if (null == metaInfo)
                 {
                     metaInfo = "";
+                }
+
+                // A null part means UrlToWebUrl failed, so nothing is sent.
+                if ((null == webUrl) || (null == fileUrl))
+                {
+                    return false;
                 }
 
                 string results;
@@ -272,12 +279,16 @@ public  string ResponseStub;
                 ms.Write(encoder.GetBytes(results), 0, results.Length);
                 ms.Write(fileData, 0, fileData.Length);
 
-                SendRequest(
+                string response = SendRequest(
                     sharepointURL.GetLeftPart(UriPartial.Authority) +
                     webUrl +
                     "/_vti_bin/_vti_aut/author.dll",
                     ms.GetBuffer(), ms.Length
                     );
+                if (null == response)
+                {
+                    bRet = false;
+                }
                 ms.Close();
             }
             catch (Exception ex)
@@ -287,7 +298,9 @@ public  string ResponseStub;
                             EvEventLogger.Instance.GetMethodName(System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName,
                                 System.Reflection.MethodBase.GetCurrentMethod().Name),
                              "\n Failed in PutDocument.\n" + ex.Message + "\n---\n" + ex.StackTrace);
+                bRet = false;
             }
+            return bRet;
         }
 
         /// <summary>

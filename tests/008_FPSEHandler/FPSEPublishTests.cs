@@ -90,6 +90,12 @@ namespace Tests.FPSEHandler
         }
 
         [Fact]
+        public void PutReportsADocumentThatWasNotStored()
+        {
+            Assert.False(publish.PutDocument(Unreachable + "/sites/a/Docs/x.doc", new byte[1], "", null));
+        }
+
+        [Fact]
         public void DocumentJobsSendTheirRpcMethodToTheWeb()
         {
             string uri = root + "/sites/a/Docs/x.doc";
