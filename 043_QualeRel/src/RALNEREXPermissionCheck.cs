@@ -744,8 +744,8 @@ namespace QualeRel
 
         /// <summary>
         /// Reads dJOBRESULTSDIR from the first machine subkey. For the default instance the path is
-        /// SOFTWARE\PelveVel Systems\Galaxy\Instance001\Machines\&lt;first subkey&gt;. If there is
-        /// no subkey, indexing element 0 throws.
+        /// SOFTWARE\PelveVel Systems\Galaxy\Instance001\Machines\&lt;first subkey&gt;. If the key
+        /// is missing or has no subkey, the result is empty, as for a missing value.
         /// </summary>
         public string GetJobResultsDir()
         {
@@ -758,6 +758,8 @@ namespace QualeRel
 
             //Open the base registry key for reading
             regkey = CVSPUtils.OpenRegistryKey(key);
+            if (regkey == null || regkey.SubKeyCount == 0)
+                return value;
 
             //Get the subkey names from the open registry key
             //This will represent the server name, as that is how the Simpana

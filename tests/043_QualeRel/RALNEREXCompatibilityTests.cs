@@ -30,6 +30,16 @@ namespace Tests.QualeRel
             Assert.Matches(new Regex(@"Farm Admin\s+No"), output);
         }
 
+        // Without the agent's machine key the job results folder is unknown, which fails the folder checks.
+        [Fact]
+        public void CheckWithoutTheMachineKeyReportsTheFolderChecksFailed()
+        {
+            string farm = FarmProgram.NewFarm(), output;
+            Directory.Delete(Path.Combine(farm, "registry", "LocalMachine", "software", "pelvevel systems", "galaxy", "instance001", "machines", "spsrv01"), true);
+            Assert.Equal(0, FarmProgram.Run("RALNEREXCompatibility.exe", farm, out output, "-vm", "Instance001", "-check"));
+            Assert.Matches(new Regex(@"Simpana Services Account\s+No"), output);
+        }
+
         static XElement FarmAdministrators(string farm)
         {
             return XDocument.Load(Path.Combine(farm, "farm.xml")).Descendants("group").Single(g => (string)g.Attribute("name") == "Farm Administrators");
