@@ -1275,8 +1275,8 @@ namespace MonadCmdlets
         }
 
         /// <summary>
-        /// True when the cluster status cmdlet returns any entry. An exception also returns true,
-        /// so a failed query is treated as a clustered setup.
+        /// True when the cluster status cmdlet returns any entry. An exception returns false, after
+        /// setting errExceptionMsg.
         /// </summary>
         public bool IsCCREnabled(ref string errExceptionMsg)
         {
@@ -1308,7 +1308,7 @@ namespace MonadCmdlets
             catch (System.Exception exc)
             {
                 errExceptionMsg = exc.ToString();
-                return true;
+                return false;
             }
 
             return false;

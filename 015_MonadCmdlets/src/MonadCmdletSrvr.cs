@@ -1181,9 +1181,8 @@ namespace MonadCmdlets
 
 
         /// <summary>
-        /// True when Get-ClusteredMailboxServerStatus returns at least one object. Note that an
-        /// exception also returns true, after setting errExceptionMsg. Only a run that succeeds
-        /// with no objects returns false.
+        /// True when Get-ClusteredMailboxServerStatus returns at least one object. An exception
+        /// returns false, after setting errExceptionMsg.
         /// </summary>
         public bool IsCCREnabled(ref string errExceptionMsg)
         {
@@ -1224,7 +1223,7 @@ namespace MonadCmdlets
             catch (Exception e)
             {
                 errExceptionMsg = e.ToString();
-                return true;
+                return false;
             }
             return false;
         }
