@@ -597,10 +597,10 @@ namespace CVSearchAndDBWrapper
             
             bool status = false;
 
-            // Offsets here are 1-based and skip the pages already read. After the first search,
-            // currentPageNum is 1, so with a page size of 1000 the next request starts at 1001,
-            // then at 2001, and so on.
-            this.currentOffset = this.currentPageNum * this.pageSize + 1;
+            // Offsets here are 0-based, as the first search's offset of 0 is, and skip the pages
+            // already read. After the first search, currentPageNum is 1, so with a page size of
+            // 1000 the next request starts at 1000, then at 2000, and so on.
+            this.currentOffset = this.currentPageNum * this.pageSize;
             status = this.SearchNextPage((ulong)this.currentOffset, this.pageSize);
             
             return status;

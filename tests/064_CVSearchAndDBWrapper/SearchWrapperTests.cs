@@ -113,5 +113,21 @@ namespace Tests.SearchWrapper
             Assert.True(api.doOperations());
             Assert.Equal(3, service.Requests.Count);
         }
+
+        [Fact]
+        public void NextPageStartsRightAfterTheFirst()
+        {
+            CVSearchAndDBParams p = new CVSearchAndDBParams();
+            p.Keywords = "report";
+            SearchService service = new SearchService { Hits = 2500 };
+            object mgr = NewSearchManager(p, service);
+            Assert.True((bool)Call(mgr, "PerformSearch"));
+            Assert.True((bool)Call(mgr, "GetNextPage"));
+            DM2ContentIndexingDataContract.GenericReq first = (DM2ContentIndexingDataContract.GenericReq)XmlManagedMsg.XMLDecoder.ReadXml(service.Requests[0], new DM2ContentIndexingDataContract.GenericReq());
+            DM2ContentIndexingDataContract.GenericReq next = (DM2ContentIndexingDataContract.GenericReq)XmlManagedMsg.XMLDecoder.ReadXml(service.Requests[1], new DM2ContentIndexingDataContract.GenericReq());
+            DM2ContentIndexingMsg.SearchProcessingInfo firstPage = ((DM2ContentIndexingMsg.CVSearchReq)XmlManagedMsg.XMLDecoder.ReadXml(first.genericReqObject, new DM2ContentIndexingMsg.CVSearchReq())).searchProcessingInfo;
+            DM2ContentIndexingMsg.SearchProcessingInfo nextPage = ((DM2ContentIndexingMsg.CVSearchReq)XmlManagedMsg.XMLDecoder.ReadXml(next.genericReqObject, new DM2ContentIndexingMsg.CVSearchReq())).searchProcessingInfo;
+            Assert.Equal(firstPage.resultOffset + firstPage.pageSize, nextPage.resultOffset);
+        }
     }
 }
