@@ -1107,10 +1107,10 @@ namespace CVSearchAndDBWrapper
                 newContReq.fromSite = DM2ContentIndexingMsg.SiteMode.SiteCustomized;
 
                 DM2ContentIndexingDataContract.ContainerOperationResp containerResp = reviewSetObj.performContainerOperation(newContReq);
-                if (containerResp.errList != null && containerResp.errList.Count > 0)
+                if (containerResp == null || containerResp.errList != null && containerResp.errList.Count > 0)
                 {
                     Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways, "Failed to create a review set");
-                    for (int i = 0; i < containerResp.errList.Count; i++)
+                    for (int i = 0; containerResp != null && i < containerResp.errList.Count; i++)
                     {
                         Logger.instance().DebugLvl(m, (byte)DebugLevel.LogAlways, "Error: [{0}", containerResp.errList[i].errLogMessage);
                     }

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Reflection;
+using System.Security;
+using System.Text;
+using System.Threading;
 using CVInfoMgmt.Service;
 using CVSearchAndDBWrapper;
 using Xunit;
@@ -128,6 +132,36 @@ namespace Tests.SearchWrapper
             DM2ContentIndexingMsg.SearchProcessingInfo firstPage = ((DM2ContentIndexingMsg.CVSearchReq)XmlManagedMsg.XMLDecoder.ReadXml(first.genericReqObject, new DM2ContentIndexingMsg.CVSearchReq())).searchProcessingInfo;
             DM2ContentIndexingMsg.SearchProcessingInfo nextPage = ((DM2ContentIndexingMsg.CVSearchReq)XmlManagedMsg.XMLDecoder.ReadXml(next.genericReqObject, new DM2ContentIndexingMsg.CVSearchReq())).searchProcessingInfo;
             Assert.Equal(firstPage.resultOffset + firstPage.pageSize, nextPage.resultOffset);
+        }
+
+        [Fact]
+        public void OperationsFailWhenTheReviewSetCannotBeCreated()
+        {
+            // the search service at AgentHost's endpoint; the console database is not here, so no review set is made
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:15100/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext c = listener.GetContext();
+                        byte[] body = Encoding.UTF8.GetBytes("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><processMessageResponse xmlns=\"http://tempuri.org/\"><processMessageResult>"
+                            + SecurityElement.Escape(new SearchService { Hits = 5 }.processMessage(null)) + "</processMessageResult></processMessageResponse></s:Body></s:Envelope>");
+                        c.Response.ContentType = "text/xml; charset=utf-8";
+                        c.Response.OutputStream.Write(body, 0, body.Length);
+                        c.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+            string output;
+            try { Tests.CVAddSiteAdmin.FarmProgram.Run("AgentHost.exe", Tests.CVAddSiteAdmin.FarmProgram.NewFarm(), out output, "search-wrapper", "ops", "report", "Focus=Instance001"); }
+            finally { listener.Close(); }
+            Assert.Equal("result: False", output.Trim());
         }
     }
 }
